@@ -1,0 +1,90 @@
+using UnityEngine;
+
+public static class ColorConversions {
+
+	/// <summary>
+	///  Converts RGB > HSL
+	/// </summary>
+	/// <param name="r">value of red (255)</param>
+	/// <param name="g">value of green (255)</param>
+	/// <param name="b">value of blue (255)</param>
+	/// <param name="hue">hue value</param>
+	/// <param name="saturation">saturation value</param>
+	/// <param name="luminance">luminance value</param>
+	public static void RGB_to_HSL(float r, float g, float b, ref float hue, ref float saturation, ref float luminance) {
+		// The compound assignments scale r, g and b to 0..1 in place, so the max and the hue
+		// branches below compare the scaled values.
+		float minRGB = Mathf.Min(r /= 255, Mathf.Min(g /= 255, b /= 255));
+		float maxRGB = Mathf.Max(r, Mathf.Max(g, b));
+		float delMax = maxRGB - minRGB;
+
+		luminance = (float)(maxRGB + minRGB) / 2;
+
+		// For grey input (all channels equal) delMax is zero, so saturation and hue come from
+		// dividing by zero rather than being set to zero.
+		if (luminance < .5f)
+			saturation = (float)delMax / (maxRGB + minRGB);
+		else
+			saturation = (float)delMax / (2 - maxRGB - minRGB);
+
+		// Hue comes out in sixths of the wheel before the multiply by 60; adding 6 when g < b
+		// keeps the red sector positive, e.g. r=1, g=0, b=0.5 gives -0.5 + 6 = 5.5, which becomes
+		// 330.
+		if (r == maxRGB)
+			hue = (float)(g - b) / delMax + (float)(g < b ? 6 : 0);
+		else if (g == maxRGB)
+			hue = (float)(b - r) / delMax + 2;
+		else
+			hue = (float)(r - g) / delMax + 4;
+
+		hue = (float)hue * 60;
+	}
+
+	/// <summary>
+	///  Converts HSL > RGB
+	/// </summary>
+	/// <param name="hue">hue value (0 - 360)</param>
+	/// <param name="saturation">saturation value (0 - 1.0)</param>
+	/// <param name="luminance">luminance value (0 - 1.0)</param>
+	/// <param name="red">red value reference (0 - 255)</param>
+	/// <param name="green">green value reference (0 - 255)</param>
+	/// <param name="blue">blue value reference (0 - 255)</param>
+	public static void HSL_to_RGB(float hue, float saturation, float luminance, ref float red, ref float green, ref float blue) {
+		float b, a;
+
+		// C# % keeps the sign, so -30 % 360 is -30 and the next line lifts it to 330.
+		hue %= 360;
+		hue += (hue < 0 ? 360 : 0);
+
+		saturation = (saturation < 0) ? 0 : ((saturation > 1) ? 1 : saturation);
+		luminance = (luminance < 0) ? 0 : ((luminance > 1) ? 1 : luminance);
+
+		// b and a are the upper and lower channel bounds; for luminance 0.5 and saturation 1, b =
+		// 1 and a = 0.
+		b = (luminance <= .5f) ? luminance * (1 + saturation) : luminance + saturation - luminance * saturation;
+		a = 2 * luminance - b;
+
+		// Red and blue sample the hue wheel 120 degrees either side of green.
+		red = vv(hue + 120, a, b);
+		green = vv(hue, a, b);
+		blue = vv(hue - 120, a, b);
+	}
+
+	/// <summary>
+	/// Only one wrap is applied, which is enough for the inputs here because hue is already in
+	/// 0..360 and the offsets are at most 120.
+	/// </summary>
+	private static float v(float h, float m1, float m2) {
+		if (h > 360)
+			h -= 360;
+		else if (h < 0)
+			h += 360;
+
+		return h < 60 ? (m1 + (m2 - m1) * h / 60) : ((h < 180) ? m2 : ((h < 240) ? (m1 + (m2 - m1) * (240 - h) / 60) : m1));
+	}
+
+	private static float vv(float h, float m1, float m2) {
+		// Returns a rounded 0..255 channel value, not a 0..1 fraction.
+		return Mathf.Round(v(h, m1, m2) * 255);
+	}
+}

@@ -1,0 +1,27 @@
+/*
+ * Persistent information of settings on user's device.
+ */
+public class DataSettings
+{
+	public bool[] settings = new bool[(int)Constants.eSettings.SETTINGS_NUMBER];
+
+	/// <summary>
+	/// Element-wise copy, so the new object shares no array with the source.
+	/// </summary>
+	public DataSettings( DataSettings data )
+	{
+		for ( int i = 0; i < (int)Constants.eSettings.SETTINGS_NUMBER; ++i )
+		{
+			settings[ i ] = data.settings[ i ];
+		}
+	}
+
+	public DataSettings()
+	{
+		for ( int i = 0; i < (int)Constants.eSettings.SETTINGS_NUMBER; ++i )
+		{
+			// SETTINGS_DEFAULT must have at least SETTINGS_NUMBER entries.
+			settings[ i ] = Constants.SETTINGS_DEFAULT[ i ];
+		}
+	}
+}

@@ -1,0 +1,31 @@
+/// <summary>
+/// Base class that does nothing, for platforms with no bridge. All calls do nothing and report no
+/// active session.
+/// </summary>
+public class FlurryDelegate
+{
+    public virtual void InitializeFlurry(string key)
+    {
+    }
+
+    public virtual void StartSession()
+    {
+    }
+
+    public virtual void StopSession()
+    {
+    }
+
+    public virtual bool IsSessionActive()
+    {
+        return( false );
+    }
+
+    public virtual void LogEvent(string eventName)
+    {
+    }
+
+    public virtual void LogEvent(string eventName, string[] keys, string[] val, int size)
+    {
+    }
+}

@@ -1,0 +1,166 @@
+using UnityEngine;
+
+/// <summary>
+/// Ghost opponents are built once from the GhostData sheet, one per row, in row order.
+/// </summary>
+public class GhostManager
+{
+	private BetterList<AICarData> m_GhostCars;
+	private bool isInited = false;
+	/* Singleton */
+	private static GhostManager sInstance = null;
+	public static GhostManager Instance {
+		get {
+			if (sInstance == null) {
+				sInstance = new GhostManager();
+				sInstance.Initialize();
+			}
+			return sInstance;
+		}
+	}
+	
+	/// <summary>
+	/// Index is one-based: 1 returns the first sheet row, and 0 or anything past the row count
+	/// throws.
+	/// </summary>
+	public AICarData GetAICar(int index)
+	{
+		return m_GhostCars[index-1];
+	}
+	
+	public void Initialize()
+	{
+		if (isInited == true) { return; }
+		SheetInfo info = DatabaseManager.Instance.GetSheetInfo("GhostData");
+		m_GhostCars = new BetterList<AICarData>();
+		
+		MTools.MArray row;
+		int rows = info.numRow;
+		AICarData tmpCar = null;
+		for (int i = 0; i < rows; i++)
+		{
+			row = DatabaseManager.Instance.GetEntireRow("GhostData", i);
+			CreateGhostCar(row, info.typeInfo, ref tmpCar);
+			m_GhostCars.Add(tmpCar);
+		}
+		
+		isInited = true;
+	}	
+	
+	/// <summary>
+	/// Reads max consecutive columns starting at upgradeNameIdx in AI_COLUMN_NAMES; typeList is not
+	/// used.
+	/// </summary>
+	void FillGhostStat(MTools.MDictionary dict, CSVTypeInfo[] typeList, ref int[] stat, int upgradeNameIdx, int max)
+	{
+		for (int i = 0; i < max; i++)
+		{
+			stat[i] = ((dict.objectWithKey(Constants.AI_COLUMN_NAMES[upgradeNameIdx+i])) as MTools.MObject).valueAsInt();
+		}
+	}
+
+	void FillGhostStat(MTools.MDictionary dict, CSVTypeInfo[] typeList, ref float[] stat, int upgradeNameIdx, int max)
+	{
+		for (int i = 0; i < max; i++)
+		{
+			stat[i] = ((dict.objectWithKey(Constants.AI_COLUMN_NAMES[upgradeNameIdx+i])) as MTools.MObject).valueAsFloat();
+		}
+	}
+	
+	void FillGhostStat(MTools.MDictionary dict, CSVTypeInfo[] typeList, ref string[] stat, int upgradeNameIdx, int max)
+	{
+		for (int i = 0; i < max; i++)
+		{
+			stat[i] = ((dict.objectWithKey(Constants.AI_COLUMN_NAMES[upgradeNameIdx+i])) as MTools.MObject).valueAsString();
+		}
+	}
+
+	/// <summary>
+	/// Columns are read by name in a fixed order, so nameIndex must advance exactly as
+	/// AI_COLUMN_NAMES is laid out: 11 single fields, then 7 upgrades, 10 timings, 3 gear lengths,
+	/// 10 ratios and 10 shift steps.
+	/// </summary>
+	void CreateGhostCar(MTools.MArray rawGhostData, CSVTypeInfo[] typeList, ref AICarData car)
+	{
+		MTools.MArray keyArr = new MTools.MArray(typeList.Length);
+		for (int i = 0; i < typeList.Length; i++)
+		{
+			keyArr.addObject(typeList[i].colName);
+		}
+		MTools.MDictionary ghostDictData = new MTools.MDictionary(keyArr, rawGhostData);
+		
+		int nameIndex = 0;
+		// A missing column makes the as cast yield null and the call throw.
+		int ghostID = (ghostDictData.objectWithKey(Constants.AI_COLUMN_NAMES[nameIndex]) as MTools.MObject).valueAsInt();
+		nameIndex++;
+		string userName = (ghostDictData.objectWithKey(Constants.AI_COLUMN_NAMES[nameIndex]) as MTools.MObject).valueAsString();
+		nameIndex++;
+		string carID = (ghostDictData.objectWithKey(Constants.AI_COLUMN_NAMES[nameIndex]) as MTools.MObject).valueAsString();
+		nameIndex++;
+		int id = (ghostDictData.objectWithKey(Constants.AI_COLUMN_NAMES[nameIndex]) as MTools.MObject).valueAsInt();
+		nameIndex++;
+		float torqueID = (ghostDictData.objectWithKey(Constants.AI_COLUMN_NAMES[nameIndex]) as MTools.MObject).valueAsFloat();
+		nameIndex++;
+		float maxRPM = (ghostDictData.objectWithKey(Constants.AI_COLUMN_NAMES[nameIndex]) as MTools.MObject).valueAsFloat();
+		nameIndex++;
+		string exhaustFX = (ghostDictData.objectWithKey(Constants.AI_COLUMN_NAMES[nameIndex]) as MTools.MObject).valueAsString();
+		nameIndex++;
+		float RedlineAdjustment = (ghostDictData.objectWithKey(Constants.AI_COLUMN_NAMES[nameIndex]) as MTools.MObject).valueAsFloat();
+		nameIndex++;
+		int bTopSpeed = (ghostDictData.objectWithKey(Constants.AI_COLUMN_NAMES[nameIndex]) as MTools.MObject).valueAsInt();
+		nameIndex++;
+		float efficiency = (ghostDictData.objectWithKey(Constants.AI_COLUMN_NAMES[nameIndex]) as MTools.MObject).valueAsFloat();
+		nameIndex++;
+		int gears = (ghostDictData.objectWithKey(Constants.AI_COLUMN_NAMES[nameIndex]) as MTools.MObject).valueAsInt();
+		nameIndex++;
+		int[] upgrades = new int[7];
+		FillGhostStat(ghostDictData, typeList, ref upgrades, nameIndex, 7);
+		nameIndex += 7;
+		float[] timings = new float[10];
+		FillGhostStat(ghostDictData, typeList, ref timings, nameIndex, 10);
+		nameIndex += 10;
+		int[] gearLengths = new int[3];
+		FillGhostStat(ghostDictData, typeList, ref gearLengths, nameIndex, 3);
+		nameIndex += 3;
+		float[] ratios = new float[10];
+		FillGhostStat(ghostDictData, typeList, ref ratios, nameIndex, 10);
+		nameIndex += 10;
+		// ShiftPattern_1~10
+		string[] shiftPattern = new string[10];
+		FillGhostStat(ghostDictData, typeList, ref shiftPattern, nameIndex, 10);
+		nameIndex += 10;
+		
+		BetterList<int> shifts = new BetterList<int>();
+		
+		// Shift codes: Up is 0, Down is 1, Nitro is 2, and any other text, including blank, is 3.
+		for (int i = 0; i < shiftPattern.Length; i++)
+		{
+			if (shiftPattern[i] == "Up")
+			{
+				shifts.Add(0);
+			}
+			else if (shiftPattern[i] == "Down")
+			{
+				shifts.Add(1);
+			}
+			else if (shiftPattern[i] == "Nitro")
+			{
+				shifts.Add(2);				
+			}
+			else
+			{	
+				shifts.Add(3);				
+			}
+		}
+		
+		// The car table must already be loaded and hold carID, since the ghost is built from that
+		// car.
+		DataCar dataCar = DataManager.Instance.GetCars().GetCar(carID);
+		
+		car = AICarData.CreateCarData(0f, dataCar, upgrades, ratios, shifts.ToArray(), 
+									timings, torqueID, gearLengths, userName, id, 
+									bTopSpeed, gears, efficiency, 1f, maxRPM, 
+									RedlineAdjustment, 21f, 
+									"WorldChamp", exhaustFX, 0);
+	}	
+}

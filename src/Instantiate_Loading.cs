@@ -1,0 +1,19 @@
+using UnityEngine;
+using System.Collections;
+
+public class Instantiate_Loading : MonoBehaviour {
+	void Start () {
+		StartCoroutine(Instantiate_StateMachine());
+	}
+	
+	/// <summary>
+	/// Creates the state machine one frame after Start runs.
+	/// </summary>
+	IEnumerator Instantiate_StateMachine() {
+		Debug.Log("Running");
+		
+		StateMachine.MainInstance();
+		
+		yield return null;
+	}
+}

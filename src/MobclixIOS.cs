@@ -1,0 +1,28 @@
+using Mobclix;
+using UnityEngine;
+
+/// <summary>
+/// iOS build of the banner delegate; every override is empty, so banner calls do nothing on this
+/// platform.
+/// </summary>
+public class MobclixIOS : MobclixDelegate
+{
+    #region overrides
+
+    public override void Init()
+    {
+
+    }
+
+    public override void OpenMoblixBanner()
+    {
+        
+    }
+
+    public override void CloseMobclixBanner()
+    {
+        
+    }
+
+    #endregion
+}

@@ -1,0 +1,18 @@
+using UnityEngine;
+
+
+[RequireComponent(typeof(UIRadioButton))]
+public class OpponentTracker : MonoBehaviour {
+	
+	private UIRadioButton radio;
+	
+	// Use this for initialization
+	void Start () {
+		// RequireComponent ensures the UIRadioButton exists on this object.
+		radio = GetComponent<UIRadioButton>();
+		radio.stateChange += UpdateOpponent;
+	}
+	
+	private void UpdateOpponent() {
+	}
+}

@@ -1,0 +1,17 @@
+using UnityEngine;
+
+[RequireComponent(typeof(UIRadioButton))]
+public class WagerTracker : MonoBehaviour {
+	
+	private UIRadioButton radio;
+	
+	// Use this for initialization
+	void Start () {
+		// RequireComponent ensures the UIRadioButton exists on this object.
+		radio = GetComponent<UIRadioButton>();
+		radio.stateChange += UpdateWager;
+	}
+	
+	private void UpdateWager() {
+	}
+}
