@@ -173,6 +173,14 @@ public class Constants
 		DialIn,
 	}
 	
+	// Click kinds a PanelButton reports to HandleClick: the panel button, back, and the side (dial-in) button.
+	public enum CLICK_TYPE
+	{
+		CLICK_BUTTON = 0,
+		BACK_BUTTON = 1,
+		SIDE_BUTTON = 5
+	}
+	
 	public enum INPUT_TYPE_NAME
 	{
 		UP = 0,

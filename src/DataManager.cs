@@ -86,7 +86,7 @@ public class DataManager
 	public bool IsMusicOn()
 	{
 		// Reads cached settings from the handler without reloading them.
-		return settings.GetData().settings[ (int)Constants.eSettings.MUSIC ];
+		return settings.GetData().settings[ (int)Constants.eSettings.Music ];
 	}
 	
 	public DataSettings LoadSettings()

@@ -3,14 +3,14 @@
  */
 public class DataSettings
 {
-	public bool[] settings = new bool[(int)Constants.eSettings.SETTINGS_NUMBER];
+	public bool[] settings = new bool[(int)Constants.eSettings.NumSettings];
 
 	/// <summary>
 	/// Element-wise copy, so the new object shares no array with the source.
 	/// </summary>
 	public DataSettings( DataSettings data )
 	{
-		for ( int i = 0; i < (int)Constants.eSettings.SETTINGS_NUMBER; ++i )
+		for ( int i = 0; i < (int)Constants.eSettings.NumSettings; ++i )
 		{
 			settings[ i ] = data.settings[ i ];
 		}
@@ -18,7 +18,7 @@ public class DataSettings
 
 	public DataSettings()
 	{
-		for ( int i = 0; i < (int)Constants.eSettings.SETTINGS_NUMBER; ++i )
+		for ( int i = 0; i < (int)Constants.eSettings.NumSettings; ++i )
 		{
 			// SETTINGS_DEFAULT must have at least SETTINGS_NUMBER entries.
 			settings[ i ] = Constants.SETTINGS_DEFAULT[ i ];

@@ -300,13 +300,13 @@ public class GameCar : MonoBehaviour {
 			{
 				switch( dataCar.fAI_ShiftTypes[m_curShift] )
 				{
-				case (int) Constants.EShiftType.UP:
+				case (int) Constants.INPUT_TYPE_NAME.UP:
 					engine.Shift(1);
 					break;
-				case (int) Constants.EShiftType.DOWN:
+				case (int) Constants.INPUT_TYPE_NAME.DOWN:
 					engine.Shift(-1);
 					break;
-				case (int)Constants.EShiftType.NITRO:
+				case (int)Constants.INPUT_TYPE_NAME.NITRO:
 					StartNitro(AINitroOver, null);
 					break;
 				}

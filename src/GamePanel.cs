@@ -1344,7 +1344,7 @@ public class GamePanel : IBasePanel
 			}
 		}
 		// Shifts are ignored while a shift is in progress and when AI drives the player car.
-		if (action == GameButton.GameActions.UpShift && !m_pGameCars[0].isShifting && !PanelManager.Instance.designerTools.RaceSetup.useAIforPlayerCar)
+		if (action == GameButton.GameActions.Upshift && !m_pGameCars[0].isShifting && !PanelManager.Instance.designerTools.RaceSetup.useAIforPlayerCar)
 		{
 			// Before any staging has started, an upshift does nothing, so the car cannot be
 			// launched early.

@@ -730,7 +730,7 @@ public class GameResultsPanel : IBasePanel
 
     void SpecialOfferClicked(int nButton, Constants.SpecialOfferTypes type)
     {
-        if ( (type == Constants.SpecialOfferTypes.NEXT_UPGRADE) && ( nButton == (int)SpecialOfferManager.SpecialOfferButton.SO_BUTTON1) )
+        if ( (type == Constants.SpecialOfferTypes.OFFER_UPGRADE) && ( nButton == (int)SpecialOfferManager.SpecialOfferButton.SO_BUTTON1) )
         {
             GarageUpgradePanel.SetSelectedUpgrade(PanelManager.Instance.GetOfferUpgrade());
             Open(PanelManager.PanelNames.GarageUpgrade);

@@ -559,7 +559,7 @@ public class GaragePanel : IBasePanel
                 StatsManager.Instance.SoftCurrency += Mathf.RoundToInt(playerCarsData.GetCar(m_sSelectedCarID).GetCurrentPrice() * 0.75f);
 
                 // Logged before SellCar, while the car data is still available.
-                Analytics.LogEvent("Garage_SellCar_" + m_SelectedDataCar.Sprite, "Session", AlreRa.PlaySessionID.ToString());
+                Analytics.LogEvent("Garage_SellCar_" + m_SelectedDataCar.Sprite, "Session", FuriousSoaring.PlaySessionID.ToString());
 
                 playerCarsData.SellCar(m_sSelectedCarID);
                 DataManager.Instance.SavePlayerCars();
@@ -593,7 +593,7 @@ public class GaragePanel : IBasePanel
                 {
                     AudioManager.Play("purchase_car2");
 
-                    Analytics.LogEvent("Garage_BuyCar_" + m_SelectedDataCar.Sprite, "Session", AlreRa.PlaySessionID.ToString());
+                    Analytics.LogEvent("Garage_BuyCar_" + m_SelectedDataCar.Sprite, "Session", FuriousSoaring.PlaySessionID.ToString());
                     StatsManager.Instance.CarsOwned += 1; 
                     // Currency is taken before BuyCar and the save. The achievement receives the
                     // total owned count, not an increment.
@@ -835,7 +835,7 @@ public class GaragePanel : IBasePanel
         DataManager.Instance.GetPlayerCars().UpdateCar(m_pPlayerCar);
         DataManager.Instance.SavePlayerCars();
 
-        Analytics.LogEvent("Garage_PaintCar", "Session", AlreRa.PlaySessionID.ToString(), "PlayerCarID", m_SelectedDataCar.Sprite);
+        Analytics.LogEvent("Garage_PaintCar", "Session", FuriousSoaring.PlaySessionID.ToString(), "PlayerCarID", m_SelectedDataCar.Sprite);
     }
 
     //animate the paint area/button in and out

@@ -880,7 +880,7 @@ public class GarageUpgradePanel : IBasePanel
 				
 			}
 		}
-		else if(action == GarageUpgradeButton.GarageUpgradeButtonOptions.Tuning)
+		else if(action == GarageUpgradeButton.GarageUpgradeButtonOptions.Tune)
 		{
 			
 			if(m_pPlayerCar.isTuningPurchased == 1)

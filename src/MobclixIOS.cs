@@ -1,11 +1,10 @@
-using Mobclix;
 using UnityEngine;
 
 /// <summary>
 /// iOS build of the banner delegate; every override is empty, so banner calls do nothing on this
 /// platform.
 /// </summary>
-public class MobclixIOS : MobclixDelegate
+public class MobclixIOS : Mobclix.MobclixDelegate
 {
     #region overrides
 

@@ -120,7 +120,7 @@ public class SettingsMenuPanel : IBasePanel
 	{
 		// Each dialog is opened only if its field is null; the field is cleared again in that
 		// dialog's click callback.
-		if(action == SettingsMenuButtons.SettingsMenuOptions.WorldChampReset)
+		if(action == SettingsMenuButtons.SettingsMenuOptions.ResetWorldChamp)
 		{
 			AudioManager.Play("button_tap");
 			if(m_WorldChampDialog == null)
@@ -272,15 +272,15 @@ public class SettingsMenuPanel : IBasePanel
 			{
 			// Each enum value doubles as its index into settings.settings, so the array must be at
 			// least as long as the largest handled value.
-			case(Constants.eSettings.MUSIC):settings.settings[(int)tTemp.type] = tTemp.toggleBtn.isOn;
+			case(Constants.eSettings.Music):settings.settings[(int)tTemp.type] = tTemp.toggleBtn.isOn;
 				break;
-			case(Constants.eSettings.SOUND):settings.settings[(int)tTemp.type] = tTemp.toggleBtn.isOn;
+			case(Constants.eSettings.SoundEffects):settings.settings[(int)tTemp.type] = tTemp.toggleBtn.isOn;
 				break;
-			case(Constants.eSettings.SHIFT_ASSISTANCE):settings.settings[(int)tTemp.type] = tTemp.toggleBtn.isOn;
+			case(Constants.eSettings.ShiftIndicator):settings.settings[(int)tTemp.type] = tTemp.toggleBtn.isOn;
 				break;
-			case(Constants.eSettings.METRIC_SYSTEM):settings.settings[(int)tTemp.type] = tTemp.toggleBtn.isOn;
+			case(Constants.eSettings.MetricUnits):settings.settings[(int)tTemp.type] = tTemp.toggleBtn.isOn;
 				break;
-			case(Constants.eSettings.VIBRATION):settings.settings[(int)tTemp.type] = tTemp.toggleBtn.isOn;
+			case(Constants.eSettings.Vibration):settings.settings[(int)tTemp.type] = tTemp.toggleBtn.isOn;
 				break;
 			default:
 				break;
@@ -337,27 +337,27 @@ public class SettingsMenuPanel : IBasePanel
 			SettingToggle tTemp = toggles[i];
 			switch(tTemp.type)
 			{
-			case(Constants.eSettings.MUSIC):
+			case(Constants.eSettings.Music):
 				tTemp.toggleBtn.onClickDelegate = OnMusicToggle;
 				// ChangeState sets the button from the saved value, so the settings must be loaded
 				// before this loop runs.
-				tTemp.toggleBtn.ChangeState(settings.settings[(int)Constants.eSettings.MUSIC]);
+				tTemp.toggleBtn.ChangeState(settings.settings[(int)Constants.eSettings.Music]);
 				break;
-			case(Constants.eSettings.SOUND):
+			case(Constants.eSettings.SoundEffects):
 				tTemp.toggleBtn.onClickDelegate = OnSoundToggle;
-				tTemp.toggleBtn.ChangeState(settings.settings[(int)Constants.eSettings.SOUND]);
+				tTemp.toggleBtn.ChangeState(settings.settings[(int)Constants.eSettings.SoundEffects]);
 				break;
-			case(Constants.eSettings.SHIFT_ASSISTANCE):
+			case(Constants.eSettings.ShiftIndicator):
 				tTemp.toggleBtn.onClickDelegate = OnShiftToggle;
-				tTemp.toggleBtn.ChangeState(settings.settings[(int)Constants.eSettings.SHIFT_ASSISTANCE]);
+				tTemp.toggleBtn.ChangeState(settings.settings[(int)Constants.eSettings.ShiftIndicator]);
 				break;
-			case(Constants.eSettings.METRIC_SYSTEM):
+			case(Constants.eSettings.MetricUnits):
 				tTemp.toggleBtn.onClickDelegate = OnMetricToggle;
-				tTemp.toggleBtn.ChangeState(settings.settings[(int)Constants.eSettings.METRIC_SYSTEM]);
+				tTemp.toggleBtn.ChangeState(settings.settings[(int)Constants.eSettings.MetricUnits]);
 				break;
-			case(Constants.eSettings.VIBRATION):
+			case(Constants.eSettings.Vibration):
 				tTemp.toggleBtn.onClickDelegate = OnVibrationToggle;
-				tTemp.toggleBtn.ChangeState(settings.settings[(int)Constants.eSettings.VIBRATION]);
+				tTemp.toggleBtn.ChangeState(settings.settings[(int)Constants.eSettings.Vibration]);
 				break;
 			default:
 				break;

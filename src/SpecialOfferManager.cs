@@ -26,6 +26,8 @@ public class SpecialOfferManager : MonoBehaviour
     private float[] m_DiscountFactor;
     private string[] m_DiscountFactorString;
 	public delegate void SpecialOfferClicked( int nButton, Constants.SpecialOfferTypes type);
+	// The dialogs report their first button (BUY NOW / CAR SHOP) as 0.
+	public enum SpecialOfferButton { SO_BUTTON1 = 0 }
 	private string PP_SpecialOfferCounter = "SpecialOfferCounter";
 	private string PP_SpecialOfferRaceCounter = "SpecialOfferRaceCounter";
 

@@ -142,7 +142,7 @@ public class WorldRecordsPanel : IBasePanel {
         PlayerCar bestHalfMile = null;
         PlayerCar bestQuarter = null;
 
-        PlayerCars playerCars = DataManager.Instance.GetPlayerCars();
+        DataPlayerCars playerCars = DataManager.Instance.GetPlayerCars();
         PlayerCar[] playerCarArray = playerCars.PlayerCars;
 
         bestHalfMile = null;
@@ -296,9 +296,9 @@ public class WorldRecordsPanel : IBasePanel {
 	public override void HandleClick( int nClick, int nValue )
 	{
         AudioManager.Play("button_tap");
-        if (nClick == (int)ButtonCommands.RACE)
+        if (nClick == (int)Constants.CLICK_TYPE.CLICK_BUTTON)
         {
-            if (nValue == (int)PanelCommands.BUTTON_CLICK) //Race button clicked.
+            if (nValue == (int)PanelManager.PanelNames.BLANK) //Race button clicked.
             {
                 int raceDistIdx = 0;
                 // selected quarter or half?
@@ -335,7 +335,7 @@ public class WorldRecordsPanel : IBasePanel {
             }
 
         }
-        else if (nClick == (int)ButtonCommands.BACK)
+        else if (nClick == (int)Constants.CLICK_TYPE.BACK_BUTTON)
         {                   
 			FuriousSoaring.Instance.RemoveDelegate(m_dWorldSoaringDelegate);
 			m_dWorldSoaringDelegate = null;

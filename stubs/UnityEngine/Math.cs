@@ -1,0 +1,205 @@
+// Stand-in for UnityEngine (the Unity engine runtime): the maths types (vectors, Color, Rect,
+// Bounds, Matrix4x4, Ray, RaycastHit), Mathf and Random, with real arithmetic.
+using System;
+
+namespace UnityEngine
+{
+    public struct Vector2
+    {
+        public float x;
+        public float y;
+
+        public Vector2(float x, float y) => (this.x, this.y) = (x, y);
+        public static Vector2 zero => new Vector2(0f, 0f);
+        public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
+        public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0f);
+        public static bool operator ==(Vector2 a, Vector2 b) => a.x == b.x && a.y == b.y;
+        public static bool operator !=(Vector2 a, Vector2 b) => !(a == b);
+        public override bool Equals(object other) => other is Vector2 v && this == v;
+        public override int GetHashCode() => HashCode.Combine(x, y);
+        public override string ToString() => "(" + x.ToString("F1") + ", " + y.ToString("F1") + ")";
+    }
+
+    public struct Vector3
+    {
+        public float x;
+        public float y;
+        public float z;
+
+        public Vector3(float x, float y, float z) => (this.x, this.y, this.z) = (x, y, z);
+        public static Vector3 zero => new Vector3(0f, 0f, 0f);
+        public static Vector3 one => new Vector3(1f, 1f, 1f);
+        public static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
+        public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
+        public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
+        public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
+        public override string ToString() => "(" + x.ToString("F1") + ", " + y.ToString("F1") + ", " + z.ToString("F1") + ")";
+    }
+
+    public struct Vector4
+    {
+        public float x;
+        public float y;
+        public float z;
+        public float w;
+
+        public Vector4(float x, float y, float z, float w) => (this.x, this.y, this.z, this.w) = (x, y, z, w);
+    }
+
+    public struct Color
+    {
+        public float r;
+        public float g;
+        public float b;
+        public float a;
+
+        public Color(float r, float g, float b, float a) => (this.r, this.g, this.b, this.a) = (r, g, b, a);
+        public Color(float r, float g, float b) : this(r, g, b, 1f) { }
+        public static Color black => new Color(0f, 0f, 0f);
+        public static Color blue => new Color(0f, 0f, 1f);
+        public static Color clear => new Color(0f, 0f, 0f, 0f);
+        public static Color gray => new Color(0.5f, 0.5f, 0.5f);
+        public static Color grey => gray;
+        public static Color green => new Color(0f, 1f, 0f);
+        public static Color magenta => new Color(1f, 0f, 1f);
+        public static Color red => new Color(1f, 0f, 0f);
+        public static Color white => new Color(1f, 1f, 1f);
+        public override string ToString() => "RGBA(" + r.ToString("F3") + ", " + g.ToString("F3") + ", " + b.ToString("F3") + ", " + a.ToString("F3") + ")";
+    }
+
+    public struct Rect
+    {
+        public float x;
+        public float y;
+        public float width;
+        public float height;
+
+        public Rect(float left, float top, float width, float height) => (x, y, this.width, this.height) = (left, top, width, height);
+        public Rect(Rect source) : this(source.x, source.y, source.width, source.height) { }
+        public float xMin => Math.Min(x, x + width);
+        public float xMax => Math.Max(x, x + width);
+        public float yMin => Math.Min(y, y + height);
+        public float yMax => Math.Max(y, y + height);
+    }
+
+    public struct Bounds
+    {
+        public Vector3 center;
+        public Vector3 size;
+
+        public Bounds(Vector3 center, Vector3 size) => (this.center, this.size) = (center, size);
+        public Vector3 extents => size * 0.5f;
+    }
+
+    // Row-major 4x4 matrix; m00 is row 0, column 0.
+    public struct Matrix4x4
+    {
+        float[] m;
+
+        internal static Matrix4x4 TranslateScale(Vector3 t, Vector3 s)
+        {
+            return new Matrix4x4 { m = new float[] { s.x, 0f, 0f, t.x, 0f, s.y, 0f, t.y, 0f, 0f, s.z, t.z, 0f, 0f, 0f, 1f } };
+        }
+
+        public float m00 => m[0];
+
+        // Gauss-Jordan elimination with partial pivoting; a singular matrix gives all zeros.
+        public Matrix4x4 inverse
+        {
+            get
+            {
+                double[,] a = new double[4, 8];
+                for (int r = 0; r < 4; r++)
+                {
+                    for (int c = 0; c < 4; c++)
+                        a[r, c] = m[r * 4 + c];
+                    a[r, 4 + r] = 1.0;
+                }
+                for (int col = 0; col < 4; col++)
+                {
+                    int pivot = col;
+                    for (int r = col + 1; r < 4; r++)
+                    {
+                        if (Math.Abs(a[r, col]) > Math.Abs(a[pivot, col]))
+                            pivot = r;
+                    }
+                    if (a[pivot, col] == 0.0)
+                        return new Matrix4x4 { m = new float[16] };
+                    for (int c = 0; c < 8; c++)
+                        (a[col, c], a[pivot, c]) = (a[pivot, c], a[col, c]);
+                    double div = a[col, col];
+                    for (int c = 0; c < 8; c++)
+                        a[col, c] /= div;
+                    for (int r = 0; r < 4; r++)
+                    {
+                        double f = a[r, col];
+                        for (int c = 0; r != col && c < 8; c++)
+                            a[r, c] -= f * a[col, c];
+                    }
+                }
+                float[] result = new float[16];
+                for (int i = 0; i < 16; i++)
+                    result[i] = (float)a[i / 4, 4 + i % 4];
+                return new Matrix4x4 { m = result };
+            }
+        }
+    }
+
+    public struct Ray
+    {
+        public Vector3 origin;
+        public Vector3 direction;
+
+        public Ray(Vector3 origin, Vector3 direction) => (this.origin, this.direction) = (origin, direction);
+    }
+
+    public struct RaycastHit
+    {
+        public Vector3 point { get; internal set; }
+    }
+
+    public static class Mathf
+    {
+        public const float PI = (float)Math.PI;
+        public const float Rad2Deg = 180f / PI;
+
+        public static float Abs(float f) => Math.Abs(f);
+        public static float Atan2(float y, float x) => (float)Math.Atan2(y, x);
+        public static float Cos(float f) => (float)Math.Cos(f);
+        public static float Sin(float f) => (float)Math.Sin(f);
+        public static float Sqrt(float f) => (float)Math.Sqrt(f);
+        public static float Pow(float f, float p) => (float)Math.Pow(f, p);
+        public static float Floor(float f) => (float)Math.Floor(f);
+        public static int FloorToInt(float f) => (int)Math.Floor(f);
+        public static float Round(float f) => (float)Math.Round(f);
+        public static int RoundToInt(float f) => (int)Math.Round(f);
+        public static float Max(float a, float b) => a > b ? a : b;
+        public static int Max(int a, int b) => a > b ? a : b;
+        public static float Min(float a, float b) => a < b ? a : b;
+        public static int Min(int a, int b) => a < b ? a : b;
+        public static float Clamp(float value, float min, float max) => value < min ? min : value > max ? max : value;
+        public static int Clamp(int value, int min, int max) => value < min ? min : value > max ? max : value;
+        public static float Clamp01(float value) => Clamp(value, 0f, 1f);
+        public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
+
+        public static float SmoothStep(float from, float to, float t)
+        {
+            t = Clamp01(t);
+            t = -2f * t * t * t + 3f * t * t;
+            return to * t + from * (1f - t);
+        }
+
+        internal static float Repeat(float t, float length) => t - (float)Math.Floor(t / length) * length;
+    }
+
+    // Deterministic: a fixed seed, so runs repeat.
+    public static class Random
+    {
+        static readonly System.Random generator = new System.Random(12345);
+
+        public static float value => (float)generator.NextDouble();
+
+        // min inclusive, max exclusive (min when max <= min).
+        public static int Range(int min, int max) => max <= min ? min : generator.Next(min, max);
+    }
+}

@@ -1,0 +1,52 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+
+// Runs the example (the game as the player starts it) as a child process with a save folder and
+// a command script on its standard input, and returns what it printed.
+public static class GameRunner
+{
+    // A fresh, empty save folder for one test.
+    public static string NewSaveDir()
+    {
+        string dir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(dir);
+        return dir;
+    }
+
+    public static string Run(string script, string saveDir)
+    {
+        ProcessStartInfo start = new ProcessStartInfo("dotnet")
+        {
+            RedirectStandardInput = true,
+            RedirectStandardOutput = true,
+            RedirectStandardError = true,
+            UseShellExecute = false,
+            WorkingDirectory = saveDir
+        };
+        start.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "Example.dll"));
+        start.ArgumentList.Add("--save-dir");
+        start.ArgumentList.Add(saveDir);
+        using (Process process = Process.Start(start))
+        {
+            var stderr = process.StandardError.ReadToEndAsync();
+            var stdout = process.StandardOutput.ReadToEndAsync();
+            process.StandardInput.Write(script);
+            process.StandardInput.Close();
+            if (!process.WaitForExit(180000))
+            {
+                process.Kill(true);
+                throw new TimeoutException("the example did not end:\n" + stdout.Result);
+            }
+            return stdout.Result + stderr.Result;
+        }
+    }
+
+    // The last screen printed by `show`, from "--- screen ---" to "--- end ---".
+    public static string LastScreen(string output)
+    {
+        int start = output.LastIndexOf("--- screen ---", StringComparison.Ordinal);
+        int end = output.IndexOf("--- end ---", Math.Max(start, 0), StringComparison.Ordinal);
+        return start < 0 || end < 0 ? string.Empty : output.Substring(start, end - start);
+    }
+}
