@@ -29,6 +29,7 @@ static class Program
         Directory.CreateDirectory(EngineHost.SaveDirectory);
 
         Scenes.Register();
+        Bundles.Register();
         EngineHost.LoadScene("Boot");
         Frame();
 
