@@ -76,6 +76,8 @@ static class Scenes
         pm.m_pCurrencyShopButton.PanelTarget = PanelManager.PanelNames.CurrencyShop;
         foreach (Component c in new Component[] { pm.m_pBackButton, pm.m_pCurrencyShopButton, pm.m_pMoneyReadout })
             c.transform.parent = pm.m_pTopBar.transform;
+        // The spinner's art shows as a text, so that `show` tells when it is up.
+        Placeholders.Child<UILabel>(pm.m_pLoadSpinner.gameObject, "Spinner").text = "Loading...";
         foreach (Component c in new Component[] { pm.m_pTopBar.transform, pm.m_pBottomBar.transform, pm.m_pTipText, pm.m_pTipSprite, pm.m_pLoadSpinner })
             c.gameObject.SetActiveRecursively(false);
     }
