@@ -42,6 +42,57 @@ public static class GameRunner
         }
     }
 
+    // Starts the example for a script that is sent in parts: each Send waits until the game has
+    // run the part, so a test can look at the save folder between parts.
+    public static Session Start(string saveDir) => new Session(saveDir);
+
+    public sealed class Session
+    {
+        readonly Process process;
+        readonly System.Text.StringBuilder output = new System.Text.StringBuilder();
+
+        internal Session(string saveDir)
+        {
+            ProcessStartInfo start = new ProcessStartInfo("dotnet")
+            {
+                RedirectStandardInput = true,
+                RedirectStandardOutput = true,
+                UseShellExecute = false,
+                WorkingDirectory = saveDir
+            };
+            start.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "Example.dll"));
+            start.ArgumentList.Add("--save-dir");
+            start.ArgumentList.Add(saveDir);
+            process = Process.Start(start);
+        }
+
+        // Runs the commands, then a `show`, and returns what they printed.
+        public string Send(string script)
+        {
+            process.StandardInput.Write(script + "show\n");
+            process.StandardInput.Flush();
+            int from = output.Length;
+            string line;
+            while ((line = process.StandardOutput.ReadLine()) != null)
+            {
+                output.Append(line).Append('\n');
+                if (line == "--- end ---")
+                    break;
+            }
+            return output.ToString(from, output.Length - from);
+        }
+
+        // Ends the input and returns everything the game printed.
+        public string End()
+        {
+            process.StandardInput.Close();
+            output.Append(process.StandardOutput.ReadToEnd());
+            process.WaitForExit();
+            process.Dispose();
+            return output.ToString();
+        }
+    }
+
     // The last screen printed by `show`, from "--- screen ---" to "--- end ---".
     public static string LastScreen(string output)
     {
