@@ -3,8 +3,8 @@ using System.Text.Json;
 using Xunit;
 
 // J11 through the example: the first player's invite code (kept in the save folder) is redeemed by
-// a second player made with the debug menu; then the first player collects the reward and removes
-// the friend.
+// a second player made with the debug menu, who cannot race the friend before the friend has a
+// run; then the first player collects the reward and removes the friend.
 public class FriendsTests
 {
     static string Saved(string saveDir, string key)
@@ -33,6 +33,8 @@ public class FriendsTests
         Assert.Contains("text m_pFriendNameLabel: " + firstName + "\n", screen);
         Assert.Contains("text m_pSoftLabel: 17500\n", screen);
         Assert.DoesNotContain("Loading...", screen);
+
+        Assert.Contains("text m_pTitleLabel: No race data from friend.", game.Send("tap Button1\nwait 1\ntap Race\nwait 1\n"));
 
         game.Send("tap Button1\nwait 1\ntap Debug\nwait 1\ntap Switch User\nwait 1\ntype m_pUserInput " + firstName + "\ntap Button1\nwait 1\n");
         Assert.Equal(firstName, Saved(save, "SCFWS_Tag"));
