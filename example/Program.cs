@@ -4,7 +4,8 @@
 //   tap NAME               NGUI press, release and OnClick on the visible object NAME (`A/B` path
 //                          allowed), or else the OnGUI button or toggle with that text
 //   press NAME / release NAME    OnPress(true) / OnPress(false) on NAME
-//   type NAME TEXT         the text of the UIInput NAME, or the value of the UISlider NAME
+//   type NAME TEXT         the text of the UIInput NAME (empty without TEXT), or the value of
+//                          the UISlider NAME
 //   key escape             the back key
 //   show                   print the screen (format: Host/HostScreen.cs)
 // Each command is echoed as "> command"; an input command is followed by one frame. At the end
@@ -72,7 +73,7 @@ static class Program
         {
             words = name.Split(' ', 2);
             name = words[0];
-            text = words.Length > 1 ? words[1] : null;
+            text = words.Length > 1 ? words[1] : string.Empty;
         }
         GameObject target = command == "tap" || command == "press" || command == "release" || command == "type" ? HostScreen.Find(name) : null;
         switch (command)
@@ -112,7 +113,7 @@ static class Program
                 Frame();
                 return;
             case "type":
-                if (target == null || text == null)
+                if (target == null)
                     break;
                 UIInput input = target.GetComponent<UIInput>();
                 UISlider slider = target.GetComponent<UISlider>();

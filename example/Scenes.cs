@@ -80,7 +80,8 @@ static class Scenes
             c.gameObject.SetActiveRecursively(false);
     }
 
-    // Every sound and music track the code plays by name, as clips that keep state only.
+    // Every sound and music track the code plays by name, as clips that keep state only (a sound
+    // lasts a second).
     static readonly string[] Sounds =
     {
         "back_button", "beep", "button_press_negative", "button_press_positive", "button_tap", "car_squeal", "car_start",
@@ -95,6 +96,6 @@ static class Scenes
         audio.builtinMusicClips = new[] { "menu_music" }
             .Select(n => new AudioManager.Music { clip = new AudioClip { name = n } }).ToList();
         audio.builtinSoundClips = Sounds
-            .Select(n => new AudioManager.Sound { soundName = n, clips = new[] { new AudioClip { name = n } } }).ToList();
+            .Select(n => new AudioManager.Sound { soundName = n, clips = new[] { new AudioClip { name = n, length = 1f } } }).ToList();
     }
 }

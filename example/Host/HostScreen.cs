@@ -6,6 +6,8 @@
 //   text <object>: <text>            (each visible UILabel with text; line breaks as \n)
 //   input <object>: <text>           (each visible UIInput)
 //   slider <object>: <value>         (each visible UISlider, two decimals)
+//   toggle <object>: on|off          (each visible UIToggleButton)
+//   audio <clip>: playing|muted      (each AudioSource playing on a live object)
 //   button <object>                  (each visible object with a script taking OnClick or OnPress)
 //   gui <kind>: <text>               (what OnGUI drew in the last frame: label, button, toggle, window)
 // in scene order. Object names are as in the scene; `tap` takes the name or a path `A/B`.
@@ -78,6 +80,14 @@ static class HostScreen
             UISlider slider = go.GetComponent<UISlider>();
             if (slider != null)
                 Console.WriteLine("slider " + go.name + ": " + slider.sliderValue.ToString("0.00", CultureInfo.InvariantCulture));
+            UIToggleButton toggle = go.GetComponent<UIToggleButton>();
+            if (toggle != null)
+                Console.WriteLine("toggle " + go.name + ": " + (toggle.isOn ? "on" : "off"));
+            foreach (AudioSource audio in go.GetComponents<AudioSource>())
+            {
+                if (audio.isPlaying && audio.clip != null)
+                    Console.WriteLine("audio " + audio.clip.name + ": " + (audio.mute ? "muted" : "playing"));
+            }
             if (Takes(go))
                 Console.WriteLine("button " + go.name);
         }

@@ -47,6 +47,13 @@ static class Placeholders
         return c;
     }
 
+    // A prefab that a panel copies rows from: kept beside the panel's template, among the
+    // prefabs (out of the scene), so the panel refers to it and never shows it itself.
+    public static T Template<T>(IBasePanel panel, string name) where T : Component
+    {
+        return Child<T>(panel.transform.parent.gameObject, name);
+    }
+
     public static T Add<T>(GameObject go) where T : Component
     {
         T c = go.GetComponent<T>() ?? go.AddComponent<T>();
