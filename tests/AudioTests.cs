@@ -1,0 +1,23 @@
+using System.IO;
+using Xunit;
+
+// J19: the menu music and the button sounds follow the music and sound settings at once.
+public class AudioTests
+{
+    [Fact]
+    public void MusicAndSoundFollowTheirSettings()
+    {
+        string save = GameRunner.NewSaveDir();
+        string output = GameRunner.Run("wait 30\nshow\ntap SettingsMenu\nshow\nwait 2\ntap Music\nshow\ntap SoundEffects\nwait 2\ntap ChangeName\nshow\n"
+            + "tap Button2\ntap Music\nshow\n", save);
+        Assert.DoesNotContain("Exception:", output);
+        string[] screens = output.Split("--- screen ---");
+        Assert.Contains("audio menu_music: playing\n", screens[1]);
+        Assert.Contains("audio button_tap: playing\n", screens[2]);
+        Assert.Contains("audio menu_music: muted\n", screens[3]);
+        Assert.DoesNotContain("audio menu_music: playing", screens[3]);
+        Assert.DoesNotContain("audio button_tap", screens[4]);
+        Assert.Contains("audio menu_music: playing\n", screens[5]);
+        Directory.Delete(save, true);
+    }
+}
