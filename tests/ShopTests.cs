@@ -81,6 +81,7 @@ public class ShopTests
         Tap("11");
         Assert.True(StatsManager.Instance.PlayerHasInfiniteHardCurrency);
         Assert.False(StatsManager.Instance.PlayerHasInfiniteSoftCurrency);
+        Assert.Equal(999999, StatsManager.Instance.HardCurrency);
         Assert.Equal("INFINITE", readout.m_pHardLabel.text);
         Assert.Equal("1015000", readout.m_pSoftLabel.text);
         AmazonIAPManager.SimulateSuccessfulPurchases(false);
