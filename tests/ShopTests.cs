@@ -6,7 +6,9 @@ using UnityEngine;
 using Xunit;
 
 // J13 currency shop and J20 analytics: the packs, a purchase the store does not pay for, and (in
-// this process, where the test itself makes the store stand-in pay) the crediting rules.
+// this process, where the test itself makes the store stand-in pay) the crediting rules. Tests
+// that run the game in the test process share its static state: they belong to one collection.
+[Collection("game in this process")]
 public class ShopTests
 {
     [Fact]
