@@ -360,8 +360,7 @@ public class GaragePanel : IBasePanel
             priceData[count] = prices[count];
         }
 
-        // Selection sort on price. Cars and owned flags are swapped together, but priceData is not
-        // swapped, so later comparisons read stale prices once a swap has happened. iCount only
+        // Selection sort on price; cars, owned flags and prices are swapped together. iCount only
         // counts swaps and is never used.
         int numPrices = priceData.Length;
         int j, pass, lowIndex;
@@ -383,6 +382,7 @@ public class GaragePanel : IBasePanel
             {
                 swap(ref carData, j, lowIndex);
                 swap(ref carDataOwned, j, lowIndex);
+                int iPrice = priceData[j]; priceData[j] = priceData[lowIndex]; priceData[lowIndex] = iPrice;
                 iCount++;
             }
         }

@@ -83,18 +83,29 @@ static class Placeholders
         return (ps.Length == 1 && ps[0].ParameterType.IsAssignableFrom(panel)) || button.Name == prefix + "Button" || button.Name == prefix + "Buttons";
     }
 
-    // One child per value of the button's Action enum, named after the value, unless one exists.
+    // One child per value of the button's Action enum, named after the value, unless one exists
+    // (a panel file may also place such named buttons in groups further down).
     public static void ActionChildren(GameObject parent, Type button)
     {
         FieldInfo action = button.GetField("Action");
         foreach (object value in Enum.GetValues(action.FieldType))
         {
-            if (parent.transform.Find(value.ToString()) != null)
+            if (parent.transform.Find(value.ToString()) != null || Has(parent.transform, button, value.ToString()))
                 continue;
             Component c = Child(parent, value.ToString()).AddComponent(button);
             action.SetValue(c, value);
             Fill(c);
         }
+    }
+
+    static bool Has(Transform t, Type button, string name)
+    {
+        foreach (Transform child in t)
+        {
+            if ((child.name == name && child.GetComponent(button) != null) || Has(child, button, name))
+                return true;
+        }
+        return false;
     }
 
     public static void Fill(Component c)
