@@ -95,12 +95,12 @@ public class Engine
     }
 
     /// <summary>
-    /// True while the clutch is out or engaging, and at launch until it stops slipping (the wheels
-    /// have caught up with the launch RPM).
+    /// True while the clutch is out or engaging (a shift or the launch is under way). The launch
+    /// slip after the clutch has engaged does not count: the driver may shift again.
     /// </summary>
     public bool isShifting
     {
-        get { return m_iGear > 0 && (m_eClutch != Clutch.Engaged || m_bLaunching); }
+        get { return m_iGear > 0 && m_eClutch != Clutch.Engaged; }
     }
 
     public bool IsSlipping
