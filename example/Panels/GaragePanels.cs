@@ -3,6 +3,7 @@
 // box. Buttons are named after their GarageButton action; the Cars and Filter buttons are the
 // panel's image buttons. A list row is named by the game ("00001. <car name>"); a filter toggle is
 // named after its FilterType (PlayerCar = owned cars, Level1..Level10 = classes).
+using System.Linq;
 using UnityEngine;
 using Names = PanelManager.PanelNames;
 using Options = GarageButton.GarageButtonOptions;
@@ -41,6 +42,9 @@ class GaragePanels : PanelPlaceholder
 
         garage.garageBar = Placeholders.Child(go, "garageBar");
         garage.m_pOwnedOptions = Buttons(garage.garageBar, "m_pOwnedOptions", Options.Sell, Options.Paint, Options.Upgrade, Options.Tune, Options.Race);
+        // GaragePanel ignores its Upgrade action: the button also carries the PanelButton that
+        // opens the upgrade screen.
+        Placeholders.Add<PanelButton>(garage.m_pOwnedOptions.transform.Find("Upgrade").gameObject).PanelTarget = Names.GarageUpgrade;
         garage.m_pNotOwnedOptions = Buttons(garage.garageBar, "m_pNotOwnedOptions", Options.Buy);
         garage.paintBar = Buttons(go, "paintBar", Options.PaintAccept);
         garage.m_pHueSelection = Placeholders.Child<UISlider>(garage.paintBar, "m_pHueSelection");
@@ -54,9 +58,9 @@ class GaragePanels : PanelPlaceholder
         Placeholders.Child<UISlider>(box.m_pColorObject, "Slider0");
         Placeholders.Child<UISlider>(box.m_pColorObject, "Slider1");
 
-        garage.m_PowerChart = Chart(go, "Power");
-        garage.m_WeightChart = Chart(go, "Weight");
-        garage.m_TractionChart = Chart(go, "Traction");
+        garage.m_PowerChart = Chart(go, "Power", 1);
+        garage.m_WeightChart = Chart(go, "Weight", 1);
+        garage.m_TractionChart = Chart(go, "Traction", 1);
     }
 
     static UIImageButton ImageButton(GameObject parent, Options action)
@@ -78,14 +82,15 @@ class GaragePanels : PanelPlaceholder
         return group;
     }
 
-    static PieChart Chart(GameObject parent, string name)
+    // A pie chart with its value and delta labels and its layers (Fill, or Fill0, Fill1, ...).
+    public static PieChart Chart(GameObject parent, string name, int layers)
     {
         GameObject chart = Placeholders.Child(parent, name + "Chart");
         return new PieChart
         {
             stat = Placeholders.Child<UILabel>(chart, name + "Stat"),
             delta = Placeholders.Child<UILabel>(chart, name + "Delta"),
-            layer = new[] { Placeholders.Child<UIFilledSprite>(chart, name + "Fill") }
+            layer = Enumerable.Range(0, layers).Select(i => Placeholders.Child<UIFilledSprite>(chart, name + "Fill" + (layers > 1 ? i.ToString() : ""))).ToArray()
         };
     }
 }
