@@ -81,18 +81,12 @@ public class GarageTuningScrollingItem : MonoBehaviour
     }
 
     /// <summary>
-    /// Takes a value in min..max, not a 0..1 position. Values out of range reset the row to min
-    /// instead of being clamped to the nearest bound.
+    /// Takes a value in min..max, not a 0..1 position. Values out of range are clamped to the
+    /// nearest bound.
     /// </summary>
     public void SetSliderValue(float relativeVal)
     {
-        if (relativeVal < m_fMin || relativeVal > m_fMax)
-        {
-            m_pSlider.sliderValue = 0.0f;
-            m_fCalculatedValue = m_fMin;
-            m_pValue.text = m_fCalculatedValue.ToString("0.000");
-            return;
-        }
+        relativeVal = Mathf.Clamp(relativeVal, m_fMin, m_fMax);
 
         m_pSlider.sliderValue = (relativeVal - m_fMin) / (m_fMax - m_fMin);
         m_pSlider.sliderValue = Mathf.Round(m_pSlider.sliderValue * 1000) / 1000;
