@@ -187,13 +187,13 @@ public class GarageUpgradePanel : IBasePanel
 	/// <summary>
 	/// Traction is friction times drag times the current mass divided by the car's base mass. Tires
 	/// raise friction one level and keep the current mass. Weight keeps friction and uses the new
-	/// mass. Any other selection, or tires at level 5, returns the current value. This must run
-	/// after m_WeightUpgradesOld and m_WeightUpgradesNew are set in UpgradeSelected, because the
-	/// formula reads them.
+	/// mass. Any other selection, or the selected part at level 5, returns the current value. This
+	/// must run after m_WeightUpgradesOld and m_WeightUpgradesNew are set in UpgradeSelected,
+	/// because the formula reads them.
 	/// </summary>
 	private float GetFutureTractiontValue(PlayerCar.eUpgrades selectedUpgrade, PlayerCar pCar)
 	{
-		int iLevel = pCar.Upgrades[(int)PlayerCar.eUpgrades.Tires];
+		int iLevel = pCar.Upgrades[(int)selectedUpgrade];
 		
 		if(iLevel >= 5 || (selectedUpgrade != PlayerCar.eUpgrades.Tires && selectedUpgrade != PlayerCar.eUpgrades.Weight))
 		{
