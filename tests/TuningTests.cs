@@ -1,0 +1,85 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text.RegularExpressions;
+using UnityEngine;
+using Xunit;
+
+// J4 tuning of the current car: move sliders, save slot A, load Stock and A again, keep the slot
+// after a restart, and start a test race; then the test race's setup.
+public class TuningTests
+{
+    // Each row's title and shown value, in screen order.
+    static Dictionary<string, string> Values(string screen) =>
+        Regex.Matches(screen, @"text m_pTitle: (.+)\nbutton LeftBtn\nslider m_pSlider: .+\nbutton RightBtn\ntext m_pValue: (.+)\n")
+            .ToDictionary(m => m.Groups[1].Value, m => m.Groups[2].Value);
+
+    [Fact]
+    public void SaveLoadSlotsAndTestRace()
+    {
+        string save = GameRunner.NewSaveDir();
+        // Buying tuning access opens the tuning screen. Nitro is stepped up 21 times from 3.0: it
+        // stops at its maximum, 5. Raising gear 3 to 2.5 raises gear 2 with it (a lower gear is
+        // never shorter than a higher one).
+        string output = GameRunner.Run(GarageTests.FirstCar + "tap Upgrade\nwait 1\ntap Button1\ntap Tune\ntap Button1\nwait 1\n"
+            + string.Concat(Enumerable.Repeat("tap Nitro/RightBtn\n", 21)) + "type Gear3/m_pSlider 0.5\nshow\n"
+            + "tap Save\ntap Button2\ntap Load\ntap Button1\nshow\ntap Load\ntap Button2\nshow\ntap RaceQuarter\nwait 1\nshow\n", save);
+        int race = output.IndexOf("> tap RaceQuarter");
+        Assert.DoesNotContain("Exception:", output.Substring(0, race));
+        string[] screens = GarageTests.Screens(output);
+        Dictionary<string, string> moved = Values(screens[0]), stock = Values(screens[1]);
+        Assert.Equal(10, moved.Count);
+        Assert.Equal("5.00 sec @ 60%", moved["Nitro"]);
+        Assert.Equal("2.500", moved["Gear 3"]);
+        Assert.Equal("2.500", moved["Gear 2"]);
+        Assert.Equal("3.400", moved["Gear 1"]);
+        Assert.Equal("3.00 sec @ 100%", stock["Nitro"]);
+        Assert.Equal("2.050", stock["Gear 2"]);
+        Assert.Equal("1.450", stock["Gear 3"]);
+        Assert.Equal(moved, Values(screens[2]));
+        // The quarter-mile test race opens the race screen (the race itself is J5's).
+        Assert.Contains("panel: Game\n", screens[3]);
+        PlayerCar car = SavedCars.Read(save).Single();
+        Assert.Equal(5f, car.TuneA[(int)PlayerCar.eTuning.Nitro]);
+        Assert.Equal(2.5f, car.TuneA[(int)PlayerCar.eTuning.Gear3]);
+
+        output = GameRunner.Run(GarageTests.ToGarage + "tap Upgrade\nwait 1\ntap Tune\nwait 1\ntap Load\ntap Button2\nshow\n", save);
+        Assert.DoesNotContain("Exception:", output);
+        Assert.Equal(moved, Values(GameRunner.LastScreen(output)));
+        Directory.Delete(save, true);
+    }
+}
+
+// The tuning screen's test races are solo runs (no opponent, no rewards) over a quarter or half
+// mile.
+[Collection("Garage in-process")]
+public class TestRaceTests
+{
+    [Fact]
+    public void TestRaceButtonsSetUpASoloRaceOfTheirLength()
+    {
+        // A panel manager without panels: opening the race screen only logs.
+        GameObject holder = new GameObject("Holder");
+        holder.active = false;
+        PanelManager manager = holder.AddComponent<PanelManager>();
+        manager.m_pPanels = new IBasePanel[0];
+        GarageTuningPanel panel = holder.AddComponent<GarageTuningPanel>();
+        typeof(IBasePanel).GetField("m_pPanelManager", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(panel, manager);
+
+        LastRaceInformation info = LastRaceInformation.Instance;
+        foreach ((GarageTuningButton.TuningActions button, int index, float length) in new[] { (GarageTuningButton.TuningActions.RaceHalf, 1, 0.5f), (GarageTuningButton.TuningActions.RaceQuarter, 0, 0.25f) })
+        {
+            info.SetRaceInfo(LastRaceInformation.RACE_TYPE.UNRANKED, 1 - index, 5, 500, new AICarData());
+            info.SetSingleCarRace(false);
+            panel.ClickCallback(button);
+            Assert.True(info.m_bSingleCarRace);
+            Assert.Equal(LastRaceInformation.RACE_TYPE.NONE, info.m_eRaceType);
+            Assert.Equal(index, info.m_iRaceDistIndex);
+            Assert.Equal(length, info.m_fRaceLength);
+            Assert.Equal(0, info.m_iHardReward + info.m_iSoftReward);
+            Assert.Null(info.m_aiCar);
+        }
+        info.Clear();
+    }
+}
