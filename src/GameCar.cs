@@ -294,8 +294,8 @@ public class GameCar : MonoBehaviour {
 		else if(playerCar.isUsingAICarData && playerCar.isAi)
 		{
 			// Scripted AI steps through fixed shift slots; a zero time marks an unused slot and is
-			// never fired.
-			float shiftTime = dataCar.fAI_ShiftTimes[m_curShift];
+			// never fired, nor is anything past the last slot.
+			float shiftTime = m_curShift < dataCar.fAI_ShiftTimes.Length ? dataCar.fAI_ShiftTimes[m_curShift] : 0;
 			if (shiftTime != 0 && fGameTimer >= shiftTime)
 			{
 				switch( dataCar.fAI_ShiftTypes[m_curShift] )
@@ -311,10 +311,6 @@ public class GameCar : MonoBehaviour {
 					break;
 				}
 				m_curShift++;
-				// Past index 10 the index is pulled back to 9, so indexes 9 and 10 are the last
-				// slots reused, and the shift arrays must hold at least 11 entries.
-				if (m_curShift > 10)
-					m_curShift = 9;
 			}
 		}
 		
