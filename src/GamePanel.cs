@@ -2917,7 +2917,7 @@ public class GamePanel : IBasePanel
 		LastRaceInformation.Instance.SetCarClasses(playerCar.classLvl);
 		LastRaceInformation.Instance.SetData(fPlayerTime, fEnemyTime, bBracketRace, fEnemyDiff, fPlayerDiff, bSettingDialInTime, bGameWon, bGameTied, bDisqualified, bEnemyFault, gameEvents.PerfectShifts, gameEvents.GreatShifts, gameEvents.ShiftCounter, text, overpowered);
 		LastRaceInformation.Instance.SetSpecificTimes(gameEvents.PlayerReactionTime, gameEvents.PlayerElapseTime, gameEvents.EnemyReactionTime, gameEvents.EnemyElapseTime);
-		LastRaceInformation.Instance.SetSpeedStats(gameEvents.fPlayerMaxSpeed, gameEvents.fZeroToSixty, gameEvents.fZeroToHundred, gameEvents.fZeroToHundredKPH, gameEvents.fZeroToHundredSixtyKPH, gameEvents.fQuarterMileTime + gameEvents.PlayerReactionTime, gameEvents.fHalfMileTime + gameEvents.PlayerReactionTime);
+		LastRaceInformation.Instance.SetSpeedStats(gameEvents.fPlayerMaxSpeed, gameEvents.fZeroToSixty, gameEvents.fZeroToHundred, gameEvents.fZeroToHundredKPH, gameEvents.fZeroToHundredSixtyKPH, gameEvents.fQuarterMileTime + gameEvents.PlayerReactionTime, (gameEvents.fHalfMileTime > 0f) ? (gameEvents.fHalfMileTime + gameEvents.PlayerReactionTime) : 0f);
 		// Distance index 0 fills the first ranked slot, and any other index fills the second.
 		if (LastRaceInformation.Instance.m_iRaceDistIndex == 0)
 		{
