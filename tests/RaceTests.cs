@@ -158,7 +158,7 @@ public class RaceRuleTests : IClassFixture<RaceGame>
     }
 
     // Seconds from the launch to the quarter mile; `shift` says when to shift up.
-    static float Quarter(DataCar car, PlayerCar setup, Func<Engine, float, bool> shift, bool nitro = false)
+    static float Quarter(DataCar car, PlayerCar setup, Func<Engine, bool> shift, bool nitro = false)
     {
         Engine engine = Launched(car, setup, car.fInitialShiftRPM);
         if (nitro)
@@ -166,7 +166,7 @@ public class RaceRuleTests : IClassFixture<RaceGame>
         float t = 0f;
         while (engine.currentPosition < 402.335f)
         {
-            if (!engine.isShifting && !engine.isInMaxGear && shift(engine, t))
+            if (!engine.isShifting && !engine.isInMaxGear && shift(engine))
                 engine.Shift(1);
             engine.UpdateEngine(Step);
             t += Step;
@@ -191,15 +191,14 @@ public class RaceRuleTests : IClassFixture<RaceGame>
         for (int id = 1; id <= 20; id++)
         {
             DataCar car = Car(id.ToString());
-            float stock = Quarter(car, Setup(), (e, t) => e.canAiShift);
-            float upgraded = Quarter(car, power, (e, t) => e.canAiShift);
-            float nitro = Quarter(car, power, (e, t) => e.canAiShift, true);
+            float stock = Quarter(car, Setup(), e => e.canAiShift);
+            float upgraded = Quarter(car, power, e => e.canAiShift);
+            float nitro = Quarter(car, power, e => e.canAiShift, true);
             // Class 1 cars run 15-16 s, class 10 cars under 10 s.
-            Assert.InRange(stock, 8.5f, 16.5f);
+            Assert.InRange(stock, id == 1 ? 15.2f : 8.5f, id == 1 ? 16f : 16.5f);
             Assert.True(upgraded < stock - 0.5f, car.Name);
             Assert.True(nitro < upgraded, car.Name);
         }
-        Assert.InRange(Quarter(Car("1"), Setup(), (e, t) => e.canAiShift), 15.2f, 16f);
     }
 
     // GamePanel grades a shift perfect within StatBonus[2] RPM of the peak-torque RPM and late above
@@ -214,9 +213,9 @@ public class RaceRuleTests : IClassFixture<RaceGame>
             DataCar car = Car(id.ToString());
             float peak = DataManager.Instance.GetTorqueManager().GetTorqueCurve(car.iTorqueID).GetRPMAtHighestTorque();
             float redline = car.fMaxEngineRPMs;
-            float AtRpm(float rpm) => Quarter(car, Setup(), (e, t) => Rpm(e) >= rpm);
+            float AtRpm(float rpm) => Quarter(car, Setup(), e => Rpm(e) >= rpm);
             float limited = 0f;
-            float late = Quarter(car, Setup(), (e, t) =>
+            float late = Quarter(car, Setup(), e =>
             {
                 limited = Rpm(e) >= redline - 20f ? limited + Step : 0f;
                 return limited >= 0.25f;
