@@ -13,13 +13,13 @@ using Xunit;
 // nitro, drag, times and shift points on every car; the finish decisions; the ghost's replay.
 public class RaceTests
 {
-    const string ToChampionships = "wait 30\ntap Race\nwait 1\ntap WorldChampionships\nwait 1\n";
+    public const string ToChampionships = "wait 30\ntap Race\nwait 1\ntap WorldChampionships\nwait 1\n";
 
     // Car 1's race as a player drives it: the intro (2 s); the accelerator held for 1.1 s (the
     // engine revs) and let go; the launch just after the green (1.7 s after the first touch); then
     // upshifts in the perfect band, 3.6, 6.6 and 11.3 s after the launch; the finish and the 3 s
     // before the results.
-    const string Race = "wait 3\npress Accelerator\nwait 1.1\nrelease Accelerator\nwait 0.6\ntap Upshift\n"
+    public const string Race = "wait 3\npress Accelerator\nwait 1.1\nrelease Accelerator\nwait 0.6\ntap Upshift\n"
         + "wait 3.6\ntap Upshift\nwait 3\ntap Upshift\nwait 4.7\ntap Upshift\nwait 10\n";
 
     static float Seconds(string screen, string label) =>
