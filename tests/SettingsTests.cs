@@ -1,9 +1,12 @@
+using System;
 using System.IO;
+using System.Text.RegularExpressions;
 using Xunit;
 
 // J14 settings: the five toggles (saved on leaving, shown again after a restart, music applied at
-// start), changing the name (with its one-time reward and the server's answer to an empty name),
-// and resetting the world championship only after confirming.
+// start), metric units, the shift indicator and vibration as the garage and the race screen read
+// them, changing the name (with its one-time reward and the server's answer to an empty name), and
+// resetting the world championship only after confirming.
 public class SettingsTests
 {
     static readonly string[] Settings = { "Music", "SoundEffects", "ShiftIndicator", "MetricUnits", "Vibration" };
@@ -24,6 +27,30 @@ public class SettingsTests
             Assert.True(wasOn || before.Contains("toggle " + setting + ": off\n"), before);
             Assert.Contains("toggle " + setting + ": " + (wasOn ? "off" : "on") + "\n", after);
         }
+        Directory.Delete(save, true);
+    }
+
+    [Fact]
+    public void GarageAndRaceScreenFollowMetricShiftIndicatorAndVibration()
+    {
+        string save = GameRunner.NewSaveDir();
+        // The race shown 3.4 s after the launch, as the revs near the first shift point.
+        string race = RaceTests.ToChampionships + "tap Game\n" + RaceTests.Race.Replace("tap Upshift\nwait 3.6\n", "tap Upshift\nwait 3.4\nshow\nwait 0.2\n");
+        string before = GameRunner.Run(GarageTests.FirstCar + "show\n", save) + GameRunner.Run(race, save);
+        string after = GameRunner.Run("wait 30\ntap SettingsMenu\nwait 1\ntap ShiftIndicator\ntap MetricUnits\ntap Vibration\nkey escape\nwait 1\n"
+            + "tap Garage\nwait 1\nshow\nkey escape\nwait 1\n" + race.Substring("wait 30\n".Length), save);
+        Assert.DoesNotContain("Exception:", before + after);
+        string[] off = GarageTests.Screens(before), on = GarageTests.Screens(after);
+        int Number(string screen, string label) => int.Parse(Regex.Match(screen, "text " + label + @": (\d+)\n").Groups[1].Value);
+        // The garage's weight in lbs by default, in kg with metric units.
+        Assert.Equal(Math.Round(Number(on[0], "WeightStat") * 2.20462), Number(off[0], "WeightStat"));
+        // By default mph, the shift indicator and no vibration; then km/h, no indicator, vibration.
+        Assert.Contains("text m_pMPH: MPH\ntext m_pGetReady: GET READY\n", off[1]);
+        Assert.DoesNotContain("vibrated", off[1]);
+        Assert.Contains("text m_pKPH: KPH\n", on[1]);
+        Assert.DoesNotMatch("MPH|GET READY|SHIFT NOW|LATE", on[1]);
+        Assert.Contains("vibrated: ", on[1]);
+        Assert.InRange(Number(on[1], "m_pSpeedCounter"), Number(off[1], "m_pSpeedCounter") * 1.609 - 1, Number(off[1], "m_pSpeedCounter") * 1.609 + 1);
         Directory.Delete(save, true);
     }
 
@@ -52,7 +79,9 @@ public class SettingsTests
         string save = GameRunner.NewSaveDir();
         string prefs = Path.Combine(save, "PlayerPrefs.json");
         File.WriteAllText(prefs, "{\"ints\":{\"WorldChampLevel\":3}}");
-        string reset = "wait 30\ntap SettingsMenu\nwait 1\ntap ResetWorldChamp\nshow\ntap {0}\nwait 1\nshow\n";
+        GameRunner.Run(GarageTests.FirstCar, save);
+        string reset = "wait 30\ntap SettingsMenu\nwait 1\ntap ResetWorldChamp\nshow\ntap {0}\nwait 1\nshow\nkey escape\nwait 1\ntap Race\nwait 1\n"
+            + "tap WorldChampionships\nwait 1\nshow\n";
         string cancelled = GameRunner.Run(string.Format(reset, "Button2"), save);
         Assert.Contains("\"WorldChampLevel\": 3", File.ReadAllText(prefs));
         string confirmed = GameRunner.Run(string.Format(reset, "Button1"), save);
@@ -62,8 +91,11 @@ public class SettingsTests
             Assert.DoesNotContain("Exception:", output);
             Assert.Contains("dialog: TwoBtnNotification\n", output);
             Assert.Contains("text m_pTitleLabel: Are you sure you want to reset?\n", output);
-            Assert.DoesNotContain("dialog:", GameRunner.LastScreen(output));
+            Assert.DoesNotContain("dialog:", GarageTests.Screens(output)[1]);
         }
+        // The championship screen offers the fourth race, and after the reset the first one.
+        Assert.Contains("text m_pNextRaceClassLocationLabel: Next Race: Palm Beach Race 4\\nClass 1\n", GameRunner.LastScreen(cancelled));
+        Assert.Contains("text m_pNextRaceClassLocationLabel: Next Race: Palm Beach Race 1\\nClass 1\n", GameRunner.LastScreen(confirmed));
         Directory.Delete(save, true);
     }
 }

@@ -10,6 +10,7 @@
 //   audio <clip>: playing|muted      (each AudioSource playing on a live object)
 //   button <object>                  (each visible object with a script taking OnClick or OnPress)
 //   gui <kind>: <text>               (what OnGUI drew in the last frame: label, button, toggle, window)
+//   vibrated: <times>                (the device vibrated since the last show)
 // in scene order. Object names are as in the scene; `tap` takes the name or a path `A/B`.
 using System;
 using System.Collections.Generic;
@@ -21,6 +22,7 @@ using UnityEngine;
 static class HostScreen
 {
     static readonly Dictionary<Type, bool> tappable = new Dictionary<Type, bool>();
+    static int vibrationsShown;
 
     public static IEnumerable<GameObject> Visible()
     {
@@ -96,6 +98,9 @@ static class HostScreen
             if (!drawn.EndsWith(": "))
                 Console.WriteLine("gui " + drawn);
         }
+        if (EngineHost.Vibrations > vibrationsShown)
+            Console.WriteLine("vibrated: " + (EngineHost.Vibrations - vibrationsShown));
+        vibrationsShown = EngineHost.Vibrations;
         Console.WriteLine("--- end ---");
     }
 

@@ -2,7 +2,8 @@
 // the player's first (GamePanel takes them in scene order), each with its playerName label; the
 // GameButton controls named after their action (Accelerator, Upshift, Downshift, Nitros); the
 // three mini shift lights; the minimap's player and opponent sliders with their thumbs; the HUD
-// labels, sprites, staging lights and the background parent come from the generic rule. The
+// labels, sprites, staging lights and the background parent come from the generic rule, except the
+// speed unit and shift light sprites: their art shows a word, here a label on the sprite. The
 // championship: the five race icons and distance labels of the current country, the ten class
 // pins, the state sprite names and the Game button that starts the next race.
 using UnityEngine;
@@ -37,12 +38,24 @@ class RacePanels : PanelPlaceholder
         {
             Placeholders.Child<UISprite>(go, "MiniShiftGreat"), Placeholders.Child<UISprite>(go, "MiniShiftPerfect"), Placeholders.Child<UISprite>(go, "MiniShiftLate")
         };
+        game.m_pMPH = Worded(go, "m_pMPH", "MPH");
+        game.m_pKPH = Worded(go, "m_pKPH", "KPH");
+        game.m_pGetReady = Worded(go, "m_pGetReady", "GET READY");
+        game.m_pShiftNow = Worded(go, "m_pShiftNow", "SHIFT NOW");
+        game.m_pLate = Worded(go, "m_pLate", "LATE");
         GameMinimap minimap = Placeholders.Child<GameMinimap>(go, "GameMinimap");
         foreach (UISlider slider in new[] { minimap.m_pPlayerDisplay, minimap.m_pOpponentDisplay })
         {
             slider.sliderValue = 0f;
             slider.thumb = Placeholders.Child(slider.gameObject, "Thumb").transform;
         }
+    }
+
+    static UISprite Worded(GameObject parent, string name, string word)
+    {
+        UISprite sprite = Placeholders.Child<UISprite>(parent, name);
+        sprite.gameObject.AddComponent<UILabel>().text = word;
+        return sprite;
     }
 
     static GameButton Button(GameObject parent, Actions action)

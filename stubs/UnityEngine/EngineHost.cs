@@ -27,6 +27,9 @@ namespace UnityEngine
         // What OnGUI drew in the last frame: "label: ...", "button: ...", "toggle: ... (on)", "window: ...".
         public static List<string> GUIDrawn { get; private set; } = new List<string>();
 
+        // How many times the game made the device vibrate (Handheld.Vibrate).
+        public static int Vibrations { get; internal set; }
+
         // True once Quit (or Application.Quit) has run.
         public static bool QuitRequested { get; private set; }
 

@@ -70,7 +70,8 @@ namespace UnityEngine
 
     public static class Handheld
     {
-        public static void Vibrate() { }
+        // No motor here: the host counts the requests (EngineHost.Vibrations).
+        public static void Vibrate() => EngineHost.Vibrations++;
     }
 
     public static class Profiler
