@@ -221,6 +221,7 @@ public class UnrankedRacePanel : IBasePanel {
                 // Start race.
                 chosenRaceType = "Random";
                 wagerRace = false;
+                hardC = 0;
 
                 // assign difficulty params
                 switch (m_iSelectedDifficultyIndex)
