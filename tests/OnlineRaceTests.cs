@@ -1,59 +1,119 @@
+using System.Linq;
+using System.Text.RegularExpressions;
 using Xunit;
 
-// J7, J9 and J10 through the example, on a new save where the player has bought the first car: the
-// race screens' answers when the server holds no runs yet.
+// J7 unranked races, J9 world records and J10 ranked races through the example. The player bought
+// the first car in an earlier session (a new player's first race is the tutorial); in the session
+// of the test the server first holds no runs, then the runs the player uploads by racing.
 public class OnlineRaceTests
 {
-    const string BuyCarToRaceMenu = "wait 30\ntap Garage\nwait 1\ntap Button1\ntap 00001. Kazumi Civia SR\nwait 1\ntap Buy\ntap Button1\nwait 1\n"
-        + "key escape\nwait 1\ntap Race\nwait 1\n";
+    // Car 1's dial-in run with late upshifts: 0.4 to 0.5 s slower than RaceTests.Race.
+    const string LateShifts = "wait 3\npress Accelerator\nwait 1.1\nrelease Accelerator\nwait 0.6\ntap Upshift\n"
+        + "wait 4.2\ntap Upshift\nwait 3.5\ntap Upshift\nwait 5\ntap Upshift\nwait 10\n";
 
-    // The screens shown; the game must not fail before `until`, where the race screen takes over.
-    static string[] Screens(string script, string until = null)
+    // A late launch and late upshifts: a run over a second slower than RaceTests.Race.
+    const string Slow = "wait 3\npress Accelerator\nwait 1.1\nrelease Accelerator\nwait 1\ntap Upshift\n"
+        + "wait 5\ntap Upshift\nwait 5\ntap Upshift\nwait 5\ntap Upshift\nwait 10\n";
+
+    const string DialIn = "tap DialIn\nwait 1\n";
+
+    // The screens of a session that starts at the race menu.
+    static string[] Screens(string script)
     {
         string save = GameRunner.NewSaveDir();
-        string output = GameRunner.Run(BuyCarToRaceMenu + script, save);
+        GameRunner.Run(GarageTests.FirstCar, save);
+        string output = GameRunner.Run("wait 30\ntap Race\nwait 1\n" + script, save);
         System.IO.Directory.Delete(save, true);
-        Assert.DoesNotContain("Exception:", until == null ? output : output.Substring(0, output.IndexOf(until)));
+        Assert.DoesNotContain("Exception:", output);
+        Assert.DoesNotContain("Cannot do", output);
         return output.Split("--- screen ---");
     }
 
+    static string Text(string screen, string name) => Regex.Match(screen, "text " + name + ": ([^\n]*)\n").Groups[1].Value;
+
+    static float Seconds(string text) => float.Parse(text.Split(' ', 's')[0], System.Globalization.CultureInfo.InvariantCulture);
+
+    // A ghost replays its run to within a frame or two of the recorded time.
+    static void AssertReplays(string recorded, string raced) => Assert.InRange(Seconds(raced), Seconds(recorded) - 0.07f, Seconds(recorded) + 0.07f);
+
     [Fact]
-    public void UnrankedFindsNoMatchRefusesAWagerAboveTheSCAndOpensTheDialIn()
+    public void UnrankedRacesTheUploadedRunAndPaysTheWagerOrTheReward()
     {
         string[] screens = Screens("tap UnrankedRace\nwait 2\ntap Button1\nwait 1\ntap Race\nwait 1\nshow\ntap Button1\nwait 1\ntap Hard\ntap Race\nwait 1\nshow\n"
-            + "tap Button1\nwait 1\ntap WagerRandom\ntap Wager3\nwait 1\ntap Race\nwait 1\nshow\ntap Button1\nwait 1\ntap DialIn\nwait 1\nshow\n", "> tap DialIn");
-        Assert.Contains("text m_pCarModel: Civia SR\\nClass 1\n", screens[1]);
+            + "tap Button1\nwait 1\ntap WagerRandom\ntap Wager3\nwait 1\ntap Race\nwait 1\nshow\ntap Button1\nwait 1\n"
+            + DialIn + LateShifts + "show\ntap Button1\nwait 1\ntap m_pBackButton\nwait 1\nshow\n"
+            + "tap Wager1\ntap Race\nwait 1\nshow\n" + RaceTests.Race + "show\ntap m_pNextButton\nwait 1\n"
+            + "tap Easy\ntap Race\nwait 1\n" + RaceTests.Race + "show\n");
+        // No runs yet: no match, and the panel takes the next request (Hard) as well.
         Assert.Contains("text m_pRewardSoftLabel: 800\n", screens[1]);
         Assert.Contains("text m_pTitleLabel: Unable to find match.", screens[1]);
         Assert.Contains("text m_pRewardSoftLabel: 1900\n", screens[2]);
         Assert.Contains("text m_pTitleLabel: Unable to find match.", screens[2]);
-        Assert.Contains("text m_pHardLabel: 10\n", screens[3]);
         Assert.Contains("toggle Wager3: on\nbutton Wager3\ntext label: 20\n", screens[3]);
         Assert.Contains("text m_pTitleLabel: You do not have enough SC to\\nwager on the race!", screens[3]);
-        Assert.Contains("panel: Game", screens[4]);
+        // The dial-in run sets the dial-in time and is uploaded.
+        Assert.Contains("text m_pWinLossResult: NEW DIAL IN TIME\n", screens[4]);
+        string dialIn = Text(screens[4], "m_pDialInTime");
+        Assert.Equal(dialIn, Text(screens[5], "m_pDialInLabel"));
+        // The wager race is against that run, and wins the wager.
+        Assert.Contains("panel: Game\n", screens[6]);
+        Assert.Equal(2, Regex.Matches(screens[6], "text playerName: Racer1001\n").Count);
+        Assert.Contains("text m_pOpponentName: Racer1001\n", screens[7]);
+        AssertReplays(dialIn, Text(screens[7], "m_pOpponentTime"));
+        Assert.Contains("text m_pWinLossResult: YOU WON!\n", screens[7]);
+        Assert.Contains("text m_pStreetCred: + 5\n", screens[7]);
+        Assert.Contains("text m_pHardLabel: 15\n", screens[7]);
+        // Easy takes the run nearest its time (the dial-in run, not the faster wager race) and pays
+        // the Easy prize, without SC.
+        Assert.Equal(Text(screens[7], "m_pOpponentTime"), Text(screens[8], "m_pOpponentTime"));
+        Assert.Contains("text m_pWinLossResult: YOU WON!\n", screens[8]);
+        Assert.Contains("text m_pRacePrizeMoney: $800\n", screens[8]);
+        Assert.Contains("text m_pStreetCred: 0\n", screens[8]);
+        Assert.Contains("text m_pHardLabel: 15\n", screens[8]);
     }
 
     [Fact]
-    public void WorldRecordsWithNoRunsSayTheHoldersAreNotFound()
+    public void WorldRecordsShowTheFastestRunAndRaceIt()
     {
-        string[] screens = Screens("tap WorldRecords\nwait 2\nshow\ntap Button1\ntap Button1\nwait 1\ntap Race\nwait 1\nshow\n");
-        Assert.Contains("text location: Civia SR\\nClass 1\n", screens[1]);
+        string[] screens = Screens("tap WorldRecords\nwait 2\nshow\ntap Button1\ntap Button1\nwait 1\ntap m_pBackButton\nwait 1\n"
+            + "tap UnrankedRace\nwait 2\ntap Button1\nwait 1\n" + DialIn + LateShifts + "show\ntap Button1\nwait 1\ntap m_pBackButton\nwait 1\n"
+            + DialIn + RaceTests.Race + "show\ntap m_pBackButton\nwait 1\ntap m_pBackButton\nwait 1\n"
+            + "tap WorldRecords\nwait 2\nshow\ntap Button1\nwait 1\ntap QuarterMile\ntap Race\nwait 1\nshow\n" + RaceTests.Race + "show\n");
         Assert.Contains("text m_pTitleLabel: Couldn't find world record holders.", screens[1]);
-        Assert.DoesNotContain("timeLabel", screens[1]);
-        Assert.Contains("panel: WorldRecords", screens[2]);
-        Assert.DoesNotContain("dialog:", screens[2]);
+        Assert.DoesNotContain("RecordNameLabel", screens[1]);
+        // Of the two quarter-mile runs the faster one is the record; there is no half-mile record.
+        string fastest = Text(screens[3], "m_pDialInTime");
+        Assert.True(Seconds(fastest) < Seconds(Text(screens[2], "m_pDialInTime")));
+        Assert.Contains("text quarterRecordNameLabel: Racer1001\n", screens[4]);
+        Assert.Equal(fastest, Text(screens[4], "quarterRecordTimeLabel") + " sec");
+        Assert.DoesNotContain("halfRecordNameLabel", screens[4]);
+        Assert.Contains("text m_pTitleLabel: Couldn't find world record holders.", screens[4]);
+        Assert.Contains("panel: Game\n", screens[5]);
+        Assert.Contains("text m_pOpponentName: Racer1001\n", screens[6]);
+        AssertReplays(fastest, Text(screens[6], "m_pOpponentTime"));
     }
 
     [Fact]
-    public void RankedWithTooFewRunsSaysSoForEachLength()
+    public void RankedListsTenRunsAndPaysAndRatesByPlace()
     {
-        string[] screens = Screens("tap RankedLobby\nwait 1\ntap RankedRace\nwait 2\ntap Button1\ntap Button1\nwait 1\nshow\ntap m_pRaceLengthToggle\nwait 1\nshow\n"
-            + "tap Button1\nwait 1\ntap Race\nwait 1\nshow\n");
-        Assert.Contains("panel: RankedRace", screens[1]);
-        Assert.DoesNotContain("dialog:", screens[1]);
-        Assert.Contains("toggle m_pRaceLengthToggle: off", screens[2]);
-        Assert.Contains("text m_pTitleLabel: Low connection or no info could be received from the server.", screens[2]);
-        Assert.Contains("panel: RankedRace", screens[3]);
-        Assert.DoesNotContain("dialog:", screens[3]);
+        // The first results come with a guide.
+        string dialIns = string.Concat(Enumerable.Range(0, 10).Select(i => DialIn + (i < 6 ? Slow : RaceTests.Race) + (i == 0 ? "tap Button1\n" : "") + "tap m_pBackButton\nwait 1\n"));
+        string[] screens = Screens("tap RankedLobby\nwait 1\ntap RankedRace\nwait 2\nshow\ntap Button1\ntap Button1\nwait 1\ntap m_pBackButton\nwait 1\n"
+            + "tap m_pBackButton\nwait 1\ntap UnrankedRace\nwait 2\ntap Button1\nwait 1\n" + dialIns
+            + "tap m_pBackButton\nwait 1\ntap RankedLobby\nwait 1\ntap RankedRace\nwait 2\nshow\ntap Race\nwait 1\n" + RaceTests.Race + "show\n");
+        Assert.Contains("text m_pTitleLabel: Low connection or no info could be received from the server.", screens[1]);
+        // Ten runs in the rating window: the player (1000) heads ten opponents rated 1000.
+        Assert.DoesNotContain("dialog:", screens[2]);
+        Assert.Contains("text m_pStanding: 1\ntext m_pName: Racer1001 (C1)\ntext m_pRating: 1000\n", screens[2]);
+        Assert.Contains("text m_pStanding: 11\ntext m_pName: Racer1001 (C1)\ntext m_pRating: 1000\n", screens[2]);
+        // The player beat the six slow runs: 5th in the standings, rating 1000 + 32 x (6 - 5), and
+        // the 5th place's prize and SC.
+        string results = screens[3];
+        Assert.Equal(11, Regex.Matches(results, "text m_pDriverName: Racer1001\n").Count);
+        Assert.Contains("text m_pStanding: 5\ntext m_pDriverName: Racer1001\ntext m_pRating: 1032\ntext m_pRacingTime: " + Text(results, "m_pPlayerTime").TrimEnd('s'), results);
+        Assert.Equal(10, Regex.Matches(results, "text m_pRating: 1000\n").Count);
+        Assert.Contains("text m_pRacePrizeMoney: $640\n", results);
+        Assert.Contains("text m_pStreetCred: 8\n", results);
+        Assert.Contains("text m_pHardLabel: 18\n", results);
     }
 }
