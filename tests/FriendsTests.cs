@@ -2,9 +2,10 @@ using System.IO;
 using System.Text.Json;
 using Xunit;
 
-// J11 through the example: the first player's invite code (kept in the save folder) is redeemed by
-// a second player made with the debug menu, who cannot race the friend before the friend has a
-// run; then the first player collects the reward and removes the friend.
+// J11 through the example, on a save whose player (A) bought the first car in an earlier session.
+// A second player (B) made with the debug menu redeems A's invite code (read from the save folder)
+// and cannot race A before A has a run; A collects the reward and uploads a dial-in run; B races
+// it, then removes A.
 public class FriendsTests
 {
     static string Saved(string saveDir, string key)
@@ -13,44 +14,55 @@ public class FriendsTests
         return prefs.RootElement.GetProperty("strings").GetProperty(key).GetString();
     }
 
+    static string SwitchTo(string name) => "tap Debug\nwait 1\ntap Switch User\nwait 1\ntype m_pUserInput " + name + "\ntap Button1\nwait 1\n";
+
     [Fact]
-    public void InviteCodeMakesFriendsAndPaysBothPlayers()
+    public void InviteCodeMakesFriendsWhoPayAndRaceEachOther()
     {
         string save = GameRunner.NewSaveDir();
+        GameRunner.Run(GarageTests.FirstCar, save);
         GameRunner.Session game = GameRunner.Start(save);
         game.Send("wait 30\n");
-        string firstName = Saved(save, "SCFWS_Tag"), firstCode = Saved(save, "SCFWS_Invite");
+        string a = Saved(save, "SCFWS_Tag"), code = Saved(save, "SCFWS_Invite");
 
         game.Send("tap Debug\nwait 1\ntap Generate User Name\nwait 1\ntap Close Window\nwait 1\n");
-        string secondName = Saved(save, "SCFWS_Tag");
-        Assert.NotEqual(firstName, secondName);
-        string screen = game.Send("tap Friends\nwait 2\ntap Button1\nwait 1\ntap AddInviteCode\nwait 1\ntype m_pUserInput " + firstCode.Replace('*', '#') + "\ntap Button1\nwait 1\n");
+        string b = Saved(save, "SCFWS_Tag");
+        Assert.NotEqual(a, b);
+        string screen = game.Send("tap Friends\nwait 2\ntap Button1\nwait 1\ntap AddInviteCode\nwait 1\ntype m_pUserInput " + code.Replace('*', '#') + "\ntap Button1\nwait 1\n");
         Assert.Contains("text m_pTitleLabel: Invitation Code:\\n####*####\\nNot Found.", screen);
         Assert.DoesNotContain("m_pFriendNameLabel", screen);
-
-        screen = game.Send("tap Button1\nwait 1\ntap AddInviteCode\nwait 1\ntype m_pUserInput " + firstCode.ToLowerInvariant() + "\ntap Button1\nwait 1\n");
-        Assert.Contains("text m_pTitleLabel: " + firstName + " is now your friend!\\nYou've received $2500.", screen);
-        Assert.Contains("text m_pFriendNameLabel: " + firstName + "\n", screen);
-        Assert.Contains("text m_pSoftLabel: 17500\n", screen);
+        screen = game.Send("tap Button1\nwait 1\ntap AddInviteCode\nwait 1\ntype m_pUserInput " + code.ToLowerInvariant() + "\ntap Button1\nwait 1\n");
+        Assert.Contains("text m_pTitleLabel: " + a + " is now your friend!\\nYou've received $2500.", screen);
+        Assert.Contains("text m_pFriendNameLabel: " + a + "\n", screen);
+        Assert.Contains("text m_pSoftLabel: 5500\n", screen);
         Assert.DoesNotContain("Loading...", screen);
-
         Assert.Contains("text m_pTitleLabel: No race data from friend.", game.Send("tap Button1\nwait 1\ntap Race\nwait 1\n"));
 
-        game.Send("tap Button1\nwait 1\ntap Debug\nwait 1\ntap Switch User\nwait 1\ntype m_pUserInput " + firstName + "\ntap Button1\nwait 1\n");
-        Assert.Equal(firstName, Saved(save, "SCFWS_Tag"));
+        game.Send("tap Button1\nwait 1\n" + SwitchTo(a));
+        Assert.Equal(a, Saved(save, "SCFWS_Tag"));
         screen = game.Send("tap m_pBackButton\nwait 1\ntap Friends\nwait 2\n");
         Assert.Contains("text m_pTitleLabel: 1 Drivers have added your invite code. You have been rewarded $1000", screen);
-        Assert.Contains("text m_pFriendNameLabel: " + secondName + "\n", screen);
-        Assert.Contains("text m_pSoftLabel: 18500\n", screen);
+        Assert.Contains("text m_pFriendNameLabel: " + b + "\n", screen);
+        Assert.Contains("text m_pSoftLabel: 6500\n", screen);
+        game.Send("tap Button1\nwait 1\ntap m_pBackButton\nwait 1\ntap Race\nwait 1\ntap UnrankedRace\nwait 2\ntap Button1\nwait 1\ntap DialIn\nwait 1\n"
+            + OnlineRaceTests.LateShifts + "tap Button1\nwait 1\ntap m_pBackButton\nwait 1\ntap m_pBackButton\nwait 1\ntap m_pBackButton\nwait 1\n" + SwitchTo(b));
 
-        screen = game.Send("tap Button1\nwait 1\ntap RemoveFriend\nwait 1\n");
-        Assert.Contains("input m_pUserInput: " + secondName + "\n", screen);
-        screen = game.Send("tap Button1\n");
-        Assert.Contains("text Spinner: Loading...", screen);
+        screen = game.Send("tap Friends\nwait 2\ntap Race\nwait 1\n");
+        Assert.Contains("panel: Game\n", screen);
+        Assert.Contains("text playerName: " + b + "\ntext playerName: " + a + "\n", screen);
+        screen = game.Send(RaceTests.Race);
+        Assert.Contains("text m_pOpponentName: " + a + "\n", screen);
+        Assert.Contains("text m_pWinLossResult: YOU WON!\n", screen);
+        screen = game.Send("tap m_pNextButton\nwait 1\ntap RemoveFriend\nwait 1\n");
+        Assert.Contains("panel: Friends\n", screen);
+        Assert.Contains("input m_pUserInput: " + a + "\n", screen);
+        Assert.Contains("text Spinner: Loading...", game.Send("tap Button1\n"));
         screen = game.Send("wait 1\n");
         Assert.DoesNotContain("m_pFriendNameLabel", screen);
         Assert.DoesNotContain("Loading...", screen);
-        Assert.DoesNotContain("Exception:", game.End());
+        string output = game.End();
+        Assert.DoesNotContain("Exception:", output);
+        Assert.DoesNotContain("Cannot do", output);
         Directory.Delete(save, true);
     }
 }

@@ -8,7 +8,7 @@ using Xunit;
 public class OnlineRaceTests
 {
     // Car 1's dial-in run with late upshifts: 0.4 to 0.5 s slower than RaceTests.Race.
-    const string LateShifts = "wait 3\npress Accelerator\nwait 1.1\nrelease Accelerator\nwait 0.6\ntap Upshift\n"
+    public const string LateShifts = "wait 3\npress Accelerator\nwait 1.1\nrelease Accelerator\nwait 0.6\ntap Upshift\n"
         + "wait 4.2\ntap Upshift\nwait 3.5\ntap Upshift\nwait 5\ntap Upshift\nwait 10\n";
 
     // A late launch and late upshifts: a run over a second slower than RaceTests.Race.
