@@ -2,11 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
 // The rules the online jobs (J7, J9-J12) rest on, in-process: the game's FuriousSoaring against the
-// server stand-in, with runs built by AICarData.CreateCarDataDictionary as GamePanel uploads them.
+// server stand-in, with runs built by AICarData.CreateCarDataDictionary as GamePanel uploads them;
+// the ranked rating update of the results screen.
 // The game's singletons are static per process, so these tests run alone, on one save folder and
 // one server; each test keeps to its own car class or its own players.
 [CollectionDefinition("Online in-process", DisableParallelization = true)]
@@ -15,7 +17,7 @@ public class OnlineInProcess
 }
 
 [Collection("Online in-process")]
-public class OnlineServerTests
+public class OnlineRulesTests
 {
     static readonly bool booted = Boot();
 
@@ -234,5 +236,25 @@ public class OnlineServerTests
         Assert.Equal(newName, FuriousSoaring.Instance.UserName);
         Assert.Equal(new object[] { true, null }, Ask(() => FuriousSoaring.Instance.Login(taken, string.Empty)));
         Assert.Equal(new object[] { true, newName }, Ask(FuriousSoaring.Instance.UpdateFriendsList));
+    }
+
+    [Fact]
+    public void RankedRatingMovesByTheKFactorOfItsBandPerWinAboveTheExpected()
+    {
+        Assert.True(booted);
+        GameObject go = new GameObject("Results");
+        go.active = false;
+        GameResultsPanel results = go.AddComponent<GameResultsPanel>();
+        MethodInfo rate = typeof(GameResultsPanel).GetMethod("CalculateNewRating", BindingFlags.Instance | BindingFlags.NonPublic);
+        // Ten opponents: six slower than the player's 15.5 s, three faster, one in the same time.
+        float[] times = { 16f, 16f, 16f, 16f, 16f, 16.2f, 15f, 15f, 15.2f, 15.5f };
+        Func<float, float, float> newRating = (player, opponents) =>
+            (float)rate.Invoke(results, new object[] { Enumerable.Repeat(opponents, 10).ToArray(), times, 15.5f, player });
+        Assert.Equal(1032f, newRating(1000f, 1000f), 3);
+        Assert.Equal(2224f, newRating(2200f, 2200f), 3);
+        Assert.Equal(2516f, newRating(2500f, 2500f), 3);
+        // Against opponents rated 500 higher six wins are far above the expected 10/11.
+        Assert.Equal(1000f + 32f * (6f - 10f / 11f), newRating(1000f, 1500f), 3);
+        UnityEngine.Object.Destroy(go);
     }
 }
