@@ -21,7 +21,7 @@ public class FriendsTests
     {
         string save = GameRunner.NewSaveDir();
         GameRunner.Run(GarageTests.FirstCar, save);
-        GameRunner.Session game = GameRunner.Start(save);
+        using GameRunner.Session game = GameRunner.Start(save);
         game.Send("wait 30\n");
         string a = Saved(save, "SCFWS_Tag"), code = Saved(save, "SCFWS_Invite");
 

@@ -43,10 +43,11 @@ public static class GameRunner
     }
 
     // Starts the example for a script that is sent in parts: each Send waits until the game has
-    // run the part, so a test can look at the save folder between parts.
+    // run the part, so a test can look at the save folder between parts. Disposing it stops a game
+    // that has not ended.
     public static Session Start(string saveDir) => new Session(saveDir);
 
-    public sealed class Session
+    public sealed class Session : IDisposable
     {
         readonly Process process;
         readonly System.Text.StringBuilder output = new System.Text.StringBuilder();
@@ -73,7 +74,7 @@ public static class GameRunner
             process.StandardInput.Flush();
             int from = output.Length;
             string line;
-            while ((line = process.StandardOutput.ReadLine()) != null)
+            while ((line = ReadLine()) != null)
             {
                 output.Append(line).Append('\n');
                 if (line == "--- end ---")
@@ -82,14 +83,31 @@ public static class GameRunner
             return output.ToString(from, output.Length - from);
         }
 
+        string ReadLine()
+        {
+            System.Threading.Tasks.Task<string> line = process.StandardOutput.ReadLineAsync();
+            if (!line.Wait(180000))
+            {
+                process.Kill(true);
+                throw new TimeoutException("the example did not answer:\n" + output);
+            }
+            return line.Result;
+        }
+
         // Ends the input and returns everything the game printed.
         public string End()
         {
             process.StandardInput.Close();
             output.Append(process.StandardOutput.ReadToEnd());
             process.WaitForExit();
-            process.Dispose();
             return output.ToString();
+        }
+
+        public void Dispose()
+        {
+            if (!process.HasExited)
+                process.Kill(true);
+            process.Dispose();
         }
     }
 
