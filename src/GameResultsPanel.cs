@@ -588,15 +588,16 @@ public class GameResultsPanel : IBasePanel
         }
 
         // let's update the players's record time (for now only 1/4 and 1/2 mile) 
-        float playerCarQuarterTime = LastRaceInformation.Instance.m_fQuarterMile + LastRaceInformation.Instance.m_fPlayerReaction;
-        // Best times include the reaction time. A stored value of 0 means there is no record yet.
+        float playerCarQuarterTime = LastRaceInformation.Instance.m_fQuarterMile;
+        // Best times include the reaction time (the race adds it to m_fQuarterMile and m_fHalfMile).
+        // A stored value of 0 means there is no record yet; a race short of the half mile has none.
         if ((StatsManager.Instance.BestQuarterTime == 0.0f || playerCarQuarterTime < StatsManager.Instance.BestQuarterTime))
         {
             StatsManager.Instance.BestQuarterTime = playerCarQuarterTime;
         }
 
-        float playerCarHalfTime = LastRaceInformation.Instance.m_fHalfMile + LastRaceInformation.Instance.m_fPlayerReaction;
-        if ((StatsManager.Instance.BestHalfTime == 0.0f || playerCarHalfTime < StatsManager.Instance.BestHalfTime))
+        float playerCarHalfTime = LastRaceInformation.Instance.m_fHalfMile;
+        if (playerCarHalfTime > 0f && (StatsManager.Instance.BestHalfTime == 0.0f || playerCarHalfTime < StatsManager.Instance.BestHalfTime))
         {
             StatsManager.Instance.BestHalfTime = playerCarHalfTime;
         }

@@ -275,7 +275,7 @@ public class SpecialOfferManager : MonoBehaviour
 			m_CarDialogInfo.m_sTitle = "Want to get ahead? I can get you a deal on a new car if you buy now.";
 			m_CarDialogInfo.m_pDataCar = m_SelectedCarOffer;
 			m_CarDialogInfo.m_sGeneralText = m_SelectedCarOffer.Name +  "\nOriginal:   " + m_SelectedCarOffer.iBaseCost.ToString() + "\nDiscounted: " 
-												+ m_SelectedCarOfferPrice.ToString() + " (" + m_sDiscountColor + m_DiscountFactorString[m_SelectedCarOfferIndex] + "%[-])";
+												+ m_SelectedCarOfferPrice.ToString() + " (" + m_sDiscountColor + m_DiscountFactorString[m_SelectedCarOfferIndex] + "[-])";
 			m_CarDialog = m_PanelManager.OpenDialog(m_CarDialogInfo, DialogManager.DialogTypes.GuideCarOffer);
 		}
 	}
