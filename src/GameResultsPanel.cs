@@ -534,16 +534,16 @@ public class GameResultsPanel : IBasePanel
         // Show new Rating
         if( LastRaceInformation.Instance.m_eRaceType == LastRaceInformation.RACE_TYPE.RANKED) {
             bool isQuarter = false;
-            // A race length of 0 marks a quarter-mile ranked race. Any other value uses the
+            // Distance index 0 marks a quarter-mile ranked race. Any other value uses the
             // half-mile opponent times.
-            if (LastRaceInformation.Instance.m_fRaceLength == 0)
+            if (LastRaceInformation.Instance.m_iRaceDistIndex == 0)
                 isQuarter = true;
             
             int rating;
             if (isQuarter)
-                rating = Mathf.RoundToInt(CalculateNewRating(LastRaceInformation.Instance.m_fOpponentRatings, LastRaceInformation.Instance.m_fOpponentQuarterTimesRanked, LastRaceInformation.Instance.m_fPlayerTime, LastRaceInformation.Instance.m_fOpponentTime));
+                rating = Mathf.RoundToInt(CalculateNewRating(LastRaceInformation.Instance.m_fOpponentRatings, LastRaceInformation.Instance.m_fOpponentQuarterTimesRanked, LastRaceInformation.Instance.m_fPlayerTime, PlayerInfo.Car.iProRating));
             else
-                rating = Mathf.RoundToInt(CalculateNewRating(LastRaceInformation.Instance.m_fOpponentRatings, LastRaceInformation.Instance.m_fOpponentHalfTimesRanked, LastRaceInformation.Instance.m_fPlayerTime, LastRaceInformation.Instance.m_fOpponentTime));
+                rating = Mathf.RoundToInt(CalculateNewRating(LastRaceInformation.Instance.m_fOpponentRatings, LastRaceInformation.Instance.m_fOpponentHalfTimesRanked, LastRaceInformation.Instance.m_fPlayerTime, PlayerInfo.Car.iProRating));
             
             
 
