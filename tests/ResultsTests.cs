@@ -230,3 +230,303 @@ public class SavedAchievements : IGameFile
     {
     }
 }
+
+// The results screen's rules, in this process (car 1 bought and selected): the panel is opened on
+// a race set up in LastRaceInformation, as the race screen leaves it.
+[Collection("game in this process")]
+public class ResultRuleTests : IClassFixture<RaceGame>
+{
+    readonly RaceGame game;
+
+    public ResultRuleTests(RaceGame game)
+    {
+        this.game = game;
+        InfoGuideManager.Instance.SetFirstTimeEventDone(Constants.FirstTimeEvents.FinishRace);
+    }
+
+    static StatsManager Stats => StatsManager.Instance;
+
+    // A class 1 race over the distance (0 quarter, 1 half mile); the total time includes the
+    // reaction time, as do the split times.
+    static void Race(LastRaceInformation.RACE_TYPE type, int distance, bool won, float quarter, float half = 0f, float reaction = 0.6f,
+        int perfect = 0, int great = 0, bool wager = false, bool redLight = false)
+    {
+        LastRaceInformation info = LastRaceInformation.Instance;
+        info.Clear();
+        info.SetRaceInfo(type, distance, 5, 1300, wager, null);
+        info.SetCarClasses(1);
+        float time = distance == 0 ? quarter : half;
+        info.SetData(time, won ? time + 1f : time - 1f, false, 0f, 0f, false, won, false, redLight, false, perfect, great, 4, "Bob", false);
+        info.SetSpecificTimes(reaction, time - reaction, 0.5f, time - 0.5f);
+        info.SetSpeedStats(40f, 6f, 0f, 0f, 0f, quarter, half);
+    }
+
+    // Opens the results of the race set up, as the race screen does, and leaves them again.
+    static GameResultsPanel Results()
+    {
+        PanelManager.Instance.OpenPanel(PanelManager.PanelNames.Results);
+        GameResultsPanel results = (GameResultsPanel)PanelManager.Instance.CurrentPanel;
+        PanelManager.Instance.GoBack();
+        EngineHost.Frame();
+        return results;
+    }
+
+    [Fact]
+    public void RaceBonusFollowsThePaceTimes()
+    {
+        float[] pace = ProgressionManager.Instance.GetPaceTime(1);
+        int bonus = ProgressionManager.Instance.GetBaseRaceBonus(1), scale = (int)PanelManager.Instance.designerTools.RaceBonusScale;
+        // Faster than the fastest pace, halfway to the middle one, halfway on to the slowest, slower.
+        float[] times = { pace[2] - 0.5f, (pace[2] + pace[1]) / 2f, (pace[1] + pace[0]) / 2f, pace[0] + 0.5f };
+        int[] expected = { bonus + scale, bonus + scale / 2, bonus - scale / 2, bonus - scale };
+        for (int i = 0; i < times.Length; i++)
+        {
+            Race(LastRaceInformation.RACE_TYPE.UNRANKED, 0, false, times[i]);
+            Assert.Equal("$" + expected[i], Results().m_RaceBonusMoney.text);
+        }
+    }
+
+    [Fact]
+    public void LaunchAndShiftBonusesAndThePrizeArePaid()
+    {
+        // The tightest launch threshold the reaction time beats pays: 0.5 s $100, 0.3 s $250,
+        // 0.15 s $500.
+        foreach ((float reaction, string paid) in new[] { (0.6f, "$0"), (0.4f, "$100"), (0.2f, "$250"), (0.1f, "$500") })
+        {
+            Race(LastRaceInformation.RACE_TYPE.UNRANKED, 0, false, 16.5f, reaction: reaction);
+            Assert.Equal(paid, Results().m_pLaunchBonusMoney.text);
+        }
+
+        int soft = Stats.SoftCurrency, hard = Stats.HardCurrency, cash = Stats.TotalCashEarned, sc = Stats.TotalSCEarned;
+        int wins = Stats.RacesWonUnranked, allWins = Stats.RacesWonTotal;
+        int raceBonus = ProgressionManager.Instance.GetBaseRaceBonus(1) + 100;
+        int shifts = 2 * ProgressionManager.Instance.GetPerfectBonus(1) + ProgressionManager.Instance.GetGreatBonus(1);
+        Race(LastRaceInformation.RACE_TYPE.UNRANKED, 0, true, 14f, reaction: 0.2f, perfect: 2, great: 1);
+        GameResultsPanel results = Results();
+        Assert.Equal("YOU WON!", results.m_pWinLossResult.text);
+        Assert.Equal("$" + (2 * ProgressionManager.Instance.GetPerfectBonus(1)), results.m_pPerfectShiftsMoney.text);
+        Assert.Equal("$" + ProgressionManager.Instance.GetGreatBonus(1), results.m_pGoodShiftsMoney.text);
+        Assert.Equal("$1300", results.m_pRacePrizeMoney.text);
+        int total = raceBonus + 250 + shifts + 1300;
+        Assert.Equal("$" + total, results.m_pTotalMoney.text);
+        Assert.Equal(soft + total, Stats.SoftCurrency);
+        Assert.Equal(cash + total, Stats.TotalCashEarned);
+        Assert.Equal(hard + 5, Stats.HardCurrency);
+        Assert.Equal(sc + 5, Stats.TotalSCEarned);
+        Assert.Equal(wins + 1, Stats.RacesWonUnranked);
+        Assert.Equal(allWins + 1, Stats.RacesWonTotal);
+    }
+
+    [Fact]
+    public void WagerIsWonOrLostInSCAndLostOnARedLight()
+    {
+        Stats.HardCurrency = 20;
+        int wagered = Stats.WageredSC;
+        Race(LastRaceInformation.RACE_TYPE.UNRANKED, 0, true, 15f, wager: true);
+        GameResultsPanel results = Results();
+        Assert.Equal("+ 5", results.m_pStreetCred.text);
+        Assert.Equal("Wager Results", results.m_pStreetCredTitle.text);
+        Assert.Equal(25, Stats.HardCurrency);
+        Assert.Equal(wagered + 5, Stats.WageredSC);
+
+        Race(LastRaceInformation.RACE_TYPE.UNRANKED, 0, false, 15f, wager: true);
+        Assert.Equal("- 5", Results().m_pStreetCred.text);
+        Assert.Equal(20, Stats.HardCurrency);
+        Assert.Equal(wagered, Stats.WageredSC);
+
+        int soft = Stats.SoftCurrency;
+        Race(LastRaceInformation.RACE_TYPE.UNRANKED, 0, false, 15f, wager: true, redLight: true);
+        results = Results();
+        Assert.Equal("REDLIGHTED", results.m_pWinLossResult.text);
+        Assert.Equal("- 5", results.m_pStreetCred.text);
+        Assert.Equal("$0", results.m_pTotalMoney.text);
+        Assert.Equal(15, Stats.HardCurrency);
+        Assert.Equal(soft, Stats.SoftCurrency);
+    }
+
+    [Fact]
+    public void ChampionshipWinMovesTheLevelUnlessReplayedAndTheBossWinsItsAchievement()
+    {
+        ProgressionManager.Instance.CurWorldLevel = 4;
+        int wins = Stats.RacesWonChampion;
+        Race(LastRaceInformation.RACE_TYPE.CAREER, 1, true, 15f, 24f);
+        LastRaceInformation.Instance.m_worldChampProgression = ProgressionManager.Instance.GetCurWorldChampInfo(4);
+        LastRaceInformation.Instance.m_bReplaying = true;
+        Results();
+        Assert.Equal(4, ProgressionManager.Instance.CurWorldLevel);
+        Assert.Equal(wins + 1, Stats.RacesWonChampion);
+        Assert.True(Achievements.Instance.GetAchievementWithID("beatBoss1").IsAchievementComplete());
+
+        Race(LastRaceInformation.RACE_TYPE.CAREER, 1, true, 15f, 24f);
+        Results();
+        Assert.Equal(5, ProgressionManager.Instance.CurWorldLevel);
+        Assert.Equal(wins + 2, Stats.RacesWonChampion);
+        Assert.False(Achievements.Instance.GetAchievementWithID("beatBoss2").IsAchievementComplete());
+    }
+
+    [Fact]
+    public void RecordsKeepTheBestTimeOfEachDistance()
+    {
+        PlayerCar car = PlayerInfo.Car;
+        Stats.BestQuarterTime = 0f;
+        Stats.BestHalfTime = 0f;
+        car.fBestQuarterMile = car.fBestHalfMile = car.fAverageQuarterMile = car.fAverageHalfMile = car.fMaxSpeed = 0f;
+        car.iNumberOfRacesQuarter = car.iNumberOfRacesHalf = 0;
+
+        Race(LastRaceInformation.RACE_TYPE.UNRANKED, 0, true, 15.5f);
+        Results();
+        Assert.Equal(15.5f, Stats.BestQuarterTime);
+        Assert.Equal(0f, Stats.BestHalfTime);
+        Assert.Equal(15.5f, car.fBestQuarterMile);
+        Assert.Equal(UnitConversionExtensions.metersPerSecondToKilometersPerHour(40f), car.fMaxSpeed);
+
+        Race(LastRaceInformation.RACE_TYPE.UNRANKED, 1, true, 15.2f, 24f);
+        Results();
+        Assert.Equal(15.2f, Stats.BestQuarterTime);
+        Assert.Equal(24f, Stats.BestHalfTime);
+        Assert.Equal((15.5f, 24f), (car.fBestQuarterMile, car.fBestHalfMile));
+        Assert.Equal((1, 1), (car.iNumberOfRacesQuarter, car.iNumberOfRacesHalf));
+
+        // A slower quarter mile changes no best time; the half-mile one stays.
+        Race(LastRaceInformation.RACE_TYPE.UNRANKED, 0, false, 16f);
+        Results();
+        Assert.Equal((15.2f, 24f), (Stats.BestQuarterTime, Stats.BestHalfTime));
+        Assert.Equal(15.5f, car.fBestQuarterMile);
+        Assert.Equal(2, car.iNumberOfRacesQuarter);
+        Assert.Equal(31.5f, car.fAverageQuarterMile);
+    }
+
+    [Fact]
+    public void RankedRatingMovesFromTheCarsRatingByTheTimesOfTheDistance()
+    {
+        // Ten opponents rated as the car (an expected score of 5): six are beaten over the
+        // quarter mile, none over the half. K is 32 below 2100.
+        float[] ratings = Enumerable.Repeat(1000f, 10).ToArray();
+        float[] quarter = { 16f, 16f, 16f, 16f, 16f, 16f, 14f, 14f, 14f, 14f };
+        float[] half = Enumerable.Repeat(20f, 10).ToArray();
+        foreach ((int distance, int rating) in new[] { (0, 1000 + 32), (1, 1000 - 32 * 5) })
+        {
+            PlayerInfo.Car.iProRating = 1000;
+            Race(LastRaceInformation.RACE_TYPE.RANKED, distance, true, 15f, distance == 1 ? 23f : 0f);
+            LastRaceInformation.Instance.SetRankedInfo(ratings, quarter, half);
+            Results();
+            Assert.Equal(rating, PlayerInfo.Car.iProRating);
+        }
+    }
+
+    [Fact]
+    public void AchievementProgressByKind()
+    {
+        Achievement once = new Achievement(0, "once", "Once", "", "", 2, 0, Achievement.eMultiplierType.eConditionsMetIncrementOnce, 10);
+        Achievement sum = new Achievement(1, "sum", "Sum", "", "", 10, 0, Achievement.eMultiplierType.eIncrementByTriggerValue, 10);
+        Achievement most = new Achievement(2, "most", "Most", "", "", 42, 0, Achievement.eMultiplierType.eEqualOrGreaterThanTrigger, 10);
+        foreach (float value in new[] { 5f, 3f })
+        {
+            foreach (Achievement a in new[] { once, sum, most })
+                a.AchievementTriggered(value, null, null);
+        }
+        Assert.Equal((2f, 8f, 5f), (once.CurrentMultiplier, sum.CurrentMultiplier, most.CurrentMultiplier));
+        Assert.True(once.IsAchievementComplete());
+        Assert.False(sum.IsAchievementComplete() || most.IsAchievementComplete());
+        sum.AchievementTriggered(5f, null, null);
+        most.AchievementTriggered(50f, null, null);
+        Assert.Equal((10f, 42f), (sum.CurrentMultiplier, most.CurrentMultiplier));
+        Assert.True(sum.IsAchievementComplete() && most.IsAchievementComplete());
+
+        // Achievements sends a trigger only to the unlocked achievements listening to it.
+        Achievement owned = Achievements.Instance.GetAchievementWithID("ownAll");
+        float before = owned.CurrentMultiplier;
+        Achievements.Instance.SetAchievementCanBeCompleted(owned.NumericalID, false);
+        Achievements.Instance.TriggerEvent(new Achievements.AchievementTriggerEventData(new[] { Achievements.TriggerID.eAllCarOwned }, 41f));
+        Assert.Equal(before, owned.CurrentMultiplier);
+        Achievements.Instance.SetAchievementCanBeCompleted(owned.NumericalID, true);
+        Achievements.Instance.TriggerEvent(new Achievements.AchievementTriggerEventData(new[] { Achievements.TriggerID.eAllCarOwned }, 41f));
+        Assert.Equal(41f, owned.CurrentMultiplier);
+        owned.CurrentMultiplier = before;
+    }
+
+    [Fact]
+    public void AchievementsFileHoldsProgressOfUnlockedThenLocked()
+    {
+        Achievements all = Achievements.Instance;
+        Achievement shifts = all.GetAchievementWithID("perfectShifts"), paint = all.GetAchievementWithID("paintCar");
+        float shiftsBefore = shifts.CurrentMultiplier;
+        string path = Path.Combine(game.Save, "AchievementsTest.sav");
+        GameFile file = new GameFile(path);
+        file.RegisterInterface(all);
+        shifts.CurrentMultiplier = 123f;
+        all.SetAchievementCanBeCompleted(paint.NumericalID, false);
+        file.SaveFile();
+
+        // Version 1, one record: its ID, the unlocked (ID, progress) pairs, then the locked ones.
+        using (BinaryReader reader = new BinaryReader(File.OpenRead(path)))
+        {
+            Assert.Equal(1, reader.ReadInt32());
+            Assert.Equal(1, reader.ReadInt32());
+            Assert.Equal("ACHIEVEMENTS", new string(Enumerable.Range(0, reader.ReadInt32()).Select(i => (char)reader.ReadUInt16()).ToArray()));
+            Dictionary<int, float>[] parts = new Dictionary<int, float>[2];
+            for (int p = 0; p < 2; p++)
+            {
+                int count = reader.ReadInt32();
+                parts[p] = Enumerable.Range(0, count).Select(i => (reader.ReadInt32(), reader.ReadSingle())).ToDictionary(e => e.Item1, e => e.Item2);
+            }
+            Assert.Equal(reader.BaseStream.Length, reader.BaseStream.Position);
+            Assert.Equal(123f, parts[0][shifts.NumericalID]);
+            Assert.Equal(new[] { paint.NumericalID }, parts[1].Keys);
+            Assert.Equal(21, parts[0].Count + parts[1].Count);
+        }
+
+        // Loading puts the progress and the lock back; a file of another version changes nothing.
+        shifts.CurrentMultiplier = 0f;
+        all.SetAchievementCanBeCompleted(paint.NumericalID, true);
+        file.LoadFile();
+        Assert.Equal(123f, shifts.CurrentMultiplier);
+        Assert.True(all.mLockedAchievements.ContainsKey(paint.NumericalID));
+        byte[] bytes = File.ReadAllBytes(path);
+        bytes[0] = 2;
+        File.WriteAllBytes(path, bytes);
+        shifts.CurrentMultiplier = shiftsBefore;
+        all.SetAchievementCanBeCompleted(paint.NumericalID, true);
+        file.LoadFile();
+        Assert.Equal(shiftsBefore, shifts.CurrentMultiplier);
+        Assert.False(all.mLockedAchievements.ContainsKey(paint.NumericalID));
+    }
+
+    [Fact]
+    public void SpecialOfferRoundsComeEveryThirdRaceAndAreKept()
+    {
+        PlayerPrefs.SetInt("SpecialOfferCounter", 0);
+        PlayerPrefs.SetInt("SpecialOfferRaceCounter", 0);
+        List<Constants.SpecialOfferTypes> told = new List<Constants.SpecialOfferTypes>();
+        SpecialOfferManager.SpecialOfferClicked callback = (button, type) => told.Add(type);
+        SpecialOfferManager offers = null;
+        Constants.SpecialOfferTypes Offer(bool lostTraction) => offers.BringUpOffer(PlayerInfo.Car, callback, lostTraction);
+        void Restart()
+        {
+            offers = new GameObject("Offers").AddComponent<SpecialOfferManager>();
+            offers.Initialize();
+        }
+
+        // With the money for a turbo level the third race offers it.
+        Restart();
+        Stats.SoftCurrency = 100000;
+        Assert.Equal(new[] { Constants.SpecialOfferTypes.NONE, Constants.SpecialOfferTypes.NONE, Constants.SpecialOfferTypes.OFFER_UPGRADE },
+            new[] { Offer(false), Offer(false), Offer(false) });
+        Assert.Equal(PlayerCar.eUpgrades.Turbo, offers.GetOfferUpgrade());
+        Assert.Equal((1, 0), (PlayerPrefs.GetInt("SpecialOfferCounter"), PlayerPrefs.GetInt("SpecialOfferRaceCounter")));
+
+        // The counters go on after a restart. Without money nothing is offered on the sixth race
+        // (the caller is told NONE), a car on the ninth whatever the money, and on the twelfth an
+        // upgrade again when the car lost traction.
+        Restart();
+        Stats.SoftCurrency = 0;
+        Constants.SpecialOfferTypes[] rounds = Enumerable.Range(4, 9).Select(race => Offer(race == 12)).ToArray();
+        Assert.Equal(Constants.SpecialOfferTypes.NONE, rounds[2]);
+        Assert.Equal(new[] { Constants.SpecialOfferTypes.NONE }, told);
+        Assert.Equal(Constants.SpecialOfferTypes.OFFER_CAR, rounds[5]);
+        Assert.Equal(Constants.SpecialOfferTypes.OFFER_UPGRADE, rounds[8]);
+        Assert.Equal(7, rounds.Count(r => r == Constants.SpecialOfferTypes.NONE));
+        foreach (IDialog dialog in PanelManager.Instance.GetComponentsInChildren<IDialog>())
+            PanelManager.Instance.CloseDialog(dialog);
+    }
+}
