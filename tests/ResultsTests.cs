@@ -241,6 +241,8 @@ public class ResultRuleTests : IClassFixture<RaceGame>
     public ResultRuleTests(RaceGame game)
     {
         this.game = game;
+        // An earlier test in this process may have made the currencies infinite.
+        StatsManager.Instance.PlayerStateSettings = 0;
         InfoGuideManager.Instance.SetFirstTimeEventDone(Constants.FirstTimeEvents.FinishRace);
     }
 
