@@ -564,7 +564,7 @@ public class GameResultsPanel : IBasePanel
 
             //Update money
 
-            RankedProgression newBonus = ProgressionManager.Instance.GetRankedStandingInfo(10-numCarsBeaten);
+            RankedProgression newBonus = ProgressionManager.Instance.GetRankedStandingInfo(11-numCarsBeaten);
 
             // classLvl is 1-based, while the reward arrays are indexed from 0.
             StatsManager.Instance.HardCurrency += newBonus.iHardCurrency[pCar.classLvl-1];

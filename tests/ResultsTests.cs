@@ -399,20 +399,25 @@ public class ResultRuleTests : IClassFixture<RaceGame>
     }
 
     [Fact]
-    public void RankedRatingMovesFromTheCarsRatingByTheTimesOfTheDistance()
+    public void RankedRatingAndPrizeFollowTheTimesOfTheDistance()
     {
         // Ten opponents rated as the car (an expected score of 5): six are beaten over the
-        // quarter mile, none over the half. K is 32 below 2100.
+        // quarter mile (5th of 11), none over the half (11th). K is 32 below 2100. The prize is
+        // the standing's, for the car's class.
         float[] ratings = Enumerable.Repeat(1000f, 10).ToArray();
         float[] quarter = { 16f, 16f, 16f, 16f, 16f, 16f, 14f, 14f, 14f, 14f };
         float[] half = Enumerable.Repeat(20f, 10).ToArray();
-        foreach ((int distance, int rating) in new[] { (0, 1000 + 32), (1, 1000 - 32 * 5) })
+        foreach ((int distance, int rating, int standing) in new[] { (0, 1000 + 32, 5), (1, 1000 - 32 * 5, 11) })
         {
             PlayerInfo.Car.iProRating = 1000;
             Race(LastRaceInformation.RACE_TYPE.RANKED, distance, true, 15f, distance == 1 ? 23f : 0f);
             LastRaceInformation.Instance.SetRankedInfo(ratings, quarter, half);
-            Results();
+            GameResultsPanel results = Results();
             Assert.Equal(rating, PlayerInfo.Car.iProRating);
+            RankedProgression prize = ProgressionManager.Instance.GetRankedStandingInfo(standing);
+            Assert.Equal(prize.iStanding, standing);
+            Assert.Equal("$" + prize.iSoftCurrency[0], results.m_pRacePrizeMoney.text);
+            Assert.Equal(prize.iHardCurrency[0].ToString(), results.m_pStreetCred.text);
         }
     }
 
