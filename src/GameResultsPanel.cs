@@ -534,7 +534,7 @@ public class GameResultsPanel : IBasePanel
         // Show new Rating
         if( LastRaceInformation.Instance.m_eRaceType == LastRaceInformation.RACE_TYPE.RANKED) {
             bool isQuarter = false;
-            // A distance index of 0 marks a quarter-mile ranked race. Any other value uses the
+            // Distance index 0 marks a quarter-mile ranked race. Any other value uses the
             // half-mile opponent times.
             if (LastRaceInformation.Instance.m_iRaceDistIndex == 0)
                 isQuarter = true;
