@@ -239,18 +239,18 @@ public class OnlineRulesTests
     }
 
     [Fact]
-    public void RankedRatingMovesByTheKFactorOfItsBandPerWinAboveTheExpected()
+    public void RankedRatingMovesByTheKFactorOfTheHigherBands()
     {
         Assert.True(booted);
         GameObject go = new GameObject("Results");
         go.active = false;
         GameResultsPanel results = go.AddComponent<GameResultsPanel>();
         MethodInfo rate = typeof(GameResultsPanel).GetMethod("CalculateNewRating", BindingFlags.Instance | BindingFlags.NonPublic);
-        // Ten opponents: six slower than the player's 15.5 s, three faster, one in the same time.
+        // Ten opponents: six slower than the player's 15.5 s, three faster, one in the same time;
+        // K is 24 from 2100, 16 from 2400 (32 below: ResultRuleTests).
         float[] times = { 16f, 16f, 16f, 16f, 16f, 16.2f, 15f, 15f, 15.2f, 15.5f };
         Func<float, float, float> newRating = (player, opponents) =>
             (float)rate.Invoke(results, new object[] { Enumerable.Repeat(opponents, 10).ToArray(), times, 15.5f, player });
-        Assert.Equal(1032f, newRating(1000f, 1000f), 3);
         Assert.Equal(2224f, newRating(2200f, 2200f), 3);
         Assert.Equal(2516f, newRating(2500f, 2500f), 3);
         // Against opponents rated 500 higher six wins are far above the expected 10/11.
