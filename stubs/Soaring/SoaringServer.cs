@@ -9,7 +9,7 @@ using System.Linq;
 
 public class SoaringServer
 {
-    public class User
+    class User
     {
         public string UserID;
         public string Tag;
@@ -31,6 +31,9 @@ public class SoaringServer
     }
 
     const int LeaderboardSize = 10;
+    // Server time is this fixed moment (Unix seconds, 2013-01-01 UTC) plus the engine's frame
+    // clock, so runs do not depend on the wall clock.
+    const int ServerEpoch = 1356998400;
     const string CodeLetters = "ABCDEFGHJKLMNPQRSTUVWXYZ23456789";
 
     static SoaringServer sInstance;
@@ -54,7 +57,7 @@ public class SoaringServer
     }
 
     // The user with this name (case ignored), or null.
-    public User FindUser(string tag)
+    User FindUser(string tag)
     {
         return mUsers.Find(u => string.Equals(u.Tag, tag, StringComparison.OrdinalIgnoreCase));
     }
@@ -97,12 +100,7 @@ public class SoaringServer
             case "applyInvitationCode":
                 return ApplyCode(user, Text(request, "invitationCode"), reply);
             case "retrieveFriendsList":
-                SoaringArray friends = new SoaringArray();
-                foreach (User f in user.Friends)
-                {
-                    friends.addObject(Profile(f));
-                }
-                reply.addValue(friends, "friends");
+                reply.addValue(ArrayOf(user.Friends.Select(Profile)), "friends");
                 return null;
             case "removeFriendshipWithTag":
                 User other = user.Friends.Find(f => string.Equals(f.Tag, Text(request, "tag"), StringComparison.OrdinalIgnoreCase));
@@ -114,12 +112,7 @@ public class SoaringServer
                 other.Friends.Remove(user);
                 return null;
             case "retrieveVirtualGoodCoupons":
-                SoaringArray coupons = new SoaringArray();
-                foreach (SoaringDictionary c in user.Coupons)
-                {
-                    coupons.addObject(Copy(c));
-                }
-                reply.addValue(coupons, "coupons");
+                reply.addValue(ArrayOf(user.Coupons.Select(Copy)), "coupons");
                 return null;
             case "tearVirtualGoodCoupons":
                 // the request lists the receipts of the coupons collected
@@ -207,7 +200,7 @@ public class SoaringServer
         reply.addValue(user.Tag, "tag");
         reply.addValue(user.AuthToken, "authToken");
         reply.addValue(user.InviteCode, "invitationCode");
-        reply.addValue((int)DateTimeOffset.UtcNow.ToUnixTimeSeconds(), "timestamp");
+        reply.addValue(ServerEpoch + (int)UnityEngine.Time.realtimeSinceStartup, "timestamp");
     }
 
     string Rename(User user, string tag, SoaringDictionary reply)
@@ -316,12 +309,7 @@ public class SoaringServer
         {
             return "No race sessions match the request.";
         }
-        SoaringArray sessions = new SoaringArray();
-        foreach (Session s in runs)
-        {
-            sessions.addObject(Copy(s.Data));
-        }
-        reply.addValue(sessions, "sessions");
+        reply.addValue(ArrayOf(runs.Select(s => Copy(s.Data))), "sessions");
         return null;
     }
 
@@ -410,6 +398,16 @@ public class SoaringServer
     {
         float f;
         return float.TryParse(Text(d, key), NumberStyles.Float, CultureInfo.InvariantCulture, out f) ? f : fallback;
+    }
+
+    static SoaringArray ArrayOf(IEnumerable<SoaringObjectBase> items)
+    {
+        SoaringArray array = new SoaringArray();
+        foreach (SoaringObjectBase item in items)
+        {
+            array.addObject(item);
+        }
+        return array;
     }
 
     // Deep copy of dictionaries and arrays (scalars cannot change, so they are shared), so that

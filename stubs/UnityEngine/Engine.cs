@@ -212,12 +212,12 @@ namespace UnityEngine
         }
 
         // The per-frame messages go to started scripts; the application ones to every live script.
-        internal static void Broadcast(string method, bool startedOnly, object arg = null)
+        internal static void Broadcast(string method, bool startedOnly)
         {
             foreach (MonoBehaviour mb in behaviours.ToArray())
             {
                 if (startedOnly ? IsRunning(mb, true) : mb.awoken && mb.gameObject.activeInHierarchy)
-                    Call(mb, method, arg);
+                    Call(mb, method);
             }
         }
     }

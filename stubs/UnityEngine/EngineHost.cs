@@ -136,9 +136,6 @@ namespace UnityEngine
                 Frame();
         }
 
-        // OnApplicationPause(paused) to every live script.
-        public static void Pause(bool paused) => Engine.Broadcast("OnApplicationPause", false, paused);
-
         // OnApplicationQuit to every live script, then PlayerPrefs are saved. Runs once.
         public static void Quit()
         {
