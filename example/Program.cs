@@ -24,6 +24,9 @@ static class Program
 
     static void Main(string[] args)
     {
+        // The game formats and parses numbers with the current culture; the player's locale is
+        // the host's business, so the whole process runs in the invariant culture.
+        CultureInfo.DefaultThreadCurrentCulture = CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
         int dir = Array.IndexOf(args, "--save-dir");
         if (dir >= 0 && dir + 1 < args.Length)
             EngineHost.SaveDirectory = Path.GetFullPath(args[dir + 1]);

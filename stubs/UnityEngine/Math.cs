@@ -17,7 +17,7 @@ namespace UnityEngine
         public static bool operator !=(Vector2 a, Vector2 b) => !(a == b);
         public override bool Equals(object other) => other is Vector2 v && this == v;
         public override int GetHashCode() => HashCode.Combine(x, y);
-        public override string ToString() => "(" + x.ToString("F1") + ", " + y.ToString("F1") + ")";
+        public override string ToString() => FormattableString.Invariant($"({x:F1}, {y:F1})");
     }
 
     public struct Vector3
@@ -33,7 +33,7 @@ namespace UnityEngine
         public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
         public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
         public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
-        public override string ToString() => "(" + x.ToString("F1") + ", " + y.ToString("F1") + ", " + z.ToString("F1") + ")";
+        public override string ToString() => FormattableString.Invariant($"({x:F1}, {y:F1}, {z:F1})");
     }
 
     public struct Vector4
@@ -64,7 +64,7 @@ namespace UnityEngine
         public static Color magenta => new Color(1f, 0f, 1f);
         public static Color red => new Color(1f, 0f, 0f);
         public static Color white => new Color(1f, 1f, 1f);
-        public override string ToString() => "RGBA(" + r.ToString("F3") + ", " + g.ToString("F3") + ", " + b.ToString("F3") + ", " + a.ToString("F3") + ")";
+        public override string ToString() => FormattableString.Invariant($"RGBA({r:F3}, {g:F3}, {b:F3}, {a:F3})");
     }
 
     public struct Rect
