@@ -40,9 +40,9 @@ public class PanelManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Indices into the saved settings (Constants.eSettings order).
+    /// Index into the saved settings (Constants.eSettings.MetricUnits).
     /// </summary>
-    public enum Settings { Music, Sound, ShiftIndicator, DistanceMetric = 3, Vibration }
+    public enum Settings { DistanceMetric = 3 }
 
     static PanelManager sInstance;
     public static PanelManager Instance { get { return sInstance; } }
@@ -186,14 +186,15 @@ public class PanelManager : MonoBehaviour
     }
 
     /// <summary>
-    /// The base AsyncInit turns the panel on when it ends; a panel that replaces it (the garage's
-    /// does nothing) is turned on here once its own has run.
+    /// The base AsyncInit turns the panel on; a panel whose own AsyncInit does not (the garage's)
+    /// is turned on here once it has run, unless another panel has come over it meanwhile. TurnOn
+    /// binds the shared back button to the panel, so that tells whether it is on.
     /// </summary>
     IEnumerator InitPanel(IBasePanel panel)
     {
         yield return panel.AsyncInit();
 
-        if (panel != null && panel.GetType().GetMethod("AsyncInit").DeclaringType != typeof(IBasePanel))
+        if (panel != null && CurrentPanel == panel && m_pBackButton.m_pCallback?.Target != (object)panel)
         {
             panel.TurnOn();
         }
@@ -207,8 +208,8 @@ public class PanelManager : MonoBehaviour
             return;
         }
         m_pStack.RemoveAt(m_pStack.Count - 1);
-        Destroy(top.gameObject);
         top.TurnOff();
+        Destroy(top.gameObject);
     }
 
     /// <summary>
