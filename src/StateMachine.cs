@@ -27,6 +27,8 @@ public class StateMachine
 	
 	// The switch in progress, one step per frame; null when the current state is running.
 	IEnumerator mSwitch;
+	// A switch asked for while another runs; it starts when that one ends.
+	IEnumerator mNextSwitch;
 	
 	/// <summary>
 	/// The first call builds the machine, its states and the SMSystemUpdate object that drives it,
@@ -80,7 +82,8 @@ public class StateMachine
 	}
 	
 	/// <summary>
-	/// The switch runs over the next frames; a later call replaces a switch still in progress.
+	/// The switch runs over the next frames. A call while a switch runs waits for it to end (the
+	/// latest such call wins), so every state entered is also exited and unloaded.
 	/// </summary>
 	public void SwitchState( string name )
 	{
@@ -100,18 +103,20 @@ public class StateMachine
 			return;
 		}
 		
-		mSwitch = Switch( name, next );
+		if( mSwitch == null )
+			mSwitch = Switch( name, next );
+		else
+			mNextSwitch = Switch( name, next );
 	}
 	
 	public void Update()
 	{
 		if( mSwitch != null )
 		{
-			IEnumerator step = mSwitch;
-			
-			if( !step.MoveNext() && mSwitch == step )
+			if( !mSwitch.MoveNext() )
 			{
-				mSwitch = null;
+				mSwitch = mNextSwitch;
+				mNextSwitch = null;
 			}
 		}
 		else if( mCurrentState != null )
