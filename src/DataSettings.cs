@@ -20,7 +20,7 @@ public class DataSettings
 	{
 		for ( int i = 0; i < (int)Constants.eSettings.NumSettings; ++i )
 		{
-			// SETTINGS_DEFAULT must have at least SETTINGS_NUMBER entries.
+			// SETTINGS_DEFAULT must have at least NumSettings entries.
 			settings[ i ] = Constants.SETTINGS_DEFAULT[ i ];
 		}
 	}

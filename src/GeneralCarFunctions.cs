@@ -7,22 +7,13 @@ using UnityEngine;
 public static class GeneralCarFunctions
 {
     /// <summary>
-    /// The car's value ("XP"), which the Unranked XpThreshold column turns into its class: the base
-    /// price plus the soft price of every installed upgrade level, as PlayerCar.GetCurrentPrice
-    /// sums it. A car that is not owned (null) is worth its base price, as DataCars classes it.
+    /// The car's value ("XP"), which the Unranked XpThreshold column turns into its class: its
+    /// current price (base plus installed upgrades). A car that is not owned (null) is worth its
+    /// base price, as DataCars classes it.
     /// </summary>
     public static int GetCarTotalExp(PlayerCar pCar, DataCar dCar)
     {
-        int exp = dCar.iBaseCost;
-        if (pCar != null)
-        {
-            for (int upgrade = 0; upgrade < (int)PlayerCar.eUpgrades.NumUpgrades; ++upgrade)
-            {
-                for (int level = 0; level < pCar.Upgrades[upgrade]; ++level)
-                    exp += GetUpgradeCost(dCar, (PlayerCar.eUpgrades)upgrade, level, true);
-            }
-        }
-        return exp;
+        return pCar != null ? pCar.GetCurrentPrice() : dCar.iBaseCost;
     }
 
     /// <summary>

@@ -25,13 +25,4 @@ public class Screen_Visual : IBaseScreen
             offset.SetActiveRecursively(true);
         }
     }
-
-    public override void Unload()
-    {
-
-    }
-
-    public override void SceneUpdate()
-    {
-    }
 }
