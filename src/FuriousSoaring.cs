@@ -109,23 +109,15 @@ public class FuriousSoaring
 
     /// <summary>
     /// Gives a result to every registered delegate. One that is removed while the result is being
-    /// handed out does not get it, and one that throws does not keep it from the others.
+    /// handed out does not get it.
     /// </summary>
     private void Notify(Action<FuriousSoaringDelegate> result)
     {
         foreach (FuriousSoaringDelegate d in mDelegates.ToArray())
         {
-            if (!mDelegates.Contains(d))
-            {
-                continue;
-            }
-            try
+            if (mDelegates.Contains(d))
             {
                 result(d);
-            }
-            catch (Exception e)
-            {
-                Debug.Log("Exception: " + e.GetType().FullName + ": " + e.Message + "\n" + e.StackTrace);
             }
         }
     }

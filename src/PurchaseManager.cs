@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -69,7 +70,7 @@ public class PurchaseManager
             string key = ((Constants.CURRENCY_ID)i).ToString();
             string productID = PRODUCT_ID_PREFIX + key.ToLowerInvariant();
             mProductIDs[key] = productID;
-            mProducts[productID] = CreatePurchaseData(Constants.CURRENCY_STRINGS[i]);
+            mProducts[productID] = CreatePurchaseData(i);
         }
 
         string[] productIDs = new string[mProducts.Count];
@@ -82,13 +83,15 @@ public class PurchaseManager
     }
 
     /// <summary>
-    /// The pack's contents are read from its shop label, e.g. "2500 SC" or "INFINITE CASH", so what
-    /// is credited is what the shop shows.
+    /// A cash pack holds its Constants.CURRENCY_SOFT_AMOUNT; the others (infinite and SC packs,
+    /// which have no such table) are read from their shop label, e.g. "2500 SC" or "INFINITE CASH".
     /// </summary>
-    private static PurchaseData CreatePurchaseData(string label)
+    private static PurchaseData CreatePurchaseData(int id)
     {
+        string label = Constants.CURRENCY_STRINGS[id];
         string[] words = label.Split(' ');
-        int amount = words[0] == "INFINITE" ? INFINITE_AMOUNT : int.Parse(words[0]);
+        int amount = id < Constants.CURRENCY_SOFT_AMOUNT.Length ? Constants.CURRENCY_SOFT_AMOUNT[id]
+            : words[0] == "INFINITE" ? INFINITE_AMOUNT : int.Parse(words[0], CultureInfo.InvariantCulture);
         if (words[1] == "SC")
         {
             return new PurchaseData(0, amount, string.Empty, label);
