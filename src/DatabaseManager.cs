@@ -174,12 +174,29 @@ public class DatabaseManager
 			
 			if( quoted )
 			{
-				if( ch == '"' && i + 1 < text.Length && text[i + 1] == '"' ) { cell.Append( '"' ); ++i; }
-				else if( ch == '"' ) quoted = false;
-				else if( i < text.Length ) cell.Append( ch );
+				if( ch == '"' && i + 1 < text.Length && text[i + 1] == '"' )
+				{
+					cell.Append( '"' );
+					++i;
+				}
+				else if( ch == '"' )
+				{
+					quoted = false;
+				}
+				else if( i < text.Length )
+				{
+					cell.Append( ch );
+				}
 			}
-			else if( ch == '"' ) quoted = true;
-			else if( ch == ',' ) { cells.Add( cell.ToString() ); cell.Length = 0; }
+			else if( ch == '"' )
+			{
+				quoted = true;
+			}
+			else if( ch == ',' )
+			{
+				cells.Add( cell.ToString() );
+				cell.Length = 0;
+			}
 			else if( ch == '\n' )
 			{
 				cells.Add( cell.ToString() );
@@ -190,7 +207,10 @@ public class DatabaseManager
 				
 				cells.Clear();
 			}
-			else if( ch != '\r' ) cell.Append( ch );
+			else if( ch != '\r' )
+			{
+				cell.Append( ch );
+			}
 		}
 		
 		return lines;
