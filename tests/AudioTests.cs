@@ -7,7 +7,7 @@ public class AudioTests
     [Fact]
     public void MusicAndSoundFollowTheirSettings()
     {
-        string save = GameRunner.NewSaveDir();
+        using GameRunner.SaveDir save = GameRunner.NewSaveDir();
         string output = GameRunner.Run("wait 30\nshow\ntap SettingsMenu\nshow\nwait 2\ntap Music\nshow\ntap SoundEffects\nwait 2\ntap ChangeName\nshow\n"
             + "tap Button2\ntap Music\nshow\n", save);
         Assert.DoesNotContain("Exception:", output);
@@ -18,6 +18,5 @@ public class AudioTests
         Assert.DoesNotContain("audio menu_music: playing", screens[3]);
         Assert.DoesNotContain("audio button_tap", screens[4]);
         Assert.Contains("audio menu_music: playing\n", screens[5]);
-        Directory.Delete(save, true);
     }
 }

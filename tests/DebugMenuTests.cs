@@ -11,7 +11,7 @@ public class DebugMenuTests
     [Fact]
     public void DebugMenuButtonsRun()
     {
-        string save = GameRunner.NewSaveDir();
+        using GameRunner.SaveDir save = GameRunner.NewSaveDir();
         string output = GameRunner.Run(GarageTests.FirstCar + "key escape\nwait 1\ntap Debug\nwait 0.1\nshow\ntap Show me the money\ntap Close Window\ntap CurrencyShop\nwait 1\nshow\n"
             + "tap Debug\nwait 0.1\ntap Open Facebook Dialog\ntap Update a User\ntap Generate User Name\ntap Request World Record Data\n"
             + "tap Give Infinit Cash\ntap Give Infinit Street Cred\ntap Switch User\nwait 1\nshow\ntap Button2\nkey escape\nwait 1\ntap CurrencyShop\nwait 1\nshow\n", save);
@@ -44,6 +44,5 @@ public class DebugMenuTests
         // PlayerPrefs were cleared: the next start is a first start, with the starting money.
         string next = GameRunner.LastScreen(GameRunner.Run("wait 30\ntap CurrencyShop\nwait 1\nshow\n", save));
         Assert.Contains("text m_pSoftLabel: 15000\ntext m_pHardLabel: 10\n", next);
-        Directory.Delete(save, true);
     }
 }

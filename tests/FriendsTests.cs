@@ -19,7 +19,7 @@ public class FriendsTests
     [Fact]
     public void InviteCodeMakesFriendsWhoPayAndRaceEachOther()
     {
-        string save = GameRunner.NewSaveDir();
+        using GameRunner.SaveDir save = GameRunner.NewSaveDir();
         GameRunner.Run(GarageTests.FirstCar, save);
         using GameRunner.Session game = GameRunner.Start(save);
         game.Send("wait 30\n");
@@ -63,6 +63,5 @@ public class FriendsTests
         string output = game.End();
         Assert.DoesNotContain("Exception:", output);
         Assert.DoesNotContain("Cannot do", output);
-        Directory.Delete(save, true);
     }
 }

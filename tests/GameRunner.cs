@@ -1,20 +1,36 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Text;
+using System.Threading.Tasks;
 
 // Runs the example (the game as the player starts it) as a child process with a save folder and
 // a command script on its standard input, and returns what it printed.
 public static class GameRunner
 {
-    // A fresh, empty save folder for one test.
-    public static string NewSaveDir()
+    // How long the game may take for a script or an answer.
+    const int TimeLimit = 180000;
+
+    // A fresh, empty save folder for one test, removed when it is disposed (`using`), whether
+    // the test passed or not.
+    public static SaveDir NewSaveDir() => new SaveDir();
+
+    public sealed class SaveDir : IDisposable
     {
-        string dir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
-        Directory.CreateDirectory(dir);
-        return dir;
+        public readonly string Path = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+
+        internal SaveDir() => Directory.CreateDirectory(Path);
+
+        public static implicit operator string(SaveDir dir) => dir.Path;
+
+        public void Dispose()
+        {
+            if (Directory.Exists(Path))
+                Directory.Delete(Path, true);
+        }
     }
 
-    public static string Run(string script, string saveDir)
+    static Process StartGame(string saveDir)
     {
         ProcessStartInfo start = new ProcessStartInfo("dotnet")
         {
@@ -24,21 +40,32 @@ public static class GameRunner
             UseShellExecute = false,
             WorkingDirectory = saveDir
         };
-        start.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "Example.dll"));
+        start.ArgumentList.Add(System.IO.Path.Combine(AppContext.BaseDirectory, "Example.dll"));
         start.ArgumentList.Add("--save-dir");
         start.ArgumentList.Add(saveDir);
-        using (Process process = Process.Start(start))
+        return Process.Start(start);
+    }
+
+    // Waits for the game to end within the time limit; returns what it printed.
+    static string Finish(Process process, Task<string> stdout, Task<string> stderr, string before)
+    {
+        if (!process.WaitForExit(TimeLimit) || !Task.WaitAll(new Task[] { stdout, stderr }, TimeLimit))
         {
-            var stderr = process.StandardError.ReadToEndAsync();
-            var stdout = process.StandardOutput.ReadToEndAsync();
+            process.Kill(true);
+            throw new TimeoutException("the example did not end:\n" + before);
+        }
+        return before + stdout.Result + stderr.Result;
+    }
+
+    public static string Run(string script, string saveDir)
+    {
+        using (Process process = StartGame(saveDir))
+        {
+            Task<string> stderr = process.StandardError.ReadToEndAsync();
+            Task<string> stdout = process.StandardOutput.ReadToEndAsync();
             process.StandardInput.Write(script);
             process.StandardInput.Close();
-            if (!process.WaitForExit(180000))
-            {
-                process.Kill(true);
-                throw new TimeoutException("the example did not end:\n" + stdout.Result);
-            }
-            return stdout.Result + stderr.Result;
+            return Finish(process, stdout, stderr, string.Empty);
         }
     }
 
@@ -50,21 +77,13 @@ public static class GameRunner
     public sealed class Session : IDisposable
     {
         readonly Process process;
-        readonly System.Text.StringBuilder output = new System.Text.StringBuilder();
+        readonly Task<string> stderr;
+        readonly StringBuilder output = new StringBuilder();
 
         internal Session(string saveDir)
         {
-            ProcessStartInfo start = new ProcessStartInfo("dotnet")
-            {
-                RedirectStandardInput = true,
-                RedirectStandardOutput = true,
-                UseShellExecute = false,
-                WorkingDirectory = saveDir
-            };
-            start.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "Example.dll"));
-            start.ArgumentList.Add("--save-dir");
-            start.ArgumentList.Add(saveDir);
-            process = Process.Start(start);
+            process = StartGame(saveDir);
+            stderr = process.StandardError.ReadToEndAsync();
         }
 
         // Runs the commands, then a `show`, and returns what they printed.
@@ -85,8 +104,8 @@ public static class GameRunner
 
         string ReadLine()
         {
-            System.Threading.Tasks.Task<string> line = process.StandardOutput.ReadLineAsync();
-            if (!line.Wait(180000))
+            Task<string> line = process.StandardOutput.ReadLineAsync();
+            if (!line.Wait(TimeLimit))
             {
                 process.Kill(true);
                 throw new TimeoutException("the example did not answer:\n" + output);
@@ -98,9 +117,7 @@ public static class GameRunner
         public string End()
         {
             process.StandardInput.Close();
-            output.Append(process.StandardOutput.ReadToEnd());
-            process.WaitForExit();
-            return output.ToString();
+            return Finish(process, process.StandardOutput.ReadToEndAsync(), stderr, output.ToString());
         }
 
         public void Dispose()

@@ -8,7 +8,7 @@ public class HelpTests
     [Fact]
     public void HelpCreditsAndCrossSellOpenAndGoBack()
     {
-        string save = GameRunner.NewSaveDir();
+        using GameRunner.SaveDir save = GameRunner.NewSaveDir();
         string output = GameRunner.Run("wait 30\ntap Help\nwait 1\nshow\ntap m_pBackButton\nwait 1\nshow\ntap CrossSell\nwait 1\nshow\nkey escape\nwait 1\nshow\n"
             + "tap SettingsMenu\nwait 1\ntap Credits\nwait 1\nshow\ntap m_pBackButton\nwait 1\nshow\n", save);
         Assert.DoesNotContain("Exception:", output);
@@ -17,6 +17,5 @@ public class HelpTests
         for (int i = 0; i < panels.Length; i++)
             Assert.StartsWith("\npanel: " + panels[i] + "\n", screens[i + 1]);
         Assert.Contains("button m_pBackButton\n", screens[1]);
-        Directory.Delete(save, true);
     }
 }

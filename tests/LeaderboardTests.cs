@@ -20,7 +20,7 @@ public class LeaderboardTests
     [Fact]
     public void ListsTheBoardsAndTheRunsOfABoardFastestFirst()
     {
-        string save = GameRunner.NewSaveDir();
+        using GameRunner.SaveDir save = GameRunner.NewSaveDir();
         GameRunner.Run(GarageTests.FirstCar, save);
         string output = GameRunner.Run("wait 30\ntap Leaderboard\nwait 1\nshow\ntap LeaderboardItem(Clone)\nwait 1\nshow\ntap Button1\nwait 1\n" + Back + Back
             + DialIn(OnlineRaceTests.LateShifts, true) + "tap Debug\nwait 1\ntap Generate User Name\nwait 1\ntap Close Window\nwait 1\n" + DialIn(RaceTests.Race, false)
@@ -44,6 +44,5 @@ public class LeaderboardTests
         Assert.True(float.Parse(rows[0].Groups[3].Value, CultureInfo.InvariantCulture) < float.Parse(rows[1].Groups[3].Value, CultureInfo.InvariantCulture));
         Assert.NotEqual(first, second);
         Assert.DoesNotContain("dialog:", screens[4]);
-        System.IO.Directory.Delete(save, true);
     }
 }

@@ -20,10 +20,9 @@ public class OnlineRaceTests
     // The screens of a session that starts at the race menu.
     static string[] Screens(string script)
     {
-        string save = GameRunner.NewSaveDir();
+        using GameRunner.SaveDir save = GameRunner.NewSaveDir();
         GameRunner.Run(GarageTests.FirstCar, save);
         string output = GameRunner.Run("wait 30\ntap Race\nwait 1\n" + script, save);
-        System.IO.Directory.Delete(save, true);
         Assert.DoesNotContain("Exception:", output);
         Assert.DoesNotContain("Cannot do", output);
         return output.Split("--- screen ---");

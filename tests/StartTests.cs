@@ -21,9 +21,8 @@ public class StartTests
     [Fact]
     public void StartsToMainMenuOnNewAndExistingSave()
     {
-        string save = GameRunner.NewSaveDir();
+        using GameRunner.SaveDir save = GameRunner.NewSaveDir();
         AssertReachedMainMenu(GameRunner.Run("wait 30\nshow\n", save));
         AssertReachedMainMenu(GameRunner.Run("wait 30\nshow\n", save));
-        System.IO.Directory.Delete(save, true);
     }
 }
