@@ -3,7 +3,6 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text.RegularExpressions;
-using UnityEngine;
 using Xunit;
 
 // J2 garage: browse the filtered car list, select a car, buy it, and find it kept after a restart;
@@ -24,7 +23,7 @@ public class GarageTests
     [Fact]
     public void BrowseSelectBuyAndKeepAfterRestart()
     {
-        string save = GameRunner.NewSaveDir();
+        using GameRunner.SaveDir save = GameRunner.NewSaveDir();
         // The first visit shows the car shop guide (Button1 closes it); every filter starts on.
         string output = GameRunner.Run(ToGarage + "tap Button1\nshow\n" + Buy("00001. Kazumi Civia SR") + "show\n", save);
         Assert.DoesNotContain("Exception:", output);
@@ -42,7 +41,6 @@ public class GarageTests
         foreach (string shown in new[] { "text m_pSoftLabel: 3000\n", "button Sell\n", "text m_pSelectedCarBrandLabel: Kazumi\n" })
             Assert.Contains(shown, again);
         Assert.Contains("\"Player_SelectedCarID\": \"1\"", File.ReadAllText(Path.Combine(save, "PlayerPrefs.json")));
-        Directory.Delete(save, true);
     }
 
     // Painting previews the picked colour; confirming charges the car's paint cost in SC (4 for
@@ -50,7 +48,7 @@ public class GarageTests
     [Fact]
     public void PaintTakesThePaintCostAndKeepsTheColour()
     {
-        string save = GameRunner.NewSaveDir();
+        using GameRunner.SaveDir save = GameRunner.NewSaveDir();
         string output = GameRunner.Run(FirstCar + "tap Paint\nwait 1\ntype m_pHueSelection 0.3\ntype Slider0 0.8\ntype Slider1 0.6\n"
             + "tap PaintAccept\nshow\ntap Button1\nwait 1\nshow\n", save);
         Assert.DoesNotContain("Exception:", output);
@@ -66,7 +64,6 @@ public class GarageTests
         string again = GameRunner.LastScreen(GameRunner.Run(ToGarage + "tap Paint\nwait 1\nshow\n", save));
         Assert.Contains("text m_pHardLabel: 6\n", again);
         Assert.Contains("slider m_pHueSelection: 0.30\nslider Slider0: 0.80\nslider Slider1: 0.60\n", again);
-        Directory.Delete(save, true);
     }
 
     // Selling refunds 75% of the car's current price (base and installed upgrades: 12000 + 300 for
@@ -74,7 +71,7 @@ public class GarageTests
     [Fact]
     public void SellRefundsTheShareAndRemovesTheCar()
     {
-        string save = GameRunner.NewSaveDir();
+        using GameRunner.SaveDir save = GameRunner.NewSaveDir();
         string output = GameRunner.Run(FirstCar + "tap Upgrade\nwait 1\ntap Button1\ntap Nitro\ntap Upgrade\ntap Button1\nkey escape\nwait 1\n"
             + "tap Sell\nshow\ntap Button1\nwait 1\nkey escape\nwait 1\nshow\n", save);
         Assert.DoesNotContain("Exception:", output);
@@ -91,14 +88,13 @@ public class GarageTests
         string again = GameRunner.LastScreen(GameRunner.Run(ToGarage + "show\n", save));
         Assert.Contains("text m_pSoftLabel: 11925\n", again);
         Assert.Contains("button Buy\n", again);
-        Directory.Delete(save, true);
     }
 
     // A car dearer than the money shows the notification; the money and the owned cars stay.
     [Fact]
     public void BuyingWithoutEnoughMoneyChangesNothing()
     {
-        string save = GameRunner.NewSaveDir();
+        using GameRunner.SaveDir save = GameRunner.NewSaveDir();
         string output = GameRunner.Run(ToGarage + "tap Button1\ntap 00002. Bravado Sprint GT\nwait 1\ntap Buy\ntap Button1\nshow\ntap Button1\nshow\n", save);
         Assert.DoesNotContain("Exception:", output);
         string[] screens = Screens(output);
@@ -109,7 +105,6 @@ public class GarageTests
         Assert.Contains("button 00002. Bravado Sprint GT\n", screens[1]);
         Assert.Contains("button Buy\n", screens[1]);
         Assert.Empty(SavedCars.Read(save));
-        Directory.Delete(save, true);
     }
 
     // Owned cars come first, in price order whatever order they were bought in (GaragePanel's
@@ -117,7 +112,7 @@ public class GarageTests
     [Fact]
     public void ListIsInPriceOrderWhateverTheBuyingOrder()
     {
-        string save = GameRunner.NewSaveDir();
+        using GameRunner.SaveDir save = GameRunner.NewSaveDir();
         GameRunner.Run("wait 30\n", save);
         string prefs = Path.Combine(save, "PlayerPrefs.json");
         File.WriteAllText(prefs, Regex.Replace(File.ReadAllText(prefs), "\"iSoftCurrency\": \\d+", "\"iSoftCurrency\": 100000"));
@@ -129,41 +124,16 @@ public class GarageTests
         int[] prices = Prices(screen);
         Assert.Equal(20, prices.Length);
         Assert.Equal(prices.OrderBy(p => p), prices);
-        Directory.Delete(save, true);
-    }
-}
-
-[CollectionDefinition("Garage in-process", DisableParallelization = true)]
-public class GarageInProcess
-{
-}
-
-// For the in-process tests: the sheets loaded in this process, and a PanelManager for the designer
-// values.
-static class InProcess
-{
-    public static void LoadData()
-    {
-        EngineHost.SaveDirectory = GameRunner.NewSaveDir();
-        DatabaseManager.Instance.LoadDatabaseFromInstruction("Instructions", "Data", string.Empty);
-        if (PanelManager.Instance == null)
-        {
-            GameObject go = new GameObject("PanelManager");
-            go.AddComponent<DesignerTools>();
-            go.AddComponent<PanelManager>();
-            go.active = false;
-        }
     }
 }
 
 // DataCars gives each car the class whose unranked XP threshold its base cost has reached.
-[Collection("Garage in-process")]
+[Collection(InProcess.Name)]
 public class CarClassTests
 {
     [Fact]
     public void ClassComesFromPriceThresholds()
     {
-        InProcess.LoadData();
         DataCars cars = new DataCars();
         MethodInfo determine = typeof(DataCars).GetMethod("DetermineCarClass", BindingFlags.Instance | BindingFlags.NonPublic);
         int ClassOf(int cost)

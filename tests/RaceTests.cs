@@ -1,16 +1,14 @@
 using System;
 using System.Globalization;
-using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
 // J5 the drag race and J8 world championships, through the example: the first championship race
-// (after a red light and a retry) is won and the next race is offered after a restart; a tuning
-// test race runs alone with nitro. Then, in this process, the rules: traction, clutch and shifts,
-// nitro, drag, times and shift points on every car; the finish decisions; the ghost's replay.
+// (after a red light and a retry) is won; a tuning test race runs alone with nitro. Then, in this
+// process, the rules: traction, clutch and shifts, nitro, drag, times and shift points on every
+// car; the finish decisions; the ghost's replay.
 public class RaceTests
 {
     public const string ToChampionships = "wait 30\ntap Race\nwait 1\ntap WorldChampionships\nwait 1\n";
@@ -19,8 +17,13 @@ public class RaceTests
     // engine revs) and let go; the launch just after the green (1.7 s after the first touch); then
     // upshifts in the perfect band, 3.6, 6.6 and 11.3 s after the launch; the finish and the 3 s
     // before the results.
-    public const string Race = "wait 3\npress Accelerator\nwait 1.1\nrelease Accelerator\nwait 0.6\ntap Upshift\n"
-        + "wait 3.6\ntap Upshift\nwait 3\ntap Upshift\nwait 4.7\ntap Upshift\nwait 10\n";
+    public const string Launch = "wait 3\npress Accelerator\nwait 1.1\nrelease Accelerator\nwait 0.6\ntap Upshift\n";
+    public const string Upshifts = "wait 3.6\ntap Upshift\nwait 3\ntap Upshift\nwait 4.7\ntap Upshift\n";
+    public const string Race = Launch + Upshifts + "wait 10\n";
+
+    // A launch half a second into the staging crosses the line before the green: a red light; the
+    // race runs to the finish.
+    public const string RedLight = "wait 3\npress Accelerator\nwait 0.5\ntap Upshift\nwait 2\ntap Upshift\nwait 3\ntap Upshift\nwait 4.7\ntap Upshift\nwait 12\n";
 
     static float Seconds(string screen, string label) =>
         float.Parse(Regex.Match(screen, "text " + label + @": (-?[\d.]+)s\n").Groups[1].Value, CultureInfo.InvariantCulture);
@@ -29,15 +32,13 @@ public class RaceTests
         Regex.Matches(output, @"firstShiftRPMs: (\d+)").Select(m => int.Parse(m.Groups[1].Value)).ToArray();
 
     [Fact]
-    public void ChampionshipRaceRedLightThenWinAdvancesTheLevel()
+    public void ChampionshipRaceRedLightThenWin()
     {
-        string save = GameRunner.NewSaveDir();
+        using GameRunner.SaveDir save = GameRunner.NewSaveDir();
         GameRunner.Run(GarageTests.FirstCar, save);
-        // A launch 0.5 s into the staging crosses the line before the green. Retry, then the race
-        // proper: 1 s into the staging there is no clock yet, the green starts it, the launch and
-        // three graded upshifts win against the ghost.
-        string output = GameRunner.Run(ToChampionships + "show\ntap Game\nwait 3\nshow\npress Accelerator\nwait 0.5\ntap Upshift\nwait 2\ntap Upshift\n"
-            + "wait 3\ntap Upshift\nwait 4.7\ntap Upshift\nwait 12\nshow\ntap m_pNextButton\n"
+        // The red light, then a retry: 1 s into the staging there is no clock yet, the green
+        // starts it, the launch and three graded upshifts win against the ghost.
+        string output = GameRunner.Run(ToChampionships + "show\ntap Game\n" + RedLight.Replace("wait 3\npress", "wait 3\nshow\npress") + "show\ntap m_pNextButton\n"
             + Race.Replace("wait 1.1\nrelease Accelerator\nwait 0.6\n", "wait 1\nshow\nwait 0.1\nrelease Accelerator\nwait 0.6\nshow\n")
                 .Replace("tap Upshift\nwait 3\n", "tap Upshift\nwait 0.5\nshow\nwait 2.5\n") + "show\n", save);
         Assert.DoesNotContain("Exception:", output);
@@ -72,21 +73,12 @@ public class RaceTests
         Assert.True(player < opponent, results);
         Assert.InRange(Seconds(results, "m_pPlayerElapsed"), 14.5f, 16.5f);
         Assert.Equal(player, Seconds(results, "m_pPlayerReaction") + Seconds(results, "m_pPlayerElapsed"), 2);
-        // A quarter-mile race has no half-mile time (it once came as the reaction time alone and
-        // won the half-mile achievements).
-        Assert.Contains("text m_pHalfMile: 0.00s\n", results);
-        Assert.DoesNotContain("Beat Half Mile", output);
-
-        // One win, one race further, after a restart.
-        string next = GameRunner.LastScreen(GameRunner.Run(ToChampionships + "show\n", save));
-        Assert.Contains("text m_pNextRaceClassLocationLabel: Next Race: Palm Beach Race 2\\nClass 1\n", next);
-        Directory.Delete(save, true);
     }
 
     [Fact]
     public void TuningTestRaceRunsAloneWithNitroOnce()
     {
-        string save = GameRunner.NewSaveDir();
+        using GameRunner.SaveDir save = GameRunner.NewSaveDir();
         // Tuning access ($2400) and nitro level 1 ($300) from the $3000 left after the car.
         string output = GameRunner.Run(GarageTests.FirstCar + "tap Upgrade\nwait 1\ntap Button1\ntap Tune\ntap Button1\nwait 1\nkey escape\nwait 1\n"
             + "tap Nitro\ntap Upgrade\ntap Button1\n", save);
@@ -104,37 +96,11 @@ public class RaceTests
         Assert.Contains("text m_pWinLossResult: TUNING RACE\n", screens[3]);
         Assert.Contains("text m_pOpponentName: N/A\n", screens[3]);
         Assert.InRange(Seconds(screens[3], "m_pPlayerElapsed"), 14.5f, 16.5f);
-        Directory.Delete(save, true);
     }
 }
 
-// The example's scenes run in this process, car 1 bought and selected, no tutorial.
-public class RaceGame : IDisposable
-{
-    public readonly string Save = GameRunner.NewSaveDir();
-
-    public RaceGame()
-    {
-        EngineHost.SaveDirectory = Save;
-        Assembly example = Assembly.Load("Example");
-        example.GetType("Scenes").GetMethod("Register").Invoke(null, null);
-        example.GetType("Bundles").GetMethod("Register").Invoke(null, null);
-        EngineHost.LoadScene("Boot");
-        EngineHost.RunSeconds(30f);
-        DataManager.Instance.GetPlayerCars().BuyCar("1");
-        PlayerInfo.SelectedCarID = "1";
-        StatsManager.Instance.m_bNewUser = false;
-    }
-
-    public void Dispose()
-    {
-        EngineHost.Quit();
-        Directory.Delete(Save, true);
-    }
-}
-
-[Collection("game in this process")]
-public class RaceRuleTests : IClassFixture<RaceGame>
+[Collection(InProcess.Name)]
+public class RaceRuleTests
 {
     const float Step = 0.01f;
 

@@ -7,38 +7,37 @@ using UnityEngine;
 using Xunit;
 
 // J6 results, J17 guides, tips and special offers, J18 progress kept across restarts, through the
-// example: a won and a lost championship race paid and counted, retry and next; an achievement
-// won in a race kept after a restart; the special offers after the set number of races; the
-// first-time guides shown once. Then, in this process, the rules: race, launch and shift bonuses,
-// prize and wager, the championship level, records, the ranked rating, the achievements' kinds
-// and save format, and the special-offer counters.
+// example: a won and a lost championship race paid and counted (on the stats screen after a
+// restart), retry and next; an achievement won in a race kept after a restart; the special offers
+// after the set number of races; the first-time guides shown once. Then, in this process, the
+// rules: race, launch and shift bonuses, prize and wager, the championship level, records, the
+// ranked rating, the achievements' kinds and save format, and the special-offer counters.
 public class ResultsTests
 {
-    const string ToChampionships = "wait 30\ntap Race\nwait 1\ntap WorldChampionships\nwait 1\n";
-    // RaceTests' race with the launch on the green's frame (a perfect launch, 0.067 s): three
-    // upshifts in the perfect band, the finish and the results.
-    const string Quarter = "wait 3\npress Accelerator\nwait 1.1\nrelease Accelerator\ntap Upshift\nwait 3.6\ntap Upshift\nwait 3\ntap Upshift\nwait 4.7\ntap Upshift\nwait 12\n";
+    // RaceTests' race with the launch on the green's frame (a perfect launch, 0.067 s).
+    static readonly string PerfectLaunch = RaceTests.Launch.Replace("wait 0.6\n", string.Empty);
+    static readonly string Quarter = PerfectLaunch + RaceTests.Upshifts + "wait 10\n";
     // A half mile: a fourth upshift, into fifth, 8 s after the third.
-    const string Half = "wait 3\npress Accelerator\nwait 1.1\nrelease Accelerator\ntap Upshift\nwait 3.6\ntap Upshift\nwait 3\ntap Upshift\nwait 4.7\ntap Upshift\nwait 8\ntap Upshift\nwait 12\n";
+    static readonly string Half = PerfectLaunch + RaceTests.Upshifts + "wait 8\ntap Upshift\nwait 12\n";
     // Left in second gear: lost.
-    const string Slow = "wait 3\npress Accelerator\nwait 1.1\nrelease Accelerator\ntap Upshift\nwait 3.6\ntap Upshift\nwait 25\n";
-    // Launched half a second into the staging: a red light, the race runs to the finish.
-    const string RedLight = "wait 3\npress Accelerator\nwait 0.5\ntap Upshift\nwait 2\ntap Upshift\nwait 3\ntap Upshift\nwait 4.7\ntap Upshift\nwait 12\n";
+    static readonly string Slow = PerfectLaunch + "wait 3.6\ntap Upshift\nwait 25\n";
 
     static string Run(string script, string save)
     {
         string output = GameRunner.Run(script, save);
         Assert.DoesNotContain("Exception:", output);
         Assert.DoesNotContain("Error:", output);
+        // The garage's and the race's analytics events went through FlurryManager.
+        Assert.DoesNotContain("LogEvent failed", output);
         return output;
     }
 
     [Fact]
     public void WonAndLostChampionshipRacesArePaidCountedAndRetried()
     {
-        string save = GameRunner.NewSaveDir();
+        using GameRunner.SaveDir save = GameRunner.NewSaveDir();
         Run(GarageTests.FirstCar, save);
-        string output = Run(ToChampionships + "tap Button1\ntap Game\n" + Quarter + "show\ntap Button1\ntap InviteFriends\nwait 0.1\ntap m_pNextButton\nwait 1\nshow\n"
+        string output = Run(RaceTests.ToChampionships + "tap Button1\ntap Game\n" + Quarter + "show\ntap Button1\ntap InviteFriends\nwait 0.1\ntap m_pNextButton\nwait 1\nshow\n"
             + "tap Game\n" + Slow + "show\ntap m_pNextButton\nwait 1\nshow\n", save);
         string[] screens = GarageTests.Screens(output);
         // Won: 480 race bonus + 15 (15.10 s is 15% of the way from the middle pace, 15.25 s, to
@@ -69,23 +68,24 @@ public class ResultsTests
         Assert.Contains("panel: Game\n", screens[3]);
         Assert.Contains("text playerName: Tanya\n", screens[3]);
 
-        // After a restart: one championship win, the best quarter (with one reaction time in it),
-        // two races on the car (average of 15.10 and 18.00 s), the money.
+        // After a restart the stats screen counts them: in the totals one championship win, the
+        // best quarter (with one reaction time in it), the money and SC earned, the car; on the
+        // car's row its best quarter and the average of 15.10 and 18.00 s.
         string stats = GameRunner.LastScreen(Run("wait 30\ntap Stats\nwait 1\nshow\n", save));
-        Assert.Contains("text m_pSoftLabel: 6575\ntext m_pHardLabel: 12\n", stats);
-        Assert.Contains("text racesWonTotal: 1\ntext racesWonChampionship: 1\n", stats);
-        Assert.Contains("text bestQuarterMileTime: 15.10\ntext bestHalfMileTime: 0.00\ntext totalCashEarned: $3575\n", stats);
-        Assert.Contains("text averageQuarterMileTime: 16.55\n", stats);
-        Directory.Delete(save, true);
+        foreach (string shown in new[] { "text m_pSoftLabel: 6575\ntext m_pHardLabel: 12\n",
+            "text racesWonTotal: 1\ntext racesWonChampionship: 1\ntext racesWonUnranked: 0\ntext racesWonRanked: 0\ntext bestQuarterMileTime: 15.10\n",
+            "text totalCashEarned: $3575\ntext carsOwned: 1\ntext totalStreetCredEarned: 2\n",
+            "text carName: Kazumi Civia SR\ntext cashValue: 12000\ntext bestQuarterMileTime: 15.10\n", "text averageQuarterMileTime: 16.55\n" })
+            Assert.Contains(shown, stats);
     }
 
     [Fact]
     public void AchievementWonInARaceStaysCompletedAfterRestart()
     {
-        string save = GameRunner.NewSaveDir();
+        using GameRunner.SaveDir save = GameRunner.NewSaveDir();
         Run(GarageTests.FirstCar, save);
         // Races 1 and 2, then race 3 (half a mile) with four perfect shifts.
-        string output = Run(ToChampionships + "tap Button1\ntap Game\n" + Quarter + "tap Button1\ntap m_pNextButton\nwait 1\ntap Game\n" + Quarter
+        string output = Run(RaceTests.ToChampionships + "tap Button1\ntap Game\n" + Quarter + "tap Button1\ntap m_pNextButton\nwait 1\ntap Game\n" + Quarter
             + "tap m_pNextButton\nwait 1\ntap Game\n" + Half + "show\n", save);
         Assert.Contains("text m_pPerfectShifts: 4/4\n", GameRunner.LastScreen(output));
         Assert.Single(Regex.Matches(output, "Achievement complete: "));
@@ -96,24 +96,23 @@ public class ResultsTests
 
         // After a restart races 4 and 5 (four perfect shifts again): nothing is completed twice,
         // and the perfect shifts count on from the saved ten.
-        output = Run(ToChampionships + "tap Game\n" + Quarter + "tap m_pNextButton\nwait 1\ntap Game\n" + Half + "show\n", save);
+        output = Run(RaceTests.ToChampionships + "tap Game\n" + Quarter + "tap m_pNextButton\nwait 1\ntap Game\n" + Half + "show\n", save);
         Assert.Contains("text m_pPerfectShifts: 4/4\n", GameRunner.LastScreen(output));
         Assert.DoesNotContain("Achievement complete", output);
         saved = SavedAchievements.Read(save);
         Assert.Equal(1f, saved[20]);
         Assert.Equal(10f + 3f + 4f, saved[16]);
-        Directory.Delete(save, true);
     }
 
     [Fact]
     public void SpecialOffersComeAfterTheSetNumberOfRaces()
     {
-        string save = GameRunner.NewSaveDir();
+        using GameRunner.SaveDir save = GameRunner.NewSaveDir();
         Run(GarageTests.FirstCar, save);
         // Every third race an offer: an upgrade twice (the $3000 left cover a turbo level), then a
         // car. Red lights pay nothing, so the money stays at $3000.
-        string retry = "tap m_pNextButton\n" + RedLight;
-        string output = Run(ToChampionships + "tap Button1\ntap Game\n" + RedLight + "tap Button1\n" + retry + retry + "show\n"
+        string retry = "tap m_pNextButton\n" + RaceTests.RedLight;
+        string output = Run(RaceTests.ToChampionships + "tap Button1\ntap Game\n" + RaceTests.RedLight + "tap Button1\n" + retry + retry + "show\n"
             + "tap Button1\nwait 1\nshow\ntap Button1\nkey escape\nwait 1\n" + retry + retry + retry + "show\ntap Button2\n" + retry + retry + retry + "show\n"
             + "tap Button1\nshow\ntap Button1\nwait 1\nshow\ntap m_pBackButton\nwait 1\nshow\n"
             + "tap Debug\nwait 0.1\ntap Show me the money\nwait 0.1\ntap Close Window\ntap Button1\nshow\n", save);
@@ -141,13 +140,12 @@ public class ResultsTests
         Assert.Equal(new[] { "1", "4" }, SavedCars.Read(save).Select(c => c.ID).OrderBy(id => id));
         // The results screen's interstitial counter went round at the fifth results (of nine).
         Assert.Contains("\"ShowChartBoostAd\": 4", File.ReadAllText(Path.Combine(save, "PlayerPrefs.json")));
-        Directory.Delete(save, true);
     }
 
     [Fact]
     public void FirstTimeGuidesShowOnceAndTipsGoOnAfterRestart()
     {
-        string save = GameRunner.NewSaveDir();
+        using GameRunner.SaveDir save = GameRunner.NewSaveDir();
         string output = Run("wait 30\ntap Garage\nwait 1\nshow\n" + GarageTests.FirstCar.Substring(GarageTests.ToGarage.Length)
             + "tap Upgrade\nwait 1\nshow\ntap Button1\nkey escape\nwait 1\ntap Upgrade\nwait 1\nshow\n", save);
         string[] screens = GarageTests.Screens(output);
@@ -168,34 +166,30 @@ public class ResultsTests
         // A guide not yet seen still shows.
         Assert.Contains("dialog: GuideNotification\n", screens[2]);
         Assert.Contains("text m_pTitleLabel: Welcome to the World Championship.", screens[2]);
-        Directory.Delete(save, true);
     }
 
     [Fact]
     public void ProgressIsKeptAcrossRestarts()
     {
-        string save = GameRunner.NewSaveDir();
+        using GameRunner.SaveDir save = GameRunner.NewSaveDir();
         Run(GarageTests.FirstCar, save);
         // Metric units on; a championship win ($2595 and 2 SC); nitro level 1 ($300), tuning
         // access ($2400) and the nitro tuning a step up, saved in slot A.
-        Run("wait 30\ntap SettingsMenu\nwait 1\ntap MetricUnits\nkey escape\nwait 1\n" + "tap Race\nwait 1\ntap WorldChampionships\nwait 1\ntap Button1\ntap Game\n" + Quarter
+        Run("wait 30\ntap SettingsMenu\nwait 1\ntap MetricUnits\nkey escape\nwait 1\n" + RaceTests.ToChampionships.Substring("wait 30\n".Length) + "tap Button1\ntap Game\n" + Quarter
             + "tap Button1\ntap m_pNextButton\nwait 1\nkey escape\nwait 1\nkey escape\nwait 1\n"
             + "tap Garage\nwait 1\ntap Upgrade\nwait 1\ntap Button1\ntap Nitro\ntap Upgrade\ntap Button1\ntap Tune\ntap Button1\nwait 1\ntap Nitro/RightBtn\ntap Save\ntap Button2\n", save);
-        string output = Run("wait 30\ntap Stats\nwait 1\nshow\nkey escape\nwait 1\ntap Race\nwait 1\ntap WorldChampionships\nwait 1\nshow\nkey escape\nwait 1\nkey escape\nwait 1\n"
+        string output = Run(RaceTests.ToChampionships + "show\nkey escape\nwait 1\nkey escape\nwait 1\n"
             + "tap Garage\nwait 1\nshow\ntap Upgrade\nwait 1\ntap Nitro\nshow\ntap Tune\nwait 1\ntap Load\ntap Button2\nshow\nkey escape\nwait 1\nkey escape\nwait 1\nkey escape\nwait 1\n"
             + "tap SettingsMenu\nwait 1\nshow\n", save);
         string[] screens = GarageTests.Screens(output);
-        Assert.Contains("text m_pSoftLabel: " + (3000 + 2595 - 300 - 2400) + "\ntext m_pHardLabel: 12\n", screens[0]);
-        Assert.Contains("text racesWonTotal: 1\n", screens[0]);
-        Assert.Contains("text bestQuarterMileTime: 15.10\n", screens[0]);
-        Assert.Contains("Next Race: Palm Beach Race 2", screens[1]);
-        Assert.Contains("text m_pSelectedCarModelLabel: Civia SR\n", screens[2]);
-        Assert.Contains("button Sell\n", screens[2]);
-        Assert.Contains("text Tick1: 1\n", screens[3]);
-        Assert.Contains("text Description: Nitrous Oxide Injection Stage 2\n", screens[3]);
-        Assert.Contains("text m_pValue: 3.10 sec @ 97%\n", screens[4]);
-        Assert.Contains("toggle MetricUnits: on\n", screens[5]);
-        Directory.Delete(save, true);
+        Assert.Contains("Next Race: Palm Beach Race 2", screens[0]);
+        Assert.Contains("text m_pSoftLabel: " + (3000 + 2595 - 300 - 2400) + "\ntext m_pHardLabel: 12\n", screens[1]);
+        Assert.Contains("text m_pSelectedCarModelLabel: Civia SR\n", screens[1]);
+        Assert.Contains("button Sell\n", screens[1]);
+        Assert.Contains("text Tick1: 1\n", screens[2]);
+        Assert.Contains("text Description: Nitrous Oxide Injection Stage 2\n", screens[2]);
+        Assert.Contains("text m_pValue: 3.10 sec @ 97%\n", screens[3]);
+        Assert.Contains("toggle MetricUnits: on\n", screens[4]);
     }
 }
 
@@ -233,16 +227,14 @@ public class SavedAchievements : IGameFile
 
 // The results screen's rules, in this process (car 1 bought and selected): the panel is opened on
 // a race set up in LastRaceInformation, as the race screen leaves it.
-[Collection("game in this process")]
-public class ResultRuleTests : IClassFixture<RaceGame>
+[Collection(InProcess.Name)]
+public class ResultRuleTests
 {
-    readonly RaceGame game;
+    readonly GameInProcess game;
 
-    public ResultRuleTests(RaceGame game)
+    public ResultRuleTests(GameInProcess game)
     {
         this.game = game;
-        // An earlier test in this process may have made the currencies infinite.
-        StatsManager.Instance.PlayerStateSettings = 0;
         InfoGuideManager.Instance.SetFirstTimeEventDone(Constants.FirstTimeEvents.FinishRace);
     }
 
@@ -399,26 +391,28 @@ public class ResultRuleTests : IClassFixture<RaceGame>
     }
 
     [Fact]
-    public void RankedRatingAndPrizeFollowTheTimesOfTheDistance()
+    public void RankedRatingAndPrizeFollowTheDistanceAndTheKFactorBand()
     {
-        // Ten opponents rated as the car (an expected score of 5): six are beaten over the
-        // quarter mile (5th of 11), none over the half (11th). K is 32 below 2100. The prize is
-        // the standing's, for the car's class.
-        float[] ratings = Enumerable.Repeat(1000f, 10).ToArray();
-        float[] quarter = { 16f, 16f, 16f, 16f, 16f, 16f, 14f, 14f, 14f, 14f };
+        // Ten opponents: over the quarter mile six are slower than the player's 15 s, three faster
+        // and one as fast (not beaten): 5th of 11; over the half none is beaten: 11th. Rated as
+        // the car they make an expected score of 5; rated 500 higher, 10/11. K is 32 up to 2100,
+        // 24 above, 16 above 2400. The prize is the standing's, for the car's class.
+        float[] quarter = { 16f, 16f, 16f, 16f, 16f, 16f, 14f, 14f, 14f, 15f };
         float[] half = Enumerable.Repeat(20f, 10).ToArray();
-        foreach ((int distance, int rating, int standing) in new[] { (0, 1000 + 32, 5), (1, 1000 - 32 * 5, 11) })
+        foreach ((int distance, int player, float opponents, float rating, int standing) in new[] { (0, 1000, 1000f, 1000f + 32f, 5),
+            (1, 1000, 1000f, 1000f - 32f * 5f, 11), (0, 2200, 2200f, 2200f + 24f, 5), (0, 2500, 2500f, 2500f + 16f, 5), (0, 1000, 1500f, 1000f + 32f * (6f - 10f / 11f), 5) })
         {
-            PlayerInfo.Car.iProRating = 1000;
+            PlayerInfo.Car.iProRating = player;
             Race(LastRaceInformation.RACE_TYPE.RANKED, distance, true, 15f, distance == 1 ? 23f : 0f);
-            LastRaceInformation.Instance.SetRankedInfo(ratings, quarter, half);
+            LastRaceInformation.Instance.SetRankedInfo(Enumerable.Repeat(opponents, 10).ToArray(), quarter, half);
             GameResultsPanel results = Results();
-            Assert.Equal(rating, PlayerInfo.Car.iProRating);
+            Assert.Equal(Mathf.RoundToInt(rating), PlayerInfo.Car.iProRating);
             RankedProgression prize = ProgressionManager.Instance.GetRankedStandingInfo(standing);
             Assert.Equal(prize.iStanding, standing);
             Assert.Equal("$" + prize.iSoftCurrency[0], results.m_pRacePrizeMoney.text);
             Assert.Equal(prize.iHardCurrency[0].ToString(), results.m_pStreetCred.text);
         }
+        PlayerInfo.Car.iProRating = 1000;
     }
 
     [Fact]

@@ -18,7 +18,7 @@ public class TuningTests
     [Fact]
     public void SaveLoadSlotsAndTestRace()
     {
-        string save = GameRunner.NewSaveDir();
+        using GameRunner.SaveDir save = GameRunner.NewSaveDir();
         // Buying tuning access opens the tuning screen. Nitro is stepped up 21 times from 3.0: it
         // stops at its maximum, 5. Raising gear 3 to 2.5 raises gear 2 with it (a lower gear is
         // never shorter than a higher one).
@@ -47,13 +47,12 @@ public class TuningTests
         output = GameRunner.Run(GarageTests.ToGarage + "tap Upgrade\nwait 1\ntap Tune\nwait 1\ntap Load\ntap Button2\nshow\n", save);
         Assert.DoesNotContain("Exception:", output);
         Assert.Equal(moved, Values(GameRunner.LastScreen(output)));
-        Directory.Delete(save, true);
     }
 }
 
 // The tuning screen's test races are solo runs (no opponent, no rewards) over a quarter or half
 // mile.
-[Collection("Garage in-process")]
+[Collection(InProcess.Name)]
 public class TestRaceTests
 {
     [Fact]
@@ -81,5 +80,6 @@ public class TestRaceTests
             Assert.Null(info.m_aiCar);
         }
         info.Clear();
+        UnityEngine.Object.Destroy(holder);
     }
 }

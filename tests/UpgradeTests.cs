@@ -15,7 +15,7 @@ public class UpgradeTests
     [Fact]
     public void BuyRemoveAndTuningAccessKeptAfterRestart()
     {
-        string save = GameRunner.NewSaveDir();
+        using GameRunner.SaveDir save = GameRunner.NewSaveDir();
         // $3000 left after the car: tuning access ($2400), nitro level 1 ($300), nitro level 2
         // ($450, too dear), weight level 1 ($300) and its removal (no refund).
         string output = GameRunner.Run(GarageTests.FirstCar + ToUpgrades + "tap Tune\nshow\ntap Button1\nwait 1\nshow\nkey escape\nwait 1\n"
@@ -52,7 +52,6 @@ public class UpgradeTests
         Assert.Contains("text Description: Nitrous Oxide Injection Stage 2\n", screens[0]);
         Assert.Contains("panel: GarageTuning\n", screens[1]);
         Assert.DoesNotContain("dialog:", screens[1]);
-        Directory.Delete(save, true);
     }
 
     // Car 1 ($12000) with tires, engine, turbo and nitro at level 5 and weight at 3 is worth
@@ -62,7 +61,7 @@ public class UpgradeTests
     [Fact]
     public void UpgradeReachingTheNextClassWarnsAndRaisesTheClass()
     {
-        string save = GameRunner.NewSaveDir();
+        using GameRunner.SaveDir save = GameRunner.NewSaveDir();
         string Levels(string part, int n) => "tap " + part + "\n" + string.Concat(Enumerable.Repeat("tap Upgrade\ntap Button1\n", n));
         string output = GameRunner.Run("wait 30\ntap Debug\nwait 0.1\ntap Show me the money\ntap Close Window\n"
             + GarageTests.FirstCar.Substring("wait 30\n".Length) + ToUpgrades
@@ -78,14 +77,13 @@ public class UpgradeTests
         Assert.Contains("text m_pCarClassLabel: Class 2\ntext m_pCarInfoLabel: $30530/60000\n", screens[2]);
         Assert.Contains("text m_pCarClassLabel: Class 1\ntext m_pCarInfoLabel: $29570/30000\n", screens[3]);
         Assert.Equal(1, SavedCars.Read(save).Single().classLvl);
-        Directory.Delete(save, true);
     }
 }
 
 // The upgrade prices: level n+1 of a part costs the Economy sheet's "<part>(n+1)1" dollars and
 // "<part>(n+1)2" SC; nothing is charged past level 5; a car's price and class XP both add the
 // dollar prices of its installed levels to its base cost.
-[Collection("Garage in-process")]
+[Collection(InProcess.Name)]
 public class UpgradePriceTests
 {
     static readonly string[] Columns = { "Engine", "Turbo", "Efficiency", "Nitrous", "Intake", "Mass", "Wheels" };
@@ -93,7 +91,6 @@ public class UpgradePriceTests
     [Fact]
     public void PricesComeFromTheEconomySheet()
     {
-        InProcess.LoadData();
         DataCars cars = new DataCars();
         string[] lines = File.ReadAllLines(Path.Combine(AppContext.BaseDirectory, "Data", "Sheets", "Economy.csv"));
         string[] header = lines[0].Split(',');
