@@ -4,8 +4,8 @@ using Xunit;
 
 // J11 through the example, on a save whose player (A) bought the first car in an earlier session.
 // A second player (B) made with the debug menu redeems A's invite code (read from the save folder)
-// and cannot race A before A has a run; A collects the reward and uploads a dial-in run; B races
-// it, then removes A.
+// and cannot race A before A has a run; A collects the reward, takes a new name and uploads a
+// dial-in run; B sees the new name, races the run, then removes A.
 public class FriendsTests
 {
     static string Saved(string saveDir, string key)
@@ -40,7 +40,10 @@ public class FriendsTests
 
         game.Send("tap Button1\nwait 1\n" + SwitchTo(a));
         Assert.Equal(a, Saved(save, "SCFWS_Tag"));
-        screen = game.Send("tap m_pBackButton\nwait 1\ntap Friends\nwait 2\n");
+        // A takes a new name; B's friend list and A's run show it from then on.
+        game.Send("tap m_pBackButton\nwait 1\ntap SettingsMenu\nwait 1\ntap ChangeName\ntype m_pUserInput Ace\ntap Button1\nwait 1\nkey escape\nwait 1\n");
+        a = "Ace";
+        screen = game.Send("tap Friends\nwait 2\n");
         Assert.Contains("text m_pTitleLabel: 1 Drivers have added your invite code. You have been rewarded $1000", screen);
         Assert.Contains("text m_pFriendNameLabel: " + b + "\n", screen);
         Assert.Contains("text m_pSoftLabel: 6500\n", screen);
