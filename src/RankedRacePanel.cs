@@ -118,6 +118,8 @@ public class RankedRacePanel : IBasePanel
             m_dRankedSoaringDelegate.m_Callback = OnRetrieveCustomRankedRaceComplete;
 			FuriousSoaring.Instance.AddDelegate(m_dRankedSoaringDelegate);
 		}
+        // The rows of the last time shown go before the new request, as in OnChangeRaceLength.
+        RemoveAllItems();
         if (StatsManager.Instance.SoaringTimedOut() || !Soaring.IsOnline)
         {
             m_NotificationDialogInfo.m_sTitle = "No connection to the server.";
@@ -406,6 +408,7 @@ public class RankedRacePanel : IBasePanel
 			FuriousSoaring.Instance.RemoveDelegate(m_dRankedSoaringDelegate);
 			m_dRankedSoaringDelegate = null;
             //5/2/2013: Added the default params as there are no AI car stats. All the stats will be randomized
+            m_iSelectedRaceLengthIndex = m_pRaceLengthToggle.isOn ? 0 : 1;
             LastRaceInformation.Instance.SetRaceInfo(LastRaceInformation.RACE_TYPE.RANKED, m_iSelectedRaceLengthIndex, 0, 0, null);
             Open(destination);
 		}

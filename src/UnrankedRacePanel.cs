@@ -72,6 +72,7 @@ public class UnrankedRacePanel : IBasePanel {
             Debug.Log("Request session failed");
             // A failed reply still sets serverResponded, so Update stops waiting at once and shows
             // "Unable to find match" instead of running out the 20 second timer.
+            chosenSessionData = null;
             serverResponded = true;
         }
     }
@@ -341,6 +342,7 @@ public class UnrankedRacePanel : IBasePanel {
             AudioManager.Play("button_tap");
             Constants.CurrentRaceCBD = Constants.CHOOSE_CAR_RACE_CBD.DialIn;
             // Dial-in races record no wager and no reward (both 0) and no opponent.
+            m_iSelectedRaceLengthIndex = m_pRaceLengthToggle.isOn ? 0 : 1;
             LastRaceInformation.Instance.SetRaceInfo(LastRaceInformation.RACE_TYPE.UNRANKED, m_iSelectedRaceLengthIndex, 0, 0, null);
             // Go to dial-in page.
             PanelManager.PanelNames panelName = (PanelManager.PanelNames)nValue;

@@ -17,6 +17,9 @@ public class OnlineRaceTests
 
     const string DialIn = "tap DialIn\nwait 1\n";
 
+    // A dial-in run long enough for the half mile.
+    const string HalfMileDialIn = DialIn + RaceTests.Race + "wait 10\nshow\n";
+
     // The screens of a session that starts at the race menu.
     static string[] Screens(string script)
     {
@@ -42,7 +45,8 @@ public class OnlineRaceTests
             + "tap Button1\nwait 1\ntap WagerRandom\ntap Wager3\nwait 1\ntap Race\nwait 1\nshow\ntap Button1\nwait 1\n"
             + DialIn + LateShifts + "show\ntap Button1\nwait 1\ntap m_pBackButton\nwait 1\nshow\n"
             + "tap Wager1\ntap Race\nwait 1\nshow\n" + RaceTests.Race + "show\ntap m_pNextButton\nwait 1\n"
-            + "tap Easy\ntap Race\nwait 1\n" + RaceTests.Race + "show\n");
+            + "tap Easy\ntap Race\nwait 1\n" + RaceTests.Race + "show\ntap m_pNextButton\nwait 1\n"
+            + "tap m_pRaceLengthToggle\ntap Race\nwait 1\nshow\ntap Button1\ntap m_pRaceLengthToggle\n" + HalfMileDialIn);
         // No runs yet: no match, and the panel takes the next request (Hard) as well.
         Assert.Contains("text m_pRewardSoftLabel: 800\n", screens[1]);
         Assert.Contains("text m_pTitleLabel: Unable to find match.", screens[1]);
@@ -69,6 +73,10 @@ public class OnlineRaceTests
         Assert.Contains("text m_pRacePrizeMoney: $800\n", screens[8]);
         Assert.Contains("text m_pStreetCred: 0\n", screens[8]);
         Assert.Contains("text m_pHardLabel: 15\n", screens[8]);
+        // No half-mile run: no match, and no race against the last opponent; the toggle set back,
+        // the dial-in runs the quarter mile.
+        Assert.Contains("text m_pTitleLabel: Unable to find match.", screens[9]);
+        Assert.Matches(@"text m_pQuarterMile: [1-9]\d\.\d+s\ntext m_pHalfMile: 0\.0+s\n", screens[10]);
     }
 
     [Fact]
@@ -99,7 +107,8 @@ public class OnlineRaceTests
         string dialIns = string.Concat(Enumerable.Range(0, 10).Select(i => DialIn + (i < 6 ? Slow : RaceTests.Race) + (i == 0 ? "tap Button1\n" : "") + "tap m_pBackButton\nwait 1\n"));
         string[] screens = Screens("tap RankedLobby\nwait 1\ntap RankedRace\nwait 2\nshow\ntap Button1\ntap Button1\nwait 1\ntap m_pBackButton\nwait 1\n"
             + "tap m_pBackButton\nwait 1\ntap UnrankedRace\nwait 2\ntap Button1\nwait 1\n" + dialIns
-            + "tap m_pBackButton\nwait 1\ntap RankedLobby\nwait 1\ntap RankedRace\nwait 2\nshow\ntap Race\nwait 1\n" + RaceTests.Race + "show\n");
+            + "tap m_pBackButton\nwait 1\ntap RankedLobby\nwait 1\ntap RankedRace\nwait 2\nshow\ntap Race\nwait 1\n" + RaceTests.Race + "show\n"
+            + "tap m_pBackButton\nwait 2\nshow\ntap m_pRaceLengthToggle\nwait 2\nshow\ntap Button1\nwait 1\n" + HalfMileDialIn);
         Assert.Contains("text m_pTitleLabel: Low connection or no info could be received from the server.", screens[1]);
         // Ten runs in the rating window: the player (1000) heads ten opponents rated 1000.
         Assert.DoesNotContain("dialog:", screens[2]);
@@ -114,5 +123,11 @@ public class OnlineRaceTests
         Assert.Contains("text m_pRacePrizeMoney: $640\n", results);
         Assert.Contains("text m_pStreetCred: 8\n", results);
         Assert.Contains("text m_pHardLabel: 18\n", results);
+        // Shown again, the standings are listed once; with no half-mile runs none are left under the
+        // dialog, and the dial-in runs the half mile.
+        Assert.Equal(11, Regex.Matches(screens[4], "text m_pStanding: ").Count);
+        Assert.Contains("text m_pTitleLabel: Low connection or no info", screens[5]);
+        Assert.DoesNotContain("text m_pStanding: ", screens[5]);
+        Assert.Matches(@"text m_pHalfMile: [1-9]\d\.\d+s\n", screens[6]);
     }
 }
