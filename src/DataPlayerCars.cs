@@ -189,9 +189,8 @@ public class DataPlayerCars
 
 		int iProRating = 1000;
 
-		// The same tune array is passed for all five tuning sets, so they start out as one shared
-		// array.
-		newCar.Initialize( sID, 0, newCar.dCar.iBaseClassNumber, null, color, tune, tune, tune, tune, tune, iProRating );
+		// Each tuning set gets its own copy of the starting tune.
+		newCar.Initialize( sID, 0, newCar.dCar.iBaseClassNumber, null, color, tune, (float[])tune.Clone(), (float[])tune.Clone(), (float[])tune.Clone(), (float[])tune.Clone(), iProRating );
 		AddCar( newCar );
 	}
 

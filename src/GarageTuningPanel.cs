@@ -281,6 +281,7 @@ public class GarageTuningPanel : IBasePanel
 			
             // The second argument picks the distance: 1 for the half race and 0 for the quarter
             // race at line 258.
+            for (int i = 0; i < 10; ++i) pCar.Tuning[i] = m_pSliders[i].Value;
             LastRaceInformation.Instance.SetRaceInfo(LastRaceInformation.RACE_TYPE.NONE, 1, 0, 0, null);
             LastRaceInformation.Instance.SetSingleCarRace(true);
 			
@@ -290,6 +291,7 @@ public class GarageTuningPanel : IBasePanel
         {
 			AudioManager.Play ("button_tap");
 			
+            for (int i = 0; i < 10; ++i) pCar.Tuning[i] = m_pSliders[i].Value;
             LastRaceInformation.Instance.SetRaceInfo(LastRaceInformation.RACE_TYPE.NONE, 0, 0, 0, null);
             LastRaceInformation.Instance.SetSingleCarRace(true);
 			

@@ -83,8 +83,9 @@ public class RaceTests
         string output = GameRunner.Run(GarageTests.FirstCar + "tap Upgrade\nwait 1\ntap Button1\ntap Tune\ntap Button1\nwait 1\nkey escape\nwait 1\n"
             + "tap Nitro\ntap Upgrade\ntap Button1\n", save);
         Assert.DoesNotContain("Exception:", output);
-        // Nitro tapped 1 s after the second upshift, and again once its sound has ended.
-        output = GameRunner.Run("wait 30\ntap Garage\nwait 1\ntap Upgrade\nwait 1\ntap Tune\nwait 1\ntap RaceQuarter\n"
+        // The race runs the aerodynamics set on screen. Nitro tapped 1 s after the second upshift,
+        // and again once its sound has ended.
+        output = GameRunner.Run("wait 30\ntap Garage\nwait 1\ntap Upgrade\nwait 1\ntap Tune\nwait 1\ntype DownForce/m_pSlider 0.6\ntap RaceQuarter\n"
             + Race.Replace("wait 3\npress", "wait 3\nshow\npress").Replace("tap Upshift\nwait 3\n", "tap Upshift\nwait 1\ntap Nitros\nwait 0.1\nshow\nwait 1.5\ntap Nitros\nwait 0.1\nshow\nwait 0.3\n") + "show\n", save);
         Assert.DoesNotContain("Exception:", output);
         Assert.DoesNotContain("race data not saved", output);
@@ -96,6 +97,7 @@ public class RaceTests
         Assert.Contains("text m_pWinLossResult: TUNING RACE\n", screens[3]);
         Assert.Contains("text m_pOpponentName: N/A\n", screens[3]);
         Assert.InRange(Seconds(screens[3], "m_pPlayerElapsed"), 14.5f, 16.5f);
+        Assert.Equal(0.6f, SavedCars.Read(save).Single().Tuning[(int)PlayerCar.eTuning.DownForce], 3);
     }
 }
 

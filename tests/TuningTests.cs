@@ -24,7 +24,8 @@ public class TuningTests
         // never shorter than a higher one).
         string output = GameRunner.Run(GarageTests.FirstCar + "tap Upgrade\nwait 1\ntap Button1\ntap Tune\ntap Button1\nwait 1\n"
             + string.Concat(Enumerable.Repeat("tap Nitro/RightBtn\n", 21)) + "type Gear3/m_pSlider 0.5\nshow\n"
-            + "tap Save\ntap Button2\ntap Load\ntap Button1\nshow\ntap Load\ntap Button2\nshow\ntap RaceQuarter\nwait 1\nshow\n", save);
+            + "tap Save\ntap Button2\ntap Load\ntap Button1\nshow\ntap Load\ntap Button2\nshow\n"
+            + "key escape\nwait 1\ntap Tune\nwait 1\ntap Load\ntap Button1\nshow\ntap RaceQuarter\nwait 1\nshow\n", save);
         int race = output.IndexOf("> tap RaceQuarter");
         Assert.DoesNotContain("Exception:", output.Substring(0, race));
         string[] screens = GarageTests.Screens(output);
@@ -38,8 +39,10 @@ public class TuningTests
         Assert.Equal("2.050", stock["Gear 2"]);
         Assert.Equal("1.450", stock["Gear 3"]);
         Assert.Equal(moved, Values(screens[2]));
+        // Back keeps the tune on screen and leaves the stock tune as it was.
+        Assert.Equal(stock, Values(screens[3]));
         // The quarter-mile test race opens the race screen (the race itself is J5's).
-        Assert.Contains("panel: Game\n", screens[3]);
+        Assert.Contains("panel: Game\n", screens[4]);
         PlayerCar car = SavedCars.Read(save).Single();
         Assert.Equal(5f, car.TuneA[(int)PlayerCar.eTuning.Nitro]);
         Assert.Equal(2.5f, car.TuneA[(int)PlayerCar.eTuning.Gear3]);
