@@ -1731,6 +1731,7 @@ public class GamePanel : IBasePanel
 			bTutorial2On = false;
 			UnGrayTutorial2();
 			bGameTimerPaused = false;
+			m_fRealTimer = Time.realtimeSinceStartup;
 			StartDrivingEnemy();
 		}
 	}
@@ -1755,6 +1756,7 @@ public class GamePanel : IBasePanel
 			bTutorial3On = false;
 			UnGrayTutorial3();
 			bGameTimerPaused = false;
+			m_fRealTimer = Time.realtimeSinceStartup;
 			StatsManager.Instance.m_bNewUser = false;
 			StartDrivingEnemy();
 		}

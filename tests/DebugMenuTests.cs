@@ -17,8 +17,9 @@ public class DebugMenuTests
             + "tap Give Infinit Cash\ntap Give Infinit Street Cred\ntap Switch User\nwait 1\nshow\ntap Button2\nkey escape\nwait 1\ntap CurrencyShop\nwait 1\nshow\n", save);
         // The races after a restart (the first session's first race is the new player's tutorial).
         output += GameRunner.Run("wait 30\ntap Debug\nwait 0.1\ntap Quick Race\nwait 0.1\nshow\n" + RaceTests.Race + "wait 10\nshow\ntap Button1\n"
-            // The tutorial: a tap on the accelerator, 2 s; the accelerator held, 2 s; the upshift launches.
-            + "tap Debug\nwait 0.1\ntap Tutorial Race\nwait 3\ntap Accelerator\nwait 2.5\nshow\npress Accelerator\nwait 2.5\nshow\n"
+            // The tutorial: a tap on the accelerator, 2 s; the accelerator held, 2 s; 5 s later the
+            // upshift launches.
+            + "tap Debug\nwait 0.1\ntap Tutorial Race\nwait 3\ntap Accelerator\nwait 2.5\nshow\npress Accelerator\nwait 2.5\nshow\nwait 5\n"
             + RaceTests.Race.Substring(RaceTests.Race.IndexOf("tap Upshift")) + "wait 10\nshow\ntap Debug\nwait 0.1\ntap Clear PlayerPrefs\n", save);
         Assert.DoesNotContain("Exception:", output);
         string[] screens = output.Split("--- screen ---");
@@ -41,6 +42,8 @@ public class DebugMenuTests
         Assert.Contains("text m_pTutorialText: Tap the accelerator until the RPM light turns green.\n", screens[7]);
         Assert.Contains("text m_pTutorialText: Shift into 1st Gear to Launch!\n", screens[8]);
         Assert.Contains("text m_pWinLossResult: YOU WON!\n", screens[9]);
+        // The time the tutorial held the race is not on the clock.
+        Assert.Matches("text m_pPlayerReaction: 0\\.\\d+s\n", screens[9]);
         // PlayerPrefs were cleared: the next start is a first start, with the starting money.
         string next = GameRunner.LastScreen(GameRunner.Run("wait 30\ntap CurrencyShop\nwait 1\nshow\n", save));
         Assert.Contains("text m_pSoftLabel: 15000\ntext m_pHardLabel: 10\n", next);
