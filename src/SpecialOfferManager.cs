@@ -186,6 +186,7 @@ public class SpecialOfferManager : MonoBehaviour
 				{
 					// Purchase car
                     AudioManager.Play("purchase_car2");
+                    StatsManager.Instance.CarsOwned += 1;
 					// The car is bought at the discounted price, while BuyCar only receives the
 					// ID.
 					StatsManager.Instance.SoftCurrency -= m_SelectedCarOfferPrice;

@@ -138,8 +138,10 @@ public class ResultsTests
         Assert.Contains("text m_pTitleLabel: PURCHASED!\n", screens[7]);
         Assert.Contains("text m_pSoftLabel: " + (9000000 - 36000) + "\n", screens[7]);
         Assert.Equal(new[] { "1", "4" }, SavedCars.Read(save).Select(c => c.ID).OrderBy(id => id));
+        string prefs = File.ReadAllText(Path.Combine(save, "PlayerPrefs.json"));
+        Assert.Contains("\"iCarsOwned\": 2", prefs);
         // The results screen's interstitial counter went round at the fifth results (of nine).
-        Assert.Contains("\"ShowChartBoostAd\": 4", File.ReadAllText(Path.Combine(save, "PlayerPrefs.json")));
+        Assert.Contains("\"ShowChartBoostAd\": 4", prefs);
     }
 
     [Fact]
