@@ -44,6 +44,11 @@ public class CurrencyShopPanel : IBasePanel
 
         // Reposition runs after all children are added so the grid lays them out in one pass.
         m_pCashGrid.Reposition();
+
+        foreach (CurrencyShopButton button in GetComponentsInChildren<CurrencyShopButton>())
+        {
+            button.Initialize(OnOtherClickCallback);
+        }
     }
 
     private void OnCashClickCallback(Constants.CURRENCY_ID id)

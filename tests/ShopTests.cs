@@ -12,7 +12,7 @@ public class ShopTests
     public void UnpaidPurchaseShowsFailureAndKeepsBalances()
     {
         using GameRunner.SaveDir save = GameRunner.NewSaveDir();
-        string output = GameRunner.Run("wait 30\ntap CurrencyShop\nwait 1\nshow\ntap 02\nwait 1\nshow\ntap Button1\nwait 1\nshow\n", save);
+        string output = GameRunner.Run("wait 30\ntap CurrencyShop\nwait 1\nshow\ntap EarnFreeSC\ntap RemoveAds\ntap 02\nwait 1\nshow\ntap Button1\nwait 1\nshow\n", save);
         Assert.DoesNotContain("Exception:", output);
         int shopShown = output.IndexOf("panel: CurrencyShop");
         Assert.True(shopShown >= 0, output);
@@ -21,6 +21,8 @@ public class ShopTests
             Assert.Contains("button " + i.ToString("00") + "\ntext m_pCashLabel: " + Constants.CURRENCY_STRINGS[i] + "\ntext m_pDollarAmount: " + Constants.CURRENCY_DOLLAR_AMOUNTS[i] + "\n", packs);
         Assert.Contains("dialog: Notification\n", packs);
         Assert.Contains("text m_pTitleLabel: Purchase Failed\n", packs);
+        // The other buttons reach the panel, which logs them.
+        Assert.Contains("Pressing EarnFreeSC\n> tap RemoveAds\nPressing RemoveAds\n", output);
         string last = GameRunner.LastScreen(output);
         Assert.DoesNotContain("dialog:", last);
         Assert.Contains("text m_pSoftLabel: 15000\ntext m_pHardLabel: 10\n", last);
