@@ -25,7 +25,7 @@ public class GarageTests
     {
         using GameRunner.SaveDir save = GameRunner.NewSaveDir();
         // The first visit shows the car shop guide (Button1 closes it); every filter starts on.
-        string output = GameRunner.Run(ToGarage + "tap Button1\nshow\n" + Buy("00001. Kazumi Civia SR") + "show\n", save);
+        string output = GameRunner.Run(ToGarage + "tap Button1\nshow\n" + Buy("00001. Kazumi Civia SR") + "show\ntap Race\nwait 1\nshow\n", save);
         Assert.DoesNotContain("Exception:", output);
         string[] screens = Screens(output);
         Assert.Contains("button 00001. Kazumi Civia SR\ntext m_pCarName: Kazumi Civia SR\ntext m_pCarPrice: $12000\ntext m_pCarClass: (C1)\n", screens[0]);
@@ -34,6 +34,10 @@ public class GarageTests
         foreach (string shown in new[] { "text m_pSoftLabel: 3000\n", "button Sell\n", "text m_pSelectedCarModelLabel: Civia SR\n", "text m_pSelectedCarBrandLabel: Kazumi\n", "text m_pSelectedCarClassLabel: Class 1\n" })
             Assert.Contains(shown, screens[1]);
         Assert.DoesNotContain("button Buy\n", screens[1]);
+        // The owned car's buttons each do something: Race opens the race select.
+        Assert.Contains("button Sell\nbutton Paint\nbutton Upgrade\nbutton Race\nbutton PaintAccept\n", screens[1]);
+        Assert.DoesNotContain("BuyRP", screens[1]);
+        Assert.Contains("panel: Race\n", screens[2]);
 
         output = GameRunner.Run(ToGarage + "show\n", save);
         Assert.DoesNotContain("Exception:", output);

@@ -29,6 +29,7 @@ public class UpgradeTests
         Assert.Contains("text m_sSoftAmount: 300\ntext m_sHardAmount: 0\ntext m_sItemName: Nitros Upgrade?\n", screens[2]);
         foreach (string shown in new[] { "text m_pSoftLabel: 300\n", "text Tick1: 1\n", "text m_pCarInfoLabel: $12300/30000\n", "text Description: Nitrous Oxide Injection Stage 2\n" })
             Assert.Contains(shown, screens[3]);
+        Assert.DoesNotContain("button BuyRP\n", screens[3]);
         Assert.Contains("dialog: Notification\n", screens[4]);
         Assert.Contains("text m_pTitleLabel: Not enough money.\n", screens[4]);
         Assert.Contains("text m_pSoftLabel: 300\n", screens[4]);

@@ -6,7 +6,7 @@
 //   class a fresh instance;
 // - a panel's button components (a type with an enum field `Action` that is initialised with the
 //   panel, or is named after it: GarageButton for GaragePanel) get one child per enum value,
-//   named after the value;
+//   named after the value, but for the values that no code handles and that open no panel;
 // - what a rule cannot know (menu buttons, array contents) comes from a PanelPlaceholder subclass.
 using System;
 using System.Collections;
@@ -90,6 +90,10 @@ static class Placeholders
         return (ps.Length == 1 && ps[0].ParameterType.IsAssignableFrom(panel)) || button.Name == prefix + "Button" || button.Name == prefix + "Buttons";
     }
 
+    // Actions that no code handles and that name no panel, or whose panel the game opens only
+    // behind a check (tuning is bought on the upgrade screen): no button is built for them.
+    static readonly string[] Unhandled = { "GarageButton.Tune", "GarageButton.BuyRP", "GarageUpgradeButton.BuyRP" };
+
     // One child per value of the button's Action enum, named after the value, unless one exists
     // (a panel file may also place such named buttons in groups further down).
     public static void ActionChildren(GameObject parent, Type button)
@@ -97,7 +101,7 @@ static class Placeholders
         FieldInfo action = button.GetField("Action");
         foreach (object value in Enum.GetValues(action.FieldType))
         {
-            if (parent.transform.Find(value.ToString()) != null || Has(parent.transform, button, value.ToString()))
+            if (Unhandled.Contains(button.Name + "." + value) || parent.transform.Find(value.ToString()) != null || Has(parent.transform, button, value.ToString()))
                 continue;
             Component c = Child(parent, value.ToString()).AddComponent(button);
             action.SetValue(c, value);

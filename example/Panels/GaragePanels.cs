@@ -41,10 +41,11 @@ class GaragePanels : PanelPlaceholder
         }
 
         garage.garageBar = Placeholders.Child(go, "garageBar");
-        garage.m_pOwnedOptions = Buttons(garage.garageBar, "m_pOwnedOptions", Options.Sell, Options.Paint, Options.Upgrade, Options.Tune, Options.Race);
-        // GaragePanel ignores its Upgrade action: the button also carries the PanelButton that
-        // opens the upgrade screen.
+        garage.m_pOwnedOptions = Buttons(garage.garageBar, "m_pOwnedOptions", Options.Sell, Options.Paint, Options.Upgrade, Options.Race);
+        // GaragePanel ignores its Upgrade and Race actions: the buttons also carry the PanelButton
+        // that opens the upgrade screen and the race select.
         Placeholders.Add<PanelButton>(garage.m_pOwnedOptions.transform.Find("Upgrade").gameObject).PanelTarget = Names.GarageUpgrade;
+        Placeholders.Add<PanelButton>(garage.m_pOwnedOptions.transform.Find("Race").gameObject).PanelTarget = Names.Race;
         garage.m_pNotOwnedOptions = Buttons(garage.garageBar, "m_pNotOwnedOptions", Options.Buy);
         garage.paintBar = Buttons(go, "paintBar", Options.PaintAccept);
         garage.m_pHueSelection = Placeholders.Child<UISlider>(garage.paintBar, "m_pHueSelection");

@@ -1,7 +1,7 @@
 // The upgrade and tuning screens of the current car.
 // GarageUpgrade: one UpgradeListItem row per part in a scrolled grid, named after the part
 // (Engine, Turbo, Efficiency, Nitro, Intake, Weight, Tires); the Upgrade and Downgrade buttons with
-// their arrow sprites (Tune and BuyRP come from the generic rule); the power, weight and traction
+// their arrow sprites (Tune comes from the generic rule); the power, weight and traction
 // charts (before and after layers); five tick marks for the installed levels, each with a label
 // giving its level so that the lit ones show.
 // GarageTuning: one GarageTuningScrollingItem row per tuning value, named after its
