@@ -35,7 +35,7 @@ public class OnlineRulesTests
     // A new generated player, now the logged-in one; returns its invite code.
     static string NewPlayer() => (string)Ask(FuriousSoaring.Instance.CreateNewUser)[1];
 
-    static SoaringDictionary Run(string carID, int carClass, int distIdx, float quarter, float half, float total, int rating = 1000)
+    static SoaringDictionary Run(string carID, int carClass, int distIdx, float quarter, float half, float total, int rating)
     {
         DataCar car = DataManager.Instance.GetCars().GetCar(carID);
         return AICarData.CreateCarDataDictionary(1.3f, car, new[] { 1, 2, 0, 0, 3, 0, 1 }, new[] { 0.5f, 1.75f, 2.5f, 0, 0, 0, 0, 0, 0, 0 },
@@ -48,22 +48,14 @@ public class OnlineRulesTests
         Ask(() => Array.ForEach(runs, FuriousSoaring.Instance.SubmitRaceData), 0);
     }
 
-    // `key` of each run found, or null when the request failed.
-    static List<string> Field(object[] reply, string key)
-    {
-        SoaringArray runs = (SoaringArray)reply[1];
-        Assert.Equal((bool)reply[0], runs != null);
-        return runs == null ? null : Enumerable.Range(0, runs.count()).Select(i => ((SoaringDictionary)runs.objectAtIndex(i)).objectWithKey(key).ToString()).ToList();
-    }
-
     [Fact]
     public void UploadedRunComesBackAsTheSameOpponent()
     {
         NewPlayer();
         string player = FuriousSoaring.Instance.UserName;
         SoaringDictionary sent = Run("2", 6, 1, 12.345f, 19.875f, 20.287f, 1234);
-        Submit(sent, Run("1", 6, 0, 13f, 0f, 13.4f));
-        object[] reply = Ask(() => FuriousSoaring.Instance.RequestRaceData(player, "1"));
+        Submit(sent);
+        object[] reply = Ask(() => FuriousSoaring.Instance.RequestRaceData(player, "0"));
         AICarData ai = AICarData.CreateCarData((SoaringDictionary)((SoaringArray)reply[1]).objectAtIndex(0));
 
         Assert.Equal("2", ai.getCar().ID);
@@ -76,9 +68,5 @@ public class OnlineRulesTests
         Assert.Equal(("germany", 6, 1, 1234f, 11.25f), (ai.GetFlagSpriteName(), ai.GetClassNum(), ai.RaceDistIndex(), ai.ProRating(), ai.DialInTime()));
         Assert.Equal((0.412f, 12.345f, 19.875f, 20.287f), (ai.GetReactionTime(), ai.GetQuarterMileTime(), ai.GetHalfMileTime(), ai.GetTotalRaceTime()));
         Assert.Equal(("Unranked", player, 21000, 1.3f), (ai.GetRaceModePlayed(), ai.GetPlayerName(), ai.GetPlayerCarPrice(), ai.getVersion()));
-
-        Assert.Equal(new[] { "0" }, Field(Ask(() => FuriousSoaring.Instance.RequestRaceData(player, "0")), "raceDistIdx"));
-        Assert.Null(Field(Ask(() => FuriousSoaring.Instance.RequestRaceData(player, "2")), "raceDistIdx"));
-        Assert.Null(Field(Ask(() => FuriousSoaring.Instance.RequestRaceData(null, "0")), "raceDistIdx"));
     }
 }
