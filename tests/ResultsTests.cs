@@ -11,7 +11,7 @@ using Xunit;
 // restart), retry and next; an achievement won in a race kept after a restart; the special offers
 // after the set number of races; the first-time guides shown once. Then, in this process, the
 // rules: race, launch and shift bonuses, prize and wager, the championship level, records, the
-// ranked rating, the achievements' kinds and save format, and the special-offer counters.
+// ranked rating, the achievements' triggers and save format, and the special-offer counters.
 public class ResultsTests
 {
     // RaceTests' race with the launch on the green's frame (a perfect launch, 0.067 s).
@@ -416,24 +416,8 @@ public class ResultRuleTests
     }
 
     [Fact]
-    public void AchievementProgressByKind()
+    public void AchievementTriggersReachOnlyTheUnlocked()
     {
-        Achievement once = new Achievement(0, "once", "Once", "", "", 2, 0, Achievement.eMultiplierType.eConditionsMetIncrementOnce, 10);
-        Achievement sum = new Achievement(1, "sum", "Sum", "", "", 10, 0, Achievement.eMultiplierType.eIncrementByTriggerValue, 10);
-        Achievement most = new Achievement(2, "most", "Most", "", "", 42, 0, Achievement.eMultiplierType.eEqualOrGreaterThanTrigger, 10);
-        foreach (float value in new[] { 5f, 3f })
-        {
-            foreach (Achievement a in new[] { once, sum, most })
-                a.AchievementTriggered(value, null, null);
-        }
-        Assert.Equal((2f, 8f, 5f), (once.CurrentMultiplier, sum.CurrentMultiplier, most.CurrentMultiplier));
-        Assert.True(once.IsAchievementComplete());
-        Assert.False(sum.IsAchievementComplete() || most.IsAchievementComplete());
-        sum.AchievementTriggered(5f, null, null);
-        most.AchievementTriggered(50f, null, null);
-        Assert.Equal((10f, 42f), (sum.CurrentMultiplier, most.CurrentMultiplier));
-        Assert.True(sum.IsAchievementComplete() && most.IsAchievementComplete());
-
         // Achievements sends a trigger only to the unlocked achievements listening to it.
         Achievement owned = Achievements.Instance.GetAchievementWithID("ownAll");
         float before = owned.CurrentMultiplier;

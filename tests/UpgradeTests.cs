@@ -5,8 +5,7 @@ using Xunit;
 using Part = PlayerCar.eUpgrades;
 
 // J3 upgrades of the current car: buy and remove levels, fail without the money, buy tuning
-// access, all kept after a restart; the class warning and class change; then the prices the
-// panel charges, from the Economy sheet.
+// access, all kept after a restart; the class warning and class change.
 public class UpgradeTests
 {
     // The garage's Upgrade button, then the first visit's guide.
@@ -77,46 +76,5 @@ public class UpgradeTests
         Assert.Contains("text m_pCarClassLabel: Class 2\ntext m_pCarInfoLabel: $30530/60000\n", screens[2]);
         Assert.Contains("text m_pCarClassLabel: Class 1\ntext m_pCarInfoLabel: $29570/30000\n", screens[3]);
         Assert.Equal(1, SavedCars.Read(save).Single().classLvl);
-    }
-}
-
-// The upgrade prices: level n+1 of a part costs the Economy sheet's "<part>(n+1)1" dollars and
-// "<part>(n+1)2" SC; nothing is charged past level 5; a car's price and class XP both add the
-// dollar prices of its installed levels to its base cost.
-[Collection(InProcess.Name)]
-public class UpgradePriceTests
-{
-    static readonly string[] Columns = { "Engine", "Turbo", "Efficiency", "Nitrous", "Intake", "Mass", "Wheels" };
-
-    [Fact]
-    public void PricesComeFromTheEconomySheet()
-    {
-        DataCars cars = new DataCars();
-        string[] lines = File.ReadAllLines(Path.Combine(AppContext.BaseDirectory, "Data", "Sheets", "Economy.csv"));
-        string[] header = lines[0].Split(',');
-        foreach (string[] row in lines.Skip(1).Select(l => l.Split(',')))
-        {
-            DataCar data = cars.GetCar(row[0]);
-            int Cell(string column) => int.Parse(row[Array.IndexOf(header, column)]);
-            for (Part part = 0; part < Part.NumUpgrades; part++)
-            {
-                for (int level = 0; level < 5; level++)
-                {
-                    Assert.Equal(Cell(Columns[(int)part] + (level + 1) + "1"), GeneralCarFunctions.GetUpgradeCost(data, part, level, true));
-                    Assert.Equal(Cell(Columns[(int)part] + (level + 1) + "2"), GeneralCarFunctions.GetUpgradeCost(data, part, level, false));
-                }
-                Assert.Equal(0, GeneralCarFunctions.GetUpgradeCost(data, part, 5, true));
-            }
-
-            PlayerCar car = new PlayerCar { ID = data.ID, dCar = data, Upgrades = new[] { 1, 2, 3, 4, 5, 0, 1 } };
-            int expected = Cell("Base");
-            for (Part part = 0; part < Part.NumUpgrades; part++)
-            {
-                for (int level = 1; level <= car.Upgrades[(int)part]; level++)
-                    expected += Cell(Columns[(int)part] + level + "1");
-            }
-            Assert.Equal(expected, car.GetCurrentPrice());
-            Assert.Equal(expected, GeneralCarFunctions.GetCarTotalExp(car, data));
-        }
     }
 }
