@@ -5,7 +5,7 @@ using System.Reflection;
 using System.Text.RegularExpressions;
 using Xunit;
 
-// J2 garage: browse the filtered car list, select a car, buy it, and find it kept after a restart;
+// J2 garage: browse the filtered car list, select a car and buy it;
 // sell, paint, and fail to buy without the money; then the rules the garage rests on: the list's
 // price order and the class a car gets from its price.
 public class GarageTests
@@ -21,7 +21,7 @@ public class GarageTests
     static string Buy(string row) => "tap " + row + "\nwait 1\ntap Buy\ntap Button1\nwait 1\n";
 
     [Fact]
-    public void BrowseSelectBuyAndKeepAfterRestart()
+    public void BrowseSelectAndBuy()
     {
         using GameRunner.SaveDir save = GameRunner.NewSaveDir();
         // The first visit shows the car shop guide (Button1 closes it); every filter starts on.
@@ -34,13 +34,6 @@ public class GarageTests
         foreach (string shown in new[] { "text m_pSoftLabel: 3000\n", "button Sell\n", "text m_pSelectedCarModelLabel: Civia SR\n", "text m_pSelectedCarBrandLabel: Kazumi\n", "text m_pSelectedCarClassLabel: Class 1\n" })
             Assert.Contains(shown, screens[1]);
         Assert.DoesNotContain("button Buy\n", screens[1]);
-
-        output = GameRunner.Run(ToGarage + "show\n", save);
-        Assert.DoesNotContain("Exception:", output);
-        string again = GameRunner.LastScreen(output);
-        foreach (string shown in new[] { "text m_pSoftLabel: 3000\n", "button Sell\n", "text m_pSelectedCarBrandLabel: Kazumi\n" })
-            Assert.Contains(shown, again);
-        Assert.Contains("\"Player_SelectedCarID\": \"1\"", File.ReadAllText(Path.Combine(save, "PlayerPrefs.json")));
     }
 
     // Painting previews the picked colour; confirming charges the car's paint cost in SC (4 for

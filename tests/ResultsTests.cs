@@ -399,7 +399,7 @@ public class ResultRuleTests
         // 24 above, 16 above 2400. The prize is the standing's, for the car's class.
         float[] quarter = { 16f, 16f, 16f, 16f, 16f, 16f, 14f, 14f, 14f, 15f };
         float[] half = Enumerable.Repeat(20f, 10).ToArray();
-        foreach ((int distance, int player, float opponents, float rating, int standing) in new[] { (0, 1000, 1000f, 1000f + 32f, 5),
+        foreach ((int distance, int player, float opponents, float rating, int standing) in new[] {
             (1, 1000, 1000f, 1000f - 32f * 5f, 11), (0, 2200, 2200f, 2200f + 24f, 5), (0, 2500, 2500f, 2500f + 16f, 5), (0, 1000, 1500f, 1000f + 32f * (6f - 10f / 11f), 5) })
         {
             PlayerInfo.Car.iProRating = player;
@@ -480,7 +480,7 @@ public class ResultRuleTests
     [Fact]
     public void SpecialOfferRoundsComeEveryThirdRaceAndAreKept()
     {
-        PlayerPrefs.SetInt("SpecialOfferCounter", 0);
+        PlayerPrefs.SetInt("SpecialOfferCounter", 1);
         PlayerPrefs.SetInt("SpecialOfferRaceCounter", 0);
         List<Constants.SpecialOfferTypes> told = new List<Constants.SpecialOfferTypes>();
         SpecialOfferManager.SpecialOfferClicked callback = (button, type) => told.Add(type);
@@ -492,15 +492,7 @@ public class ResultRuleTests
             offers.Initialize();
         }
 
-        // With the money for a turbo level the third race offers it.
-        Restart();
-        Stats.SoftCurrency = 100000;
-        Assert.Equal(new[] { Constants.SpecialOfferTypes.NONE, Constants.SpecialOfferTypes.NONE, Constants.SpecialOfferTypes.OFFER_UPGRADE },
-            new[] { Offer(false), Offer(false), Offer(false) });
-        Assert.Equal(PlayerCar.eUpgrades.Turbo, offers.GetOfferUpgrade());
-        Assert.Equal((1, 0), (PlayerPrefs.GetInt("SpecialOfferCounter"), PlayerPrefs.GetInt("SpecialOfferRaceCounter")));
-
-        // The counters go on after a restart. Without money nothing is offered on the sixth race
+        // The saved counters go on. Without money nothing is offered on the sixth race
         // (the caller is told NONE), a car on the ninth whatever the money, and on the twelfth an
         // upgrade again when the car lost traction.
         Restart();

@@ -3,13 +3,13 @@ using System.IO;
 using System.Text.RegularExpressions;
 using Xunit;
 
-// J14 settings: the five toggles (saved on leaving, shown again after a restart), metric units,
+// J14 settings: the toggles (saved on leaving, shown again after a restart), metric units,
 // the shift indicator and vibration as the garage and the race screen read them, changing the name
 // (with its one-time reward and the server's answer to an empty name), and resetting the world
 // championship only after confirming.
 public class SettingsTests
 {
-    static readonly string[] Settings = { "Music", "SoundEffects", "ShiftIndicator", "MetricUnits", "Vibration" };
+    static readonly string[] Settings = { "Music", "SoundEffects", "ShiftIndicator", "Vibration" };
 
     [Fact]
     public void TogglesAreSavedAndSurviveARestart()

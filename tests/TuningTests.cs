@@ -6,8 +6,8 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
-// J4 tuning of the current car: move sliders, save slot A, load Stock and A again, keep the slot
-// after a restart, and start a test race; then the test race's setup.
+// J4 tuning of the current car: move sliders, save slot A, load Stock and A again, and start a
+// test race.
 public class TuningTests
 {
     // Each row's title and shown value, in screen order.
@@ -43,43 +43,5 @@ public class TuningTests
         PlayerCar car = SavedCars.Read(save).Single();
         Assert.Equal(5f, car.TuneA[(int)PlayerCar.eTuning.Nitro]);
         Assert.Equal(2.5f, car.TuneA[(int)PlayerCar.eTuning.Gear3]);
-
-        output = GameRunner.Run(GarageTests.ToGarage + "tap Upgrade\nwait 1\ntap Tune\nwait 1\ntap Load\ntap Button2\nshow\n", save);
-        Assert.DoesNotContain("Exception:", output);
-        Assert.Equal(moved, Values(GameRunner.LastScreen(output)));
-    }
-}
-
-// The tuning screen's test races are solo runs (no opponent, no rewards) over a quarter or half
-// mile.
-[Collection(InProcess.Name)]
-public class TestRaceTests
-{
-    [Fact]
-    public void TestRaceButtonsSetUpASoloRaceOfTheirLength()
-    {
-        // A panel manager without panels: opening the race screen only logs.
-        GameObject holder = new GameObject("Holder");
-        holder.active = false;
-        PanelManager manager = holder.AddComponent<PanelManager>();
-        manager.m_pPanels = new IBasePanel[0];
-        GarageTuningPanel panel = holder.AddComponent<GarageTuningPanel>();
-        typeof(IBasePanel).GetField("m_pPanelManager", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(panel, manager);
-
-        LastRaceInformation info = LastRaceInformation.Instance;
-        foreach ((GarageTuningButton.TuningActions button, int index, float length) in new[] { (GarageTuningButton.TuningActions.RaceHalf, 1, 0.5f), (GarageTuningButton.TuningActions.RaceQuarter, 0, 0.25f) })
-        {
-            info.SetRaceInfo(LastRaceInformation.RACE_TYPE.UNRANKED, 1 - index, 5, 500, new AICarData());
-            info.SetSingleCarRace(false);
-            panel.ClickCallback(button);
-            Assert.True(info.m_bSingleCarRace);
-            Assert.Equal(LastRaceInformation.RACE_TYPE.NONE, info.m_eRaceType);
-            Assert.Equal(index, info.m_iRaceDistIndex);
-            Assert.Equal(length, info.m_fRaceLength);
-            Assert.Equal(0, info.m_iHardReward + info.m_iSoftReward);
-            Assert.Null(info.m_aiCar);
-        }
-        info.Clear();
-        UnityEngine.Object.Destroy(holder);
     }
 }

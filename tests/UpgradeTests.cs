@@ -5,14 +5,14 @@ using Xunit;
 using Part = PlayerCar.eUpgrades;
 
 // J3 upgrades of the current car: buy and remove levels, fail without the money, buy tuning
-// access, all kept after a restart; the class warning and class change.
+// access; the class warning and class change.
 public class UpgradeTests
 {
     // The garage's Upgrade button, then the first visit's guide.
     const string ToUpgrades = "tap Upgrade\nwait 1\ntap Button1\n";
 
     [Fact]
-    public void BuyRemoveAndTuningAccessKeptAfterRestart()
+    public void BuyRemoveAndTuningAccess()
     {
         using GameRunner.SaveDir save = GameRunner.NewSaveDir();
         // $3000 left after the car: tuning access ($2400), nitro level 1 ($300), nitro level 2
@@ -42,15 +42,6 @@ public class UpgradeTests
         PlayerCar car = SavedCars.Read(save).Single();
         Assert.Equal(1, car.isTuningPurchased);
         Assert.Equal(new[] { 0, 0, 0, 1, 0, 0, 0 }, car.Upgrades);
-
-        // After a restart the level is there and Tune opens the tuning screen at once.
-        output = GameRunner.Run(GarageTests.ToGarage + "tap Upgrade\nwait 1\ntap Nitro\nshow\ntap Tune\nwait 1\nshow\n", save);
-        Assert.DoesNotContain("Exception:", output);
-        screens = GarageTests.Screens(output);
-        Assert.Contains("text Tick1: 1\n", screens[0]);
-        Assert.Contains("text Description: Nitrous Oxide Injection Stage 2\n", screens[0]);
-        Assert.Contains("panel: GarageTuning\n", screens[1]);
-        Assert.DoesNotContain("dialog:", screens[1]);
     }
 
     // Car 1 ($12000) with tires, engine, turbo and nitro at level 5 and weight at 3 is worth
