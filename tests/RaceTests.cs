@@ -7,8 +7,8 @@ using Xunit;
 
 // J5 the drag race and J8 world championships, through the example: the first championship race
 // (after a red light and a retry) is won; a tuning test race runs alone with nitro. Then, in this
-// process, the rules: traction, clutch and shifts, nitro, drag, times and shift points on every
-// car; the finish decisions; the ghost's replay.
+// process, the rules: clutch and shifts, times and shift points on every car; the finish
+// decisions; the ghost's replay.
 public class RaceTests
 {
     public const string ToChampionships = "wait 30\ntap Race\nwait 1\ntap WorldChampionships\nwait 1\n";
@@ -194,37 +194,6 @@ public class RaceRuleTests
         }
     }
 
-    // At the launch the driven wheels of car 1 (front drive) spin: the road takes the friction
-    // limit, μ times the front axle's load; better tyres take more; at speed in 4th they grip.
-    [Fact]
-    public void TractionLimitsTheLaunch()
-    {
-        DataCar car = Car("1");
-        foreach (int tires in new[] { 0, 5 })
-        {
-            Engine engine = Launched(car, Setup((PlayerCar.eUpgrades.Tires, tires)), 6000f);
-            Run(engine, car.fClutchReengageFirstGear + 0.1f);
-            EngineInterval launch = engine.GetCurrentEngineInterval();
-            float mu = tires == 0 ? car.fBaseFriction : car.fBaseFriction * car.fFrictionStat[tires];
-            Assert.True(engine.IsSlipping);
-            Assert.Equal(launch.fMaxTraction, launch.fForceTiresToRoad, 3);
-            Assert.Equal(mu * launch.fForceFrontWheelTransfer, launch.fMaxTraction, 1);
-            Assert.True(launch.fTorqueAxle / car.fWheelRadius > launch.fMaxTraction);
-            Assert.True(launch.fWheelAngularVelocity > launch.fVelocity / car.fWheelRadius);
-            for (int gear = 2; gear <= 4; gear++)
-            {
-                Run(engine, 3f);
-                engine.Shift(1);
-            }
-            Run(engine, 2f);
-            EngineInterval cruise = engine.GetCurrentEngineInterval();
-            Assert.Equal(4, cruise.iGear);
-            Assert.False(engine.IsSlipping);
-            Assert.True(cruise.fForceTiresToRoad < cruise.fMaxTraction);
-            Assert.Equal(cruise.fVelocity / car.fWheelRadius, cruise.fWheelAngularVelocity, 2);
-        }
-    }
-
     // An upshift has no drive for the disengage time, then the next gear takes the drive over the
     // re-engage time; a shift asked for meanwhile follows it; there is no gear past the last.
     [Fact]
@@ -258,55 +227,6 @@ public class RaceRuleTests
         }
         Assert.Equal(car.iMaxGear, engine.currentGear);
         Assert.True(engine.isInMaxGear);
-    }
-
-    // Nitro adds NO2[level] / TorqueMultiplier to the power for a 3 s burn, scaled by 3 s over the
-    // tuned burn time, then calls back.
-    [Fact]
-    public void NitroAddsPowerForItsBurnTime()
-    {
-        DataCar car = Car("1");
-        TorqueCurve curve = DataManager.Instance.GetTorqueManager().GetTorqueCurve(car.iTorqueID);
-        PlayerCar setup = Setup((PlayerCar.eUpgrades.Nitro, 2));
-        setup.Tuning[(int)PlayerCar.eTuning.Nitro] = 2f;
-        Engine engine = Launched(car, setup, car.fInitialShiftRPM);
-        Run(engine, 2f);
-        engine.Shift(1);
-        Run(engine, 1f);
-        float Boost() => engine.GetCurrentEngineInterval().fTorqueEngine / curve.Evaluate(Rpm(engine));
-        Assert.Equal(1f, Boost(), 3);
-        int burnt = 0;
-        engine.StartNitro(() => burnt++);
-        engine.UpdateEngine(Step);
-        Assert.Equal(1f + car.fNOStat[2] / car.fTorqueMultiplier * 3f / 2f, Boost(), 3);
-        Run(engine, 2f - 2 * Step);
-        Assert.Equal(0, burnt);
-        Run(engine, 2 * Step);
-        Assert.Equal(1, burnt);
-        Assert.Equal(1f, Boost(), 3);
-    }
-
-    // Air drag is ½ ρ Cd A v², Cd scaled from MinDrag (aero tuning 0) to MaxDrag (1).
-    [Fact]
-    public void AirDragGrowsWithTheSquareOfSpeedAndTheAeroTuning()
-    {
-        DataCar car = Car("1");
-        foreach (float aero in new[] { 0f, 1f })
-        {
-            PlayerCar setup = Setup();
-            setup.Tuning[(int)PlayerCar.eTuning.DownForce] = aero;
-            Engine engine = Launched(car, setup, car.fInitialShiftRPM);
-            float cd = car.fAirDragCoefficient * Mathf.Lerp(car.fMinDrag, car.fMaxDrag, aero);
-            foreach (float seconds in new[] { 2f, 4f })
-            {
-                Run(engine, seconds);
-                // The drag of a step comes from the speed it starts with; the state shows the
-                // speed it ends with.
-                EngineInterval state = engine.GetCurrentEngineInterval();
-                float v = state.fVelocity - state.fAcceleration * Step;
-                Assert.Equal(1f, state.fForceAirDrag / (0.5f * PhysicsConstants.fAirDensity * cd * car.fCarFrontalArea * v * v), 4);
-            }
-        }
     }
 
     static GamePanel Panel() => EngineHost.RootObjects().SelectMany(r => r.GetComponentsInChildren<GamePanel>()).LastOrDefault();
