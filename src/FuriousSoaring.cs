@@ -12,7 +12,6 @@ public class FuriousSoaring
 {
     // Reply and request fields that SoaringKeys does not name.
     private const string Key_Friends = "friends";
-    private const string Key_Profile = "profile";
     private const string Key_Sessions = "sessions";
     private const string Key_Index = "index";
     private const string Key_Coupon = "coupon";

@@ -54,9 +54,6 @@ public class LastRaceInformation
     // Outcome
     public float m_fPlayerTime;
     public float m_fOpponentTime;
-    public bool m_bBracketRace;
-    public float m_fEnemyDialInDiff;
-    public float m_fPlayerDialInDiff;
     public bool m_bSettingDialInTime;
     public bool m_bPlayerWon;
     public bool m_bPlayerTied;
@@ -163,9 +160,6 @@ public class LastRaceInformation
     {
         m_fPlayerTime = playerTime;
         m_fOpponentTime = opponentTime;
-        m_bBracketRace = bracketRace;
-        m_fEnemyDialInDiff = enemyDialInDiff;
-        m_fPlayerDialInDiff = playerDialInDiff;
         m_bSettingDialInTime = settingDialInTime;
         m_bPlayerWon = playerWon;
         m_bPlayerTied = playerTied;
