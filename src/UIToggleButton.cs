@@ -3,17 +3,13 @@ using UnityEngine;
 /// <summary>
 /// NGUI on/off button. A click flips the state and reports the new state through onClickDelegate;
 /// ChangeState sets the state from code and does not call the delegate (callers set several toggles
-/// from inside their own delegates). The state shows as the name of the sprite (the UISprite on
-/// this object unless one is set): onSprite or offSprite.
+/// from inside their own delegates).
 /// </summary>
 public class UIToggleButton : MonoBehaviour
 {
     public delegate void OnClickDelegate(bool isOn);
 
     public UILabel label;
-    public UISprite sprite;
-    public string onSprite = "toggle_on";
-    public string offSprite = "toggle_off";
 
     [SerializeField]
     private bool m_bIsOn = false;
@@ -28,7 +24,6 @@ public class UIToggleButton : MonoBehaviour
     public void ChangeState(bool state)
     {
         m_bIsOn = state;
-        UpdateSprite();
     }
 
     void Awake()
@@ -37,11 +32,6 @@ public class UIToggleButton : MonoBehaviour
         {
             label = GetComponentInChildren<UILabel>();
         }
-        if (sprite == null)
-        {
-            sprite = GetComponent<UISprite>();
-        }
-        UpdateSprite();
     }
 
     void OnClick()
@@ -50,14 +40,6 @@ public class UIToggleButton : MonoBehaviour
         if (onClickDelegate != null)
         {
             onClickDelegate(m_bIsOn);
-        }
-    }
-
-    private void UpdateSprite()
-    {
-        if (sprite != null)
-        {
-            sprite.spriteName = m_bIsOn ? onSprite : offSprite;
         }
     }
 }

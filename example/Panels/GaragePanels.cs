@@ -34,7 +34,6 @@ class GaragePanels : PanelPlaceholder
         {
             GameObject toggle = Placeholders.Child(garage.m_pFilterPanel, type.ToString());
             UIToggleButton button = toggle.AddComponent<UIToggleButton>();
-            button.sprite = toggle.AddComponent<UISprite>();
             button.label = Placeholders.Child<UILabel>(toggle, "Label");
             button.label.text = type == GarageFilterToggleState.FilterType.PlayerCar ? "Owned" : "Class " + (int)type;
             toggle.AddComponent<GarageFilterToggleState>().m_Type = type;
