@@ -38,8 +38,7 @@ public class CarLoader
 
     public static CarLoader Get()
     {
-        // A holder destroyed although kept across scene loads means the host started over.
-        if (sInstance == null || (!ReferenceEquals(sInstance.m_Holder, null) && sInstance.m_Holder == null))
+        if (sInstance == null)
             sInstance = new CarLoader();
         return sInstance;
     }
