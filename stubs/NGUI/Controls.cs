@@ -62,16 +62,11 @@ public class UIAnchor : MonoBehaviour
 
 public class UIGrid : MonoBehaviour
 {
-    public enum Arrangement { Horizontal, Vertical }
-
-    public Arrangement arrangement = Arrangement.Horizontal;
-    public int maxPerLine = 0;
-    public float cellWidth = 200f;
-    public float cellHeight = 200f;
     // The game names its grid items so that name order is display order (e.g. "03", "00007. Car").
     public bool sorted = true;
 
-    // Places the active children one cell apart, in name order when sorted (ties keep child order).
+    // Places the active children a cell (NGUI's default 200) apart along x, in name order when
+    // sorted (ties keep child order).
     public void Reposition()
     {
         List<Transform> items = new List<Transform>();
@@ -85,18 +80,11 @@ public class UIGrid : MonoBehaviour
             items = items.OrderBy(t => t.name, System.StringComparer.Ordinal).ToList();
 
         int x = 0;
-        int y = 0;
         foreach (Transform t in items)
         {
             float z = t.localPosition.z;
-            t.localPosition = arrangement == Arrangement.Horizontal
-                ? new Vector3(cellWidth * x, -cellHeight * y, z)
-                : new Vector3(cellWidth * y, -cellHeight * x, z);
-            if (++x >= maxPerLine && maxPerLine > 0)
-            {
-                x = 0;
-                ++y;
-            }
+            t.localPosition = new Vector3(200f * x, 0f, z);
+            ++x;
         }
     }
 }

@@ -48,7 +48,7 @@ namespace UnityEngine
             Debug.LogError("Level '" + name + "' (-1) couldn't be loaded because it has not been added to the build settings.");
         }
 
-        // Application.LoadLevel/LoadLevelAsync: the load happens at the start of the next frame.
+        // Application.LoadLevelAsync: the load happens at the start of the next frame.
         internal static void RequestScene(string name, AsyncOperation operation)
         {
             pendingScene = name;

@@ -28,7 +28,6 @@ namespace UnityEngine
         public static int targetFrameRate { get; set; } = -1;
 
         public static void Quit() => EngineHost.Quit();
-        public static void LoadLevel(string name) => LoadLevelAsync(name);
 
         // The level loads at the start of the next frame; then the operation is done.
         public static AsyncOperation LoadLevelAsync(string name)
