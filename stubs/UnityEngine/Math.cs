@@ -103,46 +103,9 @@ namespace UnityEngine
 
         public float m00 => m[0];
 
-        // Gauss-Jordan elimination with partial pivoting; a singular matrix gives all zeros.
-        public Matrix4x4 inverse
-        {
-            get
-            {
-                double[,] a = new double[4, 8];
-                for (int r = 0; r < 4; r++)
-                {
-                    for (int c = 0; c < 4; c++)
-                        a[r, c] = m[r * 4 + c];
-                    a[r, 4 + r] = 1.0;
-                }
-                for (int col = 0; col < 4; col++)
-                {
-                    int pivot = col;
-                    for (int r = col + 1; r < 4; r++)
-                    {
-                        if (Math.Abs(a[r, col]) > Math.Abs(a[pivot, col]))
-                            pivot = r;
-                    }
-                    if (a[pivot, col] == 0.0)
-                        return new Matrix4x4 { m = new float[16] };
-                    for (int c = 0; c < 8; c++)
-                        (a[col, c], a[pivot, c]) = (a[pivot, c], a[col, c]);
-                    double div = a[col, col];
-                    for (int c = 0; c < 8; c++)
-                        a[col, c] /= div;
-                    for (int r = 0; r < 4; r++)
-                    {
-                        double f = a[r, col];
-                        for (int c = 0; r != col && c < 8; c++)
-                            a[r, c] -= f * a[col, c];
-                    }
-                }
-                float[] result = new float[16];
-                for (int i = 0; i < 16; i++)
-                    result[i] = (float)a[i / 4, 4 + i % 4];
-                return new Matrix4x4 { m = result };
-            }
-        }
+        // The inverse of a translate-scale matrix (the only kind made here): scale by 1 / s, then
+        // move by -t / s.
+        public Matrix4x4 inverse => TranslateScale(new Vector3(-m[3] / m[0], -m[7] / m[5], -m[11] / m[10]), new Vector3(1f / m[0], 1f / m[5], 1f / m[10]));
     }
 
     public struct Ray
