@@ -194,7 +194,7 @@ public class PanelManager : MonoBehaviour
     {
         yield return panel.AsyncInit();
 
-        if (panel != null && CurrentPanel == panel && m_pBackButton.m_pCallback?.Target != (object)panel)
+        if (panel != null && CurrentPanel == panel && (m_pBackButton.m_pCallback == null || m_pBackButton.m_pCallback.Target != (object)panel))
         {
             panel.TurnOn();
         }
