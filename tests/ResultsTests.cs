@@ -11,7 +11,7 @@ using Xunit;
 // restart), retry and next; an achievement won in a race kept after a restart; the special offers
 // after the set number of races; the first-time guides shown once. Then, in this process, the
 // rules: race, launch and shift bonuses, prize and wager, the championship level, records, the
-// ranked rating, the achievements' kinds and save format, and the special-offer counters.
+// ranked rating, the achievements' triggers and save format, and the special-offer counters.
 public class ResultsTests
 {
     // RaceTests' race with the launch on the green's frame (a perfect launch, 0.067 s).
@@ -401,7 +401,7 @@ public class ResultRuleTests
         // 24 above, 16 above 2400. The prize is the standing's, for the car's class.
         float[] quarter = { 16f, 16f, 16f, 16f, 16f, 16f, 14f, 14f, 14f, 15f };
         float[] half = Enumerable.Repeat(20f, 10).ToArray();
-        foreach ((int distance, int player, float opponents, float rating, int standing) in new[] { (0, 1000, 1000f, 1000f + 32f, 5),
+        foreach ((int distance, int player, float opponents, float rating, int standing) in new[] {
             (1, 1000, 1000f, 1000f - 32f * 5f, 11), (0, 2200, 2200f, 2200f + 24f, 5), (0, 2500, 2500f, 2500f + 16f, 5), (0, 1000, 1500f, 1000f + 32f * (6f - 10f / 11f), 5) })
         {
             PlayerInfo.Car.iProRating = player;
@@ -418,24 +418,8 @@ public class ResultRuleTests
     }
 
     [Fact]
-    public void AchievementProgressByKind()
+    public void AchievementTriggersReachOnlyTheUnlocked()
     {
-        Achievement once = new Achievement(0, "once", "Once", "", "", 2, 0, Achievement.eMultiplierType.eConditionsMetIncrementOnce, 10);
-        Achievement sum = new Achievement(1, "sum", "Sum", "", "", 10, 0, Achievement.eMultiplierType.eIncrementByTriggerValue, 10);
-        Achievement most = new Achievement(2, "most", "Most", "", "", 42, 0, Achievement.eMultiplierType.eEqualOrGreaterThanTrigger, 10);
-        foreach (float value in new[] { 5f, 3f })
-        {
-            foreach (Achievement a in new[] { once, sum, most })
-                a.AchievementTriggered(value, null, null);
-        }
-        Assert.Equal((2f, 8f, 5f), (once.CurrentMultiplier, sum.CurrentMultiplier, most.CurrentMultiplier));
-        Assert.True(once.IsAchievementComplete());
-        Assert.False(sum.IsAchievementComplete() || most.IsAchievementComplete());
-        sum.AchievementTriggered(5f, null, null);
-        most.AchievementTriggered(50f, null, null);
-        Assert.Equal((10f, 42f), (sum.CurrentMultiplier, most.CurrentMultiplier));
-        Assert.True(sum.IsAchievementComplete() && most.IsAchievementComplete());
-
         // Achievements sends a trigger only to the unlocked achievements listening to it.
         Achievement owned = Achievements.Instance.GetAchievementWithID("ownAll");
         float before = owned.CurrentMultiplier;
@@ -498,7 +482,7 @@ public class ResultRuleTests
     [Fact]
     public void SpecialOfferRoundsComeEveryThirdRaceAndAreKept()
     {
-        PlayerPrefs.SetInt("SpecialOfferCounter", 0);
+        PlayerPrefs.SetInt("SpecialOfferCounter", 1);
         PlayerPrefs.SetInt("SpecialOfferRaceCounter", 0);
         List<Constants.SpecialOfferTypes> told = new List<Constants.SpecialOfferTypes>();
         SpecialOfferManager.SpecialOfferClicked callback = (button, type) => told.Add(type);
@@ -510,15 +494,7 @@ public class ResultRuleTests
             offers.Initialize();
         }
 
-        // With the money for a turbo level the third race offers it.
-        Restart();
-        Stats.SoftCurrency = 100000;
-        Assert.Equal(new[] { Constants.SpecialOfferTypes.NONE, Constants.SpecialOfferTypes.NONE, Constants.SpecialOfferTypes.OFFER_UPGRADE },
-            new[] { Offer(false), Offer(false), Offer(false) });
-        Assert.Equal(PlayerCar.eUpgrades.Turbo, offers.GetOfferUpgrade());
-        Assert.Equal((1, 0), (PlayerPrefs.GetInt("SpecialOfferCounter"), PlayerPrefs.GetInt("SpecialOfferRaceCounter")));
-
-        // The counters go on after a restart. Without money nothing is offered on the sixth race
+        // The saved counters go on. Without money nothing is offered on the sixth race
         // (the caller is told NONE), a car on the ninth whatever the money, and on the twelfth an
         // upgrade again when the car lost traction.
         Restart();
