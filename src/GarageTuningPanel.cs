@@ -57,15 +57,21 @@ public class GarageTuningPanel : IBasePanel
 	{
 		if (pCar != null)
         {
-            for (int i = 0; i < 10; ++i)
-            {
-                pCar.Tuning[i] = m_pSliders[i].Value;
-            }
+            KeepSliderValues();
         }
 
 		DataManager.Instance.SavePlayerCars();
        
 		base.GoBack ();
+	}
+
+	// The slider values on screen become the car's tune (the test races run it too).
+	private void KeepSliderValues()
+	{
+		for (int i = 0; i < 10; ++i)
+		{
+			pCar.Tuning[i] = m_pSliders[i].Value;
+		}
 	}
 	
 	public override void TurnOn ()
@@ -279,9 +285,9 @@ public class GarageTuningPanel : IBasePanel
         {
 			AudioManager.Play ("button_tap");
 			
+            KeepSliderValues();
             // The second argument picks the distance: 1 for the half race and 0 for the quarter
             // race at line 258.
-            for (int i = 0; i < 10; ++i) pCar.Tuning[i] = m_pSliders[i].Value;
             LastRaceInformation.Instance.SetRaceInfo(LastRaceInformation.RACE_TYPE.NONE, 1, 0, 0, null);
             LastRaceInformation.Instance.SetSingleCarRace(true);
 			
@@ -291,7 +297,7 @@ public class GarageTuningPanel : IBasePanel
         {
 			AudioManager.Play ("button_tap");
 			
-            for (int i = 0; i < 10; ++i) pCar.Tuning[i] = m_pSliders[i].Value;
+            KeepSliderValues();
             LastRaceInformation.Instance.SetRaceInfo(LastRaceInformation.RACE_TYPE.NONE, 0, 0, 0, null);
             LastRaceInformation.Instance.SetSingleCarRace(true);
 			
