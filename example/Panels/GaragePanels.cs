@@ -27,7 +27,7 @@ class GaragePanels : PanelPlaceholder
         CarScrollList scroll = list.AddComponent<CarScrollList>();
         scroll.m_pDragPanel = garage.m_pCarScrollListPanel.AddComponent<UIDraggablePanel>();
         // The row prefab lives beside the panel templates, out of the running scene.
-        scroll.m_pCarListItem = Placeholders.Child<CarListItem>(go.transform.parent.gameObject, "CarListItem");
+        scroll.m_pCarListItem = Placeholders.Template<CarListItem>(garage, "CarListItem");
 
         garage.m_pFilterPanel = Placeholders.Child(go, "m_pFilterPanel");
         foreach (GarageFilterToggleState.FilterType type in System.Enum.GetValues(typeof(GarageFilterToggleState.FilterType)))

@@ -24,7 +24,7 @@ class OnlinePanels : PanelPlaceholder
                     wagers[i] = "Wager" + i;
                 p.m_pWagerMode = Placeholders.Child(go, "m_pWagerMode");
                 p.m_pWagerGrid = Radio(p.m_pWagerMode, "m_pWagerGrid", wagers);
-                p.m_pRaceLengthToggle = Toggle(go, "m_pRaceLengthToggle", true);
+                p.m_pRaceLengthToggle = Toggle(go, "m_pRaceLengthToggle");
                 RaceButtons(go, Names.BLANK);
                 break;
             case WorldRecordsPanel p:
@@ -36,8 +36,8 @@ class OnlinePanels : PanelPlaceholder
                 Placeholders.Child<PanelButton>(go, "RankedRace").PanelTarget = Names.RankedRace;
                 break;
             case RankedRacePanel p:
-                p.m_pRankedItem = Template<RankedItem>(go, "RankedItem");
-                p.m_pRaceLengthToggle = Toggle(go, "m_pRaceLengthToggle", true);
+                p.m_pRankedItem = Placeholders.Template<RankedItem>(p, "RankedItem");
+                p.m_pRaceLengthToggle = Toggle(go, "m_pRaceLengthToggle");
                 RaceButtons(go, Names.Game);
                 break;
             case FriendsPanel p:
@@ -45,13 +45,13 @@ class OnlinePanels : PanelPlaceholder
                 p.m_pRemoveButton = Friend(go, FriendButton.FriendButtonOptions.RemoveFriend);
                 p.m_pRefreshButton = Friend(go, FriendButton.FriendButtonOptions.Refresh);
                 p.m_pAddInviteButton = Friend(go, FriendButton.FriendButtonOptions.AddInviteCode);
-                p.m_pScollListItem = Template<FriendToggleItem>(go, "FriendToggleItem");
+                p.m_pScollListItem = Placeholders.Template<FriendToggleItem>(p, "FriendToggleItem");
                 Placeholders.Add<UIToggleButton>(p.m_pScollListItem.gameObject);
-                p.m_pRaceLengthToggle = Toggle(go, "m_pRaceLengthToggle", true);
+                p.m_pRaceLengthToggle = Toggle(go, "m_pRaceLengthToggle");
                 p.m_pDialInTimeButton = Placeholders.Add<UIImageButton>(RaceButtons(go, Names.Game).gameObject);
                 break;
             case LeaderboardPanel p:
-                p.m_pLeaderboardItem = Template<LeaderboardButton>(go, "LeaderboardItem").gameObject;
+                p.m_pLeaderboardItem = Placeholders.Template<LeaderboardButton>(p, "LeaderboardItem").gameObject;
                 break;
             case LeaderboardNamePanel p:
                 const int rows = 10;
@@ -79,10 +79,10 @@ class OnlinePanels : PanelPlaceholder
         return radio;
     }
 
-    static UIToggleButton Toggle(GameObject parent, string name, bool on)
+    static UIToggleButton Toggle(GameObject parent, string name)
     {
         UIToggleButton toggle = Placeholders.Child<UIToggleButton>(parent, name);
-        toggle.ChangeState(on);
+        toggle.ChangeState(true);
         return toggle;
     }
 
@@ -106,11 +106,5 @@ class OnlinePanels : PanelPlaceholder
         FriendButton button = Placeholders.Child<FriendButton>(panel, action.ToString());
         button.Action = action;
         return button;
-    }
-
-    // A list row template beside the panel's template (under the inactive prefab holder).
-    static T Template<T>(GameObject panel, string name) where T : Component
-    {
-        return Placeholders.Child<T>(panel.transform.parent.gameObject, name);
     }
 }

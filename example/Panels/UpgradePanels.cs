@@ -39,12 +39,10 @@ class UpgradePanels : PanelPlaceholder
         grid.AddComponent<UIGrid>().sorted = false;
         for (Part part = 0; part < Part.NumUpgrades; part++)
         {
-            GameObject row = Placeholders.Child(grid, part.ToString());
-            UpgradeListItem item = row.AddComponent<UpgradeListItem>();
+            UpgradeListItem item = Placeholders.Child<UpgradeListItem>(grid, part.ToString());
             item.m_pUpgradeType = part;
             item.emptyIcon = Constants.SpriteNamesOfRegUpgrades[(int)part];
             item.fullIcon = Constants.SpriteNamesOfMaxUpgrades[(int)part];
-            Placeholders.Fill(item);
         }
 
         upgrade.m_pUpgradeSprite = Arrow(go, GarageUpgradeButton.GarageUpgradeButtonOptions.Upgrade);
