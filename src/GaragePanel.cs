@@ -1110,6 +1110,6 @@ public class GaragePanel : IBasePanel
     {
         bool[] settings = DataManager.Instance.LoadSettings().settings;
 
-        return settings[(int)PanelManager.Settings.DistanceMetric];
+        return settings[(int)Constants.eSettings.MetricUnits];
     }
 }

@@ -39,11 +39,6 @@ public class PanelManager : MonoBehaviour
         CrossSell
     }
 
-    /// <summary>
-    /// Index into the saved settings (Constants.eSettings.MetricUnits).
-    /// </summary>
-    public enum Settings { DistanceMetric = 3 }
-
     static PanelManager sInstance;
     public static PanelManager Instance { get { return sInstance; } }
 
