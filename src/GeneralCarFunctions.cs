@@ -67,7 +67,7 @@ public static class GeneralCarFunctions
         {
             bool metric = DataManager.Instance.LoadSettings().settings[(int)Constants.eSettings.MetricUnits];
             weight.SetLayer(mass / tools.maxWeightChart);
-            weight.SetValueText(Mathf.RoundToInt(metric ? mass : mass * 2.20462f).ToString());
+            weight.SetValueText(Mathf.RoundToInt(metric ? mass : mass.kilogramsToPounds()).ToString());
         }
 
         int tires = levels[(int)PlayerCar.eUpgrades.Tires];
