@@ -22,8 +22,6 @@ public class Achievement
     private int m_NumericalID;
     private string m_StringID;
     private string m_Title;
-    private string m_Description;
-    private string m_CompletedText;
     private float m_Goal;
     private float m_CurrentMultiplier;
     private eMultiplierType m_MultiplierType;
@@ -35,8 +33,6 @@ public class Achievement
         m_NumericalID = numericalID;
         m_StringID = stringID;
         m_Title = title;
-        m_Description = description;
-        m_CompletedText = completedText;
         m_Goal = goal;
         m_CurrentMultiplier = startMultiplier;
         m_MultiplierType = multiplierType;
@@ -73,11 +69,6 @@ public class Achievement
     /// </summary>
     public void AchievementTriggered(float val, string name, List<string> nameList)
     {
-        if (IsAchievementComplete())
-        {
-            return;
-        }
-
         switch (m_MultiplierType)
         {
             case eMultiplierType.eConditionsMetIncrementOnce:
