@@ -40,7 +40,10 @@ public class LastRaceInformation
     public RACE_TYPE m_eRaceType;
     public int m_iRaceDistIndex;
     /// <summary>Race length as a fraction of a mile (Constants.RACE_LENGTH_TABLE).</summary>
-    public float m_fRaceLength;
+    public float m_fRaceLength
+    {
+        get { return Constants.RACE_LENGTH_TABLE[Mathf.Clamp(m_iRaceDistIndex, 0, Constants.RACE_LENGTH_TABLE.Length - 1)]; }
+    }
     public int m_iHardReward;
     public int m_iSoftReward;
     public bool m_bWagerRace;
@@ -91,7 +94,6 @@ public class LastRaceInformation
     {
         m_eRaceType = RACE_TYPE.NONE;
         m_iRaceDistIndex = 0;
-        m_fRaceLength = Constants.RACE_LENGTH_TABLE[0];
         m_iHardReward = 0;
         m_iSoftReward = 0;
         m_bWagerRace = false;
@@ -131,7 +133,6 @@ public class LastRaceInformation
     {
         m_eRaceType = type;
         m_iRaceDistIndex = raceDistIndex;
-        m_fRaceLength = Constants.RACE_LENGTH_TABLE[Mathf.Clamp(raceDistIndex, 0, Constants.RACE_LENGTH_TABLE.Length - 1)];
         m_iHardReward = hardReward;
         m_iSoftReward = softReward;
         m_bWagerRace = wagerRace;
