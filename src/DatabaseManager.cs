@@ -75,8 +75,6 @@ public class DatabaseManager
 			}
 			
 			SheetInfo info = new SheetInfo();
-			info.indexInDatabase = i - 1;
-			info.fileName = line[fileCol];
 			info.timestamp = timeCol >= 0 && timeCol < line.Length ? line[timeCol] : string.Empty;
 			info.typeInfo = new CSVTypeInfo[rows[0].Length];
 			
