@@ -38,7 +38,6 @@ public class BetterList<T>
     public T this[int i]
     {
         get { return items[i]; }
-        set { items[i] = value; }
     }
 
     public void Add(T item)

@@ -7,27 +7,10 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-public class AmazonItem
-{
-    public string sku;
+// The game reads nothing of an item or a receipt: only that they came.
+public class AmazonItem { }
 
-    public AmazonItem(string sku)
-    {
-        this.sku = sku;
-    }
-}
-
-public class AmazonReceipt
-{
-    public string sku;
-    public string token;
-
-    public AmazonReceipt(string sku, string token)
-    {
-        this.sku = sku;
-        this.token = token;
-    }
-}
+public class AmazonReceipt { }
 
 public static class AmazonIAP
 {
@@ -51,7 +34,6 @@ public static class AmazonIAPManager
     public static event Action<AmazonReceipt> purchaseSuccessfulEvent;
 
     static bool sPurchasesSucceed;
-    static int sReceipts;
 
     // For tests only: true makes later purchase requests answer as paid, false (the default) as
     // failed.
@@ -72,7 +54,7 @@ public static class AmazonIAPManager
         }
         if (itemDataRequestFinishedEvent != null)
         {
-            itemDataRequestFinishedEvent(new List<string>(), skus.ConvertAll(s => new AmazonItem(s)));
+            itemDataRequestFinishedEvent(new List<string>(), skus.ConvertAll(s => new AmazonItem()));
         }
     }
 
@@ -80,10 +62,9 @@ public static class AmazonIAPManager
     {
         if (sPurchasesSucceed)
         {
-            sReceipts++;
             if (purchaseSuccessfulEvent != null)
             {
-                purchaseSuccessfulEvent(new AmazonReceipt(sku, "receipt-" + sReceipts));
+                purchaseSuccessfulEvent(new AmazonReceipt());
             }
         }
         else if (purchaseFailedEvent != null)

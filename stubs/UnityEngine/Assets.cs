@@ -21,8 +21,6 @@ namespace UnityEngine
     public class Material : Object
     {
         readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
-        readonly Dictionary<string, float> floats = new Dictionary<string, float>();
-        readonly Dictionary<string, Vector4> vectors = new Dictionary<string, Vector4>();
 
         public Material(Shader shader) => this.shader = shader;
 
@@ -31,8 +29,6 @@ namespace UnityEngine
             name = source.name;
             shader = source.shader;
             colors = new Dictionary<string, Color>(source.colors);
-            floats = new Dictionary<string, float>(source.floats);
-            vectors = new Dictionary<string, Vector4>(source.vectors);
         }
 
         public Shader shader { get; set; }
@@ -40,8 +36,8 @@ namespace UnityEngine
         public bool HasProperty(string propertyName) => true;
         public Color GetColor(string propertyName) => colors.TryGetValue(propertyName, out Color c) ? c : new Color(0f, 0f, 0f, 0f);
         public void SetColor(string propertyName, Color color) => colors[propertyName] = color;
-        public void SetFloat(string propertyName, float value) => floats[propertyName] = value;
-        public void SetVector(string propertyName, Vector4 vector) => vectors[propertyName] = vector;
+        public void SetFloat(string propertyName, float value) { }
+        public void SetVector(string propertyName, Vector4 vector) { }
     }
 
     public class Renderer : Component
@@ -81,23 +77,17 @@ namespace UnityEngine
 
     public class Texture2D : Texture
     {
-        readonly Color[] pixels;
-
         public Texture2D(int width, int height, TextureFormat format, bool mipmap)
         {
             pixelWidth = width;
             pixelHeight = height;
             this.format = format;
-            pixels = new Color[width * height];
         }
 
         public TextureFormat format { get; private set; }
 
-        public void SetPixel(int x, int y, Color color)
-        {
-            if (x >= 0 && y >= 0 && x < pixelWidth && y < pixelHeight)
-                pixels[y * pixelWidth + x] = color;
-        }
+        // Nothing reads a texture's pixels back: setting them keeps nothing.
+        public void SetPixel(int x, int y, Color color) { }
 
         public void Apply() { }
     }
