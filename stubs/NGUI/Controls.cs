@@ -118,10 +118,10 @@ public class UIDraggablePanel : MonoBehaviour
             Vector3 k = transform.lossyScale;
             foreach (UIWidget w in GetComponentsInChildren<UIWidget>())
             {
-                Vector3 p = w.transform.position - transform.position;
-                Vector3 s = w.transform.lossyScale;
-                float x = Div(p.x, k.x), y = Div(p.y, k.y);
-                float ex = Mathf.Abs(Div(s.x, k.x)) * 0.5f, ey = Mathf.Abs(Div(s.y, k.y)) * 0.5f;
+                Vector3 p = Transform.Divide(w.transform.position - transform.position, k);
+                Vector3 s = Transform.Divide(w.transform.lossyScale, k);
+                float x = p.x, y = p.y;
+                float ex = Mathf.Abs(s.x) * 0.5f, ey = Mathf.Abs(s.y) * 0.5f;
                 xMin = any ? Mathf.Min(xMin, x - ex) : x - ex;
                 xMax = any ? Mathf.Max(xMax, x + ex) : x + ex;
                 yMin = any ? Mathf.Min(yMin, y - ey) : y - ey;
@@ -130,11 +130,6 @@ public class UIDraggablePanel : MonoBehaviour
             }
             return new Bounds(new Vector3((xMin + xMax) * 0.5f, (yMin + yMax) * 0.5f, 0f), new Vector3(xMax - xMin, yMax - yMin, 0f));
         }
-    }
-
-    static float Div(float a, float b)
-    {
-        return b == 0f ? 0f : a / b;
     }
 
     // There are no scroll bars to move; the bounds are measured each time they are asked for.

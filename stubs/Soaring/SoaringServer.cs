@@ -103,8 +103,8 @@ public class SoaringServer
                 reply.addValue(ArrayOf(user.Friends.Select(Profile)), "friends");
                 return null;
             case "removeFriendshipWithTag":
-                User other = user.Friends.Find(f => string.Equals(f.Tag, Text(request, "tag"), StringComparison.OrdinalIgnoreCase));
-                if (other == null)
+                User other = FindUser(Text(request, "tag"));
+                if (other == null || !user.Friends.Contains(other))
                 {
                     return "No friend named " + Text(request, "tag") + ".";
                 }
@@ -129,7 +129,8 @@ public class SoaringServer
                 {
                     return "No session data.";
                 }
-                mSessions.Add(new Session { Owner = user, Data = (SoaringDictionary)Copy(run) });
+                // the request is already the server's own copy (Soaring.CallModule)
+                mSessions.Add(new Session { Owner = user, Data = run });
                 reply.addValue(++mSerial, "gameSessionId");
                 return null;
             case "retrieveGameSession":

@@ -102,7 +102,8 @@ namespace UnityEngine
         public void Translate(float x, float y, float z) => position = position + new Vector3(x, y, z);
         public Matrix4x4 localToWorldMatrix => Matrix4x4.TranslateScale(position, lossyScale);
 
-        static Vector3 Divide(Vector3 a, Vector3 b)
+        // Component by component; a zero divisor gives 0.
+        internal static Vector3 Divide(Vector3 a, Vector3 b)
         {
             return new Vector3(b.x == 0f ? 0f : a.x / b.x, b.y == 0f ? 0f : a.y / b.y, b.z == 0f ? 0f : a.z / b.z);
         }
