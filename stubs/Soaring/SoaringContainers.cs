@@ -4,8 +4,6 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
-using System.Text;
-using System.Text.Json;
 
 public class SoaringObjectBase
 {
@@ -17,9 +15,8 @@ public class SoaringObjectBase
 
     public IsType Type => mType;
 
+    // SoaringCoupon overrides it; nothing here sends JSON.
     public virtual string ToJsonString() => "{}";
-
-    internal static string Json(SoaringObjectBase o) => o == null ? "null" : o.ToJsonString();
 }
 
 public class SoaringValue : SoaringObjectBase
@@ -57,16 +54,6 @@ public class SoaringValue : SoaringObjectBase
     }
 
     public override string ToString() => Convert.ToString(mValue, CultureInfo.InvariantCulture);
-
-    public override string ToJsonString()
-    {
-        if (Type == IsType.String)
-        {
-            return JsonSerializer.Serialize((string)mValue);
-        }
-        float f = mValue is float ? (float)mValue : 0f;
-        return float.IsNaN(f) || float.IsInfinity(f) ? "null" : ToString();
-    }
 }
 
 public class SoaringArray : SoaringObjectBase
@@ -94,16 +81,6 @@ public class SoaringArray : SoaringObjectBase
         SoaringObjectBase t = mItems[a];
         mItems[a] = mItems[b];
         mItems[b] = t;
-    }
-
-    public override string ToJsonString()
-    {
-        StringBuilder sb = new StringBuilder("[");
-        for (int i = 0; i < mItems.Count; i++)
-        {
-            sb.Append(i > 0 ? "," : string.Empty).Append(Json(mItems[i]));
-        }
-        return sb.Append(']').ToString();
     }
 }
 
@@ -150,17 +127,6 @@ public class SoaringDictionary : SoaringObjectBase
 
     // keys in insertion order
     public string[] allKeys() => mKeys.ToArray();
-
-    public override string ToJsonString()
-    {
-        StringBuilder sb = new StringBuilder("{");
-        for (int i = 0; i < mKeys.Count; i++)
-        {
-            sb.Append(i > 0 ? "," : string.Empty).Append(JsonSerializer.Serialize(mKeys[i]));
-            sb.Append(':').Append(Json(mValues[mKeys[i]]));
-        }
-        return sb.Append('}').ToString();
-    }
 }
 
 public class SoaringUser : SoaringObjectBase
