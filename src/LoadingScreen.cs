@@ -74,7 +74,7 @@ public class LoadingScreen : MonoBehaviour {
 
 	/// <summary>
 	/// Progress only ever rises; lower values are ignored so different callers cannot move the bar
-	/// backwards.
+	/// backwards. Each newly opened overlay starts it again at 0.
 	/// </summary>
 	public static void SetPercentLoaded( float per ) {
 		if( per > mPercentLoaded ) {
@@ -125,6 +125,8 @@ public class LoadingScreen : MonoBehaviour {
 			mLoadingState 	= STATE_ENTER;
 			
 			mAnimationState = ANIMATION_NONE;
+			
+			mPercentLoaded 	= 0.0f;
 		}
 	}
 	
@@ -306,7 +308,7 @@ public class LoadingScreen : MonoBehaviour {
 	
 
 	public void OnGUI() {
-		if( !gGameObject.active )
+		if( !IsLoadingScreenUp() )
 			return;
 
 		OnFirstRun();
