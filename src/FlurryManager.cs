@@ -62,6 +62,8 @@ public class FlurryManager
 	
 	public void LogEvent(string eventName)
 	{
+		if(deviceFlurryDelegate == null) return;
+		
 		// A non-empty tag is prefixed with no separator, e.g. tag "MS_" and event "Race" become
 		// "MS_Race".
 		if (!string.IsNullOrEmpty(mTag))
@@ -72,6 +74,8 @@ public class FlurryManager
 	
 	public void LogEvent(string eventName, string key, string val)
 	{
+		if(deviceFlurryDelegate == null) return;
+		
 		if (!string.IsNullOrEmpty(mTag))
 			eventName = mTag+eventName;
 
@@ -93,6 +97,8 @@ public class FlurryManager
 	/// </summary>
 	public void LogEvent(string eventName, string[] keys, string[] val)
 	{
+		if(deviceFlurryDelegate == null) return;
+		
 		if (!string.IsNullOrEmpty(mTag))
 			eventName = mTag+eventName;
 
@@ -101,6 +107,8 @@ public class FlurryManager
 	
 	public void LogEvent(string eventName, string[] keys, string[] val, int size)
 	{
+		if(deviceFlurryDelegate == null) return;
+		
 		if (!string.IsNullOrEmpty(mTag))
 			eventName = mTag+eventName;
 		deviceFlurryDelegate.LogEvent(eventName, keys, val, size);
