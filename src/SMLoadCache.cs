@@ -98,7 +98,7 @@ public class SMLoadCache
 			SMLoadCacheNode tmp = (SMLoadCacheNode)mNodeArray.objectAtIndex( mLocalCacheIndex );
 			
 			// Only nodes marked run-once that have already ended are skipped.
-			if( tmp.IsRunOnce() && tmp.HasRunOnce() )
+			if( tmp.HasRunOnce() )
 			{
 				++mLocalCacheIndex;
 				continue;
