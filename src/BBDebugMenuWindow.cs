@@ -118,7 +118,7 @@ public class BBDebugMenuWindow : BBDebugBaseWindow
 		
 		private void Debug_OpenLoginDialog(BBDebugOption obj)
 		{
-				if(m_ChangeNameDialog == null)
+				if(m_ChangeNameDialog == null && m_ChangeNameDialogInfo != null)
 				{
 					m_ChangeNameDialog = (ChangeNameDialog)PanelManager.Instance.OpenDialog(m_ChangeNameDialogInfo, DialogManager.DialogTypes.ChangeName);
 				}

@@ -54,8 +54,11 @@ public class BBDebugRunner : MonoBehaviour
 										BBDebug.instance().OpenDebugMenu(null);
 										// Re-init and re-read the frame so the window follows any
 										// screen change since Start.
-										DebugMenu.OnInit();
-										mWindowRect = DebugMenu.WindowFrame();
+										if (DebugMenu != null)
+										{
+												DebugMenu.OnInit();
+												mWindowRect = DebugMenu.WindowFrame();
+										}
 								}
 								// Skips drawing the window on the frame the button was pressed.
 								return;

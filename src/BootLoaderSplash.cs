@@ -323,10 +323,10 @@ public class BootLoaderSplash : MonoBehaviour
 				}
 				// An invisible full-area button catches taps for skipping.
 				GUI.color = Color.clear;
-				if (GUI.Button(mDisplayRect, string.Empty))
+				if (GUI.Button(mDisplayRect, string.Empty) && mCurrentScreenIndex < splashScreenArray.Length)
 				{
-					// Here mCurrentScreenIndex is used as an index into the array, so it must be
-					// below the array length at this point.
+					// Here mCurrentScreenIndex is used as an index into the array; past the last logo
+					// a tap has nothing left to skip.
 					if (splashScreenArray[mCurrentScreenIndex].tapPast)
 					{
 						TransitionSplash();

@@ -172,7 +172,8 @@ public class GUIManager : MonoBehaviour
                                 {
                                         GameObject uicam = Instantiate(GameObject.Find("UI Camera")) as GameObject;
                                         s_Instance = uicam.GetComponent<GUIManager>();
-										s_Instance.Initialize();
+										if(s_Instance)
+											s_Instance.Initialize();
                                 }
                                 if(!s_Instance)
                                 {
