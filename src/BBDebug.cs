@@ -161,10 +161,10 @@ public class BBDebug
             return;
         }
 
+        Stream input = null;
+        BinaryReader reader = null;
         try
         {
-            Stream input = null;
-            BinaryReader reader = null;
             try
             {
                 string path = ResourceUtils.GetFilePath(debugFile) ;
@@ -193,6 +193,12 @@ public class BBDebug
         catch
         {
 		    Debug.Log("BBDebug: Failed to Load Debug Settings File");
+        }
+        finally
+        {
+            // Closing the reader closes the file too.
+            if (reader != null)
+                reader.Close();
         }
         settingsLoaded = true;
     }

@@ -27,7 +27,7 @@ public class BootLoader : MonoBehaviour
     Application.targetFrameRate = 30;
 		SharedTextures.MenuBackgroundTexture = bootBackground;
 		SharedTextures.GameLogoTexture = bootLogoTexture;
-		Screen.sleepTimeout = 0;
+		Screen.sleepTimeout = -1;// SleepTimeout.NeverSleep
 		
 		Camera.mainCamera.clearFlags = CameraClearFlags.SolidColor;
 		Camera.mainCamera.backgroundColor = Color.white;

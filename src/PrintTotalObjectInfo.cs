@@ -135,7 +135,7 @@ public class PrintTotalObjectInfo : MonoBehaviour
 				{
 					Texture2D texture = (Texture2D)objs[i];
 					
-					float bpp = 32.0f;
+					float bpp = 4.0f;
 					
 					switch(texture.format)
 					{
@@ -168,15 +168,15 @@ public class PrintTotalObjectInfo : MonoBehaviour
 							break;
 						
 						case TextureFormat.DXT1:
-							bpp = 4.0f;
+							bpp = 1.0f/2.0f;
 							break;
 						
 						case TextureFormat.DXT5:
-							bpp = 4.0f;
+							bpp = 1.0f;
 							break;
 						
 						case TextureFormat.ETC_RGB4:
-							bpp = 3.0f;
+							bpp = 1.0f/2.0f;
 							break;
 						
 						case TextureFormat.PVRTC_RGB2:
