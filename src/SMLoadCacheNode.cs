@@ -14,7 +14,7 @@ public class SMLoadCacheNode
 	const byte RUN_ONCE_DONE 	= 2;
 	
 	/// <summary>
-	/// NONE means repeatable; TRUE means run once and not yet run; DONE is set after the end
+	/// NONE means repeatable; TRUE means run once and not yet run; DONE is set after its end
 	/// callback.
 	/// </summary>
 	byte mRunOnce = RUN_ONCE_NONE;
@@ -103,7 +103,8 @@ public class SMLoadCacheNode
 	{
 		if( OnLoadEndDelegate != null ) OnLoadEndDelegate();
 		
-		mRunOnce = RUN_ONCE_DONE;
+		if( IsRunOnce() )
+			mRunOnce = RUN_ONCE_DONE;
 		mCycleComplete = false;
 	}
 	
