@@ -20,12 +20,12 @@ public class SlicedButton : BaseButton
     public void Initialize()
     {
         // Guards against running twice, because SetDimensions calls back into Initialize while the
-        // sprite is still missing.
+        // sprite is still missing; the flag is set before that call so the re-entry returns here.
         if (bInitialized) return;
+        bInitialized = true;
         base.Initialize();
         slicedSprite = GetComponent<tk2dSlicedSprite>();
         SetDimensions(fMinWidth, fMinHeight);
-        bInitialized = true;
     }
 
     public void SetTextDimensions(float textWidth, float textHeight)
