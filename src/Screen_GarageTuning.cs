@@ -38,8 +38,8 @@ public class Screen_GarageTuning : IBaseScreen
 			Debug.Log("Tuning Menu: Car found!");
 			car = DataManager.Instance.GetPlayerCars().GetCar(PlayerInfo.SelectedCarID);
 		}
-		// Ten slots, but TuningNames and the value arrays each hold eight entries.
-		tuningData = new TuningOption[10];
+		// One slot per entry of TuningNames, which the value arrays below match.
+		tuningData = new TuningOption[TuningNames.Length];
 		
 		float[] maxValues = new float[]{2, 1, 1,
 										0.4f,0.4f,0.4f,0.4f,0.4f
@@ -92,8 +92,8 @@ public class Screen_GarageTuning : IBaseScreen
 	public override void OnBack( tk2dButton button ){
 		if (car != null)
 		{
-			// Copies every slider into car.Tuning, whose length must be at least ten.
-			for (int i = 0; i < 10; i++)
+			// Copies every slider into car.Tuning, whose length must be at least the slider count.
+			for (int i = 0; i < tuningData.Length; i++)
 			{
 				car.Tuning[i] = tuningData[i].Value;
 			}
