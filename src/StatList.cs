@@ -18,8 +18,8 @@ public class StatList : ScrollableContainer
 
     public void Init()
     {
-        statNames = null;
-        statValues = null;
+        statNames = new string[0];
+        statValues = new string[0];
 
         SetContentLength(statNames.Length);
         //set data
@@ -45,8 +45,8 @@ public class StatList : ScrollableContainer
     }
 
     /// <summary>
-    /// Visible slot i shows data row i + contentIdx. Slots that fall outside rows 0 to 6 are hidden
-    /// instead of being filled.
+    /// Visible slot i shows data row i + contentIdx. Slots that fall outside the data rows are
+    /// hidden instead of being filled.
     /// </summary>
     public void RedrawItems()
     {
@@ -54,7 +54,7 @@ public class StatList : ScrollableContainer
         {
             int index = i + contentIdx;
             StatListItem co = containedObjects[i] as StatListItem;
-            if (index < 0 || index >= 7)
+            if (index < 0 || index >= statNames.Length)
             {
                 co.gameObject.SetActiveRecursively(false);
                 continue;
