@@ -70,9 +70,9 @@ public class Screen_RaceHUD : IBaseScreen {
 		upButton.name = "GearUpButton";
 		upButton.textMesh.text = "Up";
 		upButton.textMesh.Commit();
-		// Both gear buttons use ID 6, the same as ILOSE_PRESS_ID, so pressing either goes to the
-		// result screen as a loss.
-		upButton.ID = 6;
+		// The gear buttons take IDs 2 and 3, apart from the win and lose IDs, so they do not end
+		// the race.
+		upButton.ID = 2;
 		
 		upButton.transform.parent = offset.transform;
 		upButton.ButtonUpEvent += OnClick;
@@ -82,7 +82,7 @@ public class Screen_RaceHUD : IBaseScreen {
 		downButton.name = "GearDownButton";
 		downButton.textMesh.text = "Down";
 		downButton.textMesh.Commit();
-		downButton.ID = 6;
+		downButton.ID = 3;
 		
 		downButton.transform.parent = offset.transform;
 		downButton.ButtonUpEvent += OnClick;
@@ -127,6 +127,8 @@ public class Screen_RaceHUD : IBaseScreen {
 			// The result screen takes this HUD's parent as its own, and the HUD is destroyed, so
 			// back from results skips the HUD.
 			goResult = Instantiate( linkResult ) as Screen_Result;
+			goResult.gameStats = new Screen_Result.GameStats();
+			goResult.gameStats.WonGame = ( tButton.ID == IWIN_PRESS_ID );
 			goResult.SetParent( parent );	// make the parent screen the parent of the result screen
 			goResult.Initialize( parent );
 			goResult.gameObject.transform.parent = parent.gameObject.transform;
