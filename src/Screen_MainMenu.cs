@@ -51,6 +51,8 @@ public class Screen_MainMenu : IBaseScreen, IGameFile
             GUIManager.Instance.Dialog_OnDismiss();
             return;
         }
+        NameChange(dialogDelegate.InputText);
+        GUIManager.Instance.Dialog_OnDismiss();
     }
     public void DialogOnClick2()
     {
