@@ -12,6 +12,9 @@ public class Screen_Audio : IBaseScreen
 
     private ToggleButton[] settingsButtons = null;
     private string[] ButtonNames = { "Sound", "Music", "Vibration" };
+    private Constants.eSettings[] ButtonSettings = { Constants.eSettings.SoundEffects,
+                                                     Constants.eSettings.Music,
+                                                     Constants.eSettings.Vibration };
     private DataSettings settings = null;
 
     #region public interface
@@ -40,8 +43,10 @@ public class Screen_Audio : IBaseScreen
             for (int i = 0; i < ButtonNames.Length; ++i)
             {
                 ToggleButton thisButton = Instantiate(toggleButton) as ToggleButton;
-                // Each toggle reports to AudioChanged with its own ID and its new state.
+                // Each toggle reports to AudioChanged with its own ID, the index of its setting,
+                // and its new state.
                 thisButton.Initialize(AudioChanged);
+                thisButton.ID = (int)ButtonSettings[i];
                 thisButton.name = ButtonNames[i];
                 thisButton.textMesh.text = ButtonNames[i];
                 thisButton.textMesh.Commit();
@@ -50,7 +55,7 @@ public class Screen_Audio : IBaseScreen
 
                 // Toggles go down by 0.2 of the screen each, starting at 0.25.
                 thisButton.SetRelativePosition(0.7f, 0.25f + (0.2f * i));
-                thisButton.UpdateImage();
+                thisButton.ChangeState(settings.settings[thisButton.ID]);
                 settingsButtons[i] = thisButton;
             }
         }
@@ -76,12 +81,16 @@ public class Screen_Audio : IBaseScreen
 
     public void AudioChanged(int nID, bool bState)
     {
-        // ID 0 switches music on or off, even though the first button is labelled Sound.
-        if (nID == 0)
+        // The ID is the setting's index; sound and music also take effect at once.
+        settings.settings[nID] = bState;
+        if (nID == (int)Constants.eSettings.SoundEffects)
+        {
+            AudioManager.Instance.EnableSFX(bState);
+        }
+        else if (nID == (int)Constants.eSettings.Music)
         {
             AudioManager.Instance.EnableMusic(bState);
         }
-
     }
 
     public override void OnBack(tk2dButton button)
