@@ -7,8 +7,8 @@ using UnityEngine;
 public class StoreList : ScrollableContainer
 {
     /// <summary>
-    /// Holds the car ID chosen by tapping a row. Update compares each row's button ID against it
-    /// every frame.
+    /// Holds the car ID chosen by tapping a row or by SelectWithID. Update compares each row's
+    /// button ID against it every frame.
     /// </summary>
     private string selectedCarID;
 
@@ -158,13 +158,14 @@ public class StoreList : ScrollableContainer
     }
 
     /// <summary>
-    /// An empty or null ID is ignored. Only currently visible rows can match, so a car scrolled out
-    /// of view is not highlighted.
+    /// An empty or null ID is ignored. The ID is kept as the selection, so Update keeps its row
+    /// highlighted; only currently visible rows can match.
     /// </summary>
     public void SelectWithID(string carID)
     {
         if (carID == null || carID == string.Empty)
             return;
+        selectedCarID = carID;
 
         foreach (ContainedObject co in containedObjects)
         {
