@@ -46,9 +46,9 @@ public class TuningOption : MonoBehaviour {
 		
 		m_nIndex = nIndex;
 		
-		// The slider starts at its midpoint, but m_fValue stays at .5 until the first change, so
-		// the label and slider can disagree at first.
+		// The slider starts at its midpoint, and the value at the middle of [min, max] to match.
 		ValueSlider.Initialize( OnSliderChange, .5f );
+		Set( ( min + max ) * .5f );
 	}
 	
 	/// <summary>
