@@ -37,10 +37,10 @@ public class GameScreen : IBaseScreen
 	bool							isAcceleraterPressed;
 	bool							bGameIsOver;
 	/// <summary>
-	/// Starts in feet (5280), while SetRaceLength stores metres. Every position-to-progress ratio
-	/// below divides by whatever unit this holds.
+	/// Starts at one mile in metres, the unit SetRaceLength stores and the cars' positions use.
+	/// Every position-to-progress ratio below divides by it.
 	/// </summary>
-	float 							fTrackSize = fOneMile;
+	float 							fTrackSize = UnitConversionExtensions.feetToMeters(fOneMile);
 	float							fGameOverTimer = 2f;
 	bool							bGameWon = true;
 
@@ -147,8 +147,6 @@ public class GameScreen : IBaseScreen
         base.Initialize(parent);
 		
 		fGameTimer = -1.0f;
-
-		UnitConversionExtensions.feetToMeters(fTrackSize);
 
 		// find the two cars - they should be the only components of type GameCar
 		GameCars = GetComponentsInChildren<GameCar>();
