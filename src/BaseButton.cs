@@ -62,21 +62,13 @@ public class BaseButton : tk2dButton
     //Scales the button, adjusted for screen size
     public void SetScale(float x, float y, float z = 1f)
     {
-        // Scales by the vertical screen factor only, so square icons stay square; with a ratio of
-        // exactly 1 the scale is left unchanged.
+        // Scales by the vertical screen factor only, so square icons stay square and grow or shrink
+        // with the screen; with a ratio of exactly 1 the scale is left unchanged.
         float fRatio = GUIManager.Instance.screenScaleY;//assume height is more important than width (e.g. for square icons)
         if (GUIManager.Instance.screenRatio != 1.0f)
         {
-            if (fRatio > 1.0f)
-            {
-                x /= fRatio;
-                y /= fRatio;
-            }
-            else
-            {
-                x *= fRatio;
-                y *= fRatio;
-            }
+            x *= fRatio;
+            y *= fRatio;
         }
         this.gameObject.transform.localScale = new Vector3(x, y, z);
     }
