@@ -31,6 +31,7 @@ public class Screen_Career : IBaseScreen {
 		newButton.textMesh.text = "Stage " + stageNum.ToString();
 		newButton.textMesh.Commit();
 		newButton.ID = STAGE_SELECT_PRESS_ID;
+		newButton.sID = stageNum.ToString();
 		
 		newButton.transform.parent = offset.transform;
 		newButton.ButtonUpEvent += OnClick;
@@ -84,11 +85,12 @@ public class Screen_Career : IBaseScreen {
 		switch( tButton.ID ) {
 		case BACK_PRESS_ID:
 			break;
-		// Every stage button shares this ID, so the press does not say which stage was chosen;
-		// only newButton.name holds the number.
+		// Every stage button shares this ID; its sID holds the stage number, which the race select
+		// screen takes as its title.
 		case STAGE_SELECT_PRESS_ID:		// stage select
 			gameObject.SetActiveRecursively( false );
 			goRaceSelect = Instantiate( linkRaceSelect ) as Screen_RaceSelect;
+			goRaceSelect.screenTitle = "Stage " + tButton.sID;
 			goRaceSelect.SetParent( this );	// make this screen the parent of the race select screen
 			goRaceSelect.Initialize( this );
 			goRaceSelect.gameObject.transform.parent = gameObject.transform;
