@@ -578,7 +578,8 @@ public class GameScreen : IBaseScreen
 			else if(curAudioIdx >= audioNames.Length)
 				curAudioIdx = audioNames.Length - 1;
 			EndAudio();
-			// The new engine loop starts at volume 0.
+			// The new engine loop starts at once: this overload's 0 is the delay, and the volume is
+			// the sound's own.
 			carSource = AudioManager.Play(audioNames[curAudioIdx], 0f, false);
 			carSource.loop = true;
 		}
