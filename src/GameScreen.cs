@@ -37,10 +37,10 @@ public class GameScreen : IBaseScreen
 	bool							isAcceleraterPressed;
 	bool							bGameIsOver;
 	/// <summary>
-	/// Starts in feet (5280), while SetRaceLength stores metres. Every position-to-progress ratio
-	/// below divides by whatever unit this holds.
+	/// Starts at one mile in metres, the unit SetRaceLength stores and the cars' positions use.
+	/// Every position-to-progress ratio below divides by it.
 	/// </summary>
-	float 							fTrackSize = fOneMile;
+	float 							fTrackSize = UnitConversionExtensions.feetToMeters(fOneMile);
 	float							fGameOverTimer = 2f;
 	bool							bGameWon = true;
 
@@ -147,8 +147,6 @@ public class GameScreen : IBaseScreen
         base.Initialize(parent);
 		
 		fGameTimer = -1.0f;
-
-		UnitConversionExtensions.feetToMeters(fTrackSize);
 
 		// find the two cars - they should be the only components of type GameCar
 		GameCars = GetComponentsInChildren<GameCar>();
@@ -580,7 +578,8 @@ public class GameScreen : IBaseScreen
 			else if(curAudioIdx >= audioNames.Length)
 				curAudioIdx = audioNames.Length - 1;
 			EndAudio();
-			// The new engine loop starts at volume 0.
+			// The new engine loop starts at once: this overload's 0 is the delay, and the volume is
+			// the sound's own.
 			carSource = AudioManager.Play(audioNames[curAudioIdx], 0f, false);
 			carSource.loop = true;
 		}
