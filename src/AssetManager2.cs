@@ -310,8 +310,8 @@ public class AssetManager2 : MonoBehaviour
 	public object LoadAssetBundle( string bundleName, string assetName, int channel, bool destroyOnUnload, OnLoadStatus statusCallback )
 	{
 		// Returns an asset synchronously only when the bundle is already Loaded; otherwise it
-		// returns null and the result arrives via the callback. A Loading bundle just gains
-		// another callback. Failed or Unloaded bundles fall through and are queued again.
+		// returns null and the result arrives via the callback. A Loading or queued bundle just
+		// gains another callback. Failed or Unloaded bundles fall through and are queued again.
 		AssetBundleData data = (AssetBundleData)mAssetBundles.objectWithKey( bundleName );
 		if(data != null) 
 		{
@@ -334,6 +334,8 @@ public class AssetManager2 : MonoBehaviour
 			}
 			else if( CheckIfLoading( bundleName ) )
 			{
+				data.AddCallback( statusCallback );
+
 				return null;
 			}
 		} 
@@ -445,7 +447,10 @@ public class AssetManager2 : MonoBehaviour
 		
 		for (int i1=0;i1<bundles.Length;i1++) 
 		{
-			LoadAssetBundle(bundles[i1],null, statusCallback);
+			// A bundle already loaded answers at once instead of calling back.
+			object asset = LoadAssetBundle(bundles[i1],null, statusCallback);
+			if( asset != null && statusCallback != null )
+				statusCallback( bundles[i1], asset, (int)AssetLoadState.Loaded );
 		}
 	}
 	
@@ -462,16 +467,18 @@ public class AssetManager2 : MonoBehaviour
 	// gets next bundle to load
 	private AssetBundleData GetNextBundleToLoad() 
 	{
-		// Moves pending requests into the FIFO list, dropping ones already Loaded.
+		// Moves pending requests into the FIFO list, dropping ones already Loaded or Loading. They
+		// are marked Loading at once, so a request while one waits its turn joins it.
 		int loadCount = mAddToLoadAsset.count();
 		if(loadCount != 0) 
 		{
 			for(int i = 0; i < loadCount; ++i) 
 			{
 				AssetBundleData data = (AssetBundleData)mAddToLoadAsset.objectAtIndex( i );
-				if(data.loadState == AssetLoadState.Loaded)
+				if(data.loadState == AssetLoadState.Loaded || data.loadState == AssetLoadState.Loading)
 					continue;
 				
+				data.loadState = AssetLoadState.Loading;
 				mAssetsToLoad.PushBack(data);
 			}
 			mAddToLoadAsset.clear();
@@ -508,6 +515,12 @@ public class AssetManager2 : MonoBehaviour
 		{
 			AssetBundleData data = (AssetBundleData)mAssetsToUnload.objectAtIndex( i );
 			AssetBundleData registeredBundle = (AssetBundleData)mAssetBundles.objectWithKey( data.bundleName );
+			// A bundle that has not loaded yet is released on the pass after its load.
+			if( data.loadState == AssetLoadState.Loading )
+			{
+				mAddToUnloadAsset.addObject( data );
+				continue;
+			}
 			
 			if( registeredBundle != null  && registeredBundle.assetBundle != null )
 			{

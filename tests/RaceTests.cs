@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using UnityEngine;
@@ -8,7 +10,7 @@ using Xunit;
 // J5 the drag race and J8 world championships, through the example: the first championship race
 // (after a red light and a retry) is won; a tuning test race runs alone with nitro. Then, in this
 // process, the rules: clutch and shifts, times and shift points on every car; the finish
-// decisions; the ghost's replay.
+// decisions; the ghost's replay; bundle loading.
 public class RaceTests
 {
     public const string ToChampionships = "wait 30\ntap Race\nwait 1\ntap WorldChampionships\nwait 1\n";
@@ -322,5 +324,65 @@ public class RaceRuleTests
             car.fAI_ShiftTypes = types;
             UnityEngine.Object.Destroy(go);
         }
+    }
+}
+
+// Bundle loading, in this process, on bundles of the tests' own in the save folder: each is a
+// GameObject named after it that lists the GameObjects `assets` when there are any. The first
+// request of each test starts a load, so the next ones wait their turn.
+[Collection(InProcess.Name)]
+public class BundleLoadTests
+{
+    readonly GameInProcess game;
+
+    public BundleLoadTests(GameInProcess game) => this.game = game;
+
+    static AssetManager2 Bundles => AssetManager2.Instance;
+
+    string Bundle(string folder, string name, params string[] assets)
+    {
+        Directory.CreateDirectory(Path.Combine(game.Save, folder));
+        File.WriteAllText(Path.Combine(game.Save, folder, name + ".bytes"), name);
+        EngineHost.RegisterBundle(name, () =>
+        {
+            GameObject root = new GameObject(name);
+            if (assets.Length > 0)
+                root.AddComponent<AssetBundleBase>().assets.AddRange(assets.Select(a => (UnityEngine.Object)new GameObject(a)));
+            return root;
+        });
+        return name;
+    }
+
+    // A bundle asked for twice, before it reaches the queue and while it waits there, loads once
+    // and answers every caller; listed again once loaded, it answers at once.
+    [Fact]
+    public void EveryRequestIsAnsweredAndABundleLoadsOnce()
+    {
+        List<object> got = new List<object>();
+        AssetManager2.OnLoadStatus note = (name, data, state) => got.Add(data);
+        Bundles.LoadAssetBundle(Bundle("Bundles", "q1"), null, null);
+        Bundles.LoadAssetBundle(Bundle("Bundles", "q2"), null, note);
+        Bundles.LoadAssetBundle("q2", null, note);
+        Bundles.LoadAssetBundle(Bundle("Bundles", "q3"), null, note);
+        EngineHost.Frame();
+        EngineHost.Frame();
+        Bundles.LoadAssetBundle("q3", null, note);
+        EngineHost.RunSeconds(0.5f);
+        Bundles.LoadAssetBundlesList(new[] { "q3" }, note);
+        object q2 = Bundles.LoadAssetBundle("q2", null), q3 = Bundles.LoadAssetBundle("q3", null);
+        Assert.Equal(new[] { q2, q2, q3, q3, q3 }, got);
+    }
+
+    // A bundle replaced on its channel before its turn came is released once it has loaded.
+    [Fact]
+    public void ABundleReplacedOnItsChannelIsReleased()
+    {
+        object first = null;
+        Bundles.LoadAssetBundle(Bundle("Bundles", "c0"), null, null);
+        Bundles.LoadAssetBundle(Bundle("Bundles", "c1"), null, "Test", true, (name, data, state) => first = data);
+        Bundles.LoadAssetBundle(Bundle("Bundles", "c2"), null, "Test", true, null);
+        EngineHost.RunSeconds(0.5f);
+        Assert.NotNull(first);
+        Assert.True((GameObject)first == null);
     }
 }
