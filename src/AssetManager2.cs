@@ -315,10 +315,19 @@ public class AssetManager2 : MonoBehaviour
 		AssetBundleData data = (AssetBundleData)mAssetBundles.objectWithKey( bundleName );
 		if(data != null) 
 		{
+			// A request joining a pending load for another asset is handed its own asset once loaded.
+			OnLoadStatus joinCallback = statusCallback;
+			if( statusCallback != null && assetName != data.assetName )
+				joinCallback = delegate( string name, object asset, int state ) { statusCallback( name, state == (int)AssetLoadState.Loaded ? LoadAssetBundle( bundleName, assetName ) : asset, state ); };
 			if( data.loadState == AssetLoadState.Loaded ) 
 			{
 				if (assetName == null) 
 				{
+					// As on the first load: a bundle that lists its assets hands out the first one.
+					GameObject obj = data.assetBundle.mainAsset as GameObject;
+					AssetBundleBase bundleBase = obj != null ? obj.GetComponent<AssetBundleBase>() : null;
+					if( bundleBase != null && bundleBase.assets != null && bundleBase.assets.Count != 0 )
+						return bundleBase.assets[0];
 					return data.assetBundle.mainAsset;
 				}
 				else 
@@ -328,15 +337,20 @@ public class AssetManager2 : MonoBehaviour
 			}
 			else if(data.loadState == AssetLoadState.Loading)
 			{
-				data.AddCallback( statusCallback );
+				data.AddCallback( joinCallback );
 
 				return null;
 			}
 			else if( CheckIfLoading( bundleName ) )
 			{
-				data.AddCallback( statusCallback );
+				data.AddCallback( joinCallback );
 
 				return null;
+			}
+			else
+			{
+				// Queued again, it hands out the asset this request names.
+				data.assetName = assetName;
 			}
 		} 
 		else 

@@ -385,4 +385,19 @@ public class BundleLoadTests
         Assert.NotNull(first);
         Assert.True((GameObject)first == null);
     }
+
+    // A bundle that lists its assets hands each request the asset it names, or else the first one,
+    // whether it answers once loaded or at once.
+    [Fact]
+    public void AListedBundleHandsOutTheAssetAskedFor()
+    {
+        object named = null, unnamed = null;
+        Bundles.LoadAssetBundle(Bundle("Bundles", "l0"), null, null);
+        Bundles.LoadAssetBundle(Bundle("Bundles", "l1", "first", "second"), "second", (name, data, state) => named = data);
+        Bundles.LoadAssetBundle("l1", null, (name, data, state) => unnamed = data);
+        EngineHost.RunSeconds(0.5f);
+        Assert.Equal("second", ((GameObject)named).name);
+        Assert.Equal("first", ((GameObject)unnamed).name);
+        Assert.Same(unnamed, Bundles.LoadAssetBundle("l1", null));
+    }
 }
