@@ -6,7 +6,6 @@ using System.Collections.Generic;
 public class AssetManager : MonoBehaviour
 {
 	#region DATA
-	AssetBundle 		newAssetBundle;
 	bool 				bAssetLoadError;
 	bool				bAssetsLoaded = false;
 	float				fPercentLoaded;
@@ -89,10 +88,11 @@ public class AssetManager : MonoBehaviour
 	#region PUBLIC_ASSET_METHODS
 
 	/// <summary>
-	/// Runs one bundle load and leaves the result in newAssetBundle, or sets bAssetLoadError and
-	/// leaves it null; callers read it after yielding on this coroutine.
+	/// Runs one bundle load and leaves the result in loaded[0], or sets bAssetLoadError and leaves
+	/// it null; the caller reads it after yielding on this coroutine. Each load has its own holder,
+	/// so loads running at once do not take each other's bundle.
 	/// </summary>
-	IEnumerator ELoadBundle( string bundleName )
+	IEnumerator ELoadBundle( string bundleName, AssetBundle[] loaded )
 	{
 		byte[] data = ResourceUtils.GetVersionedFileBytes( ResourceUtils.FileNameWithoutPath( bundleName ), kAssetBundlePath, null );
 
@@ -140,7 +140,7 @@ public class AssetManager : MonoBehaviour
 			yield break;
 		}
 
-		newAssetBundle = tempBundle;
+		loaded[0] = tempBundle;
 	}
 
 	public UnityEngine.GameObject FindPrefab( string named )
@@ -357,23 +357,22 @@ public class AssetManager : MonoBehaviour
 		}
 
 		//Set these to defaults
-		newAssetBundle = null;		
+		AssetBundle[] loaded = new AssetBundle[1];
 		bAssetLoadError = false;
 		
 		Debug.Log ("Loading: " + inBundleName);
 		pendingLoadCount++;
-		yield return StartCoroutine(ELoadBundle(path));
+		yield return StartCoroutine(ELoadBundle(path, loaded));
 
 
 
-		if (newAssetBundle == null)	
+		if (loaded[0] == null)	
 		{
 			Debug.Log ("Failed to load: " + inBundleName);
 			OnLoadComplete( callback, null );
 			yield break;
 		}
-		AssetBundle bundle = newAssetBundle;
-		newAssetBundle = null;
+		AssetBundle bundle = loaded[0];
 
 		bool fail = false;
 

@@ -400,4 +400,18 @@ public class BundleLoadTests
         Assert.Equal("first", ((GameObject)unnamed).name);
         Assert.Same(unnamed, Bundles.LoadAssetBundle("l1", null));
     }
+
+    // The older AssetManager: two loads started together each get their own bundle's asset.
+    [Fact]
+    public void TwoLoadsStartedTogetherGetTheirOwnAssets()
+    {
+        AssetManager manager = new GameObject("AssetManager").AddComponent<AssetManager>();
+        UnityEngine.Object a = null, b = null;
+        manager.LoadAsset(Bundle("Resources/Bundles", "o1"), "o1", asset => a = asset);
+        manager.LoadAsset(Bundle("Resources/Bundles", "o2"), "o2", asset => b = asset);
+        EngineHost.RunSeconds(0.5f);
+        UnityEngine.Object.Destroy(manager.gameObject);
+        Assert.Equal("o1", a?.name);
+        Assert.Equal("o2", b?.name);
+    }
 }
