@@ -70,6 +70,7 @@ public class AudioFade : MonoBehaviour
 
 
 		AudioFade fade = (AudioFade)audio.gameObject.GetComponent(typeof(AudioFade));
+		bool ramping = fade != null;
 		if (fade == null)
 		{
 			fade = (AudioFade)audio.gameObject.AddComponent(typeof(AudioFade));
@@ -79,8 +80,10 @@ public class AudioFade : MonoBehaviour
 		fade.mFadeStartTime = Time.realtimeSinceStartup;
 		fade.mFadeLength = length;
 		fade.mFadeState = state;
-		// The current volume is the target for a fade-in and the start level for a fade-out.
-		fade.mFadeVolume = audio.volume;
+		// The current volume is the target for a fade-in and the start level for a fade-out; a fade
+		// still ramping keeps the level it started from, as the volume is partway.
+		if (!ramping)
+			fade.mFadeVolume = audio.volume;
 		fade.mFadeToMusic = fadeToMusic;
 		
 		if (state == FadeState.eFadeIn)
@@ -107,7 +110,9 @@ public class AudioFade : MonoBehaviour
 		{
 			if (mFadeState == FadeState.eFadeOut)
 			{
+				// Stopped at its full level, which the next play or fade-in starts from.
 				mFadeSource.Stop();
+				mFadeSource.volume = mFadeVolume;
 			}
 			else
 			{
@@ -119,7 +124,7 @@ public class AudioFade : MonoBehaviour
 			if (mFadeToMusic != null)
 			{
 				mFadeSource.clip = mFadeToMusic.clip;
-				mFadeSource.volume = mFadeToMusic.volume;
+				mFadeVolume = mFadeToMusic.volume;
 				CreateFade(mFadeSource, FadeState.eFadeIn, mFadeLength);
 			}
 			else

@@ -491,7 +491,7 @@ public class AudioManager : MonoBehaviour
             return;
         }
 
-        // Reset to the configured volume because a previous fade-out may have left it lower.
+        // The track's configured volume is the fade-in's target.
         musicSource.volume = ((Music)musicClips[musicSource.clip.name]).volume;
         AudioFade.CreateFadeIn(musicSource, 0.6f);
     }

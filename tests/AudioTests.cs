@@ -1,4 +1,5 @@
 using System.IO;
+using UnityEngine;
 using Xunit;
 
 // J19: the menu music and the button sounds follow the music and sound settings at once.
@@ -18,5 +19,31 @@ public class AudioTests
         Assert.DoesNotContain("audio menu_music: playing", screens[3]);
         Assert.DoesNotContain("audio button_tap", screens[4]);
         Assert.Contains("audio menu_music: playing\n", screens[5]);
+    }
+}
+
+// The music's fades, in this process (once any fade running has ended): a fade-in after a fade-out,
+// finished or halfway, ends at the level the music had before.
+[Collection(InProcess.Name)]
+public class AudioFadeTests
+{
+    [Fact]
+    public void AFadeInAfterAFadeOutReturnsToTheLevel()
+    {
+        AudioSource music = AudioManager.Instance.musicSource;
+        EngineHost.RunSeconds(1f);
+        const float level = 1f;
+        music.volume = level;
+        music.Play();
+        AudioFade.CreateFadeOut(music, 0.5f);
+        EngineHost.RunSeconds(1f);
+        AudioFade.CreateFadeIn(music, 0.5f);
+        EngineHost.RunSeconds(1f);
+        Assert.Equal(level, music.volume);
+        AudioFade.CreateFadeOut(music, 0.5f);
+        EngineHost.RunSeconds(0.25f);
+        AudioFade.CreateFadeIn(music, 0.5f);
+        EngineHost.RunSeconds(1f);
+        Assert.Equal(level, music.volume);
     }
 }
