@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class AudioBundle : AssetBundleBase 
 {
-	public const string kMusicLight = "AudioBundleMusicMenu";
+	public const string kMusicLight = "AudioBundleMusicLight";
 	public const string kMusicDark  = "AudioBundleMusicDark";
 	public const string kMusicMenu  = "AudioBundleMusicMenu";
 

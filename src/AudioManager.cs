@@ -666,16 +666,16 @@ public class AudioManager : MonoBehaviour
 		Sound clip = (Sound)clipTable[name];
 		if(clip.clips.Length == 0)
 			return null;
-		// Minus one turns the cooldown off; otherwise a repeat inside maxPlayTime seconds of level
-		// time is refused.
+		// Minus one turns the cooldown off; otherwise a repeat inside maxPlayTime seconds of real
+		// time is refused. Real time goes on across level loads, which the manager outlives.
 		if (clip.maxPlayTime != -1.0f)
         {
             if (clip.curStartTime < 0.0f)
                 clip.curStartTime = 0.0f;
-            float dTime = Time.timeSinceLevelLoad - clip.curStartTime;
+            float dTime = Time.realtimeSinceStartup - clip.curStartTime;
             if (clip.maxPlayTime > dTime)
                 return null;
-            clip.curStartTime = Time.timeSinceLevelLoad;
+            clip.curStartTime = Time.realtimeSinceStartup;
         }
         int usageCount = 0;
         // An unseen sound counts as zero playing; maxInstances caps simultaneous copies.
