@@ -126,7 +126,7 @@ public class RankedRacePanel : IBasePanel
             if (m_NotificationDialog == null)
                 m_NotificationDialog = m_pPanelManager.OpenDialog(m_NotificationDialogInfo, DialogManager.DialogTypes.Notification);
         }
-        else
+        else if (m_pCar != null)
         {
             int raceLength = 0;
 
@@ -195,8 +195,8 @@ public class RankedRacePanel : IBasePanel
         BringInBottomBar();
         BringInTip();
 
-        // The lines after the null check read haveCar directly, so a selected car ID missing from
-        // the player's cars throws a null reference here.
+        // Without a car (a selected car ID missing from the player's cars) m_pCar stays null and
+        // no standings are asked for.
         string HaveName = PlayerInfo.SelectedCarID;
 
 		PlayerCar haveCar = DataManager.Instance.GetPlayerCars().GetCar(HaveName);
@@ -211,14 +211,14 @@ public class RankedRacePanel : IBasePanel
 			haveColor.a = 1.0f;
 			m_pCarSprite.color = haveColor;
 			m_pCarSprite.spriteName = haveCar.dCar.Sprite;
+
+			m_pCar 					= haveCar;
+			m_dCar   				= haveCar.dCar;
+			m_pCarBrand.text	  		= m_dCar.CarManufacturer;
+			m_pCarModel.text	  		= m_dCar.CarModel + "\nClass " + m_pCar.classLvl.ToString();
+
+			Debug.Log("PlayerProRating: " + m_pCar.iProRating);
 		}
-
-		m_pCar 					= haveCar;
-		m_dCar   				= haveCar.dCar;
-		m_pCarBrand.text	  		= m_dCar.CarManufacturer;
-		m_pCarModel.text	  		= m_dCar.CarModel + "\nClass " + m_pCar.classLvl.ToString();
-
-        Debug.Log("PlayerProRating: " + m_pCar.iProRating);
 
         m_dRankedSoaringDelegate = new RankedSoaringDelegate ();
         m_dRankedSoaringDelegate.m_Callback = OnRetrieveCustomRankedRaceComplete;
@@ -260,7 +260,7 @@ public class RankedRacePanel : IBasePanel
             if (m_NotificationDialog == null)
                 m_NotificationDialog = m_pPanelManager.OpenDialog(m_NotificationDialogInfo, DialogManager.DialogTypes.Notification);
         }
-        else
+        else if (m_pCar != null)
         {
             int raceLength = 0;
 

@@ -311,7 +311,8 @@ public class UnrankedRacePanel : IBasePanel {
                         m_NotConnectedNotificationDialog = m_pPanelManager.OpenDialog(m_NotConnectedNotificationDialogInfo, DialogManager.DialogTypes.Notification);
                     }
                 }
-                else
+                // Without a car there is nothing to ask opponents for.
+                else if (m_pCar != null)
                 {
                     // -- make the call to soaring to query for custom race car data -- //
                     SoaringDictionary requestSessionDataDictionary = CreateRequestDataDictionary(m_pCar, m_dCar, m_iSelectedRaceLengthIndex, chosenRaceType);
@@ -394,18 +395,21 @@ public class UnrankedRacePanel : IBasePanel {
             newColor.a = 1f;
             m_pCarSprite.color = newColor;
             m_pCarSprite.spriteName = curCar.dCar.Sprite;
+
+            m_pCar = curCar;
+            m_dCar = curCar.dCar;
+            m_iSelectCarClass = curCar.classLvl;
         }
 
-        // Used even when curCar is null. Only the color block above is guarded, so a missing car
-        // stops this method here.
-        m_pCar = curCar;
-        m_dCar = curCar.dCar;
-        m_iSelectCarClass = curCar.classLvl;
+        // Without a car the class stays 0, which GetUnrankedClassInfo answers with the first row.
         m_CurUnrankedInfo = ProgressionManager.Instance.GetUnrankedClassInfo(m_iSelectCarClass);
         SetupCurrencyGrid(0);
 
-        m_pCarBrand.text = m_dCar.CarManufacturer;
-        m_pCarModel.text = m_dCar.CarModel + "\nClass " + m_pCar.classLvl;
+        if (m_pCar != null)
+        {
+            m_pCarBrand.text = m_dCar.CarManufacturer;
+            m_pCarModel.text = m_dCar.CarModel + "\nClass " + m_pCar.classLvl;
+        }
 
         // Registers without the null check that TurnOn uses. TurnOn afterwards sees a non-null
         // delegate and does not add a second one.

@@ -100,8 +100,8 @@ public class WorldChampionshipsPanel : IBasePanel {
             m_pCarSprite.spriteName = m_pCar.dCar.Sprite;
         }
 
-        // Uses m_pCar, and SetupPanel reads m_pCar without a null check. That is unlike the
-        // guarded color block above.
+        // SetupPanel fills the car's class and name only when there is a car, as the color block
+        // above does.
         FetchCurLevelInfo();
         SetupPanel(m_CurLevelInfo);
 
@@ -136,9 +136,9 @@ public class WorldChampionshipsPanel : IBasePanel {
                 // Check car class level is adequate for next race.
                 int nextRaceClass = m_CurLevelInfo.iClass;
                 // A car whose class is at least the class of the next race can enter, for example
-                // a class 3 car against a class 2 or class 3 race. A lower class gets a
+                // a class 3 car against a class 2 or class 3 race. A lower class, or no car, gets a
                 // notification, shown only once until it is closed.
-                if (nextRaceClass > m_pCar.classLvl) {
+                if (m_pCar == null || nextRaceClass > m_pCar.classLvl) {
                     // Notify user that they do not have an adequate car to race against the next challenger.
                     if (m_NotificationDialog == null) {
                         m_NotificationDialog = m_pPanelManager.OpenDialog(m_NotificationDialogInfo, DialogManager.DialogTypes.Notification);
@@ -194,8 +194,11 @@ public class WorldChampionshipsPanel : IBasePanel {
         m_pCityLabel.text = Constants.RACE_COUNTRY_CITY[classIndex + 1];
         m_pClassLocationFlagLabel.spriteName = Constants.RACE_COUNTRY_SPRITE_NAME[classIndex + 1];
         m_pNextRaceClassLocationLabel.text = "Next Race: " + m_CurLevelInfo.sID + "\nClass " + (classIndex + 1);
-        m_pClassLabel.text = "CLASS " + m_pCar.classLvl;
-        m_pCarNameLabel.text = m_pCar.dCar.Name;
+        if (m_pCar != null)
+        {
+            m_pClassLabel.text = "CLASS " + m_pCar.classLvl;
+            m_pCarNameLabel.text = m_pCar.dCar.Name;
+        }
         m_pUserLabel.text = FuriousSoaring.Instance.UserName;
 
         string raceLengthName = null;

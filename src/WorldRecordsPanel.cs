@@ -124,7 +124,7 @@ public class WorldRecordsPanel : IBasePanel {
                 m_WorldNotificationDialog = m_pPanelManager.OpenDialog(m_WorldNotificationDialogInfo, DialogManager.DialogTypes.Notification);
             }
         }
-        else
+        else if (m_pCar != null)
         {
             Debug.Log("Updating cars");
             
@@ -234,15 +234,15 @@ public class WorldRecordsPanel : IBasePanel {
             color.a = 1.0f;
             m_pCarSprite.color = color;
             m_pCarSprite.spriteName = car.dCar.Sprite;
+            //Default Setting for fastest user cars.
+            UpdateUserFastestCars(car.classLvl); 
+
+            m_pCar = car;
+            m_dCar = car.dCar;
+            carName.text = m_dCar.CarManufacturer;
+
+            location.text = m_dCar.CarModel + "\n" + "Class " + car.classLvl;
         }      
-        //Default Setting for fastest user cars.
-        UpdateUserFastestCars(car.classLvl); 
-
-        m_pCar = car;
-        m_dCar = car.dCar;
-        carName.text = m_dCar.CarManufacturer;
-
-        location.text = m_dCar.CarModel + "\n" + "Class " + car.classLvl;
        
 		//Set soaring delegate for retrieving list of race data.
 		m_dWorldSoaringDelegate = new WorldRecordsSoaringDelegate();
@@ -260,7 +260,8 @@ public class WorldRecordsPanel : IBasePanel {
                 m_WorldNotificationDialog = m_pPanelManager.OpenDialog(m_WorldNotificationDialogInfo, DialogManager.DialogTypes.Notification);
             }
         }
-        else
+        // Without a car there is no class to ask records for.
+        else if (m_pCar != null)
         {
             SoaringDictionary requestData = CreateRequestDataDictionary(m_pCar, m_dCar, 0);
             FuriousSoaring.Instance.RequestCustomSessionRaceData(requestData);

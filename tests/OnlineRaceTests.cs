@@ -77,6 +77,17 @@ public class OnlineRaceTests
         Assert.Matches(@"text m_pQuarterMile: [1-9]\d\.\d+s\ntext m_pHalfMile: 0\.0+s\n", screens[10]);
     }
 
+    // A new player has no car: the race screens still open (with their guides) and ask for nothing.
+    [Fact]
+    public void RaceScreensOpenWithoutACar()
+    {
+        using GameRunner.SaveDir save = GameRunner.NewSaveDir();
+        string output = GameRunner.Run("wait 30\ntap Race\nwait 1\ntap UnrankedRace\nwait 2\nshow\ntap Button1\ntap Race\nwait 1\ntap m_pBackButton\nwait 1\n"
+            + "tap WorldRecords\nwait 2\nshow\ntap m_pBackButton\nwait 1\ntap RankedLobby\nwait 1\ntap RankedRace\nwait 2\nshow\n", save);
+        Assert.DoesNotContain("Exception:", output);
+        Assert.All(GarageTests.Screens(output), screen => Assert.Contains("dialog: GuideNotification\n", screen));
+    }
+
     [Fact]
     public void WorldRecordsShowTheFastestRunAndRaceIt()
     {

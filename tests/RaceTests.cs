@@ -75,6 +75,16 @@ public class RaceTests
         Assert.Equal(player, Seconds(results, "m_pPlayerReaction") + Seconds(results, "m_pPlayerElapsed"), 2);
     }
 
+    // A new player has no car: the championship opens, and its race asks for a car of the class.
+    [Fact]
+    public void ChampionshipWithoutACarStartsNoRace()
+    {
+        using GameRunner.SaveDir save = GameRunner.NewSaveDir();
+        string output = GameRunner.Run(ToChampionships + "tap Button1\ntap Game\nwait 1\nshow\n", save);
+        Assert.DoesNotContain("Exception:", output);
+        Assert.Contains("text m_pTitleLabel: Your current car's class is too low\\n to face the next challenger.", GameRunner.LastScreen(output));
+    }
+
     [Fact]
     public void TuningTestRaceRunsAloneWithNitroOnce()
     {
