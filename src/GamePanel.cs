@@ -1874,8 +1874,8 @@ public class GamePanel : IBasePanel
 				}
 				if (bGameIsOverEnemy && bGameIsOverPlayer && !bGameIsOver)
 				{
-					fEnemyDiff = Mathf.Abs(fEnemyDialInTime - gameEvents.EnemyFinish);
-					fPlayerDiff = Mathf.Abs(playerCar.fDialInTime - gameEvents.PlayerFinish);
+					fEnemyDiff = Mathf.Abs(fEnemyDialInTime - (gameEvents.EnemyFinish - gameEvents.EnemyGreenLight));
+					fPlayerDiff = Mathf.Abs(playerCar.fDialInTime - (gameEvents.PlayerFinish - gameEvents.PlayerGreenLight));
 					if (fEnemyDiff > fPlayerDiff)
 					{
 						OnWin();

@@ -77,6 +77,17 @@ public class OnlineRaceTests
         Assert.Matches(@"text m_pQuarterMile: [1-9]\d\.\d+s\ntext m_pHalfMile: 0\.0+s\n", screens[10]);
     }
 
+    // A bracket race goes to the car nearer its own dial-in time, timed from the green: the
+    // opponent replays its dial-in run, the player breaks out by over a second.
+    [Fact]
+    public void BracketRaceIsLostByBreakingOut()
+    {
+        string[] screens = Screens("tap UnrankedRace\nwait 2\ntap Button1\nwait 1\n" + DialIn + Slow + "tap Button1\nwait 1\ntap m_pBackButton\nwait 1\n"
+            + "tap m_pClassicBracketToggle\ntap Race\nwait 1\n" + RaceTests.Race + "show\n");
+        Assert.True(Seconds(Text(screens[1], "m_pPlayerTime")) < Seconds(Text(screens[1], "m_pOpponentTime")) - 1f, screens[1]);
+        Assert.Contains("text m_pWinLossResult: YOU LOST\n", screens[1]);
+    }
+
     // A new player has no car: the race screens still open (with their guides) and ask for nothing.
     [Fact]
     public void RaceScreensOpenWithoutACar()
