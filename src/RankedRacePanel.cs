@@ -120,6 +120,8 @@ public class RankedRacePanel : IBasePanel
 		}
         // The rows of the last time shown go before the new request, as in OnChangeRaceLength.
         RemoveAllItems();
+        // The request below is for the toggle as it is now, so Update asks again only when it changes.
+        currentState = m_pRaceLengthToggle.isOn;
         if (StatsManager.Instance.SoaringTimedOut() || !Soaring.IsOnline)
         {
             m_NotificationDialogInfo.m_sTitle = "No connection to the server.";
@@ -335,9 +337,8 @@ public class RankedRacePanel : IBasePanel
 			m_pDialInLabel.text = m_pCar.fDialInTime.ToString("f3") + " sec";
 		}
 
-		// A change in the toggle since the last frame triggers a new request. currentState starts
-		// false, so if the toggle starts on, the first frame issues a second request after
-		// TurnOn's.
+		// A change in the toggle since the last frame (or since TurnOn's request) triggers a new
+		// request.
 		if(currentState != m_pRaceLengthToggle.isOn)
 		{
 			OnChangeRaceLength();

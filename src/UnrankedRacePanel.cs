@@ -97,6 +97,7 @@ public class UnrankedRacePanel : IBasePanel {
         waitingOnServerTimer = 0;
         doneWaiting = false;
         serverResponded = false;
+        chosenSessionData = null;
         chosenRaceType = "Random";
         NGUITools.SetActive(m_pRewardHardLabel.gameObject, false);
         NGUITools.SetActive(m_pHardRewardSprite.gameObject, false);

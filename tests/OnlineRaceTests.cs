@@ -1,5 +1,6 @@
 using System.Linq;
 using System.Text.RegularExpressions;
+using UnityEngine;
 using Xunit;
 
 // J7 unranked races, J9 world records and J10 ranked races through the example. The player bought
@@ -148,5 +149,61 @@ public class OnlineRaceTests
         Assert.Contains("text m_pTitleLabel: Low connection or no info", screens[5]);
         Assert.DoesNotContain("text m_pStanding: ", screens[5]);
         Assert.Matches(@"text m_pHalfMile: [1-9]\d\.\d+s\n", screens[6]);
+    }
+}
+
+// In this process, against class 1 quarter-mile runs sent to the server as GamePanel sends them:
+// the unranked and ranked screens when the server answers late or not at all.
+[Collection(InProcess.Name)]
+public class OnlineRacePanelTests
+{
+    static PanelManager Panels => PanelManager.Instance;
+
+    static void Race(IBasePanel unranked) => unranked.HandleClick((int)Constants.CLICK_TYPE.CLICK_BUTTON, (int)PanelManager.PanelNames.BLANK);
+
+    // A race found, then, back on the screen, a request the server does not answer in 20 s: the
+    // timeout is shown, and the last race's opponent is not raced again.
+    [Fact]
+    public void UnrankedTimeoutAfterARaceStartsNoRace()
+    {
+        IBasePanel menu = Panels.CurrentPanel;
+        OnlineRulesTests.Submit(OnlineRulesTests.Run("1", 1, 0, 15.5f, 0f, 16f, 1000));
+        Panels.OpenPanel(PanelManager.PanelNames.UnrankedRace);
+        IBasePanel unranked = Panels.CurrentPanel;
+        Race(unranked);
+        EngineHost.RunSeconds(1f);
+        Assert.IsType<GamePanel>(Panels.CurrentPanel);
+        Panels.GoBack();
+        SoaringInternal.instance.HandleOnApplicationPaused(true);
+        try
+        {
+            Race(unranked);
+            EngineHost.RunSeconds(21f);
+            Assert.Same(unranked, Panels.CurrentPanel);
+        }
+        finally
+        {
+            SoaringInternal.instance.HandleOnApplicationPaused(false);
+            while (Panels.CurrentPanel != menu)
+                Panels.GoBack();
+            EngineHost.RunSeconds(1f);
+        }
+    }
+
+    // Opened (as a tap opens it, before the frame's updates) with the quarter mile on, the ranked
+    // screen asks once, and its ten opponents and the player are listed once.
+    [Fact]
+    public void RankedStandingsAreListedOnce()
+    {
+        IBasePanel menu = Panels.CurrentPanel;
+        for (int i = 0; i < 10; i++)
+            OnlineRulesTests.Submit(OnlineRulesTests.Run("1", 1, 0, 15f + i / 10f, 0f, 16f + i / 10f, 1000));
+        EngineHost.Post(() => Panels.OpenPanel(PanelManager.PanelNames.RankedRace));
+        EngineHost.RunSeconds(1f);
+        RankedRacePanel ranked = (RankedRacePanel)Panels.CurrentPanel;
+        Assert.Equal(11, ranked.m_pRankingGrid.GetComponentsInChildren<RankedItem>().Length);
+        while (Panels.CurrentPanel != menu)
+            Panels.GoBack();
+        EngineHost.RunSeconds(1f);
     }
 }

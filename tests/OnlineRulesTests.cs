@@ -35,7 +35,7 @@ public class OnlineRulesTests
     // A new generated player, now the logged-in one; returns its invite code.
     static string NewPlayer() => (string)Ask(FuriousSoaring.Instance.CreateNewUser)[1];
 
-    static SoaringDictionary Run(string carID, int carClass, int distIdx, float quarter, float half, float total, int rating)
+    internal static SoaringDictionary Run(string carID, int carClass, int distIdx, float quarter, float half, float total, int rating)
     {
         DataCar car = DataManager.Instance.GetCars().GetCar(carID);
         return AICarData.CreateCarDataDictionary(1.3f, car, new[] { 1, 2, 0, 0, 3, 0, 1 }, new[] { 0.5f, 1.75f, 2.5f, 0, 0, 0, 0, 0, 0, 0 },
@@ -43,7 +43,7 @@ public class OnlineRulesTests
             "germany", carClass, distIdx, rating, 11.25f, 0.412f, quarter, half, total, "Unranked", FuriousSoaring.Instance.UserName, 21000);
     }
 
-    static void Submit(params SoaringDictionary[] runs)
+    internal static void Submit(params SoaringDictionary[] runs)
     {
         Ask(() => Array.ForEach(runs, FuriousSoaring.Instance.SubmitRaceData), 0);
     }
