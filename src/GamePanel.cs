@@ -2595,12 +2595,15 @@ public class GamePanel : IBasePanel
 					gameEvents.PlayerReactionTime = gameEvents.PlayerCrossLine - gameEvents.PlayerGreenLight;
 				}
 				// Launch grades by reaction time: StatBonus[2] is perfect, [1] great, [0] good. A
-				// perfect start is counted once for every frame its banner shows.
+				// perfect start is counted once, on the first frame its banner shows.
 				if (fShowLaunchTimer > 0f && gameEvents.PlayerReactionTime <= PanelManager.Instance.designerTools.StatBonus[2].m_LaunchThreshold)
 				{
+					if (fShowLaunchTimer == 1f)
+					{
+						StatsManager.Instance.PerfectStarts++;
+					}
 					fShowLaunchTimer -= Time.deltaTime;
 					NGUITools.SetActive(m_pPerfectLaunchSprite.gameObject, true);
-					StatsManager.Instance.PerfectStarts++;
 				}
 				else if (fShowLaunchTimer > 0f && gameEvents.PlayerReactionTime <= PanelManager.Instance.designerTools.StatBonus[1].m_LaunchThreshold)
 				{

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text.Json;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
@@ -77,6 +78,9 @@ public class ResultsTests
             "text totalCashEarned: $3575\ntext carsOwned: 1\ntext totalStreetCredEarned: 2\n",
             "text carName: Kazumi Civia SR\ntext cashValue: 12000\ntext bestQuarterMileTime: 15.10\n", "text averageQuarterMileTime: 16.55\n" })
             Assert.Contains(shown, stats);
+        // Both launches were perfect: two perfect starts.
+        using JsonDocument prefs = JsonDocument.Parse(File.ReadAllText(Path.Combine(save, "PlayerPrefs.json")));
+        Assert.Equal(2, prefs.RootElement.GetProperty("ints").GetProperty("iPerfectStarts").GetInt32());
     }
 
     [Fact]
