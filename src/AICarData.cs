@@ -59,8 +59,7 @@ public class AICarData
 	private static int						m_iDefaultClass = 1;
 	private static int						m_iDefaultRaceDistIdx = 0;
 	/// <summary>
-	/// Kept as int because CreateCarData(SoaringDictionary) parses pro rating with
-	/// ConvertStringToInt.
+	/// A whole number; CreateCarData(SoaringDictionary) reads a stored pro rating as a float.
 	/// </summary>
 	private static int						m_iDefaultProRating = 1000; 
 	private static float					m_fDefaultDialInTime = 0f;
@@ -150,9 +149,8 @@ public class AICarData
         string          flagName            = ConvertStringToString(dic.soaringValue(Key_FlagName), m_sDefaultFlagSpriteName);
 		int				classNum			= ConvertStringToInt(dic.soaringValue(Key_Class), m_iDefaultClass);
 		int				raceDistIdx			= ConvertStringToInt(dic.soaringValue(Key_RaceDistIdx), m_iDefaultRaceDistIdx);
-		// Parsed as int although the field and the writer use float; a stored value with a
-		// fractional part such as "1000.5" makes int.Parse throw.
-		int				proRating			= ConvertStringToInt(dic.soaringValue(Key_ProRating), m_iDefaultProRating);
+		// Parsed as float, as the field and the writer hold it, so "1000.5" reads back.
+		float			proRating			= ConvertStringToFloat(dic.soaringValue(Key_ProRating), m_iDefaultProRating);
 		float			dialInTime			= ConvertStringToFloat(dic.soaringValue(Key_DialInTime),m_fDefaultDialInTime);
 		
 		// Used only when the key is absent; a present key goes through ConvertStringToFloat, whose

@@ -28,8 +28,8 @@ public class FriendsPanel : IBasePanel
     BetterList<FriendToggleItem> m_pCurrentFriends;
 
     /// <summary>
-    /// Created in Initialize and registered with FuriousSoaring; HandleClick sets it to null after
-    /// removing it, so TurnOn then re-adds a null delegate.
+    /// Created in Initialize and registered with FuriousSoaring; HandleClick removes it on back and
+    /// dial-in, and TurnOn adds it again.
     /// </summary>
     FriendSoaringDelegate m_dSoaringDelegate;
 
@@ -506,7 +506,6 @@ public class FriendsPanel : IBasePanel
         {
             GoBack();
             FuriousSoaring.Instance.RemoveDelegate(m_dSoaringDelegate);
-            m_dSoaringDelegate = null;
         }
         if (nClick == 5)
         {
@@ -515,7 +514,6 @@ public class FriendsPanel : IBasePanel
             // race reply and the race is not started from here.
             FuriousSoaring.Instance.RequestRaceData(m_sSelectedFriendName, "0");
             FuriousSoaring.Instance.RemoveDelegate(m_dSoaringDelegate);
-            m_dSoaringDelegate = null;
         }
     }
 

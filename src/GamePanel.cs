@@ -774,7 +774,7 @@ public class GamePanel : IBasePanel
 		// is nulled even if Destroy only runs at end of frame.
 		if (m_pGameBackground != null)
 		{
-			UnityEngine.Object.Destroy(m_pGameBackground);
+			UnityEngine.Object.Destroy(m_pGameBackground.gameObject);
 		}
 		m_pGameBackground = null;
 		// If the bundle is already cached, the call returns it immediately. It is then handled as
