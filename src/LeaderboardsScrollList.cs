@@ -35,7 +35,7 @@ public class LeaderboardsScrollList : MonoBehaviour {
 			BoxCollider box = newCar.GetComponent<BoxCollider>();
 			// Rows step down by the collider height; row 2 of a 40-high collider sits at y minus
 			// 80.
-			newCar.transform.localPosition = transform.position + new Vector3( 0, -box.size.y*current, 0 );
+			newCar.transform.localPosition = new Vector3( 0, -box.size.y*current, 0 );
 			
 			// Links the button to the drag contents so drags on it scroll the list.
 			if( scrollButton && contents ){

@@ -70,11 +70,10 @@ public class RankedRacePanel : IBasePanel
             Debug.Log("Request session success");
             if(session_array_data != null && session_array_data.count() != 0)
             {
-                SoaringDictionary session_dict_data = (SoaringDictionary)session_array_data.objectAtIndex(0);
-
-                // The list is sorted in place, so the dictionary taken from index 0 before this
-                // call is not necessarily the highest-rated entry afterwards.
+                // The list is sorted in place, so index 0 is taken after this call: the
+                // highest-rated opponent, the first one listed.
                 PopulateRankedList(session_array_data);
+                SoaringDictionary session_dict_data = (SoaringDictionary)session_array_data.objectAtIndex(0);
 
                 chosenSessionData = session_dict_data;
                 Debug.Log("Request session success complete");
