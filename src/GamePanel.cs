@@ -774,7 +774,7 @@ public class GamePanel : IBasePanel
 		// is nulled even if Destroy only runs at end of frame.
 		if (m_pGameBackground != null)
 		{
-			UnityEngine.Object.Destroy(m_pGameBackground);
+			UnityEngine.Object.Destroy(m_pGameBackground.gameObject);
 		}
 		m_pGameBackground = null;
 		// If the bundle is already cached, the call returns it immediately. It is then handled as
@@ -1874,8 +1874,8 @@ public class GamePanel : IBasePanel
 				}
 				if (bGameIsOverEnemy && bGameIsOverPlayer && !bGameIsOver)
 				{
-					fEnemyDiff = Mathf.Abs(fEnemyDialInTime - gameEvents.EnemyFinish);
-					fPlayerDiff = Mathf.Abs(playerCar.fDialInTime - gameEvents.PlayerFinish);
+					fEnemyDiff = Mathf.Abs(fEnemyDialInTime - (gameEvents.EnemyFinish - gameEvents.EnemyGreenLight));
+					fPlayerDiff = Mathf.Abs(playerCar.fDialInTime - (gameEvents.PlayerFinish - gameEvents.PlayerGreenLight));
 					if (fEnemyDiff > fPlayerDiff)
 					{
 						OnWin();
@@ -2595,12 +2595,15 @@ public class GamePanel : IBasePanel
 					gameEvents.PlayerReactionTime = gameEvents.PlayerCrossLine - gameEvents.PlayerGreenLight;
 				}
 				// Launch grades by reaction time: StatBonus[2] is perfect, [1] great, [0] good. A
-				// perfect start is counted once for every frame its banner shows.
+				// perfect start is counted once, on the first frame its banner shows.
 				if (fShowLaunchTimer > 0f && gameEvents.PlayerReactionTime <= PanelManager.Instance.designerTools.StatBonus[2].m_LaunchThreshold)
 				{
+					if (fShowLaunchTimer == 1f)
+					{
+						StatsManager.Instance.PerfectStarts++;
+					}
 					fShowLaunchTimer -= Time.deltaTime;
 					NGUITools.SetActive(m_pPerfectLaunchSprite.gameObject, true);
-					StatsManager.Instance.PerfectStarts++;
 				}
 				else if (fShowLaunchTimer > 0f && gameEvents.PlayerReactionTime <= PanelManager.Instance.designerTools.StatBonus[1].m_LaunchThreshold)
 				{

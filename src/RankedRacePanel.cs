@@ -70,11 +70,10 @@ public class RankedRacePanel : IBasePanel
             Debug.Log("Request session success");
             if(session_array_data != null && session_array_data.count() != 0)
             {
-                SoaringDictionary session_dict_data = (SoaringDictionary)session_array_data.objectAtIndex(0);
-
-                // The list is sorted in place, so the dictionary taken from index 0 before this
-                // call is not necessarily the highest-rated entry afterwards.
+                // The list is sorted in place, so index 0 is taken after this call: the
+                // highest-rated opponent, the first one listed.
                 PopulateRankedList(session_array_data);
+                SoaringDictionary session_dict_data = (SoaringDictionary)session_array_data.objectAtIndex(0);
 
                 chosenSessionData = session_dict_data;
                 Debug.Log("Request session success complete");
@@ -120,13 +119,15 @@ public class RankedRacePanel : IBasePanel
 		}
         // The rows of the last time shown go before the new request, as in OnChangeRaceLength.
         RemoveAllItems();
+        // The request below is for the toggle as it is now, so Update asks again only when it changes.
+        currentState = m_pRaceLengthToggle.isOn;
         if (StatsManager.Instance.SoaringTimedOut() || !Soaring.IsOnline)
         {
             m_NotificationDialogInfo.m_sTitle = "No connection to the server.";
             if (m_NotificationDialog == null)
                 m_NotificationDialog = m_pPanelManager.OpenDialog(m_NotificationDialogInfo, DialogManager.DialogTypes.Notification);
         }
-        else
+        else if (m_pCar != null)
         {
             int raceLength = 0;
 
@@ -195,8 +196,8 @@ public class RankedRacePanel : IBasePanel
         BringInBottomBar();
         BringInTip();
 
-        // The lines after the null check read haveCar directly, so a selected car ID missing from
-        // the player's cars throws a null reference here.
+        // Without a car (a selected car ID missing from the player's cars) m_pCar stays null and
+        // no standings are asked for.
         string HaveName = PlayerInfo.SelectedCarID;
 
 		PlayerCar haveCar = DataManager.Instance.GetPlayerCars().GetCar(HaveName);
@@ -211,14 +212,14 @@ public class RankedRacePanel : IBasePanel
 			haveColor.a = 1.0f;
 			m_pCarSprite.color = haveColor;
 			m_pCarSprite.spriteName = haveCar.dCar.Sprite;
+
+			m_pCar 					= haveCar;
+			m_dCar   				= haveCar.dCar;
+			m_pCarBrand.text	  		= m_dCar.CarManufacturer;
+			m_pCarModel.text	  		= m_dCar.CarModel + "\nClass " + m_pCar.classLvl.ToString();
+
+			Debug.Log("PlayerProRating: " + m_pCar.iProRating);
 		}
-
-		m_pCar 					= haveCar;
-		m_dCar   				= haveCar.dCar;
-		m_pCarBrand.text	  		= m_dCar.CarManufacturer;
-		m_pCarModel.text	  		= m_dCar.CarModel + "\nClass " + m_pCar.classLvl.ToString();
-
-        Debug.Log("PlayerProRating: " + m_pCar.iProRating);
 
         m_dRankedSoaringDelegate = new RankedSoaringDelegate ();
         m_dRankedSoaringDelegate.m_Callback = OnRetrieveCustomRankedRaceComplete;
@@ -260,7 +261,7 @@ public class RankedRacePanel : IBasePanel
             if (m_NotificationDialog == null)
                 m_NotificationDialog = m_pPanelManager.OpenDialog(m_NotificationDialogInfo, DialogManager.DialogTypes.Notification);
         }
-        else
+        else if (m_pCar != null)
         {
             int raceLength = 0;
 
@@ -335,9 +336,8 @@ public class RankedRacePanel : IBasePanel
 			m_pDialInLabel.text = m_pCar.fDialInTime.ToString("f3") + " sec";
 		}
 
-		// A change in the toggle since the last frame triggers a new request. currentState starts
-		// false, so if the toggle starts on, the first frame issues a second request after
-		// TurnOn's.
+		// A change in the toggle since the last frame (or since TurnOn's request) triggers a new
+		// request.
 		if(currentState != m_pRaceLengthToggle.isOn)
 		{
 			OnChangeRaceLength();
