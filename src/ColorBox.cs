@@ -46,8 +46,8 @@ public class ColorBox : MonoBehaviour {
 
     void UpdateCrosshair()
     {
-        m_pSliders[1].sliderValue = m_fCurrLum / m_fMaxLum;
-        m_pSliders[0].sliderValue = m_fCurrSat / m_fMaxSat;
+        m_pSliders[0].sliderValue = m_fCurrLum / m_fMaxLum;
+        m_pSliders[1].sliderValue = m_fCurrSat / m_fMaxSat;
     }
         
     	

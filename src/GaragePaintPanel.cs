@@ -20,22 +20,27 @@ public class GaragePaintPanel : IBasePanel {
 		
 		m_pPlayerCar = DataManager.Instance.GetPlayerCars().GetCar(PlayerInfo.SelectedCarID);
 		m_pColorPicker = GetComponentInChildren<ColorBox>();
+		// The picker mixes its colour only while active; on this panel it always is.
+		m_pColorPicker.Active = true;
 		
 		// Colors are divided by 256 here but multiplied by 256 on save, so the two steps stay
 		// symmetric.
-		Color prevColor = new Color(m_pPlayerCar.Colors[0] / 256, m_pPlayerCar.Colors[1] / 256, m_pPlayerCar.Colors[2] / 256, 1);
+		Color prevColor = new Color(m_pPlayerCar.Colors[0] / 256f, m_pPlayerCar.Colors[1] / 256f, m_pPlayerCar.Colors[2] / 256f, 1);
 		
-		// y, u and v are the YUV luma and chroma of the stored colour; hue is the chroma angle in
-		// radians, from -pi to pi, and luminance is the chroma length.
+		// y, u and v are the YUV luma and chroma of the stored colour; hue is the chroma angle
+		// mapped from -pi..pi onto the slider's 0..1 (ColorBox.SetHue maps it back), and luminance
+		// is the chroma length.
 		float y = prevColor.r * 0.299f + prevColor.g * 0.587f + prevColor.b * 0.114f;
 		float u = prevColor.r * -0.1471377f - prevColor.g * 0.2888623f + prevColor.b * 0.436000f;
 		float v = prevColor.r * 0.615000f - prevColor.g * 0.51498574f - prevColor.b * 0.10001426f;
 		
-		float hue = Mathf.Atan2(v, u);
+		float hue = Mathf.Atan2(v, u) / (2.0f * Mathf.PI) + 0.5f;
 		float luminance = Mathf.Sqrt(u * u + v * v);
 		
+		// The picker's sliders read inverted (ColorBox.Update mixes 1 - slider), so the luma and
+		// the chroma length go in as 1 - value.
 		m_pHueSelection.sliderValue = hue;
-		m_pColorPicker.Initialize(hue, y, luminance);
+		m_pColorPicker.Initialize(hue, 1.0f - y, 1.0f - luminance);
 
 		if(m_pCarHook != null) {
 			DataCar pCar = DataManager.Instance.GetCars().GetCar(PlayerInfo.SelectedCarID);
@@ -62,15 +67,15 @@ public class GaragePaintPanel : IBasePanel {
 	}
 	
 	public void OnConfirm() {
-		// Each channel is scaled by 256 and clamped to 0..256, matching the divide by 256 used
-		// when loading.
-		m_pPlayerCar.Colors[0] = Mathf.Min((int)(m_pColorPicker.mColor.r * 256), 256);
+		// Each channel is scaled by 256, rounded (the picker's mix comes back a hair off the
+		// stored value) and clamped to 0..256, matching the divide by 256 used when loading.
+		m_pPlayerCar.Colors[0] = Mathf.Min(Mathf.RoundToInt(m_pColorPicker.mColor.r * 256), 256);
 		m_pPlayerCar.Colors[0] = Mathf.Max(m_pPlayerCar.Colors[0], 0);
 		
-		m_pPlayerCar.Colors[1] = Mathf.Min((int)(m_pColorPicker.mColor.g * 256), 256);
+		m_pPlayerCar.Colors[1] = Mathf.Min(Mathf.RoundToInt(m_pColorPicker.mColor.g * 256), 256);
 		m_pPlayerCar.Colors[1] = Mathf.Max(m_pPlayerCar.Colors[1], 0);
 		
-		m_pPlayerCar.Colors[2] = Mathf.Min((int)(m_pColorPicker.mColor.b * 256), 256);
+		m_pPlayerCar.Colors[2] = Mathf.Min(Mathf.RoundToInt(m_pColorPicker.mColor.b * 256), 256);
 		m_pPlayerCar.Colors[2] = Mathf.Max(m_pPlayerCar.Colors[2], 0);
 		
 		DataManager.Instance.GetPlayerCars().UpdateCar(m_pPlayerCar);

@@ -160,7 +160,7 @@ public class GaragePanel : IBasePanel
         iL = m_pPlayerCar.ColorSliders[2];
 
         m_pHueSelection.sliderValue = iH;
-        m_pColorPicker.Initialize(iH, iS, iL);
+        m_pColorPicker.Initialize(iH, iL, iS);
     }
 
     //explicit initialize for main menu
@@ -526,7 +526,7 @@ public class GaragePanel : IBasePanel
                     float iL = m_pPlayerCar.ColorSliders[2];
 
                     m_pHueSelection.sliderValue = iH;
-                    m_pColorPicker.Initialize(iH, iS, iL);
+                    m_pColorPicker.Initialize(iH, iL, iS);
                 }
                 break;
         }

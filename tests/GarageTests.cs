@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text.RegularExpressions;
+using UnityEngine;
 using Xunit;
 
 // J2 garage: browse the filtered car list, select a car and buy it;
@@ -147,6 +148,34 @@ public class CarClassTests
                 Assert.Equal(c - 1, ClassOf(threshold - 1));
         }
         Assert.Equal(Constants.MAX_CLASS_LEVEL, ClassOf(int.MaxValue));
+    }
+}
+
+// The stand-alone paint screen (GaragePaintPanel) starts its picker from the car's colour, so
+// accepting it unchanged keeps the colour (it once started from black: integer division, an
+// inactive picker, the hue in radians and luma and chroma on crossed, uninverted sliders).
+[Collection(InProcess.Name)]
+public class PaintPanelTests
+{
+    [Fact]
+    public void AcceptingTheUnchangedPickerKeepsTheColour()
+    {
+        PlayerCar car = DataManager.Instance.GetPlayerCars().GetCar(PlayerInfo.SelectedCarID);
+        int[] before = (int[])car.Colors.Clone();
+        try
+        {
+            car.Colors = new[] { 200, 60, 30, 127 };
+            PanelManager.Instance.OpenPanel(PanelManager.PanelNames.GaragePaint);
+            EngineHost.RunSeconds(0.5f);
+            EngineHost.RootObjects().SelectMany(r => r.GetComponentsInChildren<GaragePaintPanel>()).Single().OnConfirm();
+            EngineHost.RunSeconds(0.5f);
+            Assert.Equal(new[] { 200, 60, 30, 127 }, car.Colors);
+        }
+        finally
+        {
+            car.Colors = before;
+            DataManager.Instance.SavePlayerCars();
+        }
     }
 }
 

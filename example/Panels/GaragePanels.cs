@@ -52,15 +52,20 @@ class GaragePanels : PanelPlaceholder
         // The colour picker: a shaded box (its renderer takes the hue) with saturation and
         // luminance sliders.
         garage.paintBox = Placeholders.Child(go, "paintBox");
-        ColorBox box = Placeholders.Child<ColorBox>(garage.paintBox, "ColorBox");
-        box.gameObject.AddComponent<Renderer>();
-        box.m_pColorObject = Placeholders.Child(box.gameObject, "m_pColorObject");
-        Placeholders.Child<UISlider>(box.m_pColorObject, "Slider0");
-        Placeholders.Child<UISlider>(box.m_pColorObject, "Slider1");
+        ColorPicker(garage.paintBox);
 
         garage.m_PowerChart = Chart(go, "Power", 1);
         garage.m_WeightChart = Chart(go, "Weight", 1);
         garage.m_TractionChart = Chart(go, "Traction", 1);
+    }
+
+    public static void ColorPicker(GameObject parent)
+    {
+        ColorBox box = Placeholders.Child<ColorBox>(parent, "ColorBox");
+        box.gameObject.AddComponent<Renderer>();
+        box.m_pColorObject = Placeholders.Child(box.gameObject, "m_pColorObject");
+        Placeholders.Child<UISlider>(box.m_pColorObject, "Slider0");
+        Placeholders.Child<UISlider>(box.m_pColorObject, "Slider1");
     }
 
     static UIImageButton ImageButton(GameObject parent, Options action)
@@ -93,4 +98,13 @@ class GaragePanels : PanelPlaceholder
             layer = Enumerable.Range(0, layers).Select(i => Placeholders.Child<UIFilledSprite>(chart, name + "Fill" + (layers > 1 ? i.ToString() : ""))).ToArray()
         };
     }
+}
+
+// The stand-alone paint screen (GaragePaintPanel; no button of the menus opens it): the hue
+// slider and the car hook come from its fields, the colour picker is the garage's.
+class GaragePaintPanels : PanelPlaceholder
+{
+    public override Names[] Panels => new[] { Names.GaragePaint };
+
+    public override void Build(IBasePanel panel) => GaragePanels.ColorPicker(panel.gameObject);
 }
