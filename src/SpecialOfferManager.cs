@@ -195,6 +195,8 @@ public class SpecialOfferManager : MonoBehaviour
 					DataPlayerCars playerCars = DataManager.Instance.GetPlayerCars();
 					playerCars.BuyCar( m_SelectedCarOffer.ID );
 					DataManager.Instance.SavePlayerCars();
+					// The bought car is no longer on offer, so BringUpCarOfferAgain shows nothing.
+					m_SelectedCarOffer = null;
 
 					// - Notification
 					if(m_NotificationDialog == null)
@@ -241,12 +243,12 @@ public class SpecialOfferManager : MonoBehaviour
 	 **********************************************************/
 	private int FindMinimumIAP(DataCar car, int userSoft)
 	{
-		// Compares with the full base cost rather than the discounted price. For example, base
-		// 10000 and 7000 owned gives iDiff 3000, and the first pack larger than 3000 is chosen.
-		if(car.iBaseCost < userSoft)
+		// Compares with the discounted price the car is offered at. For example, a price of 8500
+		// and 7000 owned gives iDiff 1500, and the first pack larger than 1500 is chosen.
+		if(m_SelectedCarOfferPrice < userSoft)
 			return 0;
 
-		int iDiff = car.iBaseCost - userSoft;
+		int iDiff = m_SelectedCarOfferPrice - userSoft;
 
 		for(int i =0; i < Constants.CURRENCY_SOFT_AMOUNT.Length; i++)
 		{

@@ -479,6 +479,42 @@ public class ResultRuleTests
         Assert.False(all.mLockedAchievements.ContainsKey(paint.NumericalID));
     }
 
+    // A car bought from the offer is not offered again when the offer is brought back (as after
+    // the currency shop): the manager once kept it selected, and BUY NOW charged for it again.
+    [Fact]
+    public void ACarBoughtFromTheOfferIsNotOfferedAgain()
+    {
+        static GuideCarOfferDialog[] Dialogs() => EngineHost.RootObjects().SelectMany(r => r.GetComponentsInChildren<GuideCarOfferDialog>()).ToArray();
+        PlayerPrefs.SetInt("SpecialOfferCounter", 2);
+        PlayerPrefs.SetInt("SpecialOfferRaceCounter", 2);
+        SpecialOfferManager offers = new GameObject("Offers").AddComponent<SpecialOfferManager>();
+        offers.Initialize();
+        DataPlayerCars cars = DataManager.Instance.GetPlayerCars();
+        int soft = Stats.SoftCurrency, owned = Stats.CarsOwned;
+        Stats.SoftCurrency = 1000000;
+        try
+        {
+            Assert.Equal(Constants.SpecialOfferTypes.OFFER_CAR, offers.BringUpOffer(PlayerInfo.Car, null, false));
+            EngineHost.RunSeconds(0.5f);
+            Dialogs().Single().transform.Find("Button1").gameObject.SendMessage("OnClick");
+            EngineHost.RunSeconds(0.5f);
+            Assert.Equal(2, cars.PlayerCars.Count(c => c != null));
+            offers.BringUpCarOfferAgain(null);
+            EngineHost.RunSeconds(0.5f);
+            Assert.Empty(Dialogs());
+        }
+        finally
+        {
+            foreach (PlayerCar car in cars.PlayerCars.Where(c => c != null && c.ID != PlayerInfo.SelectedCarID).ToArray())
+                cars.RemoveCar(car);
+            DataManager.Instance.SavePlayerCars();
+            Stats.SoftCurrency = soft;
+            Stats.CarsOwned = owned;
+            foreach (IDialog dialog in PanelManager.Instance.GetComponentsInChildren<IDialog>())
+                PanelManager.Instance.CloseDialog(dialog);
+        }
+    }
+
     [Fact]
     public void SpecialOfferRoundsComeEveryThirdRaceAndAreKept()
     {
