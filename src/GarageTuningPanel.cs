@@ -152,8 +152,8 @@ public class GarageTuningPanel : IBasePanel
     }
 
     /// <summary>
-    /// Button indices map to Stock, A, B and C. Any other index only closes the dialog. pCar must
-    /// be non-null here.
+    /// Button indices map to Stock, A, B and C. Any other index, or no selected car, only closes
+    /// the dialog.
     /// </summary>
     void LoadDialogButtonClicked(int nButton)
     {
@@ -162,28 +162,28 @@ public class GarageTuningPanel : IBasePanel
             case 0:		// Stock Tune
             {
                 AudioManager.Play("button_tap");
-                SetSlidersValues(pCar.StockTuning);
+                if (pCar != null) SetSlidersValues(pCar.StockTuning);
             }
             break;
 
             case 1:		// Tune A
             {
                 AudioManager.Play("button_tap");
-                SetSlidersValues(pCar.TuneA);
+                if (pCar != null) SetSlidersValues(pCar.TuneA);
             }
             break;
 
             case 2:		// Tune B
             {
                 AudioManager.Play("button_tap");
-                SetSlidersValues(pCar.TuneB);
+                if (pCar != null) SetSlidersValues(pCar.TuneB);
             }
             break;
 
             case 3:		// Tune C
             {
                 AudioManager.Play("button_tap");
-                SetSlidersValues(pCar.TuneC);
+                if (pCar != null) SetSlidersValues(pCar.TuneC);
             }
             break;
 
@@ -198,7 +198,7 @@ public class GarageTuningPanel : IBasePanel
 
     /// <summary>
     /// Slot 0 is never written, so the stock tune stays read-only, but the event is still logged
-    /// and the cars saved.
+    /// and the cars saved. With no selected car no slot is written either.
     /// </summary>
     void SaveDialogButtonClicked(int nButton)
     {
@@ -217,7 +217,7 @@ public class GarageTuningPanel : IBasePanel
             case 1:		// Tune A
             {
                 AudioManager.Play("button_tap");
-                pCar.TuneA = vals;
+                if (pCar != null) pCar.TuneA = vals;
                 saveLocation = "TuneA";
             }
             break;
@@ -225,7 +225,7 @@ public class GarageTuningPanel : IBasePanel
             case 2:		// Tune B
             {
                 AudioManager.Play("button_tap");
-                pCar.TuneB = vals;
+                if (pCar != null) pCar.TuneB = vals;
                 saveLocation = "TuneB";
             }
             break;
@@ -233,7 +233,7 @@ public class GarageTuningPanel : IBasePanel
             case 3:		// Tune C
             {
                 AudioManager.Play("button_tap");
-                pCar.TuneC = vals;
+                if (pCar != null) pCar.TuneC = vals;
                 saveLocation = "TuneC";
             }
             break;

@@ -48,3 +48,42 @@ public class TuningTests
         Assert.Equal(2.5f, car.TuneA[(int)PlayerCar.eTuning.Gear3]);
     }
 }
+
+// With no car selected the tuning screen's Load and Save dialogs only close (they once read and
+// wrote the missing car's tune, threw, and stayed open).
+[Collection(InProcess.Name)]
+public class TuningRuleTests
+{
+    static void Tap(string name)
+    {
+        EngineHost.RootObjects().SelectMany(r => r.GetComponentsInChildren<Transform>()).Last(t => t.name == name).gameObject.SendMessage("OnClick");
+        EngineHost.RunSeconds(0.5f);
+    }
+
+    [Fact]
+    public void LoadAndSaveWithoutACarCloseTheirDialogs()
+    {
+        string selected = PlayerInfo.SelectedCarID;
+        PlayerInfo.SelectedCarID = null;
+        try
+        {
+            PanelManager.Instance.OpenPanel(PanelManager.PanelNames.GarageTuning);
+            EngineHost.RunSeconds(0.5f);
+            foreach (string button in new[] { "Load", "Save" })
+            {
+                Tap(button);
+                Assert.Single(PanelManager.Instance.GetComponentsInChildren<IDialog>());
+                Tap("Button2");
+                Assert.Empty(PanelManager.Instance.GetComponentsInChildren<IDialog>());
+            }
+        }
+        finally
+        {
+            PlayerInfo.SelectedCarID = selected;
+            foreach (IDialog dialog in PanelManager.Instance.GetComponentsInChildren<IDialog>())
+                PanelManager.Instance.CloseDialog(dialog);
+            PanelManager.Instance.GetComponentsInChildren<GarageTuningPanel>().Single().GoBack();
+            EngineHost.RunSeconds(0.5f);
+        }
+    }
+}
