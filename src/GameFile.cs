@@ -224,8 +224,9 @@
     }
 
     /// <summary>
-    /// Records are matched by ID, so their order does not matter. Registered interfaces missing
-    /// from the file are not read, and keep whatever state they had.
+    /// Records are matched by ID, so their order does not matter, up to a record whose ID is not
+    /// registered: reading stops there. Registered interfaces missing from the file (or after
+    /// that record) are not read, and keep whatever state they had.
     /// </summary>
     public void LoadFile()
     {
@@ -281,9 +282,10 @@
                 }
                 else
                 {
-                    // An unknown ID's data cannot be skipped, so later records will be read from
-                    // the wrong position.
+                    // An unknown ID's data cannot be skipped (no record length is stored), so the
+                    // records after it are not read rather than read from the wrong position.
                     Debug.Log( "GameFile: Couldnt File: " + id );
+                    break;
                 }
             }
             
