@@ -18,8 +18,9 @@ public class ColorBar : MonoBehaviour
 		selector = gameObject.GetComponent<PointSelector>();
 		selector.Initialize();
 		fValue = fAngle;
-		// Maps an angle in [-PI, PI] onto [0, 1]: -PI gives 0, 0 gives 0.5, PI gives 1.
-		float fX = 0.5f*(fAngle/Mathf.PI) + 0.5f;
+		// Maps an angle in [-PI, PI] onto [0, 1] inverted, as Update reads the bar: -PI gives 1, 0
+		// gives 0.5, PI gives 0.
+		float fX = 0.5f - 0.5f*(fAngle/Mathf.PI);
 		selector.SetValue(fX,0.5f);
 		UpdateCrosshair();
 	}

@@ -20,9 +20,11 @@ public static class ColorConversions {
 
 		luminance = (float)(maxRGB + minRGB) / 2;
 
-		// For grey input (all channels equal) delMax is zero, so saturation and hue come from
-		// dividing by zero rather than being set to zero.
-		if (luminance < .5f)
+		// Grey input (all channels equal, black and white too) has delMax zero: saturation and
+		// hue are zero rather than divisions by zero.
+		if (delMax == 0)
+			saturation = 0;
+		else if (luminance < .5f)
 			saturation = (float)delMax / (maxRGB + minRGB);
 		else
 			saturation = (float)delMax / (2 - maxRGB - minRGB);
@@ -30,7 +32,9 @@ public static class ColorConversions {
 		// Hue comes out in sixths of the wheel before the multiply by 60; adding 6 when g < b
 		// keeps the red sector positive, e.g. r=1, g=0, b=0.5 gives -0.5 + 6 = 5.5, which becomes
 		// 330.
-		if (r == maxRGB)
+		if (delMax == 0)
+			hue = 0;
+		else if (r == maxRGB)
 			hue = (float)(g - b) / delMax + (float)(g < b ? 6 : 0);
 		else if (g == maxRGB)
 			hue = (float)(b - r) / delMax + 2;
