@@ -19,7 +19,7 @@ public class DatabaseLink
 
 	public bool IsLinked()
 	{
-		if (String.IsNullOrEmpty(SheetName) && DataDataIDX != -1)
+		if (!String.IsNullOrEmpty(SheetName) && DataDataIDX != -1)
 		{
 			return true;
 		}
