@@ -71,8 +71,9 @@ public class DataCar
 	public float fWheelRadius;
 	public int iWheelDrive;
 	
+	// The driven wheels: two for front or back drive, four for all-wheel drive.
 	public int iWheelCount {
-		get { return iWheelDrive; }
+		get { return (iWheelDrive == kDriveWheelAll) ? 4 : 2; }
 	}
 	
 	public bool isFrontWheelDrive {
