@@ -32,8 +32,10 @@ public class CarListItem : MonoBehaviour {
 		int carIDtest = int.Parse(m_pDataCar.ID);
 		if(carIDtest < 10){
 			gameObject.name = "0000" + m_pDataCar.ID + ". " + m_pDataCar.Name;
-		} else {
+		} else if(carIDtest < 100){
 			gameObject.name = "000" + m_pDataCar.ID + ". " + m_pDataCar.Name;
+		} else {
+			gameObject.name = "00" + m_pDataCar.ID + ". " + m_pDataCar.Name;
 		}
 		
 		m_pCarPrice.text = "$" + m_pDataCar.iBaseCost.ToString();
@@ -132,8 +134,10 @@ public class CarListItem : MonoBehaviour {
 		int carIDtest = int.Parse(m_pDataCar.ID);
 		if(carIDtest < 10){
 			gameObject.name = "0000" + m_pDataCar.ID + ". " + m_pDataCar.Name;
-		} else {
+		} else if(carIDtest < 100){
 			gameObject.name = "000" + m_pDataCar.ID + ". " + m_pDataCar.Name;
+		} else {
+			gameObject.name = "00" + m_pDataCar.ID + ". " + m_pDataCar.Name;
 		}
 	}
 	
@@ -145,8 +149,10 @@ public class CarListItem : MonoBehaviour {
 		int carIDtest = int.Parse(m_pDataCar.ID);
 		if(carIDtest < 10){
 			gameObject.name = "1000" + m_pDataCar.ID + ". " + m_pDataCar.Name;
-		} else {
+		} else if(carIDtest < 100){
 			gameObject.name = "100" + m_pDataCar.ID + ". " + m_pDataCar.Name;
+		} else {
+			gameObject.name = "10" + m_pDataCar.ID + ". " + m_pDataCar.Name;
 		}
 	}
 	

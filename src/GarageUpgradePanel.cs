@@ -1052,6 +1052,8 @@ public class GarageUpgradePanel : IBasePanel
 				//Purchase this
 				if(StatsManager.Instance.SoftCurrency < softcost || StatsManager.Instance.HardCurrency < hardcost)
 				{
+					// Not bought: the upgrade button stays usable.
+					m_pUpgradeSprite.color = Color.white;
 					AudioManager.Play("negative2");
 					if(m_NotificationDialog == null)
 					{
