@@ -538,8 +538,8 @@ public class SpecialOfferManager : MonoBehaviour
 	{
 		int currentLevel = car.Upgrades[(int)upgrade];
 
-		// Levels above 5 are treated as maxed and never offered.
-		if(currentLevel > 5)
+		// Level 5 is the top level (there is no sixth to buy), so it is never offered.
+		if(currentLevel >= 5)
 			return false;
 		
 		int iSoftCost = GeneralCarFunctions.GetUpgradeCost(car.dCar, upgrade, currentLevel, true);

@@ -515,6 +515,33 @@ public class ResultRuleTests
         }
     }
 
+    // A part at its top level (5) is not offered, even though it has no further price to pay.
+    [Fact]
+    public void AFullyUpgradedPartIsNotOffered()
+    {
+        PlayerPrefs.SetInt("SpecialOfferCounter", 0);
+        PlayerPrefs.SetInt("SpecialOfferRaceCounter", 2);
+        SpecialOfferManager offers = new GameObject("Offers").AddComponent<SpecialOfferManager>();
+        offers.Initialize();
+        PlayerCar car = PlayerInfo.Car;
+        int soft = Stats.SoftCurrency, hard = Stats.HardCurrency, turbo = car.Upgrades[(int)PlayerCar.eUpgrades.Turbo];
+        Stats.SoftCurrency = Stats.HardCurrency = 0;
+        car.Upgrades[(int)PlayerCar.eUpgrades.Turbo] = 5;
+        try
+        {
+            offers.BringUpOffer(car, null, false);
+            Assert.NotEqual(PlayerCar.eUpgrades.Turbo, offers.GetOfferUpgrade());
+        }
+        finally
+        {
+            car.Upgrades[(int)PlayerCar.eUpgrades.Turbo] = turbo;
+            Stats.SoftCurrency = soft;
+            Stats.HardCurrency = hard;
+            foreach (IDialog dialog in PanelManager.Instance.GetComponentsInChildren<IDialog>())
+                PanelManager.Instance.CloseDialog(dialog);
+        }
+    }
+
     [Fact]
     public void SpecialOfferRoundsComeEveryThirdRaceAndAreKept()
     {
