@@ -246,6 +246,12 @@ public class ResultRuleTests
 
     static StatsManager Stats => StatsManager.Instance;
 
+    static void CloseDialogs()
+    {
+        foreach (IDialog dialog in PanelManager.Instance.GetComponentsInChildren<IDialog>())
+            PanelManager.Instance.CloseDialog(dialog);
+    }
+
     // A class 1 race over the distance (0 quarter, 1 half mile); the total time includes the
     // reaction time, as do the split times.
     static void Race(LastRaceInformation.RACE_TYPE type, int distance, bool won, float quarter, float half = 0f, float reaction = 0.6f,
@@ -514,8 +520,7 @@ public class ResultRuleTests
             DataManager.Instance.SavePlayerCars();
             Stats.SoftCurrency = soft;
             Stats.CarsOwned = owned;
-            foreach (IDialog dialog in PanelManager.Instance.GetComponentsInChildren<IDialog>())
-                PanelManager.Instance.CloseDialog(dialog);
+            CloseDialogs();
         }
     }
 
@@ -541,8 +546,7 @@ public class ResultRuleTests
             car.Upgrades[(int)PlayerCar.eUpgrades.Turbo] = turbo;
             Stats.SoftCurrency = soft;
             Stats.HardCurrency = hard;
-            foreach (IDialog dialog in PanelManager.Instance.GetComponentsInChildren<IDialog>())
-                PanelManager.Instance.CloseDialog(dialog);
+            CloseDialogs();
         }
     }
 
@@ -572,7 +576,6 @@ public class ResultRuleTests
         Assert.Equal(Constants.SpecialOfferTypes.OFFER_CAR, rounds[5]);
         Assert.Equal(Constants.SpecialOfferTypes.OFFER_UPGRADE, rounds[8]);
         Assert.Equal(7, rounds.Count(r => r == Constants.SpecialOfferTypes.NONE));
-        foreach (IDialog dialog in PanelManager.Instance.GetComponentsInChildren<IDialog>())
-            PanelManager.Instance.CloseDialog(dialog);
+        CloseDialogs();
     }
 }
