@@ -269,7 +269,7 @@ public class AudioManager : MonoBehaviour
     {
         // clipMap maps an AudioClip name back to its sound name, so two sounds sharing a clip name
         // share one map entry; the last PlayClip wins.
-        string key = clipMap[source.clip.name] as String;
+        string key = clipMap[source.clip.name];
         sourceTable[key]--;
         // At the end of the clip,
         // return the audio source to the pool.
@@ -492,7 +492,7 @@ public class AudioManager : MonoBehaviour
         }
 
         // The track's configured volume is the fade-in's target.
-        musicSource.volume = ((Music)musicClips[musicSource.clip.name]).volume;
+        musicSource.volume = musicClips[musicSource.clip.name].volume;
         AudioFade.CreateFadeIn(musicSource, 0.6f);
     }
 
@@ -511,7 +511,7 @@ public class AudioManager : MonoBehaviour
             return;
         }
 
-        AudioManager.Music clip = (AudioManager.Music)musicClips[audioName];
+        AudioManager.Music clip = musicClips[audioName];
         if (clip == null)
         {
             FadeOutMusic();
@@ -522,7 +522,7 @@ public class AudioManager : MonoBehaviour
             {
                 // Asking again for the track that is already fading in is ignored, so the fade
                 // does not restart.
-                if (musicSource.clip == ((Music)clip).clip && IsFadeActive() && ActiveFade.IsFadingIn())
+                if (musicSource.clip == clip.clip && IsFadeActive() && ActiveFade.IsFadingIn())
                 {
                     return;
                 }
@@ -595,8 +595,8 @@ public class AudioManager : MonoBehaviour
             musicSource.Stop();
         }
 
-        musicSource.clip = ((Music)musicClips[clipName]).clip;
-        musicSource.volume = ((Music)musicClips[clipName]).volume;
+        musicSource.clip = musicClips[clipName].clip;
+        musicSource.volume = musicClips[clipName].volume;
     }
 
     public void PlayMusic(bool bPlay)
@@ -663,7 +663,7 @@ public class AudioManager : MonoBehaviour
 			return null;
 		}
 		
-		Sound clip = (Sound)clipTable[name];
+		Sound clip = clipTable[name];
 		if(clip.clips.Length == 0)
 			return null;
 		// Minus one turns the cooldown off; otherwise a repeat inside maxPlayTime seconds of real
@@ -720,7 +720,7 @@ public class AudioManager : MonoBehaviour
         }
         else if ( delay >= 0.0f )
 		{
-			source.Play ( (ulong)((float)source.clip.frequency * delay ) ) ;
+			source.Play ( (ulong)(source.clip.frequency * delay ) ) ;
 		}
         return source;
 	}
