@@ -321,7 +321,7 @@ public class AudioManager : MonoBehaviour
             audioSourceWarehouse = new MTools.MArray<AudioSource>(32);
             // Starting count is a quarter of the value count returns.
             int count = audioSourceWarehouse.count() >> 2;
-            for (int source = 0; source < count; source++)
+            for (int i = 0; i < count; i++)
             {
                 audioSourceWarehouse.addObject(sourceGameObject.AddComponent(typeof(AudioSource)) as AudioSource);
             }
@@ -330,7 +330,7 @@ public class AudioManager : MonoBehaviour
         {
             audioScheduleWarehouse = new MTools.MArray<AudioCallback>(32);
             int count = audioScheduleWarehouse.count() >> 2;
-            for (int callb = 0; callb < count; callb++)
+            for (int i = 0; i < count; i++)
             {
                 audioScheduleWarehouse.addObject(callbackGameObject.AddComponent(typeof(AudioCallback)) as AudioCallback);
             }
