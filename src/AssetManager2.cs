@@ -459,12 +459,12 @@ public class AssetManager2 : MonoBehaviour
 		if(bundles == null)
 			return;
 		
-		for (int i1=0;i1<bundles.Length;i1++) 
+		for (int i=0;i<bundles.Length;i++) 
 		{
 			// A bundle already loaded answers at once instead of calling back.
-			object asset = LoadAssetBundle(bundles[i1],null, statusCallback);
+			object asset = LoadAssetBundle(bundles[i],null, statusCallback);
 			if( asset != null && statusCallback != null )
-				statusCallback( bundles[i1], asset, (int)AssetLoadState.Loaded );
+				statusCallback( bundles[i], asset, (int)AssetLoadState.Loaded );
 		}
 	}
 	
