@@ -614,7 +614,7 @@ public class AssetManager2 : MonoBehaviour
 					{
 						// The instances are not kept; creating them lets their own Awake run, as
 						// AudioBundle's does.
-						Object createData = Instantiate( bundleBase.assets[i] );
+						Instantiate( bundleBase.assets[i] );
 					}
 				}
 
