@@ -353,7 +353,7 @@ public class AssetManager : MonoBehaviour
 		}
 		else 
 		{
-			path = (string) noLoadBundlePaths[ key ];
+			path = noLoadBundlePaths[ key ];
 		}
 
 		//Set these to defaults
