@@ -7,7 +7,7 @@ public class Instantiate_Loading : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Creates the state machine one frame after Start runs.
+	/// Creates the state machine during Start, as the coroutine runs at once up to its yield.
 	/// </summary>
 	IEnumerator Instantiate_StateMachine() {
 		Debug.Log("Running");
