@@ -60,7 +60,7 @@ public class Screen_GaragePaint : IBaseScreen
 		m_colorBar = gameObject.GetComponentInChildren<ColorBar>();
 		colorPicker = gameObject.GetComponentInChildren<ColorBox>();
 		
-		Color test = new Color((m_pPlayerCar.Colors[0] / 256.0f),(m_pPlayerCar.Colors[1] / 256.0f),(m_pPlayerCar.Colors[2] / 256.0f), 1);
+		Color carColor = new Color((m_pPlayerCar.Colors[0] / 256.0f),(m_pPlayerCar.Colors[1] / 256.0f),(m_pPlayerCar.Colors[2] / 256.0f), 1);
 		
 		//http://en.wikipedia.org/wiki/YIQ
 		
@@ -68,18 +68,18 @@ public class Screen_GaragePaint : IBaseScreen
 		//Saturation = amplitude = sqrt(U*U+V*V) this normalized with value, so better to keep it as the same
 		//Value = Luma = Y = 0.299*r+0.587*g+0.114*b
 
-		float fL = test.r * 0.299f + test.g * 0.587f + test.b * 0.114f;
+		float fL = carColor.r * 0.299f + carColor.g * 0.587f + carColor.b * 0.114f;
 		// These are the U and V chroma terms; atan2 gives the hue angle used by both the bar and
 		// the box.
-		float fR = -test.r * 0.1471377f - test.g * 0.2888623f + test.b *0.436f;
-		float fS = test.r * 0.615f - test.g * 0.51498574f - test.b *0.10001426f;
+		float fU = -carColor.r * 0.1471377f - carColor.g * 0.2888623f + carColor.b *0.436f;
+		float fV = carColor.r * 0.615f - carColor.g * 0.51498574f - carColor.b *0.10001426f;
 		
-		float falpha = Mathf.Atan2(fS, fR);
-		float famp = Mathf.Sqrt(fR * fR + fS * fS);
+		float fHue = Mathf.Atan2(fV, fU);
+		float fSat = Mathf.Sqrt(fU * fU + fV * fV);
 
 		
-		m_colorBar.Initialize(falpha);
-		colorPicker.Initialize(falpha, fL, famp);
+		m_colorBar.Initialize(fHue);
+		colorPicker.Initialize(fHue, fL, fSat);
 		
 
 		isInited = true;
