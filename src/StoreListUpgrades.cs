@@ -144,14 +144,14 @@ public class StoreListUpgrades : ScrollableContainer
     /// The callback runs before the stored index changes, so GetSelectedIndex still returns the
     /// previous pick inside it.
     /// </summary>
-    private void ItemPicked(int carID)
+    private void ItemPicked(int upgradeIdx)
     {
         if (onSelection != null)
         {
-            onSelection(carID);
+            onSelection(upgradeIdx);
         }
 
-        selectedUpgradeIdx = carID;
+        selectedUpgradeIdx = upgradeIdx;
 
     }
 
