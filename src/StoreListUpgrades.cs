@@ -65,7 +65,7 @@ public class StoreListUpgrades : ScrollableContainer
         carList = DataManager.Instance.GetCars();
         car = pCar;
 
-        SetContentLength(7);
+        SetContentLength(Constants.MAX_NUM_UPGRADES);
 
         //set data
         int count = 0;
@@ -98,7 +98,7 @@ public class StoreListUpgrades : ScrollableContainer
         {
             int index = i + contentIdx;
             StoreListUpgradesItem co = containedObjects[i] as StoreListUpgradesItem;
-            if (index < 0 || index >= 7)
+            if (index < 0 || index >= Constants.MAX_NUM_UPGRADES)
             {
                 co.gameObject.SetActiveRecursively(false);
                 continue;
