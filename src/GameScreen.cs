@@ -161,14 +161,14 @@ public class GameScreen : IBaseScreen
 			GameCars[1].transform.parent = offset.transform;
 			GameCars[1].Initialize(null);
 
-			GameCars[0].transform.parent = offset.transform;
-			GameCars[0].Initialize(null);
+			GameCars[PlayerCarIndex].transform.parent = offset.transform;
+			GameCars[PlayerCarIndex].Initialize(null);
 			
 			PlayerCar playerCar = null;
 			if(PlayerInfo.SelectedCarID != null)
 				playerCar = DataManager.Instance.GetPlayerCars().GetCar(PlayerInfo.SelectedCarID);
 			if(playerCar != null)
-				GameCars[0].SetFrameColor(new Color(playerCar.Colors[0] / 256.0f, playerCar.Colors[1] / 256.0f, playerCar.Colors[2] / 256.0f, 1.0f));
+				GameCars[PlayerCarIndex].SetFrameColor(new Color(playerCar.Colors[0] / 256.0f, playerCar.Colors[1] / 256.0f, playerCar.Colors[2] / 256.0f, 1.0f));
 		}
 		
 		if(gearShiftIndicator != null)
@@ -215,7 +215,7 @@ public class GameScreen : IBaseScreen
 			playerCar = new PlayerCar();
 		
 		// Player Car
-		GameCars[0].StartDriving(playerStats, playerCar, 1000.0f, false);
+		GameCars[PlayerCarIndex].StartDriving(playerStats, playerCar, 1000.0f, false);
 		
 		// Enemy Car
 		PlayerCar enemyPlayerCar = new PlayerCar(playerCar);
@@ -242,7 +242,7 @@ public class GameScreen : IBaseScreen
 		// Update the two cars (check for reaching finish lines, shifting within the engines)
 		UpdateCars();
 
-		float playerCarPercentUnits = GameCars[0].GetPosition() / fTrackSize;
+		float playerCarPercentUnits = GameCars[PlayerCarIndex].GetPosition() / fTrackSize;
 		float opponetCarPercentUnits = GameCars[1].GetPosition() / fTrackSize;
 		
 		// Lead is scaled by 10 and clamped to [-1, 1]. Example: player 0.55 and opponent 0.50 give
@@ -258,7 +258,7 @@ public class GameScreen : IBaseScreen
 		Vector3 playerVisualPos = new Vector3(distDif, -0.1f, 5f);
 		Vector3 opponentVisualPos = new Vector3(distDif2, 0.1f, 10f);
 
-		GameCars[0].SetVisualPosition(playerVisualPos);
+		GameCars[PlayerCarIndex].SetVisualPosition(playerVisualPos);
 		GameCars[1].SetVisualPosition(opponentVisualPos);
 
 		minimap.MovePlayer(playerCarPercentUnits);
@@ -266,8 +266,8 @@ public class GameScreen : IBaseScreen
 		
 		// Position divided by track length, then scaled by fOneMile over the track length. When
 		// the track is exactly fOneMile long this is just the progress fraction.
-		float playerCarFeetUnits = GameCars[0].GetPosition() / fTrackSize * (fOneMile/fTrackSize);
-		GameCars[0].SetReflectionOffset(playerCarFeetUnits * 7.5f);
+		float playerCarFeetUnits = GameCars[PlayerCarIndex].GetPosition() / fTrackSize * (fOneMile/fTrackSize);
+		GameCars[PlayerCarIndex].SetReflectionOffset(playerCarFeetUnits * 7.5f);
 		GameBackgroundInstance.UpdatePosition(playerCarFeetUnits);
 
 		if (fGameTimer >= 0.0f)
@@ -318,12 +318,12 @@ public class GameScreen : IBaseScreen
 		}
 
 		// update rpm/gear indicators
-		int rpms = (int)(GameCars[0].currentRPMs);
+		int rpms = (int)(GameCars[PlayerCarIndex].currentRPMs);
 		// Truncates to tens for display. Example: 6437 becomes 6430.
 		rpms = (int)(rpms * 0.1f);
 		rpms *= 10;
 		rpmObj.text = "RPM: " + rpms;
-		gearNumObj.text = "Gear: " + GameCars[0].currentGear.ToString();
+		gearNumObj.text = "Gear: " + GameCars[PlayerCarIndex].currentGear.ToString();
 		rpmObj.Commit();
 		gearNumObj.Commit();
 
@@ -331,7 +331,7 @@ public class GameScreen : IBaseScreen
 		bool bTurnOnLight = false;
 		// The light only runs below top gear. Dropping under the first threshold resets the state
 		// to None and hides the light.
-		if (!GameCars[0].maxGear && GameCars[0].currentRPMs > gearShiftRates[1])
+		if (!GameCars[PlayerCarIndex].maxGear && GameCars[PlayerCarIndex].currentRPMs > gearShiftRates[1])
 		{
 			int newSpriteId = 0;
 			// Each level fires only from the state before it, so the lights advance one step per
@@ -341,14 +341,14 @@ public class GameScreen : IBaseScreen
 				newSpriteId = gearShiftIndicator.GetSpriteIdByName("HUD_goodshift_light");
 				bTurnOnLight = true;
 			}
-			if (GameCars[0].currentRPMs > gearShiftRates[2])
+			if (GameCars[PlayerCarIndex].currentRPMs > gearShiftRates[2])
 			{
 				if (gState == GearState.Good)
 				{
 					newSpriteId = gearShiftIndicator.GetSpriteIdByName("HUD_perfectshift_light");
 					bTurnOnLight = true;
 				}
-				if (GameCars[0].currentRPMs > gearShiftRates[3])
+				if (GameCars[PlayerCarIndex].currentRPMs > gearShiftRates[3])
 				{
 					if (gState == GearState.Perfect)
 					{
@@ -558,7 +558,7 @@ public class GameScreen : IBaseScreen
     void TransitionToNextScreen(bool wonGame)
     {
 		EndAudio();
-		GameCars[0].WriteIntervals();
+		GameCars[PlayerCarIndex].WriteIntervals();
         // The screen destroys itself before closing, so nothing may touch its fields after this
         // call.
         Destroy(gameObject);
