@@ -109,7 +109,7 @@ public class GameScreen : IBaseScreen
 			car = new PlayerCar();
 		
 		// Upgrade slot 3 gates nitro. The same check in ButtonStart sets isNitroAvailable.
-		if(car.Upgrades[3] <= 0)
+		if(car.Upgrades[(int)PlayerCar.eUpgrades.Nitro] <= 0)
 			nitroButton.gameObject.SetActiveRecursively(false);
 		
         minimap.transform.parent = offset.transform;
@@ -222,7 +222,7 @@ public class GameScreen : IBaseScreen
 		enemyPlayerCar.isAi = true;	
 		GameCars[1].StartDriving(enemyStats, enemyPlayerCar, 1000.0f, true);
         
-        if(playerCar.Upgrades[3] > 0)
+        if(playerCar.Upgrades[(int)PlayerCar.eUpgrades.Nitro] > 0)
 	        isNitroAvailable = true;
 
         // Start counting the time
