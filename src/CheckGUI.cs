@@ -19,7 +19,7 @@ public class CheckGUI : MonoBehaviour
             }
             else
             {
-                cameraObj = (GameObject)Instantiate(this.UICamera) as GameObject;
+                cameraObj = Instantiate(this.UICamera) as GameObject;
             }
 
         }

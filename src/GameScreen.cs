@@ -475,7 +475,7 @@ public class GameScreen : IBaseScreen
 		float dt = Time.deltaTime;
 		// Carry-over keeps the simulated time exact. Example: dt 0.025 plus leftover 0.007 gives 3
 		// steps and leaves about 0.002.
-		int iNumIters = (int)Mathf.FloorToInt((dt + fLeftOverTime) / fInterval);
+		int iNumIters = Mathf.FloorToInt((dt + fLeftOverTime) / fInterval);
 		fLeftOverTime = (dt + fLeftOverTime) % fInterval;
 		for (int i = 0; i < iNumIters; i++)
 		{

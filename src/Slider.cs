@@ -44,7 +44,7 @@ public class Slider : MonoBehaviour
 
     private void UpdateCrosshair()
     {
-        Vector3 hit = (Vector3)selector.GetWorldhit();
+        Vector3 hit = selector.GetWorldhit();
         hit.z = -0.25f;
         // Holds the crosshair on the track line and slightly in front of the track.
         hit.y = 0.0f;

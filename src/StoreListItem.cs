@@ -87,7 +87,7 @@ public class StoreListItem : ContainedObject
         CarSprite.spriteId = CarSprite.GetSpriteIdByName(c.Sprite);
         PlayerCar p = DataManager.Instance.GetPlayerCars().GetCar(id);
         if (p != null)
-            CarSprite.renderer.material.SetColor("_Color", new Color((float)p.Colors[0] / 256.0f, (float)p.Colors[1] / 256.0f, (float)p.Colors[2] / 256.0f, 1));
+            CarSprite.renderer.material.SetColor("_Color", new Color(p.Colors[0] / 256.0f, p.Colors[1] / 256.0f, p.Colors[2] / 256.0f, 1));
         else
         {
             CarSprite.renderer.material.SetColor("_Color", new Color(0.5f, 0.5f,0.5f, 1));

@@ -33,7 +33,7 @@ public class TK2DScreenManager : MonoBehaviour {
     /// </summary>
     public void InitalizeGuiManager(Camera GUIManagerPrefab)
     {
-        GUIManagerObject = (Camera)GUIManagerPrefab;
+        GUIManagerObject = GUIManagerPrefab;
         GUIManagerObject.name = "UI Camera";
         guiManager = GUIManagerObject.GetComponent<GUIManager>();
         NGUITools.SetActive(GUIManagerObject.gameObject, false);
