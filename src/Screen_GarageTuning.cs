@@ -109,7 +109,7 @@ public class Screen_GarageTuning : IBaseScreen
 	private void ValueChanged(int nIndex, float fValue)
 	{
 		AudioManager.Play("button_tap");
-		int nOffset = 3;
+		int nOffset = (int)PlayerCar.eTuning.Gear1;
 		// Indices 0 to 2 are engine tuners and are left independent.
 		if (nIndex < nOffset)
 		{
