@@ -124,9 +124,9 @@ public class DialogBox : MonoBehaviour
         }
     }
 
-    public void EnableKeyboard(bool flag)
+    public void EnableKeyboard(bool enable)
     {
-        if (flag)
+        if (enable)
         {
             // Opens the keyboard only on Android and iPhone; on other platforms input text comes
             // only from SetText.
@@ -137,12 +137,12 @@ public class DialogBox : MonoBehaviour
         }
     }
 
-    public void Active(bool flag)
+    public void Active(bool show)
     {
         // Showing the dialog opens the keyboard only when openKeyboard is set; hiding it does not
         // close an open keyboard.
-        this.gameObject.SetActiveRecursively(flag);
-        EnableKeyboard(flag && openKeyboard);
+        this.gameObject.SetActiveRecursively(show);
+        EnableKeyboard(show && openKeyboard);
     }
 }
 
