@@ -21,27 +21,27 @@ public class Screen_RaceHUD : IBaseScreen {
 	
 	// this is temporary and for debugging
 	private void DebugWinLoseButtons() {
-		BaseButton newButton = Instantiate(button) as BaseButton;
+		BaseButton winButton = Instantiate(button) as BaseButton;
 		
-		newButton.SetPosition( 0f, .2f, 2f );
-		newButton.name = "IWIN_Btn";
-		newButton.textMesh.text = "I WIN";
-		newButton.textMesh.Commit();
-		newButton.ID = IWIN_PRESS_ID;
+		winButton.SetPosition( 0f, .2f, 2f );
+		winButton.name = "IWIN_Btn";
+		winButton.textMesh.text = "I WIN";
+		winButton.textMesh.Commit();
+		winButton.ID = IWIN_PRESS_ID;
 		
-		newButton.transform.parent = offset.transform;
-		newButton.ButtonUpEvent += OnClick;
+		winButton.transform.parent = offset.transform;
+		winButton.ButtonUpEvent += OnClick;
 		
-		BaseButton newButton2 = Instantiate(button) as BaseButton;
+		BaseButton loseButton = Instantiate(button) as BaseButton;
 		
-		newButton2.SetPosition( 0f, -.2f, 2f );
-		newButton2.name = "ILOSE_Btn";
-		newButton2.textMesh.text = "I LOSE";
-		newButton2.textMesh.Commit();
-		newButton2.ID = ILOSE_PRESS_ID;
+		loseButton.SetPosition( 0f, -.2f, 2f );
+		loseButton.name = "ILOSE_Btn";
+		loseButton.textMesh.text = "I LOSE";
+		loseButton.textMesh.Commit();
+		loseButton.ID = ILOSE_PRESS_ID;
 		
-		newButton2.transform.parent = offset.transform;
-		newButton2.ButtonUpEvent += OnClick;
+		loseButton.transform.parent = offset.transform;
+		loseButton.ButtonUpEvent += OnClick;
 	}
 	
 	/// <summary>
