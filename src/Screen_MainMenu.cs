@@ -54,7 +54,7 @@ public class Screen_MainMenu : IBaseScreen, IGameFile
         NameChange(dialogDelegate.InputText);
         GUIManager.Instance.Dialog_OnDismiss();
     }
-    public void DialogOnClick2()
+    public void DialogOnClickCancel()
     {
         AudioManager.Play("back_button");
         GUIManager.Instance.Dialog_OnDismiss();
@@ -111,7 +111,7 @@ public class Screen_MainMenu : IBaseScreen, IGameFile
         dialogDelegate.SetupDelegate("Change Name", string.Empty, "Ok", "Cancel");
 
         //set callbacks
-        dialogDelegate.DialogConnectCallback(DialogOnBringUp, DialogOnDismiss, DialogOnClick, DialogOnClick2);
+        dialogDelegate.DialogConnectCallback(DialogOnBringUp, DialogOnDismiss, DialogOnClick, DialogOnClickCancel);
 
 
         //Test to make sure prefabs are connected
