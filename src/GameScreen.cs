@@ -253,10 +253,10 @@ public class GameScreen : IBaseScreen
 		if(distDif < -1f)
 			distDif = -1f;
 		// This mirrors distDif, with the lead measured from the opponent's side.
-		float distDif2 = (opponetCarPercentUnits - playerCarPercentUnits) * 10f;
+		float opponentDistDif = (opponetCarPercentUnits - playerCarPercentUnits) * 10f;
 
 		Vector3 playerVisualPos = new Vector3(distDif, -0.1f, 5f);
-		Vector3 opponentVisualPos = new Vector3(distDif2, 0.1f, 10f);
+		Vector3 opponentVisualPos = new Vector3(opponentDistDif, 0.1f, 10f);
 
 		GameCars[PlayerCarIndex].SetVisualPosition(playerVisualPos);
 		GameCars[1].SetVisualPosition(opponentVisualPos);
