@@ -21,7 +21,7 @@ public class Screen_Settings : IBaseScreen
             return;
         }
         this.gameObject.name = "Screen Settings";
-        // Set before base.Initialize, which presumably places the back button from this position.
+        // Set before base.Initialize, which places the back button at this position.
         defaultBackButtonPos = new Vector2(GUIManager.screenWidth * 0.9f, GUIManager.screenHeight * 0.1f);
         base.Initialize(parent);
         if (button != null)
