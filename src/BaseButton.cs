@@ -48,9 +48,9 @@ public class BaseButton : tk2dButton
     }
 
     //between 0 and 1 for left to right and top to bottom
-    public void SetRelativePosition(Vector2 vector)
+    public void SetRelativePosition(Vector2 position)
     {
-        SetRelativePosition(vector.x, vector.y);
+        SetRelativePosition(position.x, position.y);
     }
 
     public void SetPosition(Vector2 position)
