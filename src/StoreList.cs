@@ -78,8 +78,8 @@ public class StoreList : ScrollableContainer
             if (li != null)
             {
                 li.StoreSelectedCallback = new StoreListItem.ButtonSelected(ItemPicked);
-                DataCar c = carList.GetCar(count);
-                string carID = c.ID;
+                DataCar dataCar = carList.GetCar(count);
+                string carID = dataCar.ID;
                 bool bOwned = (playerCars.GetCar(carID) != null);
 
                 li.SetContent(carList.GetCar(count).Name, carList.GetCar(count).iBaseCost, carID, (selectedCarID == carID), bOwned);
@@ -112,8 +112,8 @@ public class StoreList : ScrollableContainer
             else
             {
                 co.gameObject.SetActiveRecursively(true);
-                DataCar c = carList.GetCar(index);
-                string carID = c.ID;
+                DataCar dataCar = carList.GetCar(index);
+                string carID = dataCar.ID;
                 bool bOwned = (playerCars.GetCar(carID) != null);
                 co.SetContent(carList.GetCar(index).Name, carList.GetCar(index).iBaseCost,carID , (selectedCarID == carID), bOwned);
             }

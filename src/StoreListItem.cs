@@ -83,11 +83,11 @@ public class StoreListItem : ContainedObject
         OwnedSprite.gameObject.SetActiveRecursively(bOwned);
         SelectedBackground.gameObject.SetActiveRecursively(false);
 
-        DataCar c = DataManager.Instance.GetCars().GetCar(id);
-        CarSprite.spriteId = CarSprite.GetSpriteIdByName(c.Sprite);
-        PlayerCar p = DataManager.Instance.GetPlayerCars().GetCar(id);
-        if (p != null)
-            CarSprite.renderer.material.SetColor("_Color", new Color(p.Colors[0] / 256.0f, p.Colors[1] / 256.0f, p.Colors[2] / 256.0f, 1));
+        DataCar dataCar = DataManager.Instance.GetCars().GetCar(id);
+        CarSprite.spriteId = CarSprite.GetSpriteIdByName(dataCar.Sprite);
+        PlayerCar playerCar = DataManager.Instance.GetPlayerCars().GetCar(id);
+        if (playerCar != null)
+            CarSprite.renderer.material.SetColor("_Color", new Color(playerCar.Colors[0] / 256.0f, playerCar.Colors[1] / 256.0f, playerCar.Colors[2] / 256.0f, 1));
         else
         {
             CarSprite.renderer.material.SetColor("_Color", new Color(0.5f, 0.5f,0.5f, 1));
