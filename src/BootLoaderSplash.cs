@@ -50,19 +50,19 @@ public class BootLoaderSplash : MonoBehaviour
     {
         float width_ = 0f;
         float height_ = 0f;
-        float considerWidth_ = 960f;
-        float considerHeight_ = 640f;
+        float baseWidth_ = LoadingScreen.BASE_SIZE_X;
+        float baseHeight_ = LoadingScreen.BASE_SIZE_Y;
         // Scale factor from the 960x640 reference layout to the actual screen; the smaller of the
         // two axes wins so the display area always fits on screen.
-        float ani_ = (float)(Screen.width / considerWidth_);
-        float f_ = (float)(Screen.height / considerHeight_);
+        float ratioW_ = Screen.width / baseWidth_;
+        float ratioH_ = Screen.height / baseHeight_;
         this.mScreenRect = new Rect(0f, 0f, Screen.width, Screen.height);
         if (loadingScreenBackground == null)
         {
             loadingScreenBackground = SharedTextures.MenuBackgroundTexture;
         }
-        width_ = considerWidth_;
-        height_ = considerHeight_;
+        width_ = baseWidth_;
+        height_ = baseHeight_;
         if (loadingScreenBackground != null)
         {
             width_ = loadingScreenBackground.width;
@@ -70,25 +70,25 @@ public class BootLoaderSplash : MonoBehaviour
         }
         // The display area is never smaller than the 960x640 reference, even when the background
         // texture is smaller.
-        if (width_ < considerWidth_)
+        if (width_ < baseWidth_)
         {
-            width_ = considerWidth_;
+            width_ = baseWidth_;
         }
-        if (height_ < considerHeight_)
+        if (height_ < baseHeight_)
         {
-            height_ = considerHeight_;
+            height_ = baseHeight_;
         }
-        float rt_;
-        if (f_ < ani_)
+        float ratio_;
+        if (ratioH_ < ratioW_)
         {
-            rt_ = f_;
+            ratio_ = ratioH_;
         }
         else
         {
-            rt_ = ani_;
+            ratio_ = ratioW_;
         }
-        width_ = width_ * rt_;
-        height_ = height_ * rt_;
+        width_ = width_ * ratio_;
+        height_ = height_ * ratio_;
         // Centres the scaled reference area. Example: a 1920x1080 screen gives ratios 2 and
         // 1.6875, so a 960x640 area becomes 1620x1080 at x=150, y=0.
         this.mDisplayRect = new Rect(Screen.width * 0.5f - width_ * 0.5f, (Screen.height - height_) * 0.5f, width_, height_);
@@ -106,7 +106,7 @@ public class BootLoaderSplash : MonoBehaviour
         }
         // Ratio of the display area to the reference height. Splash rects authored at 960x640 are
         // multiplied by this.
-        float adjust_scale_ = this.mDisplayRect.height / considerHeight_;
+        float adjust_scale_ = this.mDisplayRect.height / baseHeight_;
         int count_ = this.splashScreenArray.Length;
         for (int n_ = 0; n_ < count_; n_++)
         {
@@ -252,12 +252,12 @@ public class BootLoaderSplash : MonoBehaviour
 				{
 					// Fade progress runs from 0 to about 1 across fadeTime seconds. It can pass 1
 					// on the frame that ends the fade.
-					float adjustT_ = Time.timeSinceLevelLoad - mLastStartTime;
-					if (adjustT_ != 0f)
+					float fadeProgress_ = Time.timeSinceLevelLoad - mLastStartTime;
+					if (fadeProgress_ != 0f)
 					{
-						adjustT_ /= fadeTime;
+						fadeProgress_ /= fadeTime;
 					}
-					if (adjustT_ > 1f)
+					if (fadeProgress_ > 1f)
 					{
 						this.mFadeState = (BootLoaderSplash.FADE_NONE);
 					}
@@ -268,7 +268,7 @@ public class BootLoaderSplash : MonoBehaviour
 					// The previous logo fades out while the current logo fades in over it.
 					if ((mPrevScreenIndex != -1))
 					{
-						GUI.color = new Color(1f, 1f, 1f, 1f - adjustT_);
+						GUI.color = new Color(1f, 1f, 1f, 1f - fadeProgress_);
 						if ((mPrevScreenIndex < splashScreenArray.Length) && (splashScreenArray[mPrevScreenIndex].texture != null))
 						{
 							GUI.DrawTexture(splashScreenArray[mPrevScreenIndex].screenRect, splashScreenArray[mPrevScreenIndex].texture);
@@ -276,7 +276,7 @@ public class BootLoaderSplash : MonoBehaviour
 					}
 					if ((mCurrentScreenIndex < splashScreenArray.Length))
 					{
-						GUI.color = new Color(1f, 1f, 1f, adjustT_);
+						GUI.color = new Color(1f, 1f, 1f, fadeProgress_);
 						if ((splashScreenArray[mCurrentScreenIndex].texture != null))
 						{
 							GUI.DrawTexture(mScreenRect, splashScreenArray[mCurrentScreenIndex].bgColorTexture);
