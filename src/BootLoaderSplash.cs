@@ -15,7 +15,7 @@ public class SplashScreenData
 
 	public bool tapEnd;
 
-	public Rect screenRect = new Rect(0f, 0f, (float)Screen.width, (float)Screen.height);
+	public Rect screenRect = new Rect(0f, 0f, Screen.width, Screen.height);
 
 	public Color bgColor = Color.white;
 
@@ -41,11 +41,6 @@ public class BootLoaderSplash : MonoBehaviour
     private bool mTransitioningScene;
     private Texture2D mBGColorTexture;
 
-    public BootLoaderSplash()
-        : base()
-    {
-    }
-
     public void Awake()
     {
         float width_ = 0f;
@@ -56,7 +51,7 @@ public class BootLoaderSplash : MonoBehaviour
         // two axes wins so the display area always fits on screen.
         float ratioW_ = Screen.width / baseWidth_;
         float ratioH_ = Screen.height / baseHeight_;
-        this.mScreenRect = new Rect(0f, 0f, Screen.width, Screen.height);
+        mScreenRect = new Rect(0f, 0f, Screen.width, Screen.height);
         if (loadingScreenBackground == null)
         {
             loadingScreenBackground = SharedTextures.MenuBackgroundTexture;
@@ -91,26 +86,26 @@ public class BootLoaderSplash : MonoBehaviour
         height_ = height_ * ratio_;
         // Centres the scaled reference area. Example: a 1920x1080 screen gives ratios 2 and
         // 1.6875, so a 960x640 area becomes 1620x1080 at x=150, y=0.
-        this.mDisplayRect = new Rect(Screen.width * 0.5f - width_ * 0.5f, (Screen.height - height_) * 0.5f, width_, height_);
-        this.mDisplayRect.x = Mathf.Floor(this.mDisplayRect.x);
-        this.mDisplayRect.y = Mathf.Floor(this.mDisplayRect.y);
-        if (this.mBGColorTexture == null)
+        mDisplayRect = new Rect(Screen.width * 0.5f - width_ * 0.5f, (Screen.height - height_) * 0.5f, width_, height_);
+        mDisplayRect.x = Mathf.Floor(mDisplayRect.x);
+        mDisplayRect.y = Mathf.Floor(mDisplayRect.y);
+        if (mBGColorTexture == null)
         {
-            this.mBGColorTexture = new Texture2D(1, 1, TextureFormat.ARGB32, false);
-            this.mBGColorTexture.SetPixel(0, 0, Color.black);
-            this.mBGColorTexture.Apply();
+            mBGColorTexture = new Texture2D(1, 1, TextureFormat.ARGB32, false);
+            mBGColorTexture.SetPixel(0, 0, Color.black);
+            mBGColorTexture.Apply();
         }
-        if (this.splashScreenArray == null)
+        if (splashScreenArray == null)
         {
             return;
         }
         // Ratio of the display area to the reference height. Splash rects authored at 960x640 are
         // multiplied by this.
-        float adjust_scale_ = this.mDisplayRect.height / baseHeight_;
-        int count_ = this.splashScreenArray.Length;
+        float adjust_scale_ = mDisplayRect.height / baseHeight_;
+        int count_ = splashScreenArray.Length;
         for (int n_ = 0; n_ < count_; n_++)
         {
-            SplashScreenData data_ = this.splashScreenArray[n_];
+            SplashScreenData data_ = splashScreenArray[n_];
             if (data_.texture == null)
             {
                 data_.texture = SharedTextures.GameLogoTexture;
@@ -136,11 +131,11 @@ public class BootLoaderSplash : MonoBehaviour
                 // scaled.
                 if (sw_ == -1f)
                 {
-                    sw_ = (float)data_.texture.width;
+                    sw_ = data_.texture.width;
                 }
                 else if (sw_ == 0f)
                 {
-                    sw_ = (float)data_.texture.width * adjust_scale_;
+                    sw_ = data_.texture.width * adjust_scale_;
                 }
                 else
                 {
@@ -148,11 +143,11 @@ public class BootLoaderSplash : MonoBehaviour
                 }
                 if (sh_ == -1f)
                 {
-                    sh_ = (float)data_.texture.height;
+                    sh_ = data_.texture.height;
                 }
                 else if (sh_ == 0f)
                 {
-                    sh_ = (float)data_.texture.height * adjust_scale_;
+                    sh_ = data_.texture.height * adjust_scale_;
                 }
                 else
                 {
@@ -162,7 +157,7 @@ public class BootLoaderSplash : MonoBehaviour
                 // is a reference-space offset.
                 if (px_ == -1f)
                 {
-                    px_ = this.mDisplayRect.width * 0.5f - sw_ * 0.5f;
+                    px_ = mDisplayRect.width * 0.5f - sw_ * 0.5f;
                 }
                 else
                 {
@@ -170,26 +165,26 @@ public class BootLoaderSplash : MonoBehaviour
                 }
                 if (py_ == -1f)
                 {
-                    py_ = this.mDisplayRect.height * 0.5f - sh_ * 0.5f;
+                    py_ = mDisplayRect.height * 0.5f - sh_ * 0.5f;
                 }
                 else
                 {
                     py_ = py_ * adjust_scale_;
                 }
-                px_ = (Mathf.Floor(px_));
-                py_ = (Mathf.Floor(py_));
+                px_ = Mathf.Floor(px_);
+                py_ = Mathf.Floor(py_);
                 // The stored rect is absolute screen space, offset by the display area origin.
                 // Awake rewrites screenRect, so running it twice would scale the rects again.
-                data_.screenRect = new Rect(this.mDisplayRect.x + px_, this.mDisplayRect.y + py_, sw_, sh_);
+                data_.screenRect = new Rect(mDisplayRect.x + px_, mDisplayRect.y + py_, sw_, sh_);
             }
         }
     }
 
     private void Start()
     {
-        if (this.splashScreenArray == null)
+        if (splashScreenArray == null)
         {
-            this.splashScreenArray = new SplashScreenData[0];
+            splashScreenArray = new SplashScreenData[0];
         }
     }
 
@@ -199,13 +194,13 @@ public class BootLoaderSplash : MonoBehaviour
     /// </summary>
     private void TransitionSplash()
     {
-        this.mPrevScreenIndex = mCurrentScreenIndex;
-        this.mCurrentScreenIndex++;
-        if (this.mCurrentScreenIndex <= this.splashScreenArray.Length)
+        mPrevScreenIndex = mCurrentScreenIndex;
+        mCurrentScreenIndex++;
+        if (mCurrentScreenIndex <= splashScreenArray.Length)
         {
-            this.mFadeState = BootLoaderSplash.FADE;
+            mFadeState = FADE;
         }
-        this.mLastStartTime = Time.timeSinceLevelLoad;
+        mLastStartTime = Time.timeSinceLevelLoad;
     }
 
     private void OnGUI()
@@ -244,11 +239,11 @@ public class BootLoaderSplash : MonoBehaviour
 			else
 			{
 				// Zero means no start time has been taken yet, so the first frame sets it.
-				if (this.mLastStartTime == 0f)
+				if (mLastStartTime == 0f)
 				{
-					this.mLastStartTime = Time.timeSinceLevelLoad;
+					mLastStartTime = Time.timeSinceLevelLoad;
 				}
-				if ((mFadeState == BootLoaderSplash.FADE))
+				if (mFadeState == FADE)
 				{
 					// Fade progress runs from 0 to about 1 across fadeTime seconds. It can pass 1
 					// on the frame that ends the fade.
@@ -259,25 +254,25 @@ public class BootLoaderSplash : MonoBehaviour
 					}
 					if (fadeProgress_ > 1f)
 					{
-						this.mFadeState = (BootLoaderSplash.FADE_NONE);
+						mFadeState = FADE_NONE;
 					}
-					if (this.mBGColorTexture != null)
+					if (mBGColorTexture != null)
 					{
-						GUI.DrawTexture(this.mScreenRect, this.mBGColorTexture);
+						GUI.DrawTexture(mScreenRect, mBGColorTexture);
 					}
 					// The previous logo fades out while the current logo fades in over it.
-					if ((mPrevScreenIndex != -1))
+					if (mPrevScreenIndex != -1)
 					{
 						GUI.color = new Color(1f, 1f, 1f, 1f - fadeProgress_);
-						if ((mPrevScreenIndex < splashScreenArray.Length) && (splashScreenArray[mPrevScreenIndex].texture != null))
+						if (mPrevScreenIndex < splashScreenArray.Length && splashScreenArray[mPrevScreenIndex].texture != null)
 						{
 							GUI.DrawTexture(splashScreenArray[mPrevScreenIndex].screenRect, splashScreenArray[mPrevScreenIndex].texture);
 						}
 					}
-					if ((mCurrentScreenIndex < splashScreenArray.Length))
+					if (mCurrentScreenIndex < splashScreenArray.Length)
 					{
 						GUI.color = new Color(1f, 1f, 1f, fadeProgress_);
-						if ((splashScreenArray[mCurrentScreenIndex].texture != null))
+						if (splashScreenArray[mCurrentScreenIndex].texture != null)
 						{
 							GUI.DrawTexture(mScreenRect, splashScreenArray[mCurrentScreenIndex].bgColorTexture);
 							GUI.DrawTexture(splashScreenArray[mCurrentScreenIndex].screenRect, splashScreenArray[mCurrentScreenIndex].texture);
@@ -290,7 +285,7 @@ public class BootLoaderSplash : MonoBehaviour
 				}
 				else
 				{
-					if ((mCurrentScreenIndex < splashScreenArray.Length))
+					if (mCurrentScreenIndex < splashScreenArray.Length)
 					{
 						// Once an entry's displayTime has passed, this moves on to the next entry
 						// and starts a new fade.
@@ -298,24 +293,24 @@ public class BootLoaderSplash : MonoBehaviour
 						{
 							TransitionSplash();
 						}
-						if (this.mBGColorTexture != null)
+						if (mBGColorTexture != null)
 						{
-							GUI.DrawTexture(this.mScreenRect, this.mBGColorTexture);
+							GUI.DrawTexture(mScreenRect, mBGColorTexture);
 						}
 					}
 					else
 					{
 						TransitionScenes();
 					}
-					if ((mCurrentScreenIndex < splashScreenArray.Length))
+					if (mCurrentScreenIndex < splashScreenArray.Length)
 					{
-						if ((splashScreenArray[mCurrentScreenIndex].texture != null) && ((splashScreenArray[mCurrentScreenIndex].texture) != null))
+						if (splashScreenArray[mCurrentScreenIndex].texture != null)
 						{
 							GUI.DrawTexture(mScreenRect, splashScreenArray[mCurrentScreenIndex].bgColorTexture);
 							GUI.DrawTexture(splashScreenArray[mCurrentScreenIndex].screenRect, splashScreenArray[mCurrentScreenIndex].texture);
 						}
 					}
-					else if (splashScreenArray.Length != 0 && ((splashScreenArray[splashScreenArray.Length - 1].texture) != null))
+					else if (splashScreenArray.Length != 0 && splashScreenArray[splashScreenArray.Length - 1].texture != null)
 					{
 						GUI.DrawTexture(mScreenRect, splashScreenArray[splashScreenArray.Length - 1].bgColorTexture);
 						GUI.DrawTexture(splashScreenArray[splashScreenArray.Length - 1].screenRect, splashScreenArray[splashScreenArray.Length - 1].texture);
@@ -350,7 +345,7 @@ public class BootLoaderSplash : MonoBehaviour
     {
         if (mCurrentScreenIndex >= splashScreenArray.Length)
         {
-            if ((!mTransitioningScene))
+            if (!mTransitioningScene)
             {
                 SharedTextures.MenuBackgroundTexture = loadingScreenBackground;
                 LoadingScreen.SetLoadingTextures(loadingScreenBackground, loadingBarTexture, loadingBarForgroundTexture);
