@@ -201,20 +201,20 @@ public static class Analytics
         }
 
         // add the userid
-        int key = SetKey( "player_id", GetUserID(), 0);
+        int count = SetKey( "player_id", GetUserID(), 0);
 
         // add time stamp
         string time = DateTime.UtcNow.ToString( "yyyy/MM/dd HH:mm:ss" );
-        key = SetKey( "timestamp", time, key );
+        count = SetKey( "timestamp", time, count );
 
-        key = SetKey(e1,v1,key);
-        key = SetKey(e2,v2,key);
-        key = SetKey(e3,v3,key);
-        key = SetKey(e4,v4,key);
-        key = SetKey(e5,v5,key);
-        key = SetKey(e6,v6,key);
+        count = SetKey(e1,v1,count);
+        count = SetKey(e2,v2,count);
+        count = SetKey(e3,v3,count);
+        count = SetKey(e4,v4,count);
+        count = SetKey(e5,v5,count);
+        count = SetKey(e6,v6,count);
 
-        manager.LogEvent(eventName, eventKeys, eventValues,key);
+        manager.LogEvent(eventName, eventKeys, eventValues,count);
 	}
 	
 	private static void ClearKeysAndValues()
@@ -232,22 +232,22 @@ public static class Analytics
 	}
 
     /// <summary>
-    /// Writes the pair at index key and returns the next free index. An empty key is skipped
+    /// Writes the pair at the given index and returns the next free index. An empty key is skipped
     /// without using a slot. A null value is sent as an empty string. Returns -1 when disabled.
     /// </summary>
-    public static int SetKey(string e, string val, int key)
+    public static int SetKey(string key, string val, int index)
     {
         if( IsDisabled )
         {
             return (-1);
         }
 
-        string tempKey = e;
+        string tempKey = key;
         string tempValue = val;
 
         if (string.IsNullOrEmpty(tempKey))
         {
-            return(key);
+            return(index);
         }
 
         if (string.IsNullOrEmpty(tempValue))
@@ -255,10 +255,10 @@ public static class Analytics
             tempValue = string.Empty;
         }
 
-        eventKeys[key] = tempKey;
-        eventValues[key] = tempValue;
+        eventKeys[index] = tempKey;
+        eventValues[index] = tempValue;
 
-        return( key + 1 );
+        return( index + 1 );
     }
 
     /// <summary>
@@ -317,12 +317,12 @@ public static class Analytics
                 SystemInfo.systemMemorySize +
                 MTime.ConstantTimeStamp().ToString();
 
-            int stringParse = rawId.Length;
+            int length = rawId.Length;
             long hash = MTime.ConstantTimeStamp();
 
             // Adds the low byte of each character to the timestamp seed. Example: seed 1000 with
             // rawId "#*" gives 1000+35+42=1077.
-            for( int i = 0; i < stringParse; i++ )
+            for( int i = 0; i < length; i++ )
             {
                 hash += (byte) rawId[i];
             }
