@@ -35,15 +35,15 @@ public class BootLoader : MonoBehaviour
 		float targetWidth = 0.0f;
 		float targetHeight = 0.0f;
 		
-		float designWidth = 960.0f;
-		float designHeight = 640.0f;
+		float designWidth = LoadingScreen.BASE_SIZE_X;
+		float designHeight = LoadingScreen.BASE_SIZE_Y;
 		
 		float screenWidth = (float)Screen.width;
 		float screenHeight = (float)Screen.height;
 		
 		// Scale factors of the screen against the 960x640 design size.
-		float ratioW = (float)screenWidth / (float)designWidth;//the screen size divided by the design width
-		float ratioH = (float)screenHeight / (float)designHeight;//the screen size divided by the design height
+		float ratioW = screenWidth / designWidth;//the screen size divided by the design width
+		float ratioH = screenHeight / designHeight;//the screen size divided by the design height
 		
 		// Default size
 		if (bootBackground!=null)
@@ -89,7 +89,7 @@ public class BootLoader : MonoBehaviour
 		
 		// Sizes of logo are calculated relative to the size background that is selected at run time.
 		
-		if (logoWidth == ((float)-1))
+		if (logoWidth == -1f)
 		{
 			logoWidth = bootLogoTexture.width;
 		}
@@ -102,7 +102,7 @@ public class BootLoader : MonoBehaviour
 			logoWidth = logoWidth*finalLogoScaleX;
 		}
 		
-		if (logoHeight == ((float)-1))
+		if (logoHeight == -1f)
 		{
 			logoHeight = bootLogoTexture.height;
 		}
@@ -117,7 +117,7 @@ public class BootLoader : MonoBehaviour
 		
 		// Positions are relative the the center of the background
 		
-		if(logoX == ((float)-1))
+		if(logoX == -1f)
 		{
 			logoX = bootDisplayRect.width * .5f - logoWidth*0.5f;
 		}
@@ -126,7 +126,7 @@ public class BootLoader : MonoBehaviour
 			logoX = logoX*finalLogoScaleX;
 		}
 		
-		if(logoY == (float)-1)
+		if(logoY == -1f)
 		{
 			logoY = (bootDisplayRect.height*0.5f) - (logoHeight*0.5f);
 		}
