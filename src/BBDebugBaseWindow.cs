@@ -59,8 +59,8 @@ public class BBDebugBaseWindow
 		/// </summary>
 		public void LoadOptionValues()
 		{
-				int z = mDebugOptions.count();
-				for (int i = 0; i < z; i++)
+				int count = mDebugOptions.count();
+				for (int i = 0; i < count; i++)
 				{
 						BBDebugOption o = (BBDebugOption)mDebugOptions.objectAtIndex(i);
 						o.LoadValue();
@@ -69,8 +69,8 @@ public class BBDebugBaseWindow
 		
 		public void SaveOptionValues()
 		{
-				int z = mDebugOptions.count();
-				for (int i = 0; i < z; i++)
+				int count = mDebugOptions.count();
+				for (int i = 0; i < count; i++)
 				{
 						BBDebugOption o = (BBDebugOption)mDebugOptions.objectAtIndex(i);
 						o.SaveValue();

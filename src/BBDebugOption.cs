@@ -146,10 +146,10 @@ public class BBDebugOption
 				
 
         
-				bool b = false;
+				bool isOn = false;
 				if (string.IsNullOrEmpty(mDescription))
 				{
-						b = GUI.Toggle(frm,Value.valueAsBool(),mName);
+						isOn = GUI.Toggle(frm,Value.valueAsBool(),mName);
 				}
 				else 
 				{
@@ -157,13 +157,13 @@ public class BBDebugOption
 						// below.
 						float th = frm.height * 0.5f;
 						GUI.Label(new Rect(frm.x,frm.y + th,frm.width, th), mDescription);
-						b = GUI.Toggle(new Rect(frm.x,frm.y,frm.width, th),Value.valueAsBool(),mName);
+						isOn = GUI.Toggle(new Rect(frm.x,frm.y,frm.width, th),Value.valueAsBool(),mName);
 				}
 				
 				// The delegate fires only on an actual change, not every GUI pass.
-				if (b != Value.valueAsBool())
+				if (isOn != Value.valueAsBool())
 				{
-						Value.setValueAsBool(b);
+						Value.setValueAsBool(isOn);
 						if (ValueDidChangeDelegate != null)
 								ValueDidChangeDelegate(Value, this);
 				}
