@@ -18,16 +18,16 @@ public static class ColorConversions {
 		float maxRGB = Mathf.Max(r, Mathf.Max(g, b));
 		float delMax = maxRGB - minRGB;
 
-		luminance = (float)(maxRGB + minRGB) / 2;
+		luminance = (maxRGB + minRGB) / 2;
 
 		// Grey input (all channels equal, black and white too) has delMax zero: saturation and
 		// hue are zero rather than divisions by zero.
 		if (delMax == 0)
 			saturation = 0;
 		else if (luminance < .5f)
-			saturation = (float)delMax / (maxRGB + minRGB);
+			saturation = delMax / (maxRGB + minRGB);
 		else
-			saturation = (float)delMax / (2 - maxRGB - minRGB);
+			saturation = delMax / (2 - maxRGB - minRGB);
 
 		// Hue comes out in sixths of the wheel before the multiply by 60; adding 6 when g < b
 		// keeps the red sector positive, e.g. r=1, g=0, b=0.5 gives -0.5 + 6 = 5.5, which becomes
@@ -35,13 +35,13 @@ public static class ColorConversions {
 		if (delMax == 0)
 			hue = 0;
 		else if (r == maxRGB)
-			hue = (float)(g - b) / delMax + (float)(g < b ? 6 : 0);
+			hue = (g - b) / delMax + (g < b ? 6 : 0);
 		else if (g == maxRGB)
-			hue = (float)(b - r) / delMax + 2;
+			hue = (b - r) / delMax + 2;
 		else
-			hue = (float)(r - g) / delMax + 4;
+			hue = (r - g) / delMax + 4;
 
-		hue = (float)hue * 60;
+		hue *= 60;
 	}
 
 	/// <summary>
@@ -54,7 +54,7 @@ public static class ColorConversions {
 	/// <param name="green">green value reference (0 - 255)</param>
 	/// <param name="blue">blue value reference (0 - 255)</param>
 	public static void HSL_to_RGB(float hue, float saturation, float luminance, ref float red, ref float green, ref float blue) {
-		float b, a;
+		float maxChannel, minChannel;
 
 		// C# % keeps the sign, so -30 % 360 is -30 and the next line lifts it to 330.
 		hue %= 360;
@@ -63,32 +63,32 @@ public static class ColorConversions {
 		saturation = (saturation < 0) ? 0 : ((saturation > 1) ? 1 : saturation);
 		luminance = (luminance < 0) ? 0 : ((luminance > 1) ? 1 : luminance);
 
-		// b and a are the upper and lower channel bounds; for luminance 0.5 and saturation 1, b =
-		// 1 and a = 0.
-		b = (luminance <= .5f) ? luminance * (1 + saturation) : luminance + saturation - luminance * saturation;
-		a = 2 * luminance - b;
+		// maxChannel and minChannel are the upper and lower channel bounds; for luminance 0.5 and
+		// saturation 1, maxChannel = 1 and minChannel = 0.
+		maxChannel = (luminance <= .5f) ? luminance * (1 + saturation) : luminance + saturation - luminance * saturation;
+		minChannel = 2 * luminance - maxChannel;
 
 		// Red and blue sample the hue wheel 120 degrees either side of green.
-		red = vv(hue + 120, a, b);
-		green = vv(hue, a, b);
-		blue = vv(hue - 120, a, b);
+		red = HueToChannel255(hue + 120, minChannel, maxChannel);
+		green = HueToChannel255(hue, minChannel, maxChannel);
+		blue = HueToChannel255(hue - 120, minChannel, maxChannel);
 	}
 
 	/// <summary>
 	/// Only one wrap is applied, which is enough for the inputs here because hue is already in
 	/// 0..360 and the offsets are at most 120.
 	/// </summary>
-	private static float v(float h, float m1, float m2) {
+	private static float HueToChannel(float h, float minChannel, float maxChannel) {
 		if (h > 360)
 			h -= 360;
 		else if (h < 0)
 			h += 360;
 
-		return h < 60 ? (m1 + (m2 - m1) * h / 60) : ((h < 180) ? m2 : ((h < 240) ? (m1 + (m2 - m1) * (240 - h) / 60) : m1));
+		return h < 60 ? (minChannel + (maxChannel - minChannel) * h / 60) : ((h < 180) ? maxChannel : ((h < 240) ? (minChannel + (maxChannel - minChannel) * (240 - h) / 60) : minChannel));
 	}
 
-	private static float vv(float h, float m1, float m2) {
+	private static float HueToChannel255(float h, float minChannel, float maxChannel) {
 		// Returns a rounded 0..255 channel value, not a 0..1 fraction.
-		return Mathf.Round(v(h, m1, m2) * 255);
+		return Mathf.Round(HueToChannel(h, minChannel, maxChannel) * 255);
 	}
 }
