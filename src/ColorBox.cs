@@ -60,17 +60,17 @@ public class ColorBox : MonoBehaviour {
         m_fCurrLum = m_pSliders[0].sliderValue*m_fMaxLum;
 
         // Both terms are capped at 1 before the colour mix.
-        float fU = Mathf.Min(((1.0f - m_fCurrSat) * m_fMaxSat), 1.0f);
-        float fV = Mathf.Min(((1.0f - (m_fCurrLum)) * m_fMaxLum), 1.0f);
+        float fChroma = Mathf.Min(((1.0f - m_fCurrSat) * m_fMaxSat), 1.0f);
+        float fLuma = Mathf.Min(((1.0f - (m_fCurrLum)) * m_fMaxLum), 1.0f);
 
         // The hue angle rotates the saturation into two chroma components.
-        float mfSatHue = Mathf.Cos(fHue) * fU;
-        float mfLumSat = Mathf.Sin(fHue) * fU;
+        float fU = Mathf.Cos(fHue) * fChroma;
+        float fV = Mathf.Sin(fHue) * fChroma;
 
-        // These are the standard YUV-to-RGB coefficients, with fV as luma.
-        mColor.r = fV + 1.1398374f * mfLumSat;
-        mColor.g = fV - 0.3946517f * mfSatHue - 0.5805986f * mfLumSat;
-        mColor.b = fV + 2.0321110f * mfSatHue;
+        // These are the standard YUV-to-RGB coefficients, with fLuma as luma.
+        mColor.r = fLuma + 1.1398374f * fV;
+        mColor.g = fLuma - 0.3946517f * fU - 0.5805986f * fV;
+        mColor.b = fLuma + 2.0321110f * fU;
 
         // Each channel is clamped to the 0..1 range.
         if (mColor.r < 0.0f)

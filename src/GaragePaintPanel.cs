@@ -28,19 +28,19 @@ public class GaragePaintPanel : IBasePanel {
 		Color prevColor = new Color(m_pPlayerCar.Colors[0] / 256f, m_pPlayerCar.Colors[1] / 256f, m_pPlayerCar.Colors[2] / 256f, 1);
 		
 		// y, u and v are the YUV luma and chroma of the stored colour; hue is the chroma angle
-		// mapped from -pi..pi onto the slider's 0..1 (ColorBox.SetHue maps it back), and luminance
-		// is the chroma length.
+		// mapped from -pi..pi onto the slider's 0..1 (ColorBox.SetHue maps it back), and chroma is
+		// the length of (u, v).
 		float y = prevColor.r * 0.299f + prevColor.g * 0.587f + prevColor.b * 0.114f;
 		float u = prevColor.r * -0.1471377f - prevColor.g * 0.2888623f + prevColor.b * 0.436000f;
 		float v = prevColor.r * 0.615000f - prevColor.g * 0.51498574f - prevColor.b * 0.10001426f;
 		
 		float hue = Mathf.Atan2(v, u) / (2.0f * Mathf.PI) + 0.5f;
-		float luminance = Mathf.Sqrt(u * u + v * v);
+		float chroma = Mathf.Sqrt(u * u + v * v);
 		
 		// The picker's sliders read inverted (ColorBox.Update mixes 1 - slider), so the luma and
 		// the chroma length go in as 1 - value.
 		m_pHueSelection.sliderValue = hue;
-		m_pColorPicker.Initialize(hue, 1.0f - y, 1.0f - luminance);
+		m_pColorPicker.Initialize(hue, 1.0f - y, 1.0f - chroma);
 
 		if(m_pCarHook != null) {
 			DataCar pCar = DataManager.Instance.GetCars().GetCar(PlayerInfo.SelectedCarID);
