@@ -27,11 +27,10 @@ public class GarageTuningPanel : IBasePanel
     /// </summary>
     void CallbackOnSliderChange(PlayerCar.eTuning type, float val)
     {
-        if ((int)type >= 3)		// < 3 not mine to touch
+        if ((int)type >= (int)PlayerCar.eTuning.Gear1)		// < 3 not mine to touch
         {
-            // Example: moving slider 6 to 2.5 raises sliders 3..5 that are above... that are below
-            // 2.5 up to 2.5.
-            for (int i = 3; i < (int)type; ++i)
+            // Example: moving slider 6 to 2.5 raises sliders 3..5 that are below 2.5 up to 2.5.
+            for (int i = (int)PlayerCar.eTuning.Gear1; i < (int)type; ++i)
 			{
 				if (val > m_pSliders[i].Value)
 				{
@@ -39,7 +38,7 @@ public class GarageTuningPanel : IBasePanel
 				}
 			}
             // The bound of 10 assumes m_pSliders holds at least 10 items.
-            for (int i = (int)type + 1; i < 10; ++i)
+            for (int i = (int)type + 1; i < (int)PlayerCar.eTuning.NumTuning; ++i)
 			{
 				if (val < m_pSliders[i].Value)
 				{
@@ -68,7 +67,7 @@ public class GarageTuningPanel : IBasePanel
 	// The slider values on screen become the car's tune (the test races run it too).
 	private void KeepSliderValues()
 	{
-		for (int i = 0; i < 10; ++i)
+		for (int i = 0; i < (int)PlayerCar.eTuning.NumTuning; ++i)
 		{
 			pCar.Tuning[i] = m_pSliders[i].Value;
 		}
@@ -287,8 +286,8 @@ public class GarageTuningPanel : IBasePanel
 			
             KeepSliderValues();
             // The second argument picks the distance: 1 for the half race and 0 for the quarter
-            // race at line 258.
-            LastRaceInformation.Instance.SetRaceInfo(LastRaceInformation.RACE_TYPE.NONE, 1, 0, 0, null);
+            // race below.
+            LastRaceInformation.Instance.SetRaceInfo(LastRaceInformation.RACE_TYPE.NONE, (int)Constants.RACE_DISTANCE.HALF, 0, 0, null);
             LastRaceInformation.Instance.SetSingleCarRace(true);
 			
             Open(PanelManager.PanelNames.Game);
@@ -298,7 +297,7 @@ public class GarageTuningPanel : IBasePanel
 			AudioManager.Play ("button_tap");
 			
             KeepSliderValues();
-            LastRaceInformation.Instance.SetRaceInfo(LastRaceInformation.RACE_TYPE.NONE, 0, 0, 0, null);
+            LastRaceInformation.Instance.SetRaceInfo(LastRaceInformation.RACE_TYPE.NONE, (int)Constants.RACE_DISTANCE.QUARTER, 0, 0, null);
             LastRaceInformation.Instance.SetSingleCarRace(true);
 			
             Open(PanelManager.PanelNames.Game);
