@@ -590,16 +590,15 @@ public class GarageUpgradePanel : IBasePanel
 	
 	bool checkMetric()
 	{
-		// Index 3 of the saved settings array holds the metric flag.
 		bool[] settings = DataManager.Instance.LoadSettings().settings;
-		return settings[3];
+		return settings[(int)Constants.eSettings.MetricUnits];
 	}
 	
 	private void UpdateDisplay(PlayerCar.eUpgrades selectedUpgrade)
 	{
 		string title = Constants.UPGRADE_NAMES[(int)selectedUpgrade];
-		string type = string.Empty;
-		string cost = string.Empty;
+		string hardCost = string.Empty;
+		string softCost = string.Empty;
 		string description = string.Empty;
 		string info = string.Empty;
 		
@@ -623,8 +622,8 @@ public class GarageUpgradePanel : IBasePanel
 		
 		if(selectedUpgrade == PlayerCar.eUpgrades.Engine)
 		{
-			cost = m_pDataCar.iEngineSoftCost[iCurrentLevel].ToString();
-			type = m_pDataCar.iEngineHardCost[iCurrentLevel].ToString();
+			softCost = m_pDataCar.iEngineSoftCost[iCurrentLevel].ToString();
+			hardCost = m_pDataCar.iEngineHardCost[iCurrentLevel].ToString();
 			float diff;
 			
 			if(iCurrentLevel != iMaxLevel)
@@ -640,12 +639,12 @@ public class GarageUpgradePanel : IBasePanel
 			
 			description = Constants.UPGRADE_ENGINE_DESC[iCurrentLevel];
 			NGUITools.SetActive(m_EngineIcon.gameObject, true);
-			m_ImpactLabel.text = "Increase Power by [00FF00]" + diff.ToString("f2") + "[-] bhp\n$[00FF00]" + cost + "[-] + [00FF00]" + type + "[-] SC";
+			m_ImpactLabel.text = "Increase Power by [00FF00]" + diff.ToString("f2") + "[-] bhp\n$[00FF00]" + softCost + "[-] + [00FF00]" + hardCost + "[-] SC";
 		}
 		else if(selectedUpgrade == PlayerCar.eUpgrades.Turbo)
 		{
-			cost = m_pDataCar.iTurboSoftCost[iCurrentLevel].ToString();
-			type = m_pDataCar.iTurboHardCost[iCurrentLevel].ToString();
+			softCost = m_pDataCar.iTurboSoftCost[iCurrentLevel].ToString();
+			hardCost = m_pDataCar.iTurboHardCost[iCurrentLevel].ToString();
 			
 			float diff;
 			
@@ -662,12 +661,12 @@ public class GarageUpgradePanel : IBasePanel
 						
 			description = Constants.UPGRADE_TURBO_DESC[iCurrentLevel];
 			NGUITools.SetActive(m_TurboIcon.gameObject, true);
-			m_ImpactLabel.text = "Increase Power by [00FF00]" + diff.ToString("f2") + "[-] bhp\n$[00FF00]" + cost + "[-] + [00FF00]" + type + "[-] SC";
+			m_ImpactLabel.text = "Increase Power by [00FF00]" + diff.ToString("f2") + "[-] bhp\n$[00FF00]" + softCost + "[-] + [00FF00]" + hardCost + "[-] SC";
 		}
 		else if(selectedUpgrade == PlayerCar.eUpgrades.Efficiency)
 		{
-			cost = m_pDataCar.iEfficiencySoftCost[iCurrentLevel].ToString();
-			type = m_pDataCar.iEfficiencyHardCost[iCurrentLevel].ToString();
+			softCost = m_pDataCar.iEfficiencySoftCost[iCurrentLevel].ToString();
+			hardCost = m_pDataCar.iEfficiencyHardCost[iCurrentLevel].ToString();
 			
 			float diff;
 			
@@ -684,12 +683,12 @@ public class GarageUpgradePanel : IBasePanel
 			
 			description = Constants.UPGRADE_EFFICIENCY_DESC[iCurrentLevel];
 			NGUITools.SetActive(m_EfficiencyIcon.gameObject, true);
-			m_ImpactLabel.text = "Increase Power by [00FF00]" + diff.ToString("f2") + "[-] bhp\n$[00FF00]" + cost + "[-] + [00FF00]" + type + "[-] SC";
+			m_ImpactLabel.text = "Increase Power by [00FF00]" + diff.ToString("f2") + "[-] bhp\n$[00FF00]" + softCost + "[-] + [00FF00]" + hardCost + "[-] SC";
 		}
 		else if(selectedUpgrade == PlayerCar.eUpgrades.Nitro)
 		{
-			cost = m_pDataCar.iNitrousSoftCost[iCurrentLevel].ToString();
-			type = m_pDataCar.iNitrousHardCost[iCurrentLevel].ToString();
+			softCost = m_pDataCar.iNitrousSoftCost[iCurrentLevel].ToString();
+			hardCost = m_pDataCar.iNitrousHardCost[iCurrentLevel].ToString();
 			
 			float diff;
 			
@@ -706,12 +705,12 @@ public class GarageUpgradePanel : IBasePanel
 			
 			description = Constants.UPGRADE_NITRO_DESC[iCurrentLevel];
 			NGUITools.SetActive(m_NitroIcon.gameObject, true);
-			m_ImpactLabel.text = "Nitro Power boost of [00FF00]" + diff.ToString("f2") + "[-] bhp\n$[00FF00]" + cost + "[-] + [00FF00]" + type + "[-] SC";
+			m_ImpactLabel.text = "Nitro Power boost of [00FF00]" + diff.ToString("f2") + "[-] bhp\n$[00FF00]" + softCost + "[-] + [00FF00]" + hardCost + "[-] SC";
 		}
 		else if(selectedUpgrade == PlayerCar.eUpgrades.Intake)
 		{
-			cost = m_pDataCar.iIntakeSoftCost[iCurrentLevel].ToString();
-			type = m_pDataCar.iIntakeHardCost[iCurrentLevel].ToString();
+			softCost = m_pDataCar.iIntakeSoftCost[iCurrentLevel].ToString();
+			hardCost = m_pDataCar.iIntakeHardCost[iCurrentLevel].ToString();
 			
 			float diff;
 			
@@ -728,12 +727,12 @@ public class GarageUpgradePanel : IBasePanel
 			
 			description = Constants.UPGRADE_INTAKE_DESC[iCurrentLevel];
 			NGUITools.SetActive(m_IntakeIcon.gameObject, true);
-			m_ImpactLabel.text = "Increase Power by [00FF00]" + diff.ToString("f2") + "[-] bhp\n$[00FF00]" + cost + "[-] + [00FF00]" + type + "[-] SC";
+			m_ImpactLabel.text = "Increase Power by [00FF00]" + diff.ToString("f2") + "[-] bhp\n$[00FF00]" + softCost + "[-] + [00FF00]" + hardCost + "[-] SC";
 		}
 		else if(selectedUpgrade == PlayerCar.eUpgrades.Weight)
 		{
-			cost = m_pDataCar.iMassSoftCost[iCurrentLevel].ToString();
-			type = m_pDataCar.iMassHardCost[iCurrentLevel].ToString();
+			softCost = m_pDataCar.iMassSoftCost[iCurrentLevel].ToString();
+			hardCost = m_pDataCar.iMassHardCost[iCurrentLevel].ToString();
 			
 			float weightDiff;
 			float tractionDiff;
@@ -756,12 +755,12 @@ public class GarageUpgradePanel : IBasePanel
 			
 			description = Constants.UPGRADE_WEIGHT_DESC[iCurrentLevel];
 			NGUITools.SetActive(m_WeightIcon.gameObject, true);
-			m_ImpactLabel.text = "Decrease Weight by [00FF00]" + Mathf.Abs(weightDiff).ToString("f2") + "[-] and decrease Traction by [00FF00]" + Mathf.Abs(tractionDiff).ToString("f3") + "[-] \n$[00FF00]" + cost + "[-] + [00FF00]" + type + "[-] SC";
+			m_ImpactLabel.text = "Decrease Weight by [00FF00]" + Mathf.Abs(weightDiff).ToString("f2") + "[-] and decrease Traction by [00FF00]" + Mathf.Abs(tractionDiff).ToString("f3") + "[-] \n$[00FF00]" + softCost + "[-] + [00FF00]" + hardCost + "[-] SC";
 		}
 		else if(selectedUpgrade == PlayerCar.eUpgrades.Tires)
 		{
-			cost = m_pDataCar.iWheelSoftCost[iCurrentLevel].ToString();
-			type = m_pDataCar.iWheelHardCost[iCurrentLevel].ToString();
+			softCost = m_pDataCar.iWheelSoftCost[iCurrentLevel].ToString();
+			hardCost = m_pDataCar.iWheelHardCost[iCurrentLevel].ToString();
 
 			float diff;
 			
@@ -778,7 +777,7 @@ public class GarageUpgradePanel : IBasePanel
 			
 			description = Constants.UPGRADE_TIRES_DESC[iCurrentLevel];
 			NGUITools.SetActive(m_TiresIcon.gameObject, true);
-			m_ImpactLabel.text = "Increase Traction by [00FF00]" + diff.ToString("f3") + "[-]\n$[00FF00]" + cost + "[-] + [00FF00]" + type + "[-] SC";
+			m_ImpactLabel.text = "Increase Traction by [00FF00]" + diff.ToString("f3") + "[-]\n$[00FF00]" + softCost + "[-] + [00FF00]" + hardCost + "[-] SC";
 		}
 		
 		if(iCurrentLevel >= 5)
@@ -846,14 +845,14 @@ public class GarageUpgradePanel : IBasePanel
 					
 					int currentPrice = m_pPlayerCar.GetCurrentPrice();
 				
-					UnrankedProgression p = ProgressionManager.Instance.GetUnrankedClassInfo(m_pPlayerCar.classLvl+1);
-					int carThreshold = p.iXpThreshold;
+					UnrankedProgression nextClass = ProgressionManager.Instance.GetUnrankedClassInfo(m_pPlayerCar.classLvl+1);
+					int carThreshold = nextClass.iXpThreshold;
 					
 					int price = GeneralCarFunctions.GetUpgradeCost(m_pDataCar, m_eUpgradeSelected, iLevel-1, true);
 				
 					// The warning is prefixed to the body text. PurchaseDialogButtonClicked resets
 					// the body to its default, so the prefix does not stack across purchases.
-					if(currentPrice+price >= carThreshold && m_pPlayerCar.classLvl != 10)
+					if(currentPrice+price >= carThreshold && m_pPlayerCar.classLvl != Constants.MAX_CLASS_LEVEL)
 					{
 						m_PurchaseDialogInfo.m_sBody = "[FF0000]This upgrade will increase your car's class![-]\n" + m_PurchaseDialogInfo.m_sBody;
 					}
@@ -1105,8 +1104,8 @@ public class GarageUpgradePanel : IBasePanel
 	{
 		int totalexp = GeneralCarFunctions.GetCarTotalExp(m_pPlayerCar, m_pDataCar);
 		
-		// The loop bound of 11 ties class lookups to the range 0 to 10, and the classLvl != 10
-		// test in ButtonClicked relies on the same range.
+		// The loop bound of 11 ties class lookups to the range 0 to 10, and the classLvl !=
+		// MAX_CLASS_LEVEL test in ButtonClicked relies on the same range.
 		for(int i = 0; i < 11; i++)
 		{
 			if(totalexp < ProgressionManager.Instance.GetUnrankedClassInfo(i).iXpThreshold)
