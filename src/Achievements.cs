@@ -238,7 +238,7 @@ public class Achievements: IGameFile
 			"Fully upgrade a car",
 			"Fully upgrade a car",
 			"Fully upgrade a car",
-			35,
+			Constants.MAX_NUM_UPGRADES_ONE_CAR,
 			0,
 			Achievement.eMultiplierType.eEqualOrGreaterThanTrigger,
 			10);

@@ -156,9 +156,9 @@ public class DataPlayerCars
 
 		// Slots 0 to 2 hold nitro, aero and final drive. Slots 3 to 9 hold gears 1 to 7 from
 		// fGearTransStat[i-3], so slot 3 reads index 0.
-		float[] tune = new float[10];
+		float[] tune = new float[(int)PlayerCar.eTuning.NumTuning];
 
-		for ( int i = 0; i < 10; ++i )
+		for ( int i = 0; i < (int)PlayerCar.eTuning.NumTuning; ++i )
 		{
 			if ( i == (int)PlayerCar.eTuning.Nitro )
 			{
@@ -176,21 +176,19 @@ public class DataPlayerCars
 			}
 			else
 			{
-				tune[i] = newCar.dCar.fGearTransStat[i-3];
+				tune[i] = newCar.dCar.fGearTransStat[i - (int)PlayerCar.eTuning.Gear1];
 			}
 		}
 
-		int[] color = new int[4];
+		int[] color = new int[(int)PlayerCar.eColors.NumColors];
 
 		color[0] = Mathf.RoundToInt( newCar.dCar.fBodyR );
 		color[1] = Mathf.RoundToInt( newCar.dCar.fBodyG );
 		color[2] = Mathf.RoundToInt( newCar.dCar.fBodyB );
 		color[3] = 127;
 
-		int iProRating = 1000;
-
 		// Each tuning set gets its own copy of the starting tune.
-		newCar.Initialize( sID, 0, newCar.dCar.iBaseClassNumber, null, color, tune, (float[])tune.Clone(), (float[])tune.Clone(), (float[])tune.Clone(), (float[])tune.Clone(), iProRating );
+		newCar.Initialize( sID, 0, newCar.dCar.iBaseClassNumber, null, color, tune, (float[])tune.Clone(), (float[])tune.Clone(), (float[])tune.Clone(), (float[])tune.Clone(), Constants.DEFAULT_PRO_RATING );
 		AddCar( newCar );
 	}
 

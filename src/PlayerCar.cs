@@ -75,7 +75,7 @@ public class PlayerCar
 	public int iNumberOfRacesHalf = 0;
 	public int iNumberOfRacesQuarter = 0;
 
-	public int iProRating = 1000;
+	public int iProRating = Constants.DEFAULT_PRO_RATING;
 
 	public int sProRating
 	{
@@ -83,8 +83,8 @@ public class PlayerCar
 	}
 
 	/// <summary>
-	/// The order of these enums fixes the array indices used by the hard-coded getters below, for
-	/// example Weight is 5 and Tires is 6. Reordering them changes what those getters return.
+	/// The order of these enums fixes the array indices, for example Weight is 5 and Tires is 6.
+	/// The save file stores the arrays in this order, so reordering them misreads saved cars.
 	/// </summary>
 	public enum eUpgrades
 	{
@@ -241,57 +241,57 @@ public class PlayerCar
 		fMaxSpeed = 0;
 		iNumberOfRacesHalf = 0;
 		iNumberOfRacesQuarter = 0;
-		iProRating = 1000;
+		iProRating = Constants.DEFAULT_PRO_RATING;
 	}
 		
 	public int iMassUpgradeIndex {
-		get { return Upgrades[5]; }
+		get { return Upgrades[(int)eUpgrades.Weight]; }
 	}
 
 	public float fDragAerodynamicsMultiplier {
-		get { return Tuning[1]; }
+		get { return Tuning[(int)eTuning.DownForce]; }
 	}
 
 	public int iTireStaticFrictionCoefficientUpgradeIndex
 	{
-		get { return Upgrades[6]; }
+		get { return Upgrades[(int)eUpgrades.Tires]; }
 	}
 	
 	public float fDownForceUpgradeMultiplier {
-		get { return Tuning[1]; }
+		get { return Tuning[(int)eTuning.DownForce]; }
 	}
 
 	public int iWheelUpgradeIndex {
-		get { return Upgrades[6]; }
+		get { return Upgrades[(int)eUpgrades.Tires]; }
 	}
 
 	public int iTurbochargerUpgradeIndex {
-		get { return Upgrades[1]; }
+		get { return Upgrades[(int)eUpgrades.Turbo]; }
 	}
 
 	public int iIntakeExhaustUpgradeIndex {
-		get { return Upgrades[4]; }
+		get { return Upgrades[(int)eUpgrades.Intake]; }
 	}
 
 	public int iNitrousUpgradeIndex {
-		get { return Upgrades[3]; }
+		get { return Upgrades[(int)eUpgrades.Nitro]; }
 	}
 	
 	public float fNitroBurnTime {
-		get { return Tuning[0]; }
+		get { return Tuning[(int)eTuning.Nitro]; }
 	}
 
 	public int iEngineUpgradeIndex {
-		get { return Upgrades[0]; }
+		get { return Upgrades[(int)eUpgrades.Engine]; }
 	}
 
 	public int iEfficiencyUpgradeIndex {
-		get { return Upgrades[2]; }
+		get { return Upgrades[(int)eUpgrades.Efficiency]; }
 	}
 
 	/// <summary>
 	/// Has side effects: it fires the full-upgrade achievement with the upgrade total and saves
-	/// achievements on every call. 35 equals 7 upgrades times 5 levels.
+	/// achievements on every call. MAX_NUM_UPGRADES_ONE_CAR (35) is 7 upgrades times 5 levels.
 	/// </summary>
 	public bool IsFullyUpgraded()
 	{
@@ -305,7 +305,7 @@ public class PlayerCar
 		Achievements.Instance.TriggerEvent( new Achievements.AchievementTriggerEventData( new Achievements.TriggerID[] { Achievements.TriggerID.eFullUpgrade }, (float)total ) );
 		DataManager.Instance.SaveAchievements();
 
-		return total >= 35;
+		return total >= Constants.MAX_NUM_UPGRADES_ONE_CAR;
 	}
 
 	/// <summary>
@@ -409,7 +409,7 @@ public class PlayerCar
 	/// Non-null arrays are stored by reference and not copied. Race progress is always reset, so
 	/// reloading saved progress has to happen after this call.
 	/// </summary>
-	public void Initialize( string sID, int iIsTuningPurchased = 0, int lvl = 0, int[] nUpgrades = null, int[] nColors = null, float[] nTuning = null, float[] nStock = null, float[] nTuneA = null, float[] nTuneB = null, float[] nTuneC = null, int proRating = 1000 )
+	public void Initialize( string sID, int iIsTuningPurchased = 0, int lvl = 0, int[] nUpgrades = null, int[] nColors = null, float[] nTuning = null, float[] nStock = null, float[] nTuneA = null, float[] nTuneB = null, float[] nTuneC = null, int proRating = Constants.DEFAULT_PRO_RATING )
 	{
 		ID = sID;
 		isTuningPurchased = iIsTuningPurchased;
