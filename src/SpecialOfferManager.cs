@@ -314,7 +314,7 @@ public class SpecialOfferManager : MonoBehaviour
 		// - Setting Callback
 		m_pSpecialOfferClicked = callback;
 	
-		Constants.SpecialOfferTypes r = Constants.SpecialOfferTypes.NONE;
+		Constants.SpecialOfferTypes offerType = Constants.SpecialOfferTypes.NONE;
 
 		// On every round except the one where m_OfferCounter equals m_OfferReset an upgrade may be
 		// offered; on that round a car is offered instead.
@@ -331,7 +331,7 @@ public class SpecialOfferManager : MonoBehaviour
 					m_UpgradeDialog = m_PanelManager.OpenDialog(m_UpgradeDialogInfo, DialogManager.DialogTypes.GuideUpgradeOffer);
 				}
 
-				r = Constants.SpecialOfferTypes.OFFER_UPGRADE;
+				offerType = Constants.SpecialOfferTypes.OFFER_UPGRADE;
 			}
 			else
 			{
@@ -347,7 +347,7 @@ public class SpecialOfferManager : MonoBehaviour
 						m_UpgradeDialog = m_PanelManager.OpenDialog(m_UpgradeDialogInfo, DialogManager.DialogTypes.GuideUpgradeOffer);
 					}
 
-					r = Constants.SpecialOfferTypes.OFFER_UPGRADE;
+					offerType = Constants.SpecialOfferTypes.OFFER_UPGRADE;
 				}
 			}
 		}
@@ -384,13 +384,13 @@ public class SpecialOfferManager : MonoBehaviour
 					m_CarDialog = m_PanelManager.OpenDialog(m_CarDialogInfo, DialogManager.DialogTypes.GuideCarOffer);
 				}
 
-				r = Constants.SpecialOfferTypes.OFFER_CAR;
+				offerType = Constants.SpecialOfferTypes.OFFER_CAR;
 			}
 		}
 
 		// - Failsafe if no panels
 		// - Notify GameplayPanel
-		if(r == Constants.SpecialOfferTypes.NONE)
+		if(offerType == Constants.SpecialOfferTypes.NONE)
 		{
 			if( m_pSpecialOfferClicked != null )
 			{
@@ -409,7 +409,7 @@ public class SpecialOfferManager : MonoBehaviour
 		}
 		
 		Save();
-		return r;
+		return offerType;
 	}
 
 	/// <summary>
@@ -425,12 +425,12 @@ public class SpecialOfferManager : MonoBehaviour
 		
 		DataCar[] allCars = DataManager.Instance.GetCars().GetCars();
 		
-		foreach(DataCar allCar in allCars)
+		foreach(DataCar car in allCars)
 		{
-			if( IsValidUnownedCar(allCar.ID) 
-				&& mostExpensiveOwnCar.dCar.iBaseCost < allCar.iBaseCost )
+			if( IsValidUnownedCar(car.ID) 
+				&& mostExpensiveOwnCar.dCar.iBaseCost < car.iBaseCost )
 			{
-				potentialCars.Add(allCar);
+				potentialCars.Add(car);
 			}
 			
 			if(potentialCars.size >= m_MaxPotentionalCar)
