@@ -143,9 +143,9 @@ public class GaragePanel : IBasePanel
 
         m_pColorPicker = GetComponentInChildren<ColorBox>();
 
-        float iH = 0;
-        float iS = 0;
-        float iL = 0;
+        float fHue = 0;
+        float fSat = 0;
+        float fLum = 0;
 
         // Stored colours are 0-255 ints and are scaled to 0-1 here, e.g. 128 becomes about 0.502.
         // TogglePaint writes this colour back when painting ends.
@@ -155,12 +155,12 @@ public class GaragePanel : IBasePanel
 
         // Slider order here is hue, saturation, lightness, the same order OnPaintConfirm uses when
         // it saves them.
-        iH = m_pPlayerCar.ColorSliders[0];
-        iS = m_pPlayerCar.ColorSliders[1];
-        iL = m_pPlayerCar.ColorSliders[2];
+        fHue = m_pPlayerCar.ColorSliders[0];
+        fSat = m_pPlayerCar.ColorSliders[1];
+        fLum = m_pPlayerCar.ColorSliders[2];
 
-        m_pHueSelection.sliderValue = iH;
-        m_pColorPicker.Initialize(iH, iL, iS);
+        m_pHueSelection.sliderValue = fHue;
+        m_pColorPicker.Initialize(fHue, fLum, fSat);
     }
 
     //explicit initialize for main menu
@@ -187,7 +187,7 @@ public class GaragePanel : IBasePanel
 
         m_sSelectedCarID = PlayerInfo.SelectedCarID;
 
-        GarageButton[] pButtons = this.gameObject.GetComponentsInChildren<GarageButton>();
+        GarageButton[] pButtons = gameObject.GetComponentsInChildren<GarageButton>();
         for (int i = 0; i < pButtons.Length; i++)
         {
             if (pButtons[i] != null)
@@ -200,7 +200,7 @@ public class GaragePanel : IBasePanel
         NGUITools.SetActive(m_pOwnedOptions, false);
         NGUITools.SetActive(m_pNotOwnedOptions, false);
 
-        m_pCarScrollList = this.gameObject.GetComponentInChildren<CarScrollList>();
+        m_pCarScrollList = gameObject.GetComponentInChildren<CarScrollList>();
         m_pCarScrollList.Initialize(new CarScrollList.CarSelectedCallback(CarSelected));
 
         //scan for filters?
@@ -312,11 +312,11 @@ public class GaragePanel : IBasePanel
         //Adds all cars of the specified class
         if (classNum != 0)
         {
-            DataCar[] arr = m_pDataCars.GetCars(classNum);
+            DataCar[] classCars = m_pDataCars.GetCars(classNum);
 
-            if (arr != null)
+            if (classCars != null)
             {
-                foreach (DataCar car in arr)
+                foreach (DataCar car in classCars)
                 {
                     if (car == null)
                     {
@@ -360,11 +360,9 @@ public class GaragePanel : IBasePanel
             priceData[count] = prices[count];
         }
 
-        // Selection sort on price; cars, owned flags and prices are swapped together. iCount only
-        // counts swaps and is never used.
+        // Selection sort on price; cars, owned flags and prices are swapped together.
         int numPrices = priceData.Length;
         int j, pass, lowIndex;
-        int iCount = 0;
 
         for (j = 0; j < numPrices; j++)
         {
@@ -383,7 +381,6 @@ public class GaragePanel : IBasePanel
                 swap(ref carData, j, lowIndex);
                 swap(ref carDataOwned, j, lowIndex);
                 int iPrice = priceData[j]; priceData[j] = priceData[lowIndex]; priceData[lowIndex] = iPrice;
-                iCount++;
             }
         }
 
@@ -521,12 +518,12 @@ public class GaragePanel : IBasePanel
                 if (m_pColorPicker != null && m_pPlayerCar != null)
                 {
                     // Cancel puts the sliders back to the saved values but stays in paint mode.
-                    float iH = m_pPlayerCar.ColorSliders[0];
-                    float iS = m_pPlayerCar.ColorSliders[1];
-                    float iL = m_pPlayerCar.ColorSliders[2];
+                    float fHue = m_pPlayerCar.ColorSliders[0];
+                    float fSat = m_pPlayerCar.ColorSliders[1];
+                    float fLum = m_pPlayerCar.ColorSliders[2];
 
-                    m_pHueSelection.sliderValue = iH;
-                    m_pColorPicker.Initialize(iH, iL, iS);
+                    m_pHueSelection.sliderValue = fHue;
+                    m_pColorPicker.Initialize(fHue, fLum, fSat);
                 }
                 break;
         }
