@@ -67,7 +67,7 @@ public class DataCars
 			}
 		}
 		
-		car.iBaseClassNumber = 10;
+		car.iBaseClassNumber = Constants.MAX_CLASS_LEVEL;
 	}
 	
 	void FillCarWithEconData(MArray rawCarData, CSVTypeInfo[] typeList, ref DataCar car)
@@ -99,7 +99,7 @@ public class DataCars
 	void FillCarUpgradeCost(MDictionary dict, CSVTypeInfo[] typeList, ref int[] hardCost, ref int[] softCost, int upgradeNameIdx)
 	{
 		int idx = 0;
-		for (int i = 0; i < 5; ++i)
+		for (int i = 0; i < Constants.MAX_UPGRADE_PRICE_COUNT; ++i)
 		{
 			// Both arrays must already hold at least 5 entries; a missing column returns null and
 			// the cast throws.
@@ -164,7 +164,7 @@ public class DataCars
 		++colName;
 		car.fMaxDrag = (dict.objectWithKey(Constants.CARS_COLUMN_NAMES[colName]) as MObject).valueAsFloat();
 		++colName;
-		for (int i = 0; i < 7; ++i)
+		for (int i = 0; i < Constants.MAX_GEARS; ++i)
 		{
 			car.fGearTransStat[i] = (dict.objectWithKey(Constants.CARS_COLUMN_NAMES[colName]) as MObject).valueAsFloat();
 			++colName;
@@ -172,19 +172,19 @@ public class DataCars
 
 		// Each stat block is 6 consecutive columns, so colName moves forward by 6 after each one.
 		FillCarStat(dict, typeList, ref car.fMassStat, colName);
-		colName += 6;
+		colName += Constants.MAX_STAT_COUNT;
 		FillCarStat(dict, typeList, ref car.fFrictionStat, colName);
-		colName += 6;
+		colName += Constants.MAX_STAT_COUNT;
 		FillCarStat(dict, typeList, ref car.fTurbochargerStat, colName);
-		colName += 6;
+		colName += Constants.MAX_STAT_COUNT;
 		FillCarStat(dict, typeList, ref car.fIntakeExhaustStat, colName);
-		colName += 6;
+		colName += Constants.MAX_STAT_COUNT;
 		FillCarStat(dict, typeList, ref car.fNOStat, colName);
-		colName += 6;
+		colName += Constants.MAX_STAT_COUNT;
 		FillCarStat(dict, typeList, ref car.fEngineStat, colName);
-		colName += 6;
+		colName += Constants.MAX_STAT_COUNT;
 		FillCarStat(dict, typeList, ref car.fEfficiencyStat, colName);
-		colName += 6;
+		colName += Constants.MAX_STAT_COUNT;
 
 		car.iMaxGear = (dict.objectWithKey(Constants.CARS_COLUMN_NAMES[colName]) as MObject).valueAsInt();
 		++colName;
@@ -211,7 +211,7 @@ public class DataCars
 		++colName;
 		car.fInitialShiftRPM = (dict.objectWithKey(Constants.CARS_COLUMN_NAMES[colName]) as MObject).valueAsFloat();
 		++colName;
-		for (int i = 0; i < 7; ++i)
+		for (int i = 0; i < Constants.MAX_GEARS; ++i)
 		{
 			car.fRPMToShiftGear[i] = (dict.objectWithKey(Constants.CARS_COLUMN_NAMES[colName]) as MObject).valueAsFloat();
 			++colName;
@@ -241,7 +241,7 @@ public class DataCars
 	
 	void FillCarStat(MDictionary dict, CSVTypeInfo[] typeList, ref float[] stat, int upgradeNameIdx)
 	{
-		for (int i = 0; i < 6; ++i)
+		for (int i = 0; i < Constants.MAX_STAT_COUNT; ++i)
 		{
 			stat[i] = (dict.objectWithKey(Constants.CARS_COLUMN_NAMES[upgradeNameIdx + i]) as MObject).valueAsFloat();
 		}
