@@ -37,9 +37,9 @@ public class CurrencyShopPanel : IBasePanel
         m_NotificationDialogInfo = new NotificationDialogInfo();
         m_NotificationDialogInfo.Initialize(string.Empty, CloseNotification);
         // Twelve packs are added, so the Constants currency tables need at least 12 entries.
-        for (int a = 0; a < 12; a++)
+        for (int i = 0; i < (int)Constants.CURRENCY_ID.TOTAL; i++)
         {
-            AddItem((Constants.CURRENCY_ID)a);
+            AddItem((Constants.CURRENCY_ID)i);
         }
 
         // Reposition runs after all children are added so the grid lays them out in one pass.
