@@ -29,10 +29,10 @@ public class CarListItem : MonoBehaviour {
 		
 		// ID must parse as an integer or this throws. The zero-padded name (ID 7 gives "00007.
 		// Name") keeps owned entries ordered by ID when siblings are sorted by name.
-		int carIDtest = int.Parse(m_pDataCar.ID);
-		if(carIDtest < 10){
+		int numericID = int.Parse(m_pDataCar.ID);
+		if(numericID < 10){
 			gameObject.name = "0000" + m_pDataCar.ID + ". " + m_pDataCar.Name;
-		} else if(carIDtest < 100){
+		} else if(numericID < 100){
 			gameObject.name = "000" + m_pDataCar.ID + ". " + m_pDataCar.Name;
 		} else {
 			gameObject.name = "00" + m_pDataCar.ID + ". " + m_pDataCar.Name;
@@ -73,9 +73,9 @@ public class CarListItem : MonoBehaviour {
 			if(m_pOwned != null){ NGUITools.SetActive(m_pOwned.gameObject, false); }
 			if(m_pOwnedHighlight != null) { NGUITools.SetActive(m_pOwnedHighlight.gameObject, false);}
 			Color textureColor;
-			textureColor.r = (float)(dCar.fBodyR)/256.0f;
-			textureColor.g = (float)(dCar.fBodyG)/256.0f;
-			textureColor.b = (float)(dCar.fBodyB)/256.0f;
+			textureColor.r = dCar.fBodyR/256.0f;
+			textureColor.g = dCar.fBodyG/256.0f;
+			textureColor.b = dCar.fBodyB/256.0f;
 			textureColor.a = 1.0f;
 			m_pCarSprite.color = textureColor;
 			m_pCarName.text = m_pDataCar.CarManufacturer + " " + m_pDataCar.CarModel;
@@ -131,10 +131,10 @@ public class CarListItem : MonoBehaviour {
 	//TRANSACTION
 	public void BuyCar()
 	{
-		int carIDtest = int.Parse(m_pDataCar.ID);
-		if(carIDtest < 10){
+		int numericID = int.Parse(m_pDataCar.ID);
+		if(numericID < 10){
 			gameObject.name = "0000" + m_pDataCar.ID + ". " + m_pDataCar.Name;
-		} else if(carIDtest < 100){
+		} else if(numericID < 100){
 			gameObject.name = "000" + m_pDataCar.ID + ". " + m_pDataCar.Name;
 		} else {
 			gameObject.name = "00" + m_pDataCar.ID + ". " + m_pDataCar.Name;
@@ -146,10 +146,10 @@ public class CarListItem : MonoBehaviour {
 	/// </summary>
 	public void SoldCar()
 	{
-		int carIDtest = int.Parse(m_pDataCar.ID);
-		if(carIDtest < 10){
+		int numericID = int.Parse(m_pDataCar.ID);
+		if(numericID < 10){
 			gameObject.name = "1000" + m_pDataCar.ID + ". " + m_pDataCar.Name;
-		} else if(carIDtest < 100){
+		} else if(numericID < 100){
 			gameObject.name = "100" + m_pDataCar.ID + ". " + m_pDataCar.Name;
 		} else {
 			gameObject.name = "10" + m_pDataCar.ID + ". " + m_pDataCar.Name;
