@@ -50,22 +50,22 @@ public class DatabaseManager
 	/// </summary>
 	public void LoadDatabaseFromInstruction( string instructions, string dataFolder, string remoteFolder )
 	{
-		List<string[]> list = ReadCSV( instructions + ".csv", dataFolder, remoteFolder );
+		List<string[]> instructionRows = ReadCSV( instructions + ".csv", dataFolder, remoteFolder );
 		
-		if( list == null || list.Count == 0 )
+		if( instructionRows == null || instructionRows.Count == 0 )
 		{
 			Debug.LogError( "DatabaseManager: no instruction file " + instructions );
 			return;
 		}
 		
-		int sheetCol = System.Array.IndexOf( list[0], "Sheet" ), fileCol = System.Array.IndexOf( list[0], "File" ), timeCol = System.Array.IndexOf( list[0], "Timestamp" );
+		int sheetCol = System.Array.IndexOf( instructionRows[0], "Sheet" ), fileCol = System.Array.IndexOf( instructionRows[0], "File" ), timeCol = System.Array.IndexOf( instructionRows[0], "Timestamp" );
 		
 		mInfo.Clear();
 		mRows.Clear();
 		
-		for( int i = 1; i < list.Count; ++i )
+		for( int i = 1; i < instructionRows.Count; ++i )
 		{
-			string[] line = list[i];
+			string[] line = instructionRows[i];
 			List<string[]> rows = ReadCSV( line[fileCol], dataFolder, remoteFolder );
 			
 			if( rows == null || rows.Count == 0 )
