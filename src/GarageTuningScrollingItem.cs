@@ -84,11 +84,11 @@ public class GarageTuningScrollingItem : MonoBehaviour
     /// Takes a value in min..max, not a 0..1 position. Values out of range are clamped to the
     /// nearest bound.
     /// </summary>
-    public void SetSliderValue(float relativeVal)
+    public void SetSliderValue(float tuneValue)
     {
-        relativeVal = Mathf.Clamp(relativeVal, m_fMin, m_fMax);
+        tuneValue = Mathf.Clamp(tuneValue, m_fMin, m_fMax);
 
-        m_pSlider.sliderValue = (relativeVal - m_fMin) / (m_fMax - m_fMin);
+        m_pSlider.sliderValue = (tuneValue - m_fMin) / (m_fMax - m_fMin);
         m_pSlider.sliderValue = Mathf.Round(m_pSlider.sliderValue * 1000) / 1000;
         // The label shows m_fCalculatedValue, which is updated here only indirectly, when the
         // slider raises its change event.
