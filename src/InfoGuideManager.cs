@@ -123,7 +123,7 @@ public class InfoGuideManager {
 		m_NotificationDialogInfo = new GuideNotificationDialogInfo(); 
 		
 		// Only 10 event flags are persisted, keyed by their index.
-		m_IsFirstTimeDone = new bool[10];
+		m_IsFirstTimeDone = new bool[(int)Constants.FirstTimeEvents.Total];
 		for(int i = 0; i < m_IsFirstTimeDone.Length; i++) {
 			if(PlayerPrefs.GetInt(PP_IsFirstTimeDone + i.ToString()) == 1)
 				m_IsFirstTimeDone[i]	= true;
