@@ -77,8 +77,8 @@ public class GhostManager
 
 	/// <summary>
 	/// Columns are read by name in a fixed order, so nameIndex must advance exactly as
-	/// AI_COLUMN_NAMES is laid out: 11 single fields, then 7 upgrades, 10 timings, 3 gear lengths,
-	/// 10 ratios and 10 shift steps.
+	/// AI_COLUMN_NAMES is laid out: 11 single fields, then 7 upgrades, 10 tuning values, 3 colour
+	/// channels, 10 input times and 10 input types.
 	/// </summary>
 	void CreateGhostCar(MTools.MArray rawGhostData, CSVTypeInfo[] typeList, ref AICarData car)
 	{
@@ -93,39 +93,39 @@ public class GhostManager
 		// A missing column makes the as cast yield null and the call throw.
 		int ghostID = (ghostDictData.objectWithKey(Constants.AI_COLUMN_NAMES[nameIndex]) as MTools.MObject).valueAsInt();
 		nameIndex++;
-		string userName = (ghostDictData.objectWithKey(Constants.AI_COLUMN_NAMES[nameIndex]) as MTools.MObject).valueAsString();
+		string flagName = (ghostDictData.objectWithKey(Constants.AI_COLUMN_NAMES[nameIndex]) as MTools.MObject).valueAsString();
 		nameIndex++;
 		string carID = (ghostDictData.objectWithKey(Constants.AI_COLUMN_NAMES[nameIndex]) as MTools.MObject).valueAsString();
 		nameIndex++;
-		int id = (ghostDictData.objectWithKey(Constants.AI_COLUMN_NAMES[nameIndex]) as MTools.MObject).valueAsInt();
+		int classNum = (ghostDictData.objectWithKey(Constants.AI_COLUMN_NAMES[nameIndex]) as MTools.MObject).valueAsInt();
 		nameIndex++;
-		float torqueID = (ghostDictData.objectWithKey(Constants.AI_COLUMN_NAMES[nameIndex]) as MTools.MObject).valueAsFloat();
+		float startRPM = (ghostDictData.objectWithKey(Constants.AI_COLUMN_NAMES[nameIndex]) as MTools.MObject).valueAsFloat();
 		nameIndex++;
-		float maxRPM = (ghostDictData.objectWithKey(Constants.AI_COLUMN_NAMES[nameIndex]) as MTools.MObject).valueAsFloat();
+		float quarterMileTime = (ghostDictData.objectWithKey(Constants.AI_COLUMN_NAMES[nameIndex]) as MTools.MObject).valueAsFloat();
 		nameIndex++;
-		string exhaustFX = (ghostDictData.objectWithKey(Constants.AI_COLUMN_NAMES[nameIndex]) as MTools.MObject).valueAsString();
+		string playerName = (ghostDictData.objectWithKey(Constants.AI_COLUMN_NAMES[nameIndex]) as MTools.MObject).valueAsString();
 		nameIndex++;
-		float RedlineAdjustment = (ghostDictData.objectWithKey(Constants.AI_COLUMN_NAMES[nameIndex]) as MTools.MObject).valueAsFloat();
+		float halfMileTime = (ghostDictData.objectWithKey(Constants.AI_COLUMN_NAMES[nameIndex]) as MTools.MObject).valueAsFloat();
 		nameIndex++;
-		int bTopSpeed = (ghostDictData.objectWithKey(Constants.AI_COLUMN_NAMES[nameIndex]) as MTools.MObject).valueAsInt();
+		int raceDistIdx = (ghostDictData.objectWithKey(Constants.AI_COLUMN_NAMES[nameIndex]) as MTools.MObject).valueAsInt();
 		nameIndex++;
-		float efficiency = (ghostDictData.objectWithKey(Constants.AI_COLUMN_NAMES[nameIndex]) as MTools.MObject).valueAsFloat();
+		float dialInTime = (ghostDictData.objectWithKey(Constants.AI_COLUMN_NAMES[nameIndex]) as MTools.MObject).valueAsFloat();
 		nameIndex++;
-		int gears = (ghostDictData.objectWithKey(Constants.AI_COLUMN_NAMES[nameIndex]) as MTools.MObject).valueAsInt();
+		int proRating = (ghostDictData.objectWithKey(Constants.AI_COLUMN_NAMES[nameIndex]) as MTools.MObject).valueAsInt();
 		nameIndex++;
 		int[] upgrades = new int[7];
 		FillGhostStat(ghostDictData, typeList, ref upgrades, nameIndex, 7);
 		nameIndex += 7;
-		float[] timings = new float[10];
-		FillGhostStat(ghostDictData, typeList, ref timings, nameIndex, 10);
+		float[] tuning = new float[10];
+		FillGhostStat(ghostDictData, typeList, ref tuning, nameIndex, 10);
 		nameIndex += 10;
-		int[] gearLengths = new int[3];
-		FillGhostStat(ghostDictData, typeList, ref gearLengths, nameIndex, 3);
+		int[] color = new int[3];
+		FillGhostStat(ghostDictData, typeList, ref color, nameIndex, 3);
 		nameIndex += 3;
-		float[] ratios = new float[10];
-		FillGhostStat(ghostDictData, typeList, ref ratios, nameIndex, 10);
+		float[] inputTimes = new float[10];
+		FillGhostStat(ghostDictData, typeList, ref inputTimes, nameIndex, 10);
 		nameIndex += 10;
-		// ShiftPattern_1~10
+		// InputType1~10
 		string[] shiftPattern = new string[10];
 		FillGhostStat(ghostDictData, typeList, ref shiftPattern, nameIndex, 10);
 		nameIndex += 10;
@@ -157,10 +157,10 @@ public class GhostManager
 		// car.
 		DataCar dataCar = DataManager.Instance.GetCars().GetCar(carID);
 		
-		car = AICarData.CreateCarData(0f, dataCar, upgrades, ratios, shifts.ToArray(), 
-									timings, torqueID, gearLengths, userName, id, 
-									bTopSpeed, gears, efficiency, 1f, maxRPM, 
-									RedlineAdjustment, 21f, 
-									"WorldChamp", exhaustFX, 0);
+		car = AICarData.CreateCarData(0f, dataCar, upgrades, inputTimes, shifts.ToArray(), 
+									tuning, startRPM, color, flagName, classNum, 
+									raceDistIdx, proRating, dialInTime, 1f, quarterMileTime, 
+									halfMileTime, 21f, 
+									"WorldChamp", playerName, 0);
 	}	
 }
