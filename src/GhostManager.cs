@@ -113,22 +113,22 @@ public class GhostManager
 		nameIndex++;
 		int proRating = (ghostDictData.objectWithKey(Constants.AI_COLUMN_NAMES[nameIndex]) as MTools.MObject).valueAsInt();
 		nameIndex++;
-		int[] upgrades = new int[7];
-		FillGhostStat(ghostDictData, typeList, ref upgrades, nameIndex, 7);
-		nameIndex += 7;
+		int[] upgrades = new int[Constants.MAX_AI_UPGRADES];
+		FillGhostStat(ghostDictData, typeList, ref upgrades, nameIndex, Constants.MAX_AI_UPGRADES);
+		nameIndex += Constants.MAX_AI_UPGRADES;
 		float[] tuning = new float[10];
 		FillGhostStat(ghostDictData, typeList, ref tuning, nameIndex, 10);
 		nameIndex += 10;
 		int[] color = new int[3];
 		FillGhostStat(ghostDictData, typeList, ref color, nameIndex, 3);
 		nameIndex += 3;
-		float[] inputTimes = new float[10];
-		FillGhostStat(ghostDictData, typeList, ref inputTimes, nameIndex, 10);
-		nameIndex += 10;
+		float[] inputTimes = new float[Constants.MAX_AI_INPUT];
+		FillGhostStat(ghostDictData, typeList, ref inputTimes, nameIndex, Constants.MAX_AI_INPUT);
+		nameIndex += Constants.MAX_AI_INPUT;
 		// InputType1~10
-		string[] shiftPattern = new string[10];
-		FillGhostStat(ghostDictData, typeList, ref shiftPattern, nameIndex, 10);
-		nameIndex += 10;
+		string[] shiftPattern = new string[Constants.MAX_AI_INPUT];
+		FillGhostStat(ghostDictData, typeList, ref shiftPattern, nameIndex, Constants.MAX_AI_INPUT);
+		nameIndex += Constants.MAX_AI_INPUT;
 		
 		BetterList<int> shifts = new BetterList<int>();
 		
@@ -137,19 +137,19 @@ public class GhostManager
 		{
 			if (shiftPattern[i] == "Up")
 			{
-				shifts.Add(0);
+				shifts.Add((int)Constants.INPUT_TYPE_NAME.UP);
 			}
 			else if (shiftPattern[i] == "Down")
 			{
-				shifts.Add(1);
+				shifts.Add((int)Constants.INPUT_TYPE_NAME.DOWN);
 			}
 			else if (shiftPattern[i] == "Nitro")
 			{
-				shifts.Add(2);				
+				shifts.Add((int)Constants.INPUT_TYPE_NAME.NITRO);				
 			}
 			else
 			{	
-				shifts.Add(3);				
+				shifts.Add((int)Constants.INPUT_TYPE_NAME.NONE);				
 			}
 		}
 		
