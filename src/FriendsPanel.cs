@@ -490,9 +490,9 @@ public class FriendsPanel : IBasePanel
     {
         AudioManager.Play("button_tap");
 
-        if (nClick == 0)
+        if (nClick == (int)Constants.CLICK_TYPE.CLICK_BUTTON)
         {
-            if (nValue == 8)
+            if (nValue == (int)PanelManager.PanelNames.Game)
             {
                 // m_sSelectedFriendName may be null if the list has never loaded.
                 FuriousSoaring.Instance.RequestRaceData(m_sSelectedFriendName, "0");
@@ -502,12 +502,12 @@ public class FriendsPanel : IBasePanel
                 base.HandleClick(nClick, nValue);
             }
         }
-        if (nClick == 1)
+        if (nClick == (int)Constants.CLICK_TYPE.BACK_BUTTON)
         {
             GoBack();
             FuriousSoaring.Instance.RemoveDelegate(m_dSoaringDelegate);
         }
-        if (nClick == 5)
+        if (nClick == (int)Constants.CLICK_TYPE.SIDE_BUTTON)
         {
             Constants.CurrentRaceCBD = Constants.CHOOSE_CAR_RACE_CBD.DialIn;
             // The delegate is removed right after the request, so this panel never receives the

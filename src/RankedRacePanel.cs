@@ -348,10 +348,10 @@ public class RankedRacePanel : IBasePanel
 	
 
 	public override void HandleClick(int nClick, int nValue){
-		if(nClick == 0){
+		if(nClick == (int)Constants.CLICK_TYPE.CLICK_BUTTON){
 			AudioManager.Play("button_tap");
 			// Value 8 is both the race button and the panel the race opens.
-			if(nValue == 8){
+			if(nValue == (int)PanelManager.PanelNames.Game){
                 PanelManager.PanelNames destination = (PanelManager.PanelNames)nValue;
 
                 if(m_pClassicBracketToggle.isOn == false)
@@ -392,14 +392,14 @@ public class RankedRacePanel : IBasePanel
 			FuriousSoaring.Instance.RemoveDelegate(m_dRankedSoaringDelegate);
 			m_dRankedSoaringDelegate = null;
 		}
-		if(nClick == 1){// back button
+		if(nClick == (int)Constants.CLICK_TYPE.BACK_BUTTON){// back button
 			AudioManager.Play("button_tap");
 			FuriousSoaring.Instance.RemoveDelegate(m_dRankedSoaringDelegate);
 			m_dRankedSoaringDelegate = null;
 			
 			GoBack();
 
-		}else if(nClick == 5){//dial in button
+		}else if(nClick == (int)Constants.CLICK_TYPE.SIDE_BUTTON){//dial in button
 
 			AudioManager.Play("button_tap");
 			PanelManager.PanelNames destination = (PanelManager.PanelNames)nValue;
