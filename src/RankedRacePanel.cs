@@ -198,9 +198,9 @@ public class RankedRacePanel : IBasePanel
 
         // Without a car (a selected car ID missing from the player's cars) m_pCar stays null and
         // no standings are asked for.
-        string HaveName = PlayerInfo.SelectedCarID;
+        string selectedCarID = PlayerInfo.SelectedCarID;
 
-		PlayerCar haveCar = DataManager.Instance.GetPlayerCars().GetCar(HaveName);
+		PlayerCar haveCar = DataManager.Instance.GetPlayerCars().GetCar(selectedCarID);
 
 		if(haveCar != null){
 			Color haveColor = new Color();
@@ -609,21 +609,21 @@ public class RankedRacePanel : IBasePanel
 
         for (int i = 0; i < n; i++)
         {
-            int min = i;
+            int highest = i;
 
             for (int j = i + 1; j < n; j++)
             {
                 SoaringDictionary a = (SoaringDictionary)data.objectAtIndex(j);
                 int aP = TypeConversions.ConvertStringToInt((SoaringValue)a.objectWithKey("proRating").ToString(), 1);
 
-                SoaringDictionary b = (SoaringDictionary)data.objectAtIndex(min);
+                SoaringDictionary b = (SoaringDictionary)data.objectAtIndex(highest);
                 int bP = TypeConversions.ConvertStringToInt((SoaringValue)b.objectWithKey("proRating").ToString(), 1);
 
                 if (aP > bP)
-                    min = j;
+                    highest = j;
             }
-            if (min != i)
-                data.swapObjects(i, min);
+            if (highest != i)
+                data.swapObjects(i, highest);
         }
 
         return data;
@@ -645,7 +645,7 @@ public class RankedRacePanel : IBasePanel
 
     private float CalculateActualScore(float[] opponentTime, float playerTime)
     {
-        float num = 0.0f;
+        float wins = 0.0f;
 
         for (int i = 0; i < opponentTime.Length; i++)
         {
@@ -653,11 +653,11 @@ public class RankedRacePanel : IBasePanel
             // player's.
             if (opponentTime[i] >= playerTime + 0.001f)
             {
-                num++;
+                wins++;
             }
         }
 
-        return num;
+        return wins;
     }
 
     private float CalculateNewRating(float[] opponentRatings, float[] opponentTime, float playerTime, float playerRating)
@@ -677,11 +677,11 @@ public class RankedRacePanel : IBasePanel
             }
         }
 
-        float fortnightlyScore = CalculateExpectedScore(opponentRatings, playerRating);
+        float expectedScore = CalculateExpectedScore(opponentRatings, playerRating);
         float actualScore = CalculateActualScore(opponentTime, playerTime);
 
         // Example: K 32, 6 wins, expected 5 gives a new rating 32 higher.
-        return (playerRating + selectedK * (actualScore - fortnightlyScore));
+        return (playerRating + selectedK * (actualScore - expectedScore));
     }
 
     private class RankedSoaringDelegate : FuriousSoaringDelegate
