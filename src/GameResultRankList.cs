@@ -127,13 +127,13 @@ public class GameResultRankList : MonoBehaviour {
         this.m_pGrid.Reposition();
     }
 
-    void AddItem(RankedResult dic, int raceDistIdx, int standing)
+    void AddItem(RankedResult result, int raceDistIdx, int standing)
     {
 
         GameObject go = NGUITools.AddChild(this.m_pGrid.gameObject, this.m_pRankItem.gameObject);
         GameResultsRankItem item = go.GetComponent<GameResultsRankItem>();
 
-        item.Initialize(dic, raceDistIdx, standing);
+        item.Initialize(result, raceDistIdx, standing);
 
     }
 

@@ -16,11 +16,11 @@ public class GameResultsRankItem : MonoBehaviour {
 	/// Row colours and texts are set on every call, so a pooled item can be re-initialised for a
 	/// new result without stale state.
 	/// </summary>
-	public void Initialize(RankedResult dic, int raceIdx, int standing)
+	public void Initialize(RankedResult result, int raceIdx, int standing)
 	{
 		Color col = m_cOthersColor;
 		
-		if(FuriousSoaring.Instance.UserName.Equals(dic.playerName))
+		if(FuriousSoaring.Instance.UserName.Equals(result.playerName))
 		{
 			col = m_cUserColor;
 		}
@@ -32,20 +32,20 @@ public class GameResultsRankItem : MonoBehaviour {
 		m_pCarLabel.color = col;
 
 		m_pStanding.text = standing.ToString();
-		m_pDriverName.text = dic.playerName;
-		m_pRating.text = dic.rating.ToString();
+		m_pDriverName.text = result.playerName;
+		m_pRating.text = result.rating.ToString();
 		
 		// Race index 0 shows the quarter time; any other index shows the half time.
 		if(raceIdx == 0)
 		{
-			m_pRacingTime.text = dic.quarterRaceTime.ToString();
+			m_pRacingTime.text = result.quarterRaceTime.ToString();
 		}
 		else
 		{
-			m_pRacingTime.text = dic.halfRaceTime.ToString();
+			m_pRacingTime.text = result.halfRaceTime.ToString();
 		}
 		
-		m_dCar = DataManager.Instance.GetCars().GetCar(dic.carID);	
+		m_dCar = DataManager.Instance.GetCars().GetCar(result.carID);	
 		m_pCarLabel.text = m_dCar.CarModel;
 		
 		// Padding the standing to two digits makes "02" sort before "10" when siblings are ordered
