@@ -20,47 +20,47 @@ public class LeaderboardsScrollList : MonoBehaviour {
 		UIDragPanelContents contents = transform.parent.GetComponent<UIDragPanelContents>();
 		
 		foreach( string leaderboardName in leaderboardNames ){
-			Transform newCar = Instantiate( leaderboardButtonPrefab ) as Transform;
+			Transform newButton = Instantiate( leaderboardButtonPrefab ) as Transform;
 			// Prefers a child grid as parent so the grid can lay out items; otherwise parents to
 			// this transform.
 			if( GetComponentInChildren<UIGrid>() ){
-				newCar.parent = GetComponentInChildren<UIGrid>().transform;
+				newButton.parent = GetComponentInChildren<UIGrid>().transform;
 			}
 			else{
-				newCar.parent = transform;
+				newButton.parent = transform;
 			}
 			// Reset scale after reparenting, which otherwise keeps the world scale.
-			newCar.localScale = new Vector3( 1, 1, 1 );
-			UIScrollViewButton scrollButton = newCar.GetComponent<UIScrollViewButton>();
-			BoxCollider box = newCar.GetComponent<BoxCollider>();
+			newButton.localScale = new Vector3( 1, 1, 1 );
+			UIScrollViewButton scrollButton = newButton.GetComponent<UIScrollViewButton>();
+			BoxCollider box = newButton.GetComponent<BoxCollider>();
 			// Rows step down by the collider height; row 2 of a 40-high collider sits at y minus
 			// 80.
-			newCar.transform.localPosition = new Vector3( 0, -box.size.y*current, 0 );
+			newButton.transform.localPosition = new Vector3( 0, -box.size.y*current, 0 );
 			
 			// Links the button to the drag contents so drags on it scroll the list.
 			if( scrollButton && contents ){
 				scrollButton.scrollView = contents;
 			}
 			
-			UILabel leaderboardLabel = newCar.GetComponentInChildren<UILabel>();
+			UILabel leaderboardLabel = newButton.GetComponentInChildren<UILabel>();
 			
 			if( leaderboardLabel ){
 				leaderboardLabel.text = leaderboardName;
 			}
 			
-			SetLeaderboardNameState sc = newCar.GetComponent<SetLeaderboardNameState>();
+			SetLeaderboardNameState sc = newButton.GetComponent<SetLeaderboardNameState>();
 			
 			if( sc ){
 				sc.leaderboardName = leaderboardName;
 			}
 			
-			PanelButton pb = newCar.GetComponent<PanelButton>();
+			PanelButton pb = newButton.GetComponent<PanelButton>();
 			
 			if( pb ){
 				pb.PanelTarget = PanelManager.PanelNames.LeaderboardName;
 			}
 			
-			leaderboardButtons.Add( newCar );
+			leaderboardButtons.Add( newButton );
 			
 			current++;
 		}
