@@ -12,12 +12,12 @@ public class LeaderboardPanel : IBasePanel
 	/// <summary>
 	/// Static so the next panel can read the choice without holding a reference.
 	/// </summary>
-	static int m_pSelectedLeaderboard = 0;
+	static int m_iSelectedLeaderboard = 0;
 	public static int SelectedLeaderboard
 	{
 		get
 		{
-			return m_pSelectedLeaderboard;
+			return m_iSelectedLeaderboard;
 		}
 	}
 
@@ -43,7 +43,7 @@ public class LeaderboardPanel : IBasePanel
 	void LeaderboardClickCallback( int id )
 	{
 		// Must be set before Open, since the opened panel reads it during Initialize.
-		m_pSelectedLeaderboard = id;
+		m_iSelectedLeaderboard = id;
 		Open( PanelManager.PanelNames.LeaderboardName );
 	}
 	
