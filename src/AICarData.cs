@@ -38,7 +38,7 @@ public class AICarData
 	private string							m_sFlagSpriteName;
 	private int								m_iClass;
 	private int								m_iRaceDistIndex;
-	private float							m_iProRating;
+	private float							m_fProRating;
 	private float							m_fDialInTime;
 	private float							m_fReactionTime;
 	private float							m_fQuarterMileTime;
@@ -113,7 +113,7 @@ public class AICarData
 			m_sFlagSpriteName = flagName,
 			m_iClass = classNum,
 			m_iRaceDistIndex = raceDistIdx,
-			m_iProRating = proRating,
+			m_fProRating = proRating,
 			m_fDialInTime = dialInTime,
 			m_fReactionTime = reactionTime,
 			m_fQuarterMileTime = quarterMileTime,
@@ -419,7 +419,7 @@ public class AICarData
 		
 	public float ProRating()
 	{
-		return m_iProRating;
+		return m_fProRating;
 	}
 	
 	public float DialInTime()
