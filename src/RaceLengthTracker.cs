@@ -9,9 +9,9 @@ public class RaceLengthTracker : MonoBehaviour {
 	void Start () {
 		// RequireComponent ensures the UIRadioButton exists on this object.
 		radio = GetComponent<UIRadioButton>();
-		radio.stateChange += UpdateOpponent;
+		radio.stateChange += UpdateRaceLength;
 	}
 	
-	private void UpdateOpponent() {
+	private void UpdateRaceLength() {
 	}
 }
