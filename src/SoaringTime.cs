@@ -18,8 +18,8 @@ public static class SoaringTime
     }
 
     // Updates the last retrieved server time.  Cannot change the server time offset.
-    internal static void UpdateServerTime(ulong l)
+    internal static void UpdateServerTime(ulong serverTime)
     {
-        sSoaringLastServerTime = (int)l;
+        sSoaringLastServerTime = (int)serverTime;
     }
 }
