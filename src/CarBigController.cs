@@ -231,12 +231,12 @@ public class CarBigController : MonoBehaviour
 		{
 			// Stays null if the prefab has no ParticleSystem, so the next call creates another
 			// instance.
-			PlayerPFXEmitter[wheelID] = (ParticleSystem) gobj.GetComponent<ParticleSystem>();
+			PlayerPFXEmitter[wheelID] = gobj.GetComponent<ParticleSystem>();
 			pfx = PlayerPFXEmitter[wheelID];
 		}
 		else
 		{
-			AIPFXEmitter[wheelID] = (ParticleSystem) gobj.GetComponent<ParticleSystem>();
+			AIPFXEmitter[wheelID] = gobj.GetComponent<ParticleSystem>();
 			pfx = AIPFXEmitter[wheelID];
 		}
 		
