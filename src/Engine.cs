@@ -186,7 +186,7 @@ public class Engine
 
         float[] tuning = playerCar != null && playerCar.Tuning != null && playerCar.Tuning.Length >= (int)PlayerCar.eTuning.NumTuning ? playerCar.Tuning : null;
         float aero = tuning != null ? Mathf.Clamp01(tuning[(int)PlayerCar.eTuning.DownForce]) : Constants.TUNING_INITIAL_AERO;
-        m_fNitroDuration = tuning != null ? Mathf.Clamp(tuning[(int)PlayerCar.eTuning.Nitro], Constants.TUNING_MIN[0], Constants.TUNING_MAX[0]) : Constants.TUNING_INITIAL_NITRO;
+        m_fNitroDuration = tuning != null ? Mathf.Clamp(tuning[(int)PlayerCar.eTuning.Nitro], Constants.TUNING_MIN[(int)PlayerCar.eTuning.Nitro], Constants.TUNING_MAX[(int)PlayerCar.eTuning.Nitro]) : Constants.TUNING_INITIAL_NITRO;
         // A shorter burn is stronger: the tuning screen shows 300 / seconds percent.
         m_fNitroFactor = car.fNOStat[Level(levels, PlayerCar.eUpgrades.Nitro)] / divisor * Constants.TUNING_INITIAL_NITRO / m_fNitroDuration;
 
