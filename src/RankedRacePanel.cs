@@ -227,7 +227,7 @@ public class RankedRacePanel : IBasePanel
 
         // Created before any request or dialog, because every failure path only changes its title.
         m_NotificationDialogInfo = new NotificationDialogInfo();
-        m_NotificationDialogInfo.Initialize("Couldn't find ranked.", new IDialogInfo.DialogButtonClicked(CloseNotification));
+        m_NotificationDialogInfo.Initialize("Couldn't find ranked.", CloseNotification);
 
 
         if (StatsManager.Instance.SoaringTimedOut() || !Soaring.IsOnline)

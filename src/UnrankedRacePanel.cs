@@ -376,7 +376,7 @@ public class UnrankedRacePanel : IBasePanel {
         m_pWagerGrid.Init();
 
         // dial toggle-boxes
-        m_pRaceLengthToggle.onClickDelegate = new UIToggleButton.OnClickDelegate(this.DistanceToggleChange);
+        m_pRaceLengthToggle.onClickDelegate = DistanceToggleChange;
         m_pOpponentGrid.stateChange += OpponentSelectChange;
         m_pWagerGrid.stateChange += CurrencyStateChange;
 
@@ -421,16 +421,16 @@ public class UnrankedRacePanel : IBasePanel {
         // Set up notification dialog.
         m_NotificationDialogInfo = new NotificationDialogInfo();
         m_NotificationDialogInfo.Initialize("Unable to find match.",
-                                            new IDialogInfo.DialogButtonClicked(CloseNotification));
+                                            CloseNotification);
         m_NotConnectedNotificationDialogInfo = new NotificationDialogInfo();
         m_NotConnectedNotificationDialogInfo.Initialize("You're not connected.",
-                                                        new IDialogInfo.DialogButtonClicked(CloseNotConnectedNotification));
+                                                        CloseNotConnectedNotification);
         m_TimeoutNotificationDialogInfo = new NotificationDialogInfo();
         m_TimeoutNotificationDialogInfo.Initialize("Server timed out, your connection may be too slow.",
-                                                        new IDialogInfo.DialogButtonClicked(CloseTimeoutNotification));
+                                                        CloseTimeoutNotification);
         m_NoMoneyWagerDialogInfo = new NotificationDialogInfo();
         m_NoMoneyWagerDialogInfo.Initialize("You do not have enough SC to\nwager on the race!",
-                                            new IDialogInfo.DialogButtonClicked(CloseNoMoneyWagerDialog));
+                                            CloseNoMoneyWagerDialog);
 
         // Set up check network dialog.
         m_CheckingNetworkDialogInfo = new NoBtnNotificationDialogInfo();
@@ -439,7 +439,7 @@ public class UnrankedRacePanel : IBasePanel {
         if (!InfoGuideManager.Instance.IsFirstTimeEventDone(Constants.FirstTimeEvents.Unranked))
         {
             InfoGuideManager.Instance.DisplayFirstTimeEvent(Constants.FirstTimeEvents.Unranked, 
-                                                            new InfoGuideManager.FirstTimeDialogCallback(FirstTimeCallback), true);
+                                                            FirstTimeCallback, true);
         }
     }
 

@@ -108,11 +108,11 @@ public class WorldChampionshipsPanel : IBasePanel {
         // Set up notification dialo.
         m_NotificationDialogInfo = new NotificationDialogInfo();
         m_NotificationDialogInfo.Initialize("Your current car's class is too low\n to face the next challenger.",
-                                            new IDialogInfo.DialogButtonClicked(NotificationDialogButtonClicked));
+                                            NotificationDialogButtonClicked);
 
         if (!InfoGuideManager.Instance.IsFirstTimeEventDone(Constants.FirstTimeEvents.WorldChamp))
         {
-            InfoGuideManager.Instance.DisplayFirstTimeEvent(Constants.FirstTimeEvents.WorldChamp, new InfoGuideManager.FirstTimeDialogCallback(FirstTimeCallback));
+            InfoGuideManager.Instance.DisplayFirstTimeEvent(Constants.FirstTimeEvents.WorldChamp, FirstTimeCallback);
         }
     }
 
