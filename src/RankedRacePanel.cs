@@ -198,9 +198,9 @@ public class RankedRacePanel : IBasePanel
 
         // Without a car (a selected car ID missing from the player's cars) m_pCar stays null and
         // no standings are asked for.
-        string HaveName = PlayerInfo.SelectedCarID;
+        string selectedCarID = PlayerInfo.SelectedCarID;
 
-		PlayerCar haveCar = DataManager.Instance.GetPlayerCars().GetCar(HaveName);
+		PlayerCar haveCar = DataManager.Instance.GetPlayerCars().GetCar(selectedCarID);
 
 		if(haveCar != null){
 			Color haveColor = new Color();
@@ -227,7 +227,7 @@ public class RankedRacePanel : IBasePanel
 
         // Created before any request or dialog, because every failure path only changes its title.
         m_NotificationDialogInfo = new NotificationDialogInfo();
-        m_NotificationDialogInfo.Initialize("Couldn't find ranked.", new IDialogInfo.DialogButtonClicked(CloseNotification));
+        m_NotificationDialogInfo.Initialize("Couldn't find ranked.", CloseNotification);
 
 
         if (StatsManager.Instance.SoaringTimedOut() || !Soaring.IsOnline)
@@ -348,10 +348,10 @@ public class RankedRacePanel : IBasePanel
 	
 
 	public override void HandleClick(int nClick, int nValue){
-		if(nClick == 0){
+		if(nClick == (int)Constants.CLICK_TYPE.CLICK_BUTTON){
 			AudioManager.Play("button_tap");
 			// Value 8 is both the race button and the panel the race opens.
-			if(nValue == 8){
+			if(nValue == (int)PanelManager.PanelNames.Game){
                 PanelManager.PanelNames destination = (PanelManager.PanelNames)nValue;
 
                 if(m_pClassicBracketToggle.isOn == false)
@@ -392,14 +392,14 @@ public class RankedRacePanel : IBasePanel
 			FuriousSoaring.Instance.RemoveDelegate(m_dRankedSoaringDelegate);
 			m_dRankedSoaringDelegate = null;
 		}
-		if(nClick == 1){// back button
+		if(nClick == (int)Constants.CLICK_TYPE.BACK_BUTTON){// back button
 			AudioManager.Play("button_tap");
 			FuriousSoaring.Instance.RemoveDelegate(m_dRankedSoaringDelegate);
 			m_dRankedSoaringDelegate = null;
 			
 			GoBack();
 
-		}else if(nClick == 5){//dial in button
+		}else if(nClick == (int)Constants.CLICK_TYPE.SIDE_BUTTON){//dial in button
 
 			AudioManager.Play("button_tap");
 			PanelManager.PanelNames destination = (PanelManager.PanelNames)nValue;
@@ -609,21 +609,21 @@ public class RankedRacePanel : IBasePanel
 
         for (int i = 0; i < n; i++)
         {
-            int min = i;
+            int highest = i;
 
             for (int j = i + 1; j < n; j++)
             {
                 SoaringDictionary a = (SoaringDictionary)data.objectAtIndex(j);
                 int aP = TypeConversions.ConvertStringToInt((SoaringValue)a.objectWithKey("proRating").ToString(), 1);
 
-                SoaringDictionary b = (SoaringDictionary)data.objectAtIndex(min);
+                SoaringDictionary b = (SoaringDictionary)data.objectAtIndex(highest);
                 int bP = TypeConversions.ConvertStringToInt((SoaringValue)b.objectWithKey("proRating").ToString(), 1);
 
                 if (aP > bP)
-                    min = j;
+                    highest = j;
             }
-            if (min != i)
-                data.swapObjects(i, min);
+            if (highest != i)
+                data.swapObjects(i, highest);
         }
 
         return data;
@@ -645,7 +645,7 @@ public class RankedRacePanel : IBasePanel
 
     private float CalculateActualScore(float[] opponentTime, float playerTime)
     {
-        float num = 0.0f;
+        float wins = 0.0f;
 
         for (int i = 0; i < opponentTime.Length; i++)
         {
@@ -653,11 +653,11 @@ public class RankedRacePanel : IBasePanel
             // player's.
             if (opponentTime[i] >= playerTime + 0.001f)
             {
-                num++;
+                wins++;
             }
         }
 
-        return num;
+        return wins;
     }
 
     private float CalculateNewRating(float[] opponentRatings, float[] opponentTime, float playerTime, float playerRating)
@@ -677,11 +677,11 @@ public class RankedRacePanel : IBasePanel
             }
         }
 
-        float fortnightlyScore = CalculateExpectedScore(opponentRatings, playerRating);
+        float expectedScore = CalculateExpectedScore(opponentRatings, playerRating);
         float actualScore = CalculateActualScore(opponentTime, playerTime);
 
         // Example: K 32, 6 wins, expected 5 gives a new rating 32 higher.
-        return (playerRating + selectedK * (actualScore - fortnightlyScore));
+        return (playerRating + selectedK * (actualScore - expectedScore));
     }
 
     private class RankedSoaringDelegate : FuriousSoaringDelegate
