@@ -68,7 +68,7 @@ public class GamePanel : IBasePanel
 	/// Total track length in meters, including the pre-stage run-up. SetRaceLength overwrites the
 	/// default, and a car has finished when its position divided by this reaches 1.
 	/// </summary>
-	private float fTrackSize = 1609.34f;
+	private float fTrackSize = fOneMile;
 
 	private float fQuarterMileLength = 402.335f;
 
@@ -503,10 +503,9 @@ public class GamePanel : IBasePanel
 	/// </summary>
 	private void GrayTutorial1()
 	{
-		UISprite[] componentsInChildren = GetComponentsInChildren<UISprite>();
-		foreach (UISprite uISprite in componentsInChildren)
+		foreach (UISprite sprite in GetComponentsInChildren<UISprite>())
 		{
-			uISprite.color = Color.gray;
+			sprite.color = Color.gray;
 		}
 		m_pGearCounter.color = Color.gray;
 		m_pSpeedCounter.color = Color.gray;
@@ -544,10 +543,9 @@ public class GamePanel : IBasePanel
 	/// </summary>
 	private void UnGrayTutorial2()
 	{
-		UISprite[] componentsInChildren = GetComponentsInChildren<UISprite>();
-		foreach (UISprite uISprite in componentsInChildren)
+		foreach (UISprite sprite in GetComponentsInChildren<UISprite>())
 		{
-			uISprite.color = Color.white;
+			sprite.color = Color.white;
 		}
 		m_pGearCounter.color = Color.white;
 		m_pSpeedCounter.color = Color.white;
@@ -562,10 +560,9 @@ public class GamePanel : IBasePanel
 	/// </summary>
 	private void GrayTutorial3()
 	{
-		UISprite[] componentsInChildren = GetComponentsInChildren<UISprite>();
-		foreach (UISprite uISprite in componentsInChildren)
+		foreach (UISprite sprite in GetComponentsInChildren<UISprite>())
 		{
-			uISprite.color = Color.gray;
+			sprite.color = Color.gray;
 		}
 		m_pGearCounter.color = Color.gray;
 		m_pSpeedCounter.color = Color.gray;
@@ -580,10 +577,9 @@ public class GamePanel : IBasePanel
 
 	private void UnGrayTutorial3()
 	{
-		UISprite[] componentsInChildren = GetComponentsInChildren<UISprite>();
-		foreach (UISprite uISprite in componentsInChildren)
+		foreach (UISprite sprite in GetComponentsInChildren<UISprite>())
 		{
-			uISprite.color = Color.white;
+			sprite.color = Color.white;
 		}
 		m_pGearCounter.color = Color.white;
 		m_pSpeedCounter.color = Color.white;
@@ -655,9 +651,9 @@ public class GamePanel : IBasePanel
 		// With null data the background already held, if any, is still initialized and parented.
 		if (data != null)
 		{
-			GameObject original = data as GameObject;
-			GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(original);
-			m_pGameBackground = gameObject.GetComponent<GameBackground>();
+			GameObject backgroundPrefab = data as GameObject;
+			GameObject background = (GameObject)UnityEngine.Object.Instantiate(backgroundPrefab);
+			m_pGameBackground = background.GetComponent<GameBackground>();
 		}
 		if (m_pGameBackground == null)
 		{
@@ -696,10 +692,9 @@ public class GamePanel : IBasePanel
 		fCarMetersMaxAccell = raceVisuals.m_MetersOnScreen * 0.175f;
 		InitialRPM_Acceleration = PanelManager.Instance.designerTools.revAccelerationConstant;
 		InitialRPM_AccelerationDown = PanelManager.Instance.designerTools.revAccelerationConstantDown;
-		GameButton[] componentsInChildren = gameObject.GetComponentsInChildren<GameButton>();
-		foreach (GameButton gameButton in componentsInChildren)
+		foreach (GameButton gameButton in gameObject.GetComponentsInChildren<GameButton>())
 		{
-			if (!(gameButton == null))
+			if (gameButton != null)
 			{
 				gameButton.Initialize(this);
 			}
@@ -715,7 +710,7 @@ public class GamePanel : IBasePanel
 		m_pMinimap = GetComponentInChildren<GameMinimap>();
 		m_pMinimap.Initialize(fTrackSize);
 		string carID = "1";
-		string text = "Debug Text";
+		string debugText = "Debug Text";
 		// The opponent is chosen in priority order: server or ghost data, then the selected local
 		// car, then car "1". Only the first case supplies a dial-in time and recorded inputs.
 		if (LastRaceInformation.Instance.m_aiCar != null)
@@ -725,22 +720,22 @@ public class GamePanel : IBasePanel
 			ecar.fAI_ShiftTimes = aiCarData.getInputTimes();
 			ecar.fAI_ShiftTypes = aiCarData.getInputTypes();
 			fEnemyDialInTime = aiCarData.DialInTime();
-			text = ((LastRaceInformation.Instance.m_eRaceType != LastRaceInformation.RACE_TYPE.WORLD) ? ("Racing Server Car. Player: " + aiCarData.GetPlayerName() + ", Class: " + aiCarData.GetClassNum()) : ("Racing WC Ghost Car. Player: " + aiCarData.GetPlayerName() + ", Class: " + aiCarData.GetClassNum()));
+			debugText = (LastRaceInformation.Instance.m_eRaceType == LastRaceInformation.RACE_TYPE.WORLD) ? ("Racing WC Ghost Car. Player: " + aiCarData.GetPlayerName() + ", Class: " + aiCarData.GetClassNum()) : ("Racing Server Car. Player: " + aiCarData.GetPlayerName() + ", Class: " + aiCarData.GetClassNum());
 		}
 		else if (PlayerInfo.SelectedCarID != null)
 		{
 			carID = PlayerInfo.SelectedCarID;
 			ecar = DataManager.Instance.GetCars().GetCar(carID);
 			fEnemyDialInTime = 0f;
-			text = "Racing Local Car Match.";
+			debugText = "Racing Local Car Match.";
 		}
 		else
 		{
 			ecar = DataManager.Instance.GetCars().GetCar(carID);
 			fEnemyDialInTime = 0f;
-			text = "Racing Default Local Car.";
+			debugText = "Racing Default Local Car.";
 		}
-		debugTextForRanked.text = text;
+		debugTextForRanked.text = debugText;
 		NGUITools.SetActive(debugTextForRanked.gameObject, false);
 		// playerCar holds the owned car's upgrades and tuning; pcar holds the car's static data.
 		// Both come from PlayerInfo.
@@ -753,22 +748,22 @@ public class GamePanel : IBasePanel
 		}
 		// Upgrades[3] is the nitro level. Without it the button is hidden, and bWasNitroUsed is
 		// set true so no nitro input is recorded.
-		if (playerCar.Upgrades[3] <= 0)
+		if (playerCar.Upgrades[(int)PlayerCar.eUpgrades.Nitro] <= 0)
 		{
 			NGUITools.SetActive(m_pNitroButton.gameObject, false);
 			bWasNitroUsed = true;
 			m_pNitroButton.gameObject.SetActiveRecursively(false);
 			isNitroAvailable = false;
 		}
-		string carAssetBundleName;
+		string backgroundBundleName;
 		if (LastRaceInformation.Instance.m_eRaceType == LastRaceInformation.RACE_TYPE.WORLD)
 		{
 			ChampProgression curWorldChampInfo = ProgressionManager.Instance.GetCurWorldChampInfo();
-			carAssetBundleName = Constants.RACE_COUNTRY_PREFAB_NAME[curWorldChampInfo.iClass];
+			backgroundBundleName = Constants.RACE_COUNTRY_PREFAB_NAME[curWorldChampInfo.iClass];
 		}
 		else
 		{
-			carAssetBundleName = Constants.RACE_COUNTRY_PREFAB_NAME[(int)playerCar.classLvl];
+			backgroundBundleName = Constants.RACE_COUNTRY_PREFAB_NAME[(int)playerCar.classLvl];
 		}
 		// Drops any background left from an earlier race before a new one is requested. The field
 		// is nulled even if Destroy only runs at end of frame.
@@ -779,10 +774,10 @@ public class GamePanel : IBasePanel
 		m_pGameBackground = null;
 		// If the bundle is already cached, the call returns it immediately. It is then handled as
 		// if the callback had fired with state 1.
-		object obj = AssetManager2.Instance.LoadAssetBundle(carAssetBundleName, carAssetBundleName, "Background", OnBackgroundLoadStatus);
-		if (obj != null)
+		object cachedBackground = AssetManager2.Instance.LoadAssetBundle(backgroundBundleName, backgroundBundleName, "Background", OnBackgroundLoadStatus);
+		if (cachedBackground != null)
 		{
-			OnBackgroundLoadStatus(carAssetBundleName, obj, 1);
+			OnBackgroundLoadStatus(backgroundBundleName, cachedBackground, 1);
 		}
 		// Keeps lose ≤ pass ≤ lead, all inside the screen. UpdateCarPossitions interpolates
 		// between them and would place cars off-screen or backwards if they were out of order.
@@ -791,9 +786,9 @@ public class GamePanel : IBasePanel
 		raceVisuals.m_CarPassPositionScreenWidthPercent = Mathf.Clamp(raceVisuals.m_CarPassPositionScreenWidthPercent, raceVisuals.m_CarLosePositionScreenWidthPercent, raceVisuals.m_CarLeadPositionScreenWidthPercent);
 		// Screen percent to world X. For example, with extents.x = 5 (size 10) and 70%, this gives
 		// -5 + 10 × 0.7 = 2.
-		m_CarLeadPosition = (0f - pPanelManager.CameraWorldBounds.extents.x) + pPanelManager.CameraWorldBounds.size.x * raceVisuals.m_CarLeadPositionScreenWidthPercent;
-		m_CarPassPosition = (0f - pPanelManager.CameraWorldBounds.extents.x) + pPanelManager.CameraWorldBounds.size.x * raceVisuals.m_CarPassPositionScreenWidthPercent;
-		m_CarLosePosition = (0f - pPanelManager.CameraWorldBounds.extents.x) + pPanelManager.CameraWorldBounds.size.x * raceVisuals.m_CarLosePositionScreenWidthPercent;
+		m_CarLeadPosition = -pPanelManager.CameraWorldBounds.extents.x + pPanelManager.CameraWorldBounds.size.x * raceVisuals.m_CarLeadPositionScreenWidthPercent;
+		m_CarPassPosition = -pPanelManager.CameraWorldBounds.extents.x + pPanelManager.CameraWorldBounds.size.x * raceVisuals.m_CarPassPositionScreenWidthPercent;
+		m_CarLosePosition = -pPanelManager.CameraWorldBounds.extents.x + pPanelManager.CameraWorldBounds.size.x * raceVisuals.m_CarLosePositionScreenWidthPercent;
 		// Converts the pass point to track meters, measured from the pre-stage line. For example,
 		// 0.5 × 40 m − 10 m = 10 m.
 		m_CarPassPositionMeters = raceVisuals.m_CarPassPositionScreenWidthPercent * raceVisuals.m_MetersOnScreen - raceVisuals.m_PreStageLineDistMeters;
@@ -843,7 +838,7 @@ public class GamePanel : IBasePanel
 			// Picks the gauge face whose scale is the next thousand above the car's redline, so
 			// that the needle never runs past the dial. For example, 7,500 RPM uses the 8,000
 			// face.
-			float fMaxEngineRPMs = (float)pcar.fMaxEngineRPMs;
+			float fMaxEngineRPMs = pcar.fMaxEngineRPMs;
 			if (fMaxEngineRPMs >= 9000f)
 			{
 				m_pRPMGauge.spriteName = "HUD_dial_10_low";
@@ -875,17 +870,17 @@ public class GamePanel : IBasePanel
 		{
 			NGUITools.SetActive(m_pCountdown.gameObject, false);
 		}
-		float num = pPanelManager.CameraWorldBounds.extents.x;
+		float screenHalfWidth = pPanelManager.CameraWorldBounds.extents.x;
 		// Meters to world X: the run-up's share of the visible meters times the full screen width,
 		// measured from the left edge.
-		float x = (0f - num) + raceVisuals.m_PreStageLineDistMeters / raceVisuals.m_MetersOnScreen * num * 2f;
-		m_pCheckerLine.transform.position = new Vector3(x, m_pCheckerLine.transform.position.y, m_pCheckerLine.transform.position.z);
+		float checkerLineX = -screenHalfWidth + raceVisuals.m_PreStageLineDistMeters / raceVisuals.m_MetersOnScreen * screenHalfWidth * 2f;
+		m_pCheckerLine.transform.position = new Vector3(checkerLineX, m_pCheckerLine.transform.position.y, m_pCheckerLine.transform.position.z);
 		NGUITools.SetActive(m_pPreStageLine.gameObject, false);
 		NGUITools.SetActive(m_pStageLine.gameObject, false);
-		float x2 = (0f - num) + raceVisuals.m_PreStageLineDistMeters / raceVisuals.m_MetersOnScreen * num * 2f;
-		m_pPreStageLine.transform.position = new Vector3(x2, m_pPreStageLine.transform.position.y, m_pPreStageLine.transform.position.z);
-		x2 += raceVisuals.m_StageLineDistFromPreStageMeters / raceVisuals.m_MetersOnScreen * num * 2f;
-		m_pStageLine.transform.position = new Vector3(x2, m_pStageLine.transform.position.y, m_pStageLine.transform.position.z);
+		float lineX = -screenHalfWidth + raceVisuals.m_PreStageLineDistMeters / raceVisuals.m_MetersOnScreen * screenHalfWidth * 2f;
+		m_pPreStageLine.transform.position = new Vector3(lineX, m_pPreStageLine.transform.position.y, m_pPreStageLine.transform.position.z);
+		lineX += raceVisuals.m_StageLineDistFromPreStageMeters / raceVisuals.m_MetersOnScreen * screenHalfWidth * 2f;
+		m_pStageLine.transform.position = new Vector3(lineX, m_pStageLine.transform.position.y, m_pStageLine.transform.position.z);
 		NGUITools.SetActive(m_pSlippingIndicator, false);
 		NGUITools.SetActive(m_pOverDriveIndicator, false);
 		m_pAcceleratorButton.gameObject.SetActiveRecursively(false);
@@ -900,7 +895,7 @@ public class GamePanel : IBasePanel
 		// A new user gets all three tutorial steps. They run in order, 1 then 2 then 3, and each
 		// one clears its own flag.
 		bTutorial1On = StatsManager.Instance.m_bNewUser;
-		bTutorial3On = (bTutorial2On = bTutorial1On);
+		bTutorial3On = bTutorial2On = bTutorial1On;
 		NGUITools.SetActive(m_pBouncingArrow1.gameObject, false);
 		NGUITools.SetActive(m_pBouncingArrow2.gameObject, false);
 		NGUITools.SetActive(m_pBouncingArrow3.gameObject, false);
@@ -1111,10 +1106,10 @@ public class GamePanel : IBasePanel
 			}
 			else
 			{
-				CarBigController carBigController = CarLoader.Get().PlayerCarController();
-				m_pGameCars[0].SetCarData(carBigController, true);
-				CarBigController carBigController2 = CarLoader.Get().AICarController();
-				m_pGameCars[1].SetCarData(carBigController2, false);
+				CarBigController playerController = CarLoader.Get().PlayerCarController();
+				m_pGameCars[0].SetCarData(playerController, true);
+				CarBigController aiController = CarLoader.Get().AICarController();
+				m_pGameCars[1].SetCarData(aiController, false);
 				// The opponent gets no PlayerCar data. Its colour comes from the server data, or
 				// magenta for a local car.
 				m_pGameCars[1].Initialize(null);
@@ -1130,10 +1125,10 @@ public class GamePanel : IBasePanel
 				if (playerCar != null)
 				{
 					// Colour channels are stored as 0 to 255 and scaled to Unity's 0 to 1 range.
-					m_pGameCars[0].SetFrameColor(new Color((float)playerCar.Colors[0] / 255f, (float)playerCar.Colors[1] / 255f, (float)playerCar.Colors[2] / 255f, 1f));
+					m_pGameCars[0].SetFrameColor(new Color(playerCar.Colors[0] / 255f, playerCar.Colors[1] / 255f, playerCar.Colors[2] / 255f, 1f));
 				}
-				carBigController.EnableReflection(false, true);
-				carBigController2.EnableReflection(false, false);
+				playerController.EnableReflection(false, true);
+				aiController.EnableReflection(false, false);
 				m_pGameCars[0].playerName.text = FuriousSoaring.Instance.UserName;
 				if (aiCarData != null)
 				{
@@ -1146,29 +1141,29 @@ public class GamePanel : IBasePanel
 			}
 			if (AudioManager.IsSFXEnabled && carSource == null)
 			{
-				string text = "camaro_idle";
+				string idleSound = "camaro_idle";
 				if (playerCar.dCar.EngineSound == 1)
 				{
-					text = "japanese_idle";
+					idleSound = "japanese_idle";
 				}
 				else if (playerCar.dCar.EngineSound == 2)
 				{
-					text = "german_idle";
+					idleSound = "german_idle";
 				}
 				else
 				{
-					text = "german_idle";
+					idleSound = "german_idle";
 				}
-				carSource = AudioManager.Play(text, 0f, 3f, false);
+				carSource = AudioManager.Play(idleSound, 0f, 3f, false);
 				carSource.loop = true;
 			}
 			m_pGameCars[1].SetTorqueCurve(ecar);
 			m_pGameCars[0].SetTorqueCurve(pcar);
 			// Same needle mapping as in Update. For example, idle at 1,000 RPM on a 10,000 gauge
 			// gives 10%, so the needle sits at 95 − 19 = 76 degrees.
-			float num = (Mathf.Clamp01(m_pGameCars[0].minRPM / m_fMaxGaugeRPMs) * 100f);
+			float needlePercent = Mathf.Clamp01(m_pGameCars[0].minRPM / m_fMaxGaugeRPMs) * 100f;
 			Vector3 eulerAngles = m_pRPM_Needle.transform.eulerAngles;
-			eulerAngles.z = m_fZeroNeedleAngle - num * 190f / 100f;
+			eulerAngles.z = m_fZeroNeedleAngle - needlePercent * 190f / 100f;
 			m_pRPM_Needle.transform.eulerAngles = eulerAngles;
 			m_pMPHLabel.text = ((int)m_pGameCars[0].minRPM).ToString();
 
@@ -1206,7 +1201,7 @@ public class GamePanel : IBasePanel
 		firstShiftRPMs = Mathf.RoundToInt(m_pGameCars[0].currentRPMs);
 		Debug.Log("firstShiftRPMs: " + firstShiftRPMs);
 		// Nitro only becomes usable once the car is moving. HandleClicks also needs gear > 0.
-		if (playerCar.Upgrades[3] > 0)
+		if (playerCar.Upgrades[(int)PlayerCar.eUpgrades.Nitro] > 0)
 		{
 			isNitroAvailable = true;
 		}
@@ -1223,39 +1218,39 @@ public class GamePanel : IBasePanel
 	/// </summary>
 	private void StartDrivingEnemy()
 	{
-		PlayerCar playerCar = new PlayerCar();
-		playerCar.isAi = true;
+		PlayerCar enemyCar = new PlayerCar();
+		enemyCar.isAi = true;
 		if (aiCarData == null)
 		{
-			playerCar.Upgrades[0] = PanelManager.Instance.designerTools.EnemyCarUpgrades.Engine;
-			playerCar.Upgrades[1] = PanelManager.Instance.designerTools.EnemyCarUpgrades.Turbo;
-			playerCar.Upgrades[2] = PanelManager.Instance.designerTools.EnemyCarUpgrades.Efficiency;
-			playerCar.Upgrades[3] = PanelManager.Instance.designerTools.EnemyCarUpgrades.Nitro;
-			playerCar.Upgrades[4] = PanelManager.Instance.designerTools.EnemyCarUpgrades.Intake;
-			playerCar.Upgrades[5] = PanelManager.Instance.designerTools.EnemyCarUpgrades.Weight;
-			playerCar.Upgrades[6] = PanelManager.Instance.designerTools.EnemyCarUpgrades.Tires;
+			enemyCar.Upgrades[(int)PlayerCar.eUpgrades.Engine] = PanelManager.Instance.designerTools.EnemyCarUpgrades.Engine;
+			enemyCar.Upgrades[(int)PlayerCar.eUpgrades.Turbo] = PanelManager.Instance.designerTools.EnemyCarUpgrades.Turbo;
+			enemyCar.Upgrades[(int)PlayerCar.eUpgrades.Efficiency] = PanelManager.Instance.designerTools.EnemyCarUpgrades.Efficiency;
+			enemyCar.Upgrades[(int)PlayerCar.eUpgrades.Nitro] = PanelManager.Instance.designerTools.EnemyCarUpgrades.Nitro;
+			enemyCar.Upgrades[(int)PlayerCar.eUpgrades.Intake] = PanelManager.Instance.designerTools.EnemyCarUpgrades.Intake;
+			enemyCar.Upgrades[(int)PlayerCar.eUpgrades.Weight] = PanelManager.Instance.designerTools.EnemyCarUpgrades.Weight;
+			enemyCar.Upgrades[(int)PlayerCar.eUpgrades.Tires] = PanelManager.Instance.designerTools.EnemyCarUpgrades.Tires;
 			// Only local opponents get automatic nitro. Server opponents replay their own recorded
 			// inputs.
-			if (playerCar.Upgrades[3] > 0)
+			if (enemyCar.Upgrades[(int)PlayerCar.eUpgrades.Nitro] > 0)
 			{
 				isNitroAvailableEnemy = true;
 			}
 		}
 		else
 		{
-			playerCar.isUsingAICarData = true;
-			playerCar.Upgrades = aiCarData.getUpgrades();
-			playerCar.Tuning = aiCarData.getTuning();
+			enemyCar.isUsingAICarData = true;
+			enemyCar.Upgrades = aiCarData.getUpgrades();
+			enemyCar.Tuning = aiCarData.getTuning();
 		}
 		if (!bSettingDialInTime && !bSingleCarRace && !bTutorial1On && !bTutorial3On && !bTutorial2On)
 		{
 			if (aiCarData == null)
 			{
-				m_pGameCars[1].StartDriving(ecar, playerCar, ecar.fInitialShiftRPM, false);
+				m_pGameCars[1].StartDriving(ecar, enemyCar, ecar.fInitialShiftRPM, false);
 			}
 			else
 			{
-				m_pGameCars[1].StartDriving(ecar, playerCar, aiCarData.getStartRPM(), false);
+				m_pGameCars[1].StartDriving(ecar, enemyCar, aiCarData.getStartRPM(), false);
 			}
 		}
 	}
@@ -1316,16 +1311,16 @@ public class GamePanel : IBasePanel
 		{
 			AudioManager.OnClipCompleted(carSource);
 			carSource = null;
-			string text = "car_driving_loop_2";
+			string drivingSound = "car_driving_loop_2";
 			if (playerCar.dCar.EngineSound == 1)
 			{
-				text = "japanese_driving";
+				drivingSound = "japanese_driving";
 			}
 			else if (playerCar.dCar.EngineSound == 2)
 			{
-				text = "german_driving";
+				drivingSound = "german_driving";
 			}
-			carSource = AudioManager.Play(text, 0f, 1f, false);
+			carSource = AudioManager.Play(drivingSound, 0f, 1f, false);
 			carSource.loop = true;
 		}
 	}
@@ -1408,7 +1403,7 @@ public class GamePanel : IBasePanel
 				if (!m_pGameCars[0].maxGear && iInputCounter < 10 && gameEvents.ShiftCounter <= playerCar.dCar.iMaxGear - 1)
 				{
 					fInputTime[iInputCounter] = fGameTimer;
-					iInputType[iInputCounter] = 0;
+					iInputType[iInputCounter] = (int)Constants.INPUT_TYPE_NAME.UP;
 					iInputCounter++;
 					gameEvents.ShiftCounter++;
 				}
@@ -1430,7 +1425,7 @@ public class GamePanel : IBasePanel
 			if (!m_pGameCars[0].maxGear && iInputCounter < 10)
 			{
 				fInputTime[iInputCounter] = fGameTimer;
-				iInputType[iInputCounter] = 1;
+				iInputType[iInputCounter] = (int)Constants.INPUT_TYPE_NAME.DOWN;
 				iInputCounter++;
 				Analytics.LogEvent("Game_Shifted_Gear_Down",
 					"Session", FuriousSoaring.PlaySessionID.ToString(),
