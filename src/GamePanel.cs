@@ -1451,33 +1451,33 @@ public class GamePanel : IBasePanel
 	{
 		if (AudioManager.IsSFXEnabled)
 		{
-			string text = "car_start";
+			string startSound = "car_start";
 			if (playerCar.dCar.EngineSound == 1)
 			{
-				text = "japanese_start";
+				startSound = "japanese_start";
 			}
 			else if (playerCar.dCar.EngineSound == 2)
 			{
-				text = "german_start";
+				startSound = "german_start";
 			}
-			AudioManager.Play(text);
+			AudioManager.Play(startSound);
 		}
 		DesignerTools.DesignerRaceVisuals raceVisuals = PanelManager.Instance.designerTools.RaceVisuals;
 		m_pAcceleratorButton.gameObject.SetActiveRecursively(false);
 		aiCarTimer = 0f;
-		float num = m_pGameCars[0].CarWidth() * 0.5f;
-		float num2 = m_pGameCars[1].CarWidth() * 0.5f;
+		float playerHalfWidth = m_pGameCars[0].CarWidth() * 0.5f;
+		float enemyHalfWidth = m_pGameCars[1].CarWidth() * 0.5f;
 		m_pGameCars[0].SetVisualPosition(Vector3.zero);
 		m_pGameCars[1].SetVisualPosition(Vector3.zero);
-		float num3 = PanelManager.Instance.CameraWorldBounds.extents.x;
-		m_pGameCars[0].SetVisualPositionXWorld(0f - num3 - num);
-		m_pGameCars[1].SetVisualPositionXWorld(0f - num3 - num2);
-		float num4 = (0f - num3) + raceVisuals.m_PreStageLineDistMeters / raceVisuals.m_MetersOnScreen * num3 * 2f;
-		m_pCheckerLine.transform.position = new Vector3(num4, m_pCheckerLine.transform.position.y, m_pCheckerLine.transform.position.z);
-		num4 = (0f - num3) + raceVisuals.m_PreStageLineDistMeters / raceVisuals.m_MetersOnScreen * num3 * 2f;
-		m_pPreStageLine.transform.position = new Vector3(num4, m_pPreStageLine.transform.position.y, m_pPreStageLine.transform.position.z);
-		num4 += raceVisuals.m_StageLineDistFromPreStageMeters / raceVisuals.m_MetersOnScreen * num3 * 2f;
-		m_pStageLine.transform.position = new Vector3(num4, m_pStageLine.transform.position.y, m_pStageLine.transform.position.z);
+		float screenHalfWidth = PanelManager.Instance.CameraWorldBounds.extents.x;
+		m_pGameCars[0].SetVisualPositionXWorld(-screenHalfWidth - playerHalfWidth);
+		m_pGameCars[1].SetVisualPositionXWorld(-screenHalfWidth - enemyHalfWidth);
+		float lineX = -screenHalfWidth + raceVisuals.m_PreStageLineDistMeters / raceVisuals.m_MetersOnScreen * screenHalfWidth * 2f;
+		m_pCheckerLine.transform.position = new Vector3(lineX, m_pCheckerLine.transform.position.y, m_pCheckerLine.transform.position.z);
+		lineX = -screenHalfWidth + raceVisuals.m_PreStageLineDistMeters / raceVisuals.m_MetersOnScreen * screenHalfWidth * 2f;
+		m_pPreStageLine.transform.position = new Vector3(lineX, m_pPreStageLine.transform.position.y, m_pPreStageLine.transform.position.z);
+		lineX += raceVisuals.m_StageLineDistFromPreStageMeters / raceVisuals.m_MetersOnScreen * screenHalfWidth * 2f;
+		m_pStageLine.transform.position = new Vector3(lineX, m_pStageLine.transform.position.y, m_pStageLine.transform.position.z);
 	}
 
 	/// <summary>
@@ -1490,24 +1490,24 @@ public class GamePanel : IBasePanel
 		DesignerTools.DesignerRaceVisuals raceVisuals = PanelManager.Instance.designerTools.RaceVisuals;
 		introSequenceCurrentTime += Time.deltaTime;
 		// A zero length ends the intro on its first frame instead of dividing by zero.
-		float num = Mathf.Clamp01((raceVisuals.m_IntroSequenceTimeLength != 0f) ? (introSequenceCurrentTime / raceVisuals.m_IntroSequenceTimeLength) : 1f);
-		float num2 = PanelManager.Instance.CameraWorldBounds.extents.x;
-		float num3 = m_pGameCars[0].CarWidth() * 0.5f;
-		float num4 = m_pGameCars[1].CarWidth() * 0.5f;
+		float introProgress = Mathf.Clamp01((raceVisuals.m_IntroSequenceTimeLength != 0f) ? (introSequenceCurrentTime / raceVisuals.m_IntroSequenceTimeLength) : 1f);
+		float screenHalfWidth = PanelManager.Instance.CameraWorldBounds.extents.x;
+		float playerHalfWidth = m_pGameCars[0].CarWidth() * 0.5f;
+		float enemyHalfWidth = m_pGameCars[1].CarWidth() * 0.5f;
 		// The target is the pre-stage line minus the half-width, because positions set the car's
 		// centre and the nose should touch the line.
-		float a = 0f - num2 + raceVisuals.m_PreStageLineDistMeters / raceVisuals.m_MetersOnScreen * num2 * 2f - num3;
-		float b = 0f - num2 - num3;
+		float endX = -screenHalfWidth + raceVisuals.m_PreStageLineDistMeters / raceVisuals.m_MetersOnScreen * screenHalfWidth * 2f - playerHalfWidth;
+		float startX = -screenHalfWidth - playerHalfWidth;
 		// Triple smoothstep gives a strongly eased start and stop. The same curve drives the
 		// wheels, so the rotation matches the distance covered.
-		float num5 = Mathf.Lerp(b, a, Mathf.SmoothStep(0f, 1f, Mathf.SmoothStep(0f, 1f, Mathf.SmoothStep(0f, 1f, num))));
-		m_pGameCars[0].SetVisualPositionXWorld(num5);
-		b = 0f - num2 - num4;
+		float carX = Mathf.Lerp(startX, endX, Mathf.SmoothStep(0f, 1f, Mathf.SmoothStep(0f, 1f, Mathf.SmoothStep(0f, 1f, introProgress))));
+		m_pGameCars[0].SetVisualPositionXWorld(carX);
+		startX = -screenHalfWidth - enemyHalfWidth;
 		// Aligns the opponent's nose with the player's, whatever the two widths.
-		a = a + num3 - num4;
-		num5 = Mathf.Lerp(b, a, Mathf.SmoothStep(0f, 1f, Mathf.SmoothStep(0f, 1f, Mathf.SmoothStep(0f, 1f, num))));
-		m_pGameCars[1].SetVisualPositionXWorld(num5);
-		float wheelSpeed = Mathf.Lerp(0f, raceVisuals.m_IntroSequenceWheelRotations, Mathf.SmoothStep(0f, 1f, Mathf.SmoothStep(0f, 1f, Mathf.SmoothStep(0f, 1f, num))));
+		endX = endX + playerHalfWidth - enemyHalfWidth;
+		carX = Mathf.Lerp(startX, endX, Mathf.SmoothStep(0f, 1f, Mathf.SmoothStep(0f, 1f, Mathf.SmoothStep(0f, 1f, introProgress))));
+		m_pGameCars[1].SetVisualPositionXWorld(carX);
+		float wheelSpeed = Mathf.Lerp(0f, raceVisuals.m_IntroSequenceWheelRotations, Mathf.SmoothStep(0f, 1f, Mathf.SmoothStep(0f, 1f, Mathf.SmoothStep(0f, 1f, introProgress))));
 		wheelSpeed *= -360f;
 		m_pGameCars[0].SetWheelRotation(wheelSpeed);
 		m_pGameCars[1].SetWheelRotation(wheelSpeed);
@@ -1515,7 +1515,7 @@ public class GamePanel : IBasePanel
 		{
 			VibratePhone(0.2f);
 		}
-		if (num >= 1f)
+		if (introProgress >= 1f)
 		{
 			isInIntroSequence = false;
 			if (m_pCountdown != null)
@@ -1554,22 +1554,22 @@ public class GamePanel : IBasePanel
 	public void UpdateCarPossitions(float fPlayerPosition, float fEnemyPosition)
 	{
 		DesignerTools.DesignerRaceVisuals raceVisuals = PanelManager.Instance.designerTools.RaceVisuals;
-		float num = m_pGameCars[0].CarWidth() * 0.5f;
-		float num2 = m_pGameCars[1].CarWidth() * 0.5f;
+		float playerHalfWidth = m_pGameCars[0].CarWidth() * 0.5f;
+		float enemyHalfWidth = m_pGameCars[1].CarWidth() * 0.5f;
 		float newValue = 0f;
-		float num3 = 0f;
-		float num4 = 0f;
-		float num5 = PanelManager.Instance.CameraWorldBounds.extents.x;
+		float scrollOffset = 0f;
+		float noseX = 0f;
+		float screenHalfWidth = PanelManager.Instance.CameraWorldBounds.extents.x;
 		// The player car's current nose X. The per-frame clamp below is measured from it.
-		float num6 = m_pGameCars[0].carSprite.transform.position.x + num;
+		float currentNoseX = m_pGameCars[0].carSprite.transform.position.x + playerHalfWidth;
 		// The most the nose may move this frame, in world units: fCarMetersMaxAccell meters
 		// converted to world units, times deltaTime.
-		float num7 = fCarMetersMaxAccell * (num5 * 2f / raceVisuals.m_MetersOnScreen) * Time.deltaTime;
+		float maxNoseStep = fCarMetersMaxAccell * (screenHalfWidth * 2f / raceVisuals.m_MetersOnScreen) * Time.deltaTime;
 		if (fPlayerPosition < m_CarPassPositionMeters)
 		{
 			newValue = Mathf.Clamp01(fPlayerPosition / m_CarPassPositionMeters);
-			num4 = Mathf.Lerp((0f - num5) + raceVisuals.m_PreStageLineDistMeters / raceVisuals.m_MetersOnScreen * num5 * 2f, m_CarPassPosition, newValue);
-			m_pGameCars[0].SetVisualPositionXWorld(num4 - num);
+			noseX = Mathf.Lerp(-screenHalfWidth + raceVisuals.m_PreStageLineDistMeters / raceVisuals.m_MetersOnScreen * screenHalfWidth * 2f, m_CarPassPosition, newValue);
+			m_pGameCars[0].SetVisualPositionXWorld(noseX - playerHalfWidth);
 		}
 		else
 		{
@@ -1579,78 +1579,78 @@ public class GamePanel : IBasePanel
 			// halfway from pass to lead.
 			if (newValue >= 0f)
 			{
-				num4 = m_CarPassPosition + (m_CarLeadPosition - m_CarPassPosition) * Mathf.Clamp(newValue, 0f, 1f);
+				noseX = m_CarPassPosition + (m_CarLeadPosition - m_CarPassPosition) * Mathf.Clamp(newValue, 0f, 1f);
 			}
 			else
 			{
-				num4 = m_CarPassPosition + (m_CarPassPosition - m_CarLosePosition) * Mathf.Clamp(newValue, -1f, 0f);
+				noseX = m_CarPassPosition + (m_CarPassPosition - m_CarLosePosition) * Mathf.Clamp(newValue, -1f, 0f);
 			}
-			num4 = Mathf.Clamp(num4, num6 - num7, num6 + num7);
-			m_pGameCars[0].SetVisualPositionXWorld(num4 - num);
+			noseX = Mathf.Clamp(noseX, currentNoseX - maxNoseStep, currentNoseX + maxNoseStep);
+			m_pGameCars[0].SetVisualPositionXWorld(noseX - playerHalfWidth);
 		}
 		// Background scroll is given in world units and is converted to the background's local
 		// scale.
-		float m = m_pGameBackground.transform.localToWorldMatrix.inverse.m00;
+		float worldToBackgroundScale = m_pGameBackground.transform.localToWorldMatrix.inverse.m00;
 		if (fPlayerPosition > m_CarPassPositionMeters)
 		{
 			// Scroll is the distance past the pass point, less what the sprite itself moved ahead
 			// of its hold point. Together the two always add up to the true distance.
-			num3 = (fPlayerPosition - m_CarPassPositionMeters) / raceVisuals.m_MetersOnScreen * num5 * 2f - (num4 - num6);
+			scrollOffset = (fPlayerPosition - m_CarPassPositionMeters) / raceVisuals.m_MetersOnScreen * screenHalfWidth * 2f - (noseX - currentNoseX);
 		}
-		m_pGameCars[0].SetReflectionOffset(num3 * m * 7.5f);
-		m_pGameBackground.UpdatePosition((0f - num3) * m);
+		m_pGameCars[0].SetReflectionOffset(scrollOffset * worldToBackgroundScale * 7.5f);
+		m_pGameBackground.UpdatePosition(-scrollOffset * worldToBackgroundScale);
 		// In the second half the pre-stage sprite is re-used as the finish line, drawn ahead of
 		// the player by the meters still to go.
 		if (fPlayerPosition >= fTrackSize * 0.5f)
 		{
 			NGUITools.SetActive(m_pPreStageLine.gameObject, true);
-			float num8 = m_pGameCars[0].carSprite.transform.position.x + num + (fTrackSize - fPlayerPosition) / raceVisuals.m_MetersOnScreen * num5 * 2f;
-			m_pPreStageLine.transform.position = new Vector3(num8, m_pPreStageLine.transform.position.y, m_pPreStageLine.transform.position.z);
+			float finishLineX = m_pGameCars[0].carSprite.transform.position.x + playerHalfWidth + (fTrackSize - fPlayerPosition) / raceVisuals.m_MetersOnScreen * screenHalfWidth * 2f;
+			m_pPreStageLine.transform.position = new Vector3(finishLineX, m_pPreStageLine.transform.position.y, m_pPreStageLine.transform.position.z);
 		}
 		else
 		{
-			float x = (0f - num5) + raceVisuals.m_PreStageLineDistMeters / raceVisuals.m_MetersOnScreen * num5 * 2f;
-			m_pCheckerLine.transform.position = new Vector3(x - num3, m_pCheckerLine.transform.position.y, m_pCheckerLine.transform.position.z);
-			float num9 = (0f - num5) + raceVisuals.m_PreStageLineDistMeters / raceVisuals.m_MetersOnScreen * num5 * 2f;
-			m_pPreStageLine.transform.position = new Vector3(num9 - num3, m_pPreStageLine.transform.position.y, m_pPreStageLine.transform.position.z);
-			num9 += raceVisuals.m_StageLineDistFromPreStageMeters / raceVisuals.m_MetersOnScreen * num5 * 2f;
-			m_pStageLine.transform.position = new Vector3(num9 - num3, m_pStageLine.transform.position.y, m_pStageLine.transform.position.z);
-			float num10 = (0f - num5) + raceVisuals.m_StagingLightsDistMeters / raceVisuals.m_MetersOnScreen * num5 * 2f;
+			float checkerLineX = -screenHalfWidth + raceVisuals.m_PreStageLineDistMeters / raceVisuals.m_MetersOnScreen * screenHalfWidth * 2f;
+			m_pCheckerLine.transform.position = new Vector3(checkerLineX - scrollOffset, m_pCheckerLine.transform.position.y, m_pCheckerLine.transform.position.z);
+			float lineX = -screenHalfWidth + raceVisuals.m_PreStageLineDistMeters / raceVisuals.m_MetersOnScreen * screenHalfWidth * 2f;
+			m_pPreStageLine.transform.position = new Vector3(lineX - scrollOffset, m_pPreStageLine.transform.position.y, m_pPreStageLine.transform.position.z);
+			lineX += raceVisuals.m_StageLineDistFromPreStageMeters / raceVisuals.m_MetersOnScreen * screenHalfWidth * 2f;
+			m_pStageLine.transform.position = new Vector3(lineX - scrollOffset, m_pStageLine.transform.position.y, m_pStageLine.transform.position.z);
+			float lightHolderX = -screenHalfWidth + raceVisuals.m_StagingLightsDistMeters / raceVisuals.m_MetersOnScreen * screenHalfWidth * 2f;
 			// The fixed offsets set the columns of the light tree around its anchor: unlit lights
 			// in two columns (left −0.06, right +0.075), lit overlays in two columns (±0.06522).
-			float num11 = -0.06f + (0f - num5) + raceVisuals.m_StagingLightsDistMeters / raceVisuals.m_MetersOnScreen * num5 * 2f;
-			float num12 = 0.075f + (0f - num5) + raceVisuals.m_StagingLightsDistMeters / raceVisuals.m_MetersOnScreen * num5 * 2f;
-			float num13 = -0.06522f + (0f - num5) + raceVisuals.m_StagingLightsDistMeters / raceVisuals.m_MetersOnScreen * num5 * 2f;
-			float num14 = 0.06522f + (0f - num5) + raceVisuals.m_StagingLightsDistMeters / raceVisuals.m_MetersOnScreen * num5 * 2f;
-			m_pStagingLightHolder.transform.position = new Vector3(num10 - num3, m_pStagingLightHolder.transform.position.y, m_pStagingLightHolder.transform.position.z);
-			m_pStagingLight1.transform.position = new Vector3(num11 - num3, m_pStagingLight1.transform.position.y, m_pStagingLight1.transform.position.z);
-			m_pStagingLight2.transform.position = new Vector3(num11 - num3, m_pStagingLight2.transform.position.y, m_pStagingLight2.transform.position.z);
-			m_pStagingLight3.transform.position = new Vector3(num11 - num3, m_pStagingLight3.transform.position.y, m_pStagingLight3.transform.position.z);
-			m_pStagingLight4.transform.position = new Vector3(num11 - num3, m_pStagingLight4.transform.position.y, m_pStagingLight4.transform.position.z);
-			m_pStagingLight5.transform.position = new Vector3(num11 - num3, m_pStagingLight5.transform.position.y, m_pStagingLight5.transform.position.z);
-			m_pStagingLight6.transform.position = new Vector3(num12 - num3, m_pStagingLight6.transform.position.y, m_pStagingLight6.transform.position.z);
-			m_pStagingLight7.transform.position = new Vector3(num12 - num3, m_pStagingLight7.transform.position.y, m_pStagingLight7.transform.position.z);
-			m_pStagingLight8.transform.position = new Vector3(num12 - num3, m_pStagingLight8.transform.position.y, m_pStagingLight8.transform.position.z);
-			m_pStagingLight9.transform.position = new Vector3(num12 - num3, m_pStagingLight9.transform.position.y, m_pStagingLight9.transform.position.z);
-			m_pStagingLight10.transform.position = new Vector3(num12 - num3, m_pStagingLight10.transform.position.y, m_pStagingLight10.transform.position.z);
+			float leftLightX = -0.06f - screenHalfWidth + raceVisuals.m_StagingLightsDistMeters / raceVisuals.m_MetersOnScreen * screenHalfWidth * 2f;
+			float rightLightX = 0.075f - screenHalfWidth + raceVisuals.m_StagingLightsDistMeters / raceVisuals.m_MetersOnScreen * screenHalfWidth * 2f;
+			float leftLitLightX = -0.06522f - screenHalfWidth + raceVisuals.m_StagingLightsDistMeters / raceVisuals.m_MetersOnScreen * screenHalfWidth * 2f;
+			float rightLitLightX = 0.06522f - screenHalfWidth + raceVisuals.m_StagingLightsDistMeters / raceVisuals.m_MetersOnScreen * screenHalfWidth * 2f;
+			m_pStagingLightHolder.transform.position = new Vector3(lightHolderX - scrollOffset, m_pStagingLightHolder.transform.position.y, m_pStagingLightHolder.transform.position.z);
+			m_pStagingLight1.transform.position = new Vector3(leftLightX - scrollOffset, m_pStagingLight1.transform.position.y, m_pStagingLight1.transform.position.z);
+			m_pStagingLight2.transform.position = new Vector3(leftLightX - scrollOffset, m_pStagingLight2.transform.position.y, m_pStagingLight2.transform.position.z);
+			m_pStagingLight3.transform.position = new Vector3(leftLightX - scrollOffset, m_pStagingLight3.transform.position.y, m_pStagingLight3.transform.position.z);
+			m_pStagingLight4.transform.position = new Vector3(leftLightX - scrollOffset, m_pStagingLight4.transform.position.y, m_pStagingLight4.transform.position.z);
+			m_pStagingLight5.transform.position = new Vector3(leftLightX - scrollOffset, m_pStagingLight5.transform.position.y, m_pStagingLight5.transform.position.z);
+			m_pStagingLight6.transform.position = new Vector3(rightLightX - scrollOffset, m_pStagingLight6.transform.position.y, m_pStagingLight6.transform.position.z);
+			m_pStagingLight7.transform.position = new Vector3(rightLightX - scrollOffset, m_pStagingLight7.transform.position.y, m_pStagingLight7.transform.position.z);
+			m_pStagingLight8.transform.position = new Vector3(rightLightX - scrollOffset, m_pStagingLight8.transform.position.y, m_pStagingLight8.transform.position.z);
+			m_pStagingLight9.transform.position = new Vector3(rightLightX - scrollOffset, m_pStagingLight9.transform.position.y, m_pStagingLight9.transform.position.z);
+			m_pStagingLight10.transform.position = new Vector3(rightLightX - scrollOffset, m_pStagingLight10.transform.position.y, m_pStagingLight10.transform.position.z);
 			// The lit overlays take their Y and Z from the unlit light they sit on.
-			m_pStagingLight1ON.transform.position = new Vector3(num13 - num3, m_pStagingLight1.transform.position.y, m_pStagingLight1.transform.position.z);
-			m_pStagingLight2ON.transform.position = new Vector3(num13 - num3, m_pStagingLight2.transform.position.y, m_pStagingLight2.transform.position.z);
-			m_pStagingLight3ON.transform.position = new Vector3(num13 - num3, m_pStagingLight3.transform.position.y, m_pStagingLight3.transform.position.z);
-			m_pStagingLight4ON.transform.position = new Vector3(num13 - num3, m_pStagingLight4.transform.position.y, m_pStagingLight4.transform.position.z);
-			m_pStagingLight5ON.transform.position = new Vector3(num13 - num3, m_pStagingLight5.transform.position.y, m_pStagingLight5.transform.position.z);
-			m_pStagingLight6ON.transform.position = new Vector3(num14 - num3, m_pStagingLight6.transform.position.y, m_pStagingLight6.transform.position.z);
-			m_pStagingLight7ON.transform.position = new Vector3(num14 - num3, m_pStagingLight7.transform.position.y, m_pStagingLight7.transform.position.z);
-			m_pStagingLight8ON.transform.position = new Vector3(num14 - num3, m_pStagingLight8.transform.position.y, m_pStagingLight8.transform.position.z);
-			m_pStagingLight9ON.transform.position = new Vector3(num14 - num3, m_pStagingLight9.transform.position.y, m_pStagingLight9.transform.position.z);
-			m_pStagingLight10ON.transform.position = new Vector3(num14 - num3, m_pStagingLight10.transform.position.y, m_pStagingLight10.transform.position.z);
+			m_pStagingLight1ON.transform.position = new Vector3(leftLitLightX - scrollOffset, m_pStagingLight1.transform.position.y, m_pStagingLight1.transform.position.z);
+			m_pStagingLight2ON.transform.position = new Vector3(leftLitLightX - scrollOffset, m_pStagingLight2.transform.position.y, m_pStagingLight2.transform.position.z);
+			m_pStagingLight3ON.transform.position = new Vector3(leftLitLightX - scrollOffset, m_pStagingLight3.transform.position.y, m_pStagingLight3.transform.position.z);
+			m_pStagingLight4ON.transform.position = new Vector3(leftLitLightX - scrollOffset, m_pStagingLight4.transform.position.y, m_pStagingLight4.transform.position.z);
+			m_pStagingLight5ON.transform.position = new Vector3(leftLitLightX - scrollOffset, m_pStagingLight5.transform.position.y, m_pStagingLight5.transform.position.z);
+			m_pStagingLight6ON.transform.position = new Vector3(rightLitLightX - scrollOffset, m_pStagingLight6.transform.position.y, m_pStagingLight6.transform.position.z);
+			m_pStagingLight7ON.transform.position = new Vector3(rightLitLightX - scrollOffset, m_pStagingLight7.transform.position.y, m_pStagingLight7.transform.position.z);
+			m_pStagingLight8ON.transform.position = new Vector3(rightLitLightX - scrollOffset, m_pStagingLight8.transform.position.y, m_pStagingLight8.transform.position.z);
+			m_pStagingLight9ON.transform.position = new Vector3(rightLitLightX - scrollOffset, m_pStagingLight9.transform.position.y, m_pStagingLight9.transform.position.z);
+			m_pStagingLight10ON.transform.position = new Vector3(rightLitLightX - scrollOffset, m_pStagingLight10.transform.position.y, m_pStagingLight10.transform.position.z);
 		}
 		newValue = fPlayerPosition - fEnemyPosition;
 		newValue /= raceVisuals.m_MetersOnScreen;
 		// The opponent is drawn one full screen width per screen of gap away. At equal positions
 		// it overlaps the player's X.
-		num4 -= num5 * 2f * newValue;
-		m_pGameCars[1].SetVisualPositionXWorld(num4 - num2);
+		noseX -= screenHalfWidth * 2f * newValue;
+		m_pGameCars[1].SetVisualPositionXWorld(noseX - enemyHalfWidth);
 	}
 
 	private bool checkShiftIndicatorOn()
