@@ -1801,30 +1801,30 @@ public class GamePanel : IBasePanel
 				return;
 			}
 			DesignerTools.DesignerRaceVisuals raceVisuals = PanelManager.Instance.designerTools.RaceVisuals;
-			float num = 0f;
+			float realDeltaTime = 0f;
 			// Real elapsed time is used so a frame-rate hitch does not alter the race clock. The
 			// clock stands still before the first touch or while paused.
 			if (bGameTimerStart && !bGameTimerPaused)
 			{
-				float fRealTimer = m_fRealTimer;
+				float previousRealTimer = m_fRealTimer;
 				m_fRealTimer = Time.realtimeSinceStartup;
-				num = m_fRealTimer - fRealTimer;
-				fGameTimer += num;
-				fGameDeltaTime = num;
+				realDeltaTime = m_fRealTimer - previousRealTimer;
+				fGameTimer += realDeltaTime;
+				fGameDeltaTime = realDeltaTime;
 			}
 			// Physics is stepped with Time.deltaTime, not the real-time delta. The clock and the
 			// cars can therefore drift apart while timing is paused.
 			UpdateCars(Time.deltaTime);
 			m_pMinimap.UpdateDisplay(m_pGameCars[0].GetPosition(), m_pGameCars[1].GetPosition(), bSettingDialInTime || bSingleCarRace);
-			float position = m_pGameCars[0].GetPosition();
-			float position2 = m_pGameCars[1].GetPosition();
+			float playerPosition = m_pGameCars[0].GetPosition();
+			float enemyPosition = m_pGameCars[1].GetPosition();
 			// A car has crossed the start when it passes the stage-line offset. The time is
 			// recorded once, because zero means not yet crossed.
-			if (gameEvents.PlayerCrossLine == 0f && position > raceVisuals.m_StageLineDistFromPreStageMeters)
+			if (gameEvents.PlayerCrossLine == 0f && playerPosition > raceVisuals.m_StageLineDistFromPreStageMeters)
 			{
 				gameEvents.PlayerCrossLine = fGameTimer;
 			}
-			if (gameEvents.EnemyCrossLine == 0f && position2 > raceVisuals.m_StageLineDistFromPreStageMeters)
+			if (gameEvents.EnemyCrossLine == 0f && enemyPosition > raceVisuals.m_StageLineDistFromPreStageMeters)
 			{
 				gameEvents.EnemyCrossLine = fGameTimer;
 			}
@@ -1833,30 +1833,30 @@ public class GamePanel : IBasePanel
 			{
 				bEnemyFault = true;
 			}
-			float num2 = position / fTrackSize;
-			float num3 = position2 / fTrackSize;
+			float playerProgress = playerPosition / fTrackSize;
+			float enemyProgress = enemyPosition / fTrackSize;
 			// Split times add the run-up to the distance, because positions are measured from the
 			// pre-stage point. They are timed from the car's own crossing.
-			if (gameEvents.fQuarterMileTime <= 0f && position >= fQuarterMileLength + raceVisuals.m_PreStageLineDistMeters)
+			if (gameEvents.fQuarterMileTime <= 0f && playerPosition >= fQuarterMileLength + raceVisuals.m_PreStageLineDistMeters)
 			{
 				gameEvents.fQuarterMileTime = fGameTimer - gameEvents.PlayerCrossLine;
 			}
-			if (gameEvents.fHalfMileTime <= 0f && position >= fHalfMileLength + raceVisuals.m_PreStageLineDistMeters)
+			if (gameEvents.fHalfMileTime <= 0f && playerPosition >= fHalfMileLength + raceVisuals.m_PreStageLineDistMeters)
 			{
 				gameEvents.fHalfMileTime = fGameTimer - gameEvents.PlayerCrossLine;
 			}
-			UpdateCarPossitions(position, position2);
+			UpdateCarPossitions(playerPosition, enemyPosition);
 			// A bracket race is won by finishing closest to one's own dial-in time, not by
 			// finishing first. For example, dial-ins of 12.0 and 11.5 with finishes at 12.1 and
 			// 11.8 give differences of 0.1 and 0.3, so the first car wins.
 			if (bBracketRace)
 			{
-				if (!bGameIsOverEnemy && num3 >= 1f)
+				if (!bGameIsOverEnemy && enemyProgress >= 1f)
 				{
 					gameEvents.EnemyFinish = fGameTimer;
 					bGameIsOverEnemy = true;
 				}
-				if (!bGameIsOverPlayer && num2 >= 1f)
+				if (!bGameIsOverPlayer && playerProgress >= 1f)
 				{
 					gameEvents.PlayerFinish = fGameTimer;
 					bGameIsOverPlayer = true;
@@ -1890,7 +1890,7 @@ public class GamePanel : IBasePanel
 			{
 				// In a heads-up race the opponent finishing first settles a loss, unless it jumped
 				// the green.
-				if (!bGameIsOverEnemy && num3 >= 1f)
+				if (!bGameIsOverEnemy && enemyProgress >= 1f)
 				{
 					gameEvents.EnemyFinish = fGameTimer;
 					if (!bEnemyFault)
@@ -1900,7 +1900,7 @@ public class GamePanel : IBasePanel
 					}
 					bGameIsOverEnemy = true;
 				}
-				if (!bGameIsOverPlayer && num2 >= 1f)
+				if (!bGameIsOverPlayer && playerProgress >= 1f)
 				{
 					gameEvents.PlayerFinish = fGameTimer;
 					// A dead heat is broken in the player's favour by 1 ms, except in world-record
@@ -2014,30 +2014,30 @@ public class GamePanel : IBasePanel
 					NGUITools.SetActive(m_pYouWinSprite.gameObject, true);
 				}
 			}
-			int num4 = (int)m_pGameCars[0].currentRPMs;
-			float num5 = m_pGameCars[0].currentSpeed.metersPerSecondToMilesPerHour();
-			float num6 = m_pGameCars[0].currentSpeed.metersPerSecondToKilometersPerHour();
-			m_pMPHLabel.text = "MPH: " + Mathf.RoundToInt(num5);
-			float num7 = gameEvents.fPlayerMaxSpeed.metersPerSecondToMilesPerHour();
-			if (num5 > num7)
+			int playerRPMs = (int)m_pGameCars[0].currentRPMs;
+			float speedMPH = m_pGameCars[0].currentSpeed.metersPerSecondToMilesPerHour();
+			float speedKPH = m_pGameCars[0].currentSpeed.metersPerSecondToKilometersPerHour();
+			m_pMPHLabel.text = "MPH: " + Mathf.RoundToInt(speedMPH);
+			float maxSpeedMPH = gameEvents.fPlayerMaxSpeed.metersPerSecondToMilesPerHour();
+			if (speedMPH > maxSpeedMPH)
 			{
 				gameEvents.fPlayerMaxSpeed = m_pGameCars[0].currentSpeed;
 			}
 			// The 0-to-speed splits are timed from the first upshift, that is, the launch, not
 			// from the green.
-			if (num5 >= 60f && gameEvents.fZeroToSixty <= 0f)
+			if (speedMPH >= 60f && gameEvents.fZeroToSixty <= 0f)
 			{
 				gameEvents.fZeroToSixty = fGameTimer - gameEvents.FirstShiftUpTime;
 			}
-			if (num5 >= 100f && gameEvents.fZeroToHundred <= 0f)
+			if (speedMPH >= 100f && gameEvents.fZeroToHundred <= 0f)
 			{
 				gameEvents.fZeroToHundred = fGameTimer - gameEvents.FirstShiftUpTime;
 			}
-			if (num6 >= 100f && gameEvents.fZeroToHundredKPH <= 0f)
+			if (speedKPH >= 100f && gameEvents.fZeroToHundredKPH <= 0f)
 			{
 				gameEvents.fZeroToHundredKPH = fGameTimer - gameEvents.FirstShiftUpTime;
 			}
-			if (num6 >= 160f && gameEvents.fZeroToHundredSixtyKPH <= 0f)
+			if (speedKPH >= 160f && gameEvents.fZeroToHundredSixtyKPH <= 0f)
 			{
 				gameEvents.fZeroToHundredSixtyKPH = fGameTimer - gameEvents.FirstShiftUpTime;
 			}
@@ -2049,7 +2049,7 @@ public class GamePanel : IBasePanel
 			}
 			else
 			{
-				m_pMPHLabel.text = num4.ToString();
+				m_pMPHLabel.text = playerRPMs.ToString();
 			}
 			if (isMetric)
 			{
@@ -2069,20 +2069,19 @@ public class GamePanel : IBasePanel
 			}
 			if (carSource != null)
 			{
-				float num8 = 0f;
-				num8 = ((!bRaceStarted) ? m_pGameCars[0].RPMRatio(myRPMs) : m_pGameCars[0].RPMRatio(num4));
+				float rpmRatio = bRaceStarted ? m_pGameCars[0].RPMRatio(playerRPMs) : m_pGameCars[0].RPMRatio(myRPMs);
 				if (!bGameIsOverPlayer && isVibrationOn)
 				{
-					VibratePhone(num8);
+					VibratePhone(rpmRatio);
 				}
 				// The pitch moves around the base pitch: above half RPM it scales by the max
 				// multiplier, below by the min. For example, a ratio of 0.75 adds 0.25 × max. A
 				// ratio of exactly 0 leaves the pitch unchanged.
-				if (num8 != 0f)
+				if (rpmRatio != 0f)
 				{
-					num8 -= 0.5f;
-					num8 = ((!(num8 > 0f)) ? (num8 * PanelManager.Instance.designerTools.AudioTuning.m_AudioEngineMinMultiplierRPM) : (num8 * PanelManager.Instance.designerTools.AudioTuning.m_AudioEngineMaxMultiplierRPM));
-					carSource.pitch = PanelManager.Instance.designerTools.AudioTuning.m_AudioEngineBasePitch + num8;
+					rpmRatio -= 0.5f;
+					rpmRatio = (rpmRatio > 0f) ? rpmRatio * PanelManager.Instance.designerTools.AudioTuning.m_AudioEngineMaxMultiplierRPM : rpmRatio * PanelManager.Instance.designerTools.AudioTuning.m_AudioEngineMinMultiplierRPM;
+					carSource.pitch = PanelManager.Instance.designerTools.AudioTuning.m_AudioEngineBasePitch + rpmRatio;
 				}
 			}
 			// In neutral the revs grow with how long the accelerator has been held. Releasing
@@ -2122,39 +2121,39 @@ public class GamePanel : IBasePanel
 						myRPMs -= InitialRPM_TimerReleased * InitialRPM_AccelerationDown * fGameDeltaTime;
 					}
 				}
-				num4 = Mathf.RoundToInt(myRPMs);
+				playerRPMs = Mathf.RoundToInt(myRPMs);
 				// The pre-launch needle is not clamped, so revs above the gauge scale can turn it
 				// past the end of the dial.
-				float num9 = myRPMs / m_fMaxGaugeRPMs * 100f;
+				float needlePercent = myRPMs / m_fMaxGaugeRPMs * 100f;
 				Vector3 eulerAngles = m_pRPM_Needle.transform.eulerAngles;
-				eulerAngles.z = m_fZeroNeedleAngle - num9 * 190f / 100f;
+				eulerAngles.z = m_fZeroNeedleAngle - needlePercent * 190f / 100f;
 				m_pRPM_Needle.transform.eulerAngles = eulerAngles;
 			}
 			else
 			{
-				float num10 = (Mathf.Clamp01(m_pGameCars[0].currentRPMs / m_fMaxGaugeRPMs) * 100f);
-				Vector3 eulerAngles2 = m_pRPM_Needle.transform.eulerAngles;
-				eulerAngles2.z = m_fZeroNeedleAngle - num10 * 190f / 100f;
-				m_pRPM_Needle.transform.eulerAngles = eulerAngles2;
+				float needlePercent = Mathf.Clamp01(m_pGameCars[0].currentRPMs / m_fMaxGaugeRPMs) * 100f;
+				Vector3 eulerAngles = m_pRPM_Needle.transform.eulerAngles;
+				eulerAngles.z = m_fZeroNeedleAngle - needlePercent * 190f / 100f;
+				m_pRPM_Needle.transform.eulerAngles = eulerAngles;
 			}
 			// Shift window by RPM distance below the shift point. StatBonus[1] sets the wider
 			// "great" band and [2] the narrower "perfect" band. Past the shift point by more than
 			// the perfect band counts as late. For example, with a shift point of 6,000, great 500
 			// and perfect 200: 5,600 is great, 5,900 is perfect, and 6,300 is late.
 			float shiftRPM = m_pGameCars[0].shiftRPM;
-			float num11 = Mathf.Abs((float)num4 - shiftRPM);
+			float shiftRPMDistance = Mathf.Abs(playerRPMs - shiftRPM);
 			if (!m_pGameCars[0].maxGear && m_pGameCars[0].currentGear >= 0 && !m_pGameCars[0].isShifting && !bGameIsOverPlayer)
 			{
-				bool flag = (float)num4 >= shiftRPM - PanelManager.Instance.designerTools.StatBonus[2].m_ShiftThreshold;
-				bool flag2 = (float)num4 >= shiftRPM - PanelManager.Instance.designerTools.StatBonus[1].m_ShiftThreshold;
-				// num11 is an absolute distance, so a reading within the perfect band on either
+				bool reachedPerfectBand = playerRPMs >= shiftRPM - PanelManager.Instance.designerTools.StatBonus[2].m_ShiftThreshold;
+				bool reachedGreatBand = playerRPMs >= shiftRPM - PanelManager.Instance.designerTools.StatBonus[1].m_ShiftThreshold;
+				// shiftRPMDistance is an absolute distance, so a reading within the perfect band on either
 				// side of the shift point counts as perfect.
-				bool flag3 = flag && flag2 && num11 > PanelManager.Instance.designerTools.StatBonus[2].m_ShiftThreshold;
+				bool isLateShift = reachedPerfectBand && reachedGreatBand && shiftRPMDistance > PanelManager.Instance.designerTools.StatBonus[2].m_ShiftThreshold;
 				// In neutral only the mini lights are updated, so the launch revs can still be
 				// judged against them.
 				if (m_pGameCars[0].currentGear > 0)
 				{
-					if (flag3)
+					if (isLateShift)
 					{
 						if (isShiftIndicatorOn)
 						{
@@ -2164,7 +2163,7 @@ public class GamePanel : IBasePanel
 						}
 						m_eCurShiftType = ShiftType.BAD;
 					}
-					else if (flag)
+					else if (reachedPerfectBand)
 					{
 						if (isShiftIndicatorOn)
 						{
@@ -2174,7 +2173,7 @@ public class GamePanel : IBasePanel
 						}
 						m_eCurShiftType = ShiftType.PERFECT;
 					}
-					else if (flag2)
+					else if (reachedGreatBand)
 					{
 						if (isShiftIndicatorOn)
 						{
@@ -2192,9 +2191,9 @@ public class GamePanel : IBasePanel
 						m_eCurShiftType = ShiftType.BAD;
 					}
 				}
-				NGUITools.SetActive(m_pMiniShiftIndicator[0].gameObject, flag2);
-				NGUITools.SetActive(m_pMiniShiftIndicator[1].gameObject, flag);
-				NGUITools.SetActive(m_pMiniShiftIndicator[2].gameObject, flag3);
+				NGUITools.SetActive(m_pMiniShiftIndicator[0].gameObject, reachedGreatBand);
+				NGUITools.SetActive(m_pMiniShiftIndicator[1].gameObject, reachedPerfectBand);
+				NGUITools.SetActive(m_pMiniShiftIndicator[2].gameObject, isLateShift);
 			}
 			else
 			{
@@ -2339,7 +2338,7 @@ public class GamePanel : IBasePanel
 							NGUITools.SetActive(m_pAcceleratorButton.gameObject, false);
 							m_bStartSequenceStarted = false;
 							m_bStartSequenceEnded = true;
-							proCountDownTimer = 0.4f;
+							proCountDownTimer = proCountDownDelay;
 							// The green time is recorded once. A car that crossed before it has a
 							// negative reaction time and is red-lighted here.
 							if (gameEvents.PlayerGreenLight == 0f)
@@ -2693,7 +2692,7 @@ public class GamePanel : IBasePanel
 						if (iInputCounter < 10)
 						{
 							fInputTime[iInputCounter] = fGameTimer;
-							iInputType[iInputCounter] = 0;
+							iInputType[iInputCounter] = (int)Constants.INPUT_TYPE_NAME.UP;
 							iInputCounter++;
 							gameEvents.ShiftCounter++;
 						}
@@ -2701,7 +2700,7 @@ public class GamePanel : IBasePanel
 					else if (m_pGameCars[0].currentGear < lastGear && iInputCounter < 10)
 					{
 						fInputTime[iInputCounter] = fGameTimer;
-						iInputType[iInputCounter] = 1;
+						iInputType[iInputCounter] = (int)Constants.INPUT_TYPE_NAME.DOWN;
 						iInputCounter++;
 					}
 					lastGear = m_pGameCars[0].currentGear;
