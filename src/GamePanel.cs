@@ -1662,7 +1662,7 @@ public class GamePanel : IBasePanel
 		// Settings slots used here: 2 is the shift indicator, 3 is metric, 4 is vibration. With no
 		// DataManager all three read as off.
 		bool[] settings = DataManager.Instance.LoadSettings().settings;
-		return settings[2];
+		return settings[(int)Constants.eSettings.ShiftIndicator];
 	}
 
 	private bool checkMetric()
@@ -1672,7 +1672,7 @@ public class GamePanel : IBasePanel
 			return false;
 		}
 		bool[] settings = DataManager.Instance.LoadSettings().settings;
-		return settings[3];
+		return settings[(int)Constants.eSettings.MetricUnits];
 	}
 
 	private bool checkVibrationOn()
@@ -1682,7 +1682,7 @@ public class GamePanel : IBasePanel
 			return false;
 		}
 		bool[] settings = DataManager.Instance.LoadSettings().settings;
-		return settings[4];
+		return settings[(int)Constants.eSettings.Vibration];
 	}
 
 	/// <summary>
@@ -1763,7 +1763,7 @@ public class GamePanel : IBasePanel
 	/// </summary>
 	private void VibratePhone(float ratio)
 	{
-		float num = (1f - ratio) / 2f;
+		float pulseInterval = (1f - ratio) / 2f;
 		if (pulseTimer > 0f)
 		{
 			pulseTimer -= Time.deltaTime;
@@ -1771,7 +1771,7 @@ public class GamePanel : IBasePanel
 		else
 		{
 			Handheld.Vibrate();
-			pulseTimer = num;
+			pulseTimer = pulseInterval;
 		}
 	}
 
@@ -2726,8 +2726,8 @@ public class GamePanel : IBasePanel
 	/// </summary>
 	private float ConvertToActualRPM(float percentageRPM)
 	{
-		float f = percentageRPM / 100f;
-		return Mathf.Lerp(0f, m_pGameCars[0].maxRPM, f);
+		float fraction = percentageRPM / 100f;
+		return Mathf.Lerp(0f, m_pGameCars[0].maxRPM, fraction);
 	}
 
 	public void OnEnable()
@@ -2741,10 +2741,9 @@ public class GamePanel : IBasePanel
 	/// </summary>
 	private void UpdateCars(float dt)
 	{
-		float a = dt;
-		int num = Mathf.FloorToInt((a + fLeftOverTime) / fInterval);
-		fLeftOverTime = (a + fLeftOverTime) % fInterval;
-		for (int i = 0; i < num; i++)
+		int stepCount = Mathf.FloorToInt((dt + fLeftOverTime) / fInterval);
+		fLeftOverTime = (dt + fLeftOverTime) % fInterval;
+		for (int i = 0; i < stepCount; i++)
 		{
 			iIntervalCount++;
 			for (int j = 0; j < m_pGameCars.Length; j++)
@@ -2776,7 +2775,7 @@ public class GamePanel : IBasePanel
 				if (iInputCounter < 10)
 				{
 					fInputTime[iInputCounter] = fGameTimer;
-					iInputType[iInputCounter] = 2;
+					iInputType[iInputCounter] = (int)Constants.INPUT_TYPE_NAME.NITRO;
 					iInputCounter++;
 				}
 				bWasNitroUsed = true;
@@ -2896,7 +2895,7 @@ public class GamePanel : IBasePanel
 		DataManager.Instance.SavePlayerCars();
 		// A negative reaction time means the car moved before green, so it is disqualified even if
 		// that was not caught during the race.
-		if ((double)gameEvents.PlayerReactionTime < 0.0)
+		if (gameEvents.PlayerReactionTime < 0f)
 		{
 			bDisqualified = true;
 		}
@@ -2908,17 +2907,17 @@ public class GamePanel : IBasePanel
 		{
 			LastRaceInformation.Instance.isMetric = false;
 		}
-		string text = "Bob";
+		string opponentName = "Bob";
 		if (aiCarData != null)
 		{
-			text = aiCarData.GetPlayerName();
+			opponentName = aiCarData.GetPlayerName();
 		}
 		LastRaceInformation.Instance.SetCarClasses(playerCar.classLvl);
-		LastRaceInformation.Instance.SetData(fPlayerTime, fEnemyTime, bBracketRace, fEnemyDiff, fPlayerDiff, bSettingDialInTime, bGameWon, bGameTied, bDisqualified, bEnemyFault, gameEvents.PerfectShifts, gameEvents.GreatShifts, gameEvents.ShiftCounter, text, overpowered);
+		LastRaceInformation.Instance.SetData(fPlayerTime, fEnemyTime, bBracketRace, fEnemyDiff, fPlayerDiff, bSettingDialInTime, bGameWon, bGameTied, bDisqualified, bEnemyFault, gameEvents.PerfectShifts, gameEvents.GreatShifts, gameEvents.ShiftCounter, opponentName, overpowered);
 		LastRaceInformation.Instance.SetSpecificTimes(gameEvents.PlayerReactionTime, gameEvents.PlayerElapseTime, gameEvents.EnemyReactionTime, gameEvents.EnemyElapseTime);
 		LastRaceInformation.Instance.SetSpeedStats(gameEvents.fPlayerMaxSpeed, gameEvents.fZeroToSixty, gameEvents.fZeroToHundred, gameEvents.fZeroToHundredKPH, gameEvents.fZeroToHundredSixtyKPH, gameEvents.fQuarterMileTime + gameEvents.PlayerReactionTime, (gameEvents.fHalfMileTime > 0f) ? (gameEvents.fHalfMileTime + gameEvents.PlayerReactionTime) : 0f);
 		// Distance index 0 fills the first ranked slot, and any other index fills the second.
-		if (LastRaceInformation.Instance.m_iRaceDistIndex == 0)
+		if (LastRaceInformation.Instance.m_iRaceDistIndex == (int)Constants.RACE_DISTANCE.QUARTER)
 		{
 			LastRaceInformation.Instance.SetPlayerTimesRanked(fPlayerTime, 0f);
 		}
@@ -3068,8 +3067,7 @@ public class GamePanel : IBasePanel
 		{
 			AudioManager.Play("gear_shift_up");
 		}
-		GameCar[] array = m_pGameCars;
-		foreach (GameCar gameCar in array)
+		foreach (GameCar gameCar in m_pGameCars)
 		{
 			gameCar.queuedShift = shiftDirection;
 		}
@@ -3077,7 +3075,7 @@ public class GamePanel : IBasePanel
 
 	private void EndAudio()
 	{
-		if ((bool)carSource)
+		if (carSource != null)
 		{
 			AudioManager.OnClipCompleted(carSource);
 			carSource = null;
@@ -3090,66 +3088,66 @@ public class GamePanel : IBasePanel
 	/// </summary>
 	public void TrackRaceSessionData()
 	{
-		SessionTracker instance = SessionTracker.Instance;
+		SessionTracker tracker = SessionTracker.Instance;
 		SessionTracker.SessionID sessionID = FuriousSessionInfo.GameSession();
 		FuriousSessionInfo.HandleSession();
 		if (sessionID == null)
 		{
 			return;
 		}
-		instance.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "Unique Key", "NA");
-		instance.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "Flag Icon Display", Constants.RACE_COUNTRY_TEXT[StatsManager.Instance.WorldChampCountryID]);
-		instance.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "CarID", playerCar.ID);
-		instance.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "Class", playerCar.classLvl);
-		instance.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "StartRPM", firstShiftRPMs.ToString());
-		instance.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "Quarter Mile Time", gameEvents.fQuarterMileTime.ToString());
-		instance.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "Race Mode Played", Constants.CurrentRaceMode.ToString());
-		instance.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "Player Name", FuriousSoaring.Instance.UserName);
-		int num = 0;
+		tracker.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "Unique Key", "NA");
+		tracker.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "Flag Icon Display", Constants.RACE_COUNTRY_TEXT[StatsManager.Instance.WorldChampCountryID]);
+		tracker.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "CarID", playerCar.ID);
+		tracker.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "Class", playerCar.classLvl);
+		tracker.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "StartRPM", firstShiftRPMs.ToString());
+		tracker.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "Quarter Mile Time", gameEvents.fQuarterMileTime.ToString());
+		tracker.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "Race Mode Played", Constants.CurrentRaceMode.ToString());
+		tracker.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "Player Name", FuriousSoaring.Instance.UserName);
+		int raceDistIdx = (int)Constants.RACE_DISTANCE.QUARTER;
 		// Distance bucket from track meters, run-up included: up to 800 gives 0, up to 1600 gives
 		// 1, and anything longer gives 2. The race time uses the quarter split for bucket 0 and
 		// the half split for any other bucket.
 		if (fTrackSize > 1600f)
 		{
-			num = 2;
+			raceDistIdx = (int)Constants.RACE_DISTANCE.ONE;
 		}
 		else if (fTrackSize > 800f)
 		{
-			num = 1;
+			raceDistIdx = (int)Constants.RACE_DISTANCE.HALF;
 		}
-		instance.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "Race Distance", num.ToString());
-		instance.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "Dial In Time", playerCar.fDialInTime.ToString());
-		instance.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "Pro Rating", playerCar.iProRating);
-		instance.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "Engine Upgrade Level", playerCar.Upgrades[0].ToString());
-		instance.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "Turbo Upgrade Level", playerCar.Upgrades[1].ToString());
-		instance.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "Efficiency Upgrade Level", playerCar.Upgrades[2].ToString());
-		instance.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "Nitro Upgrade Level", playerCar.Upgrades[3].ToString());
-		instance.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "Intake Upgrade Level", playerCar.Upgrades[4].ToString());
-		instance.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "Weight Upgrade Level", playerCar.Upgrades[5].ToString());
-		instance.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "Tires Upgrade Level", playerCar.Upgrades[6].ToString());
-		instance.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "Nitrous Duration", playerCar.Tuning[0].ToString());
-		instance.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "Aerodynamics", playerCar.fDragAerodynamicsMultiplier);
-		instance.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "Final Drive Ratio", playerCar.Tuning[2].ToString());
-		instance.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "1st Gear Ratio", playerCar.Tuning[3].ToString());
-		instance.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "2nd Gear Ratio", playerCar.Tuning[4].ToString());
-		instance.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "3rd Gear Ratio", playerCar.Tuning[5].ToString());
-		instance.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "4th Gear Ratio", playerCar.Tuning[6].ToString());
-		instance.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "5th Gear Ratio", playerCar.Tuning[7].ToString());
-		instance.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "6th Gear Ratio", playerCar.Tuning[8].ToString());
-		instance.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "7th Gear Ratio", playerCar.Tuning[9].ToString());
-		instance.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "ColorR", playerCar.Colors[0].ToString());
-		instance.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "ColorG", playerCar.Colors[1].ToString());
-		instance.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "ColorB", playerCar.Colors[2].ToString());
+		tracker.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "Race Distance", raceDistIdx.ToString());
+		tracker.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "Dial In Time", playerCar.fDialInTime.ToString());
+		tracker.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "Pro Rating", playerCar.iProRating);
+		tracker.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "Engine Upgrade Level", playerCar.Upgrades[(int)PlayerCar.eUpgrades.Engine].ToString());
+		tracker.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "Turbo Upgrade Level", playerCar.Upgrades[(int)PlayerCar.eUpgrades.Turbo].ToString());
+		tracker.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "Efficiency Upgrade Level", playerCar.Upgrades[(int)PlayerCar.eUpgrades.Efficiency].ToString());
+		tracker.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "Nitro Upgrade Level", playerCar.Upgrades[(int)PlayerCar.eUpgrades.Nitro].ToString());
+		tracker.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "Intake Upgrade Level", playerCar.Upgrades[(int)PlayerCar.eUpgrades.Intake].ToString());
+		tracker.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "Weight Upgrade Level", playerCar.Upgrades[(int)PlayerCar.eUpgrades.Weight].ToString());
+		tracker.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "Tires Upgrade Level", playerCar.Upgrades[(int)PlayerCar.eUpgrades.Tires].ToString());
+		tracker.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "Nitrous Duration", playerCar.Tuning[(int)PlayerCar.eTuning.Nitro].ToString());
+		tracker.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "Aerodynamics", playerCar.fDragAerodynamicsMultiplier);
+		tracker.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "Final Drive Ratio", playerCar.Tuning[(int)PlayerCar.eTuning.FinalDrive].ToString());
+		tracker.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "1st Gear Ratio", playerCar.Tuning[(int)PlayerCar.eTuning.Gear1].ToString());
+		tracker.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "2nd Gear Ratio", playerCar.Tuning[(int)PlayerCar.eTuning.Gear2].ToString());
+		tracker.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "3rd Gear Ratio", playerCar.Tuning[(int)PlayerCar.eTuning.Gear3].ToString());
+		tracker.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "4th Gear Ratio", playerCar.Tuning[(int)PlayerCar.eTuning.Gear4].ToString());
+		tracker.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "5th Gear Ratio", playerCar.Tuning[(int)PlayerCar.eTuning.Gear5].ToString());
+		tracker.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "6th Gear Ratio", playerCar.Tuning[(int)PlayerCar.eTuning.Gear6].ToString());
+		tracker.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "7th Gear Ratio", playerCar.Tuning[(int)PlayerCar.eTuning.Gear7].ToString());
+		tracker.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "ColorR", playerCar.Colors[(int)PlayerCar.eColors.BodyR].ToString());
+		tracker.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "ColorG", playerCar.Colors[(int)PlayerCar.eColors.BodyG].ToString());
+		tracker.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "ColorB", playerCar.Colors[(int)PlayerCar.eColors.BodyB].ToString());
 		// Only the used input slots are sent. The full ten-slot arrays go into the car data below.
 		for (int i = 0; i < iInputCounter; i++)
 		{
-			instance.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), ("InputTime" + i).ToString(), fInputTime[i]);
-			instance.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), ("InputType" + i).ToString(), INPUT_TYPE_STRINGS[iInputType[i]]);
+			tracker.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "InputTime" + i, fInputTime[i]);
+			tracker.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "InputType" + i, INPUT_TYPE_STRINGS[iInputType[i]]);
 		}
 		int currentPrice = playerCar.GetCurrentPrice();
 		float weightScalerReal = 1.3f;
 		float fRaceTime;
-		if (num == 0)
+		if (raceDistIdx == (int)Constants.RACE_DISTANCE.QUARTER)
 		{
 			fRaceTime = gameEvents.fQuarterMileTime + gameEvents.PlayerReactionTime;
 		}
@@ -3159,7 +3157,7 @@ public class GamePanel : IBasePanel
 		}
 		if (playerCar.dCar != null && gameEvents.PlayerElapseTime > 0f)
 		{
-			SoaringDictionary carInfo = AICarData.CreateCarDataDictionary(weightScalerReal, playerCar.dCar, playerCar.Upgrades, fInputTime, iInputType, playerCar.Tuning, firstShiftRPMs, playerCar.Colors, Constants.RACE_COUNTRY_SPRITE_NAME[StatsManager.Instance.WorldChampCountryID], playerCar.classLvl, num, playerCar.iProRating, playerCar.fDialInTime, gameEvents.PlayerReactionTime, gameEvents.fQuarterMileTime, gameEvents.fHalfMileTime, fRaceTime, Constants.CurrentRaceMode.ToString(), FuriousSoaring.Instance.UserName, currentPrice);
+			SoaringDictionary carInfo = AICarData.CreateCarDataDictionary(weightScalerReal, playerCar.dCar, playerCar.Upgrades, fInputTime, iInputType, playerCar.Tuning, firstShiftRPMs, playerCar.Colors, Constants.RACE_COUNTRY_SPRITE_NAME[StatsManager.Instance.WorldChampCountryID], playerCar.classLvl, raceDistIdx, playerCar.iProRating, playerCar.fDialInTime, gameEvents.PlayerReactionTime, gameEvents.fQuarterMileTime, gameEvents.fHalfMileTime, fRaceTime, Constants.CurrentRaceMode.ToString(), FuriousSoaring.Instance.UserName, currentPrice);
 			FuriousSoaring.Instance.SubmitRaceData(carInfo);
 		}
 	}
