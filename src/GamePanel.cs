@@ -390,7 +390,7 @@ public class GamePanel : IBasePanel
 	/// The pro tree shows one amber frame for this long before going green. It is reset to 0.4 when
 	/// the green fires.
 	/// </summary>
-	private static float proCountDownTimer = GamePanel.proCountDownDelay;
+	private static float proCountDownTimer = proCountDownDelay;
 
 	private float pulseTimer = 0.5f;
 
@@ -763,7 +763,7 @@ public class GamePanel : IBasePanel
 		}
 		else
 		{
-			backgroundBundleName = Constants.RACE_COUNTRY_PREFAB_NAME[(int)playerCar.classLvl];
+			backgroundBundleName = Constants.RACE_COUNTRY_PREFAB_NAME[playerCar.classLvl];
 		}
 		// Drops any background left from an earlier race before a new one is requested. The field
 		// is nulled even if Destroy only runs at end of frame.
