@@ -395,15 +395,15 @@ public class GameResultsPanel : IBasePanel
 
             float reaction = LastRaceInformation.Instance.m_fPlayerReaction;
 
-            DesignerTools.RaceBonus[] stuff = PanelManager.Instance.designerTools.StatBonus;
+            DesignerTools.RaceBonus[] statBonuses = PanelManager.Instance.designerTools.StatBonus;
             int lbAmount = 0;
             // Every threshold the reaction beats overwrites the previous one, so the last matching
             // entry decides the payout. Order the table from the loosest threshold to the
             // tightest.
-            for(int i = 0; i < stuff.Length; ++i) {
-                if (reaction < stuff[i].m_LaunchThreshold) {
-                    lbAmount = stuff[i].m_SoftReward;
-                    m_pLaunchBonusMoney.text = "$" + stuff[i].m_SoftReward.ToString();
+            for(int i = 0; i < statBonuses.Length; ++i) {
+                if (reaction < statBonuses[i].m_LaunchThreshold) {
+                    lbAmount = statBonuses[i].m_SoftReward;
+                    m_pLaunchBonusMoney.text = "$" + statBonuses[i].m_SoftReward.ToString();
                 }
             }
 
@@ -507,11 +507,11 @@ public class GameResultsPanel : IBasePanel
 
 
             // Handle Achievements
-            LastRaceInformation.RACE_TYPE yeType = LastRaceInformation.Instance.m_eRaceType;
+            LastRaceInformation.RACE_TYPE raceType = LastRaceInformation.Instance.m_eRaceType;
             if (LastRaceInformation.Instance.m_bPlayerWon)
             {
                 StatsManager.Instance.TotalSCEarned += LastRaceInformation.Instance.m_iHardReward;
-                if (yeType == LastRaceInformation.RACE_TYPE.CAREER)
+                if (raceType == LastRaceInformation.RACE_TYPE.CAREER)
                 {
                     StatsManager.Instance.RacesWonChampion++;
 
@@ -520,11 +520,11 @@ public class GameResultsPanel : IBasePanel
                     if (!LastRaceInformation.Instance.m_bReplaying)// cannot advance progression when replaying race
                         ProgressionManager.Instance.CurWorldLevel++;
                 }
-                else if (yeType == LastRaceInformation.RACE_TYPE.RANKED)
+                else if (raceType == LastRaceInformation.RACE_TYPE.RANKED)
                 {
                     StatsManager.Instance.RacesWonRanked++;
                 }
-                else if (yeType == LastRaceInformation.RACE_TYPE.UNRANKED)
+                else if (raceType == LastRaceInformation.RACE_TYPE.UNRANKED)
                 {
                     StatsManager.Instance.RacesWonUnranked++;
                 }
@@ -536,7 +536,7 @@ public class GameResultsPanel : IBasePanel
             bool isQuarter = false;
             // Distance index 0 marks a quarter-mile ranked race. Any other value uses the
             // half-mile opponent times.
-            if (LastRaceInformation.Instance.m_iRaceDistIndex == 0)
+            if (LastRaceInformation.Instance.m_iRaceDistIndex == (int)Constants.RACE_DISTANCE.QUARTER)
                 isQuarter = true;
             
             int rating;
@@ -601,19 +601,19 @@ public class GameResultsPanel : IBasePanel
         {
             StatsManager.Instance.BestHalfTime = playerCarHalfTime;
         }
-        // declare pCar Variable
-        PlayerCar pCar2 = PlayerInfo.Car;
+        // declare playerCar variable
+        PlayerCar playerCar = PlayerInfo.Car;
 
         // check the race is a 1/4 or 1/2 mile race
-        if (LastRaceInformation.Instance.m_iRaceDistIndex == 1)
+        if (LastRaceInformation.Instance.m_iRaceDistIndex == (int)Constants.RACE_DISTANCE.HALF)
         {
             // update 1/2 race.
-            UpdateHalfCar(pCar2);
+            UpdateHalfCar(playerCar);
         }
-        else if (LastRaceInformation.Instance.m_iRaceDistIndex == 0)
+        else if (LastRaceInformation.Instance.m_iRaceDistIndex == (int)Constants.RACE_DISTANCE.QUARTER)
         {
             // update 1/4 race.
-            UpdateQuarterCar(pCar2);
+            UpdateQuarterCar(playerCar);
         }
 
 
@@ -621,9 +621,9 @@ public class GameResultsPanel : IBasePanel
         float playerCarMaxSpeed = UnitConversionExtensions.metersPerSecondToKilometersPerHour(LastRaceInformation.Instance.m_fMaxSpeed);
         // Car max speed is always stored in kph, whatever units are displayed. A stored value of 0
         // means there is no record yet.
-        if ((pCar2.fMaxSpeed == 0.0f || playerCarMaxSpeed > pCar2.fMaxSpeed))
+        if (playerCar.fMaxSpeed == 0.0f || playerCarMaxSpeed > playerCar.fMaxSpeed)
         {
-            pCar2.fMaxSpeed = playerCarMaxSpeed;
+            playerCar.fMaxSpeed = playerCarMaxSpeed;
         }
 
         int perfectShifts = LastRaceInformation.Instance.m_iPerfectShifts;
@@ -631,7 +631,7 @@ public class GameResultsPanel : IBasePanel
         // The all-perfect achievement needs at least 4 counted shifts, all of them perfect.
         if (numShifts >= 4 && perfectShifts == numShifts)
             Achievements.Instance.TriggerEvent(new Achievements.AchievementTriggerEventData(new Achievements.TriggerID[] { Achievements.TriggerID.eAllPerfectShifts }, 1.0f));
-        Achievements.Instance.TriggerEvent(new Achievements.AchievementTriggerEventData(new Achievements.TriggerID[] { Achievements.TriggerID.ePerfectShifts }, (float)perfectShifts));
+        Achievements.Instance.TriggerEvent(new Achievements.AchievementTriggerEventData(new Achievements.TriggerID[] { Achievements.TriggerID.ePerfectShifts }, perfectShifts));
 
         // Record championship wins
         if (LastRaceInformation.Instance.m_bPlayerWon && LastRaceInformation.Instance.m_eRaceType == LastRaceInformation.RACE_TYPE.CAREER)
