@@ -13,8 +13,8 @@ public class GamePanel : IBasePanel
 	/// </summary>
 	private const float kAIVisualOffset = 0f;
 	/// <summary>
-	/// The player always sits in slot 0 of m_pGameCars and the opponent in slot 1. The rest of the
-	/// class indexes the cars directly with 0 and 1.
+	/// The player always sits in slot 0 of m_pGameCars and the opponent in slot 1. The opponent's
+	/// slot has no name and is indexed directly with 1.
 	/// </summary>
 	private const int PlayerCarIndex = 0;
 
@@ -602,9 +602,9 @@ public class GamePanel : IBasePanel
 		}
 		if (nClick == 0)
 		{
-			m_pGameCars[0].playerName.text = string.Empty;
+			m_pGameCars[PlayerCarIndex].playerName.text = string.Empty;
 			m_pGameCars[1].playerName.text = string.Empty;
-			NGUITools.SetActive(m_pGameCars[0].gameObject, false);
+			NGUITools.SetActive(m_pGameCars[PlayerCarIndex].gameObject, false);
 			NGUITools.SetActive(m_pGameCars[1].gameObject, false);
 			Open((PanelManager.PanelNames)nValue);
 		}
@@ -613,17 +613,17 @@ public class GamePanel : IBasePanel
 			// Only the back-out path stops the engine loop here. The other paths leave it to the
 			// receiving flow.
 			EndAudio();
-			m_pGameCars[0].playerName.text = string.Empty;
+			m_pGameCars[PlayerCarIndex].playerName.text = string.Empty;
 			m_pGameCars[1].playerName.text = string.Empty;
-			NGUITools.SetActive(m_pGameCars[0].gameObject, false);
+			NGUITools.SetActive(m_pGameCars[PlayerCarIndex].gameObject, false);
 			NGUITools.SetActive(m_pGameCars[1].gameObject, false);
 			GoBack();
 		}
 		else if (nClick == 4)
 		{
-			m_pGameCars[0].playerName.text = string.Empty;
+			m_pGameCars[PlayerCarIndex].playerName.text = string.Empty;
 			m_pGameCars[1].playerName.text = string.Empty;
-			NGUITools.SetActive(m_pGameCars[0].gameObject, false);
+			NGUITools.SetActive(m_pGameCars[PlayerCarIndex].gameObject, false);
 			NGUITools.SetActive(m_pGameCars[1].gameObject, false);
 			ReplacePanel((PanelManager.PanelNames)nValue);
 		}
@@ -1107,7 +1107,7 @@ public class GamePanel : IBasePanel
 			else
 			{
 				CarBigController playerController = CarLoader.Get().PlayerCarController();
-				m_pGameCars[0].SetCarData(playerController, true);
+				m_pGameCars[PlayerCarIndex].SetCarData(playerController, true);
 				CarBigController aiController = CarLoader.Get().AICarController();
 				m_pGameCars[1].SetCarData(aiController, false);
 				// The opponent gets no PlayerCar data. Its colour comes from the server data, or
@@ -1121,22 +1121,22 @@ public class GamePanel : IBasePanel
 				{
 					m_pGameCars[1].SetFrameColor(Color.magenta);
 				}
-				m_pGameCars[0].Initialize(playerCar);
+				m_pGameCars[PlayerCarIndex].Initialize(playerCar);
 				if (playerCar != null)
 				{
 					// Colour channels are stored as 0 to 255 and scaled to Unity's 0 to 1 range.
-					m_pGameCars[0].SetFrameColor(new Color(playerCar.Colors[0] / 255f, playerCar.Colors[1] / 255f, playerCar.Colors[2] / 255f, 1f));
+					m_pGameCars[PlayerCarIndex].SetFrameColor(new Color(playerCar.Colors[0] / 255f, playerCar.Colors[1] / 255f, playerCar.Colors[2] / 255f, 1f));
 				}
 				playerController.EnableReflection(false, true);
 				aiController.EnableReflection(false, false);
-				m_pGameCars[0].playerName.text = FuriousSoaring.Instance.UserName;
+				m_pGameCars[PlayerCarIndex].playerName.text = FuriousSoaring.Instance.UserName;
 				if (aiCarData != null)
 				{
 					m_pGameCars[1].playerName.text = aiCarData.GetPlayerName();
 				}
-				m_pGameCars[0].showName = true;
+				m_pGameCars[PlayerCarIndex].showName = true;
 				m_pGameCars[1].showName = true;
-				m_pGameCars[0].ShowName();
+				m_pGameCars[PlayerCarIndex].ShowName();
 				m_pGameCars[1].ShowName();
 			}
 			if (AudioManager.IsSFXEnabled && carSource == null)
@@ -1158,22 +1158,22 @@ public class GamePanel : IBasePanel
 				carSource.loop = true;
 			}
 			m_pGameCars[1].SetTorqueCurve(ecar);
-			m_pGameCars[0].SetTorqueCurve(pcar);
+			m_pGameCars[PlayerCarIndex].SetTorqueCurve(pcar);
 			// Same needle mapping as in Update. For example, idle at 1,000 RPM on a 10,000 gauge
 			// gives 10%, so the needle sits at 95 − 19 = 76 degrees.
-			float needlePercent = Mathf.Clamp01(m_pGameCars[0].minRPM / m_fMaxGaugeRPMs) * 100f;
+			float needlePercent = Mathf.Clamp01(m_pGameCars[PlayerCarIndex].minRPM / m_fMaxGaugeRPMs) * 100f;
 			Vector3 eulerAngles = m_pRPM_Needle.transform.eulerAngles;
 			eulerAngles.z = m_fZeroNeedleAngle - needlePercent * 190f / 100f;
 			m_pRPM_Needle.transform.eulerAngles = eulerAngles;
-			m_pMPHLabel.text = ((int)m_pGameCars[0].minRPM).ToString();
+			m_pMPHLabel.text = ((int)m_pGameCars[PlayerCarIndex].minRPM).ToString();
 
 			if (isMetric)
 			{
-				m_pSpeedCounter.text = Mathf.RoundToInt(m_pGameCars[0].currentSpeed.metersPerSecondToKilometersPerHour()).ToString();
+				m_pSpeedCounter.text = Mathf.RoundToInt(m_pGameCars[PlayerCarIndex].currentSpeed.metersPerSecondToKilometersPerHour()).ToString();
 			}
 			else
 			{
-				m_pSpeedCounter.text = Mathf.RoundToInt(m_pGameCars[0].currentSpeed.metersPerSecondToMilesPerHour()).ToString();
+				m_pSpeedCounter.text = Mathf.RoundToInt(m_pGameCars[PlayerCarIndex].currentSpeed.metersPerSecondToMilesPerHour()).ToString();
 			}
 			// In dial-in and single-car runs the opponent is hidden but still exists, so minimap
 			// and position code can keep reading it.
@@ -1197,8 +1197,8 @@ public class GamePanel : IBasePanel
 	private void StartDriving()
 	{
 		playerCar.isAi = PanelManager.Instance.designerTools.RaceSetup.useAIforPlayerCar;
-		m_pGameCars[0].StartDriving(pcar, playerCar, playerCar.isAi ? pcar.fInitialShiftRPM : myRPMs, true);
-		firstShiftRPMs = Mathf.RoundToInt(m_pGameCars[0].currentRPMs);
+		m_pGameCars[PlayerCarIndex].StartDriving(pcar, playerCar, playerCar.isAi ? pcar.fInitialShiftRPM : myRPMs, true);
+		firstShiftRPMs = Mathf.RoundToInt(m_pGameCars[PlayerCarIndex].currentRPMs);
 		Debug.Log("firstShiftRPMs: " + firstShiftRPMs);
 		// Nitro only becomes usable once the car is moving. HandleClicks also needs gear > 0.
 		if (playerCar.Upgrades[(int)PlayerCar.eUpgrades.Nitro] > 0)
@@ -1208,7 +1208,7 @@ public class GamePanel : IBasePanel
 		m_pAcceleratorButton.gameObject.SetActiveRecursively(false);
 		isAcceleratorDown = false;
 		bRaceStarted = true;
-		m_pGameCars[0].beginFadeName = true;
+		m_pGameCars[PlayerCarIndex].beginFadeName = true;
 		m_pGameCars[1].beginFadeName = true;
 	}
 
@@ -1339,7 +1339,7 @@ public class GamePanel : IBasePanel
 			}
 		}
 		// Shifts are ignored while a shift is in progress and when AI drives the player car.
-		if (action == GameButton.GameActions.Upshift && !m_pGameCars[0].isShifting && !PanelManager.Instance.designerTools.RaceSetup.useAIforPlayerCar)
+		if (action == GameButton.GameActions.Upshift && !m_pGameCars[PlayerCarIndex].isShifting && !PanelManager.Instance.designerTools.RaceSetup.useAIforPlayerCar)
 		{
 			// Before any staging has started, an upshift does nothing, so the car cannot be
 			// launched early.
@@ -1366,7 +1366,7 @@ public class GamePanel : IBasePanel
 				}
 				// The rating uses m_eCurShiftType as Update last set it, that is, from the
 				// previous frame's RPM.
-				if (!m_pGameCars[0].maxGear)
+				if (!m_pGameCars[PlayerCarIndex].maxGear)
 				{
 					if (m_eCurShiftType == ShiftType.BAD)
 					{
@@ -1400,7 +1400,7 @@ public class GamePanel : IBasePanel
 				}
 				// Inputs past the car's top gear are not recorded, which keeps the replay in
 				// range.
-				if (!m_pGameCars[0].maxGear && iInputCounter < 10 && gameEvents.ShiftCounter <= playerCar.dCar.iMaxGear - 1)
+				if (!m_pGameCars[PlayerCarIndex].maxGear && iInputCounter < 10 && gameEvents.ShiftCounter <= playerCar.dCar.iMaxGear - 1)
 				{
 					fInputTime[iInputCounter] = fGameTimer;
 					iInputType[iInputCounter] = (int)Constants.INPUT_TYPE_NAME.UP;
@@ -1410,19 +1410,19 @@ public class GamePanel : IBasePanel
 				Analytics.LogEvent("Game_Shifted_Gear_Up",
 					"Session", FuriousSoaring.PlaySessionID.ToString(),
 					"GameID", GameRaceID.ToString(),
-					"Gear", m_pGameCars[0].currentGear.ToString(),
+					"Gear", m_pGameCars[PlayerCarIndex].currentGear.ToString(),
 					"Time", fGameTimer.ToString(),
 					"ShiftType", m_eCurShiftType.ToString());
 			}
 		}
-		if (action == GameButton.GameActions.Downshift && !m_pGameCars[0].isShifting && !PanelManager.Instance.designerTools.RaceSetup.useAIforPlayerCar)
+		if (action == GameButton.GameActions.Downshift && !m_pGameCars[PlayerCarIndex].isShifting && !PanelManager.Instance.designerTools.RaceSetup.useAIforPlayerCar)
 		{
 			// Before launch a downshift changes nothing, but it is still recorded as input.
 			if (bRaceStarted)
 			{
 				QueueShift(-1);
 			}
-			if (!m_pGameCars[0].maxGear && iInputCounter < 10)
+			if (!m_pGameCars[PlayerCarIndex].maxGear && iInputCounter < 10)
 			{
 				fInputTime[iInputCounter] = fGameTimer;
 				iInputType[iInputCounter] = (int)Constants.INPUT_TYPE_NAME.DOWN;
@@ -1430,11 +1430,11 @@ public class GamePanel : IBasePanel
 				Analytics.LogEvent("Game_Shifted_Gear_Down",
 					"Session", FuriousSoaring.PlaySessionID.ToString(),
 					"GameID", GameRaceID.ToString(),
-					"Gear", m_pGameCars[0].currentGear.ToString(),
+					"Gear", m_pGameCars[PlayerCarIndex].currentGear.ToString(),
 					"Time", fGameTimer.ToString());
 			}
 		}
-		if (action == GameButton.GameActions.Nitros && m_pGameCars[0].currentGear > 0 && isNitroAvailable)
+		if (action == GameButton.GameActions.Nitros && m_pGameCars[PlayerCarIndex].currentGear > 0 && isNitroAvailable)
 		{
 			StartNitro();
 			m_pNitrosImage.spriteName = "N2O_down";
@@ -1465,12 +1465,12 @@ public class GamePanel : IBasePanel
 		DesignerTools.DesignerRaceVisuals raceVisuals = PanelManager.Instance.designerTools.RaceVisuals;
 		m_pAcceleratorButton.gameObject.SetActiveRecursively(false);
 		aiCarTimer = 0f;
-		float playerHalfWidth = m_pGameCars[0].CarWidth() * 0.5f;
+		float playerHalfWidth = m_pGameCars[PlayerCarIndex].CarWidth() * 0.5f;
 		float enemyHalfWidth = m_pGameCars[1].CarWidth() * 0.5f;
-		m_pGameCars[0].SetVisualPosition(Vector3.zero);
+		m_pGameCars[PlayerCarIndex].SetVisualPosition(Vector3.zero);
 		m_pGameCars[1].SetVisualPosition(Vector3.zero);
 		float screenHalfWidth = PanelManager.Instance.CameraWorldBounds.extents.x;
-		m_pGameCars[0].SetVisualPositionXWorld(-screenHalfWidth - playerHalfWidth);
+		m_pGameCars[PlayerCarIndex].SetVisualPositionXWorld(-screenHalfWidth - playerHalfWidth);
 		m_pGameCars[1].SetVisualPositionXWorld(-screenHalfWidth - enemyHalfWidth);
 		float lineX = -screenHalfWidth + raceVisuals.m_PreStageLineDistMeters / raceVisuals.m_MetersOnScreen * screenHalfWidth * 2f;
 		m_pCheckerLine.transform.position = new Vector3(lineX, m_pCheckerLine.transform.position.y, m_pCheckerLine.transform.position.z);
@@ -1492,7 +1492,7 @@ public class GamePanel : IBasePanel
 		// A zero length ends the intro on its first frame instead of dividing by zero.
 		float introProgress = Mathf.Clamp01((raceVisuals.m_IntroSequenceTimeLength != 0f) ? (introSequenceCurrentTime / raceVisuals.m_IntroSequenceTimeLength) : 1f);
 		float screenHalfWidth = PanelManager.Instance.CameraWorldBounds.extents.x;
-		float playerHalfWidth = m_pGameCars[0].CarWidth() * 0.5f;
+		float playerHalfWidth = m_pGameCars[PlayerCarIndex].CarWidth() * 0.5f;
 		float enemyHalfWidth = m_pGameCars[1].CarWidth() * 0.5f;
 		// The target is the pre-stage line minus the half-width, because positions set the car's
 		// centre and the nose should touch the line.
@@ -1501,7 +1501,7 @@ public class GamePanel : IBasePanel
 		// Triple smoothstep gives a strongly eased start and stop. The same curve drives the
 		// wheels, so the rotation matches the distance covered.
 		float carX = Mathf.Lerp(startX, endX, Mathf.SmoothStep(0f, 1f, Mathf.SmoothStep(0f, 1f, Mathf.SmoothStep(0f, 1f, introProgress))));
-		m_pGameCars[0].SetVisualPositionXWorld(carX);
+		m_pGameCars[PlayerCarIndex].SetVisualPositionXWorld(carX);
 		startX = -screenHalfWidth - enemyHalfWidth;
 		// Aligns the opponent's nose with the player's, whatever the two widths.
 		endX = endX + playerHalfWidth - enemyHalfWidth;
@@ -1509,7 +1509,7 @@ public class GamePanel : IBasePanel
 		m_pGameCars[1].SetVisualPositionXWorld(carX);
 		float wheelSpeed = Mathf.Lerp(0f, raceVisuals.m_IntroSequenceWheelRotations, Mathf.SmoothStep(0f, 1f, Mathf.SmoothStep(0f, 1f, Mathf.SmoothStep(0f, 1f, introProgress))));
 		wheelSpeed *= -360f;
-		m_pGameCars[0].SetWheelRotation(wheelSpeed);
+		m_pGameCars[PlayerCarIndex].SetWheelRotation(wheelSpeed);
 		m_pGameCars[1].SetWheelRotation(wheelSpeed);
 		if (isVibrationOn)
 		{
@@ -1554,14 +1554,14 @@ public class GamePanel : IBasePanel
 	public void UpdateCarPossitions(float fPlayerPosition, float fEnemyPosition)
 	{
 		DesignerTools.DesignerRaceVisuals raceVisuals = PanelManager.Instance.designerTools.RaceVisuals;
-		float playerHalfWidth = m_pGameCars[0].CarWidth() * 0.5f;
+		float playerHalfWidth = m_pGameCars[PlayerCarIndex].CarWidth() * 0.5f;
 		float enemyHalfWidth = m_pGameCars[1].CarWidth() * 0.5f;
 		float newValue = 0f;
 		float scrollOffset = 0f;
 		float noseX = 0f;
 		float screenHalfWidth = PanelManager.Instance.CameraWorldBounds.extents.x;
 		// The player car's current nose X. The per-frame clamp below is measured from it.
-		float currentNoseX = m_pGameCars[0].carSprite.transform.position.x + playerHalfWidth;
+		float currentNoseX = m_pGameCars[PlayerCarIndex].carSprite.transform.position.x + playerHalfWidth;
 		// The most the nose may move this frame, in world units: fCarMetersMaxAccell meters
 		// converted to world units, times deltaTime.
 		float maxNoseStep = fCarMetersMaxAccell * (screenHalfWidth * 2f / raceVisuals.m_MetersOnScreen) * Time.deltaTime;
@@ -1569,7 +1569,7 @@ public class GamePanel : IBasePanel
 		{
 			newValue = Mathf.Clamp01(fPlayerPosition / m_CarPassPositionMeters);
 			noseX = Mathf.Lerp(-screenHalfWidth + raceVisuals.m_PreStageLineDistMeters / raceVisuals.m_MetersOnScreen * screenHalfWidth * 2f, m_CarPassPosition, newValue);
-			m_pGameCars[0].SetVisualPositionXWorld(noseX - playerHalfWidth);
+			m_pGameCars[PlayerCarIndex].SetVisualPositionXWorld(noseX - playerHalfWidth);
 		}
 		else
 		{
@@ -1586,7 +1586,7 @@ public class GamePanel : IBasePanel
 				noseX = m_CarPassPosition + (m_CarPassPosition - m_CarLosePosition) * Mathf.Clamp(newValue, -1f, 0f);
 			}
 			noseX = Mathf.Clamp(noseX, currentNoseX - maxNoseStep, currentNoseX + maxNoseStep);
-			m_pGameCars[0].SetVisualPositionXWorld(noseX - playerHalfWidth);
+			m_pGameCars[PlayerCarIndex].SetVisualPositionXWorld(noseX - playerHalfWidth);
 		}
 		// Background scroll is given in world units and is converted to the background's local
 		// scale.
@@ -1597,14 +1597,14 @@ public class GamePanel : IBasePanel
 			// of its hold point. Together the two always add up to the true distance.
 			scrollOffset = (fPlayerPosition - m_CarPassPositionMeters) / raceVisuals.m_MetersOnScreen * screenHalfWidth * 2f - (noseX - currentNoseX);
 		}
-		m_pGameCars[0].SetReflectionOffset(scrollOffset * worldToBackgroundScale * 7.5f);
+		m_pGameCars[PlayerCarIndex].SetReflectionOffset(scrollOffset * worldToBackgroundScale * 7.5f);
 		m_pGameBackground.UpdatePosition(-scrollOffset * worldToBackgroundScale);
 		// In the second half the pre-stage sprite is re-used as the finish line, drawn ahead of
 		// the player by the meters still to go.
 		if (fPlayerPosition >= fTrackSize * 0.5f)
 		{
 			NGUITools.SetActive(m_pPreStageLine.gameObject, true);
-			float finishLineX = m_pGameCars[0].carSprite.transform.position.x + playerHalfWidth + (fTrackSize - fPlayerPosition) / raceVisuals.m_MetersOnScreen * screenHalfWidth * 2f;
+			float finishLineX = m_pGameCars[PlayerCarIndex].carSprite.transform.position.x + playerHalfWidth + (fTrackSize - fPlayerPosition) / raceVisuals.m_MetersOnScreen * screenHalfWidth * 2f;
 			m_pPreStageLine.transform.position = new Vector3(finishLineX, m_pPreStageLine.transform.position.y, m_pPreStageLine.transform.position.z);
 		}
 		else
@@ -1815,8 +1815,8 @@ public class GamePanel : IBasePanel
 			// Physics is stepped with Time.deltaTime, not the real-time delta. The clock and the
 			// cars can therefore drift apart while timing is paused.
 			UpdateCars(Time.deltaTime);
-			m_pMinimap.UpdateDisplay(m_pGameCars[0].GetPosition(), m_pGameCars[1].GetPosition(), bSettingDialInTime || bSingleCarRace);
-			float playerPosition = m_pGameCars[0].GetPosition();
+			m_pMinimap.UpdateDisplay(m_pGameCars[PlayerCarIndex].GetPosition(), m_pGameCars[1].GetPosition(), bSettingDialInTime || bSingleCarRace);
+			float playerPosition = m_pGameCars[PlayerCarIndex].GetPosition();
 			float enemyPosition = m_pGameCars[1].GetPosition();
 			// A car has crossed the start when it passes the stage-line offset. The time is
 			// recorded once, because zero means not yet crossed.
@@ -1953,7 +1953,7 @@ public class GamePanel : IBasePanel
 			}
 			if (bGameIsOverPlayer)
 			{
-				m_pGameCars[0].SlowDown();
+				m_pGameCars[PlayerCarIndex].SlowDown();
 			}
 			if (bGameIsOverEnemy)
 			{
@@ -1963,7 +1963,7 @@ public class GamePanel : IBasePanel
 			// player has finished a solo or dial-in run, the opponent has finished while the
 			// player never left neutral, or the player has finished before the opponent crossed
 			// the start. Win, loss and tie reset the timer to 3.
-			if ((bGameIsOverPlayer && bGameIsOverEnemy) || (bGameIsOverPlayer && (bSettingDialInTime || bSingleCarRace)) || (bGameIsOverEnemy && m_pGameCars[0].currentGear == 0) || (bGameIsOverPlayer && gameEvents.EnemyCrossLine == 0f))
+			if ((bGameIsOverPlayer && bGameIsOverEnemy) || (bGameIsOverPlayer && (bSettingDialInTime || bSingleCarRace)) || (bGameIsOverEnemy && m_pGameCars[PlayerCarIndex].currentGear == 0) || (bGameIsOverPlayer && gameEvents.EnemyCrossLine == 0f))
 			{
 				if (fGameOverTimer > 0f)
 				{
@@ -2014,14 +2014,14 @@ public class GamePanel : IBasePanel
 					NGUITools.SetActive(m_pYouWinSprite.gameObject, true);
 				}
 			}
-			int playerRPMs = (int)m_pGameCars[0].currentRPMs;
-			float speedMPH = m_pGameCars[0].currentSpeed.metersPerSecondToMilesPerHour();
-			float speedKPH = m_pGameCars[0].currentSpeed.metersPerSecondToKilometersPerHour();
+			int playerRPMs = (int)m_pGameCars[PlayerCarIndex].currentRPMs;
+			float speedMPH = m_pGameCars[PlayerCarIndex].currentSpeed.metersPerSecondToMilesPerHour();
+			float speedKPH = m_pGameCars[PlayerCarIndex].currentSpeed.metersPerSecondToKilometersPerHour();
 			m_pMPHLabel.text = "MPH: " + Mathf.RoundToInt(speedMPH);
 			float maxSpeedMPH = gameEvents.fPlayerMaxSpeed.metersPerSecondToMilesPerHour();
 			if (speedMPH > maxSpeedMPH)
 			{
-				gameEvents.fPlayerMaxSpeed = m_pGameCars[0].currentSpeed;
+				gameEvents.fPlayerMaxSpeed = m_pGameCars[PlayerCarIndex].currentSpeed;
 			}
 			// The 0-to-speed splits are timed from the first upshift, that is, the launch, not
 			// from the green.
@@ -2053,15 +2053,15 @@ public class GamePanel : IBasePanel
 			}
 			if (isMetric)
 			{
-				m_pSpeedCounter.text = Mathf.RoundToInt(m_pGameCars[0].currentSpeed.metersPerSecondToKilometersPerHour()).ToString();
+				m_pSpeedCounter.text = Mathf.RoundToInt(m_pGameCars[PlayerCarIndex].currentSpeed.metersPerSecondToKilometersPerHour()).ToString();
 			}
 			else
 			{
-				m_pSpeedCounter.text = Mathf.RoundToInt(m_pGameCars[0].currentSpeed.metersPerSecondToMilesPerHour()).ToString();
+				m_pSpeedCounter.text = Mathf.RoundToInt(m_pGameCars[PlayerCarIndex].currentSpeed.metersPerSecondToMilesPerHour()).ToString();
 			}
-			if (m_pGameCars[0].currentGear > 0)
+			if (m_pGameCars[PlayerCarIndex].currentGear > 0)
 			{
-				m_pGearCounter.text = m_pGameCars[0].currentGear.ToString();
+				m_pGearCounter.text = m_pGameCars[PlayerCarIndex].currentGear.ToString();
 			}
 			else
 			{
@@ -2069,7 +2069,7 @@ public class GamePanel : IBasePanel
 			}
 			if (carSource != null)
 			{
-				float rpmRatio = bRaceStarted ? m_pGameCars[0].RPMRatio(playerRPMs) : m_pGameCars[0].RPMRatio(myRPMs);
+				float rpmRatio = bRaceStarted ? m_pGameCars[PlayerCarIndex].RPMRatio(playerRPMs) : m_pGameCars[PlayerCarIndex].RPMRatio(myRPMs);
 				if (!bGameIsOverPlayer && isVibrationOn)
 				{
 					VibratePhone(rpmRatio);
@@ -2087,10 +2087,10 @@ public class GamePanel : IBasePanel
 			// In neutral the revs grow with how long the accelerator has been held. Releasing
 			// makes them fall with how long it has been released. They are clamped to the car's
 			// idle and max RPM.
-			if (m_pGameCars[0].currentGear <= 0)
+			if (m_pGameCars[PlayerCarIndex].currentGear <= 0)
 			{
-				InitialRPM_Max = m_pGameCars[0].maxRPM;
-				InitialRPM_Min = m_pGameCars[0].minRPM;
+				InitialRPM_Max = m_pGameCars[PlayerCarIndex].maxRPM;
+				InitialRPM_Min = m_pGameCars[PlayerCarIndex].minRPM;
 				if (isAcceleratorDown && m_pAcceleratorButton.gameObject.active)
 				{
 					InitialRPM_TimerHeld += fGameDeltaTime;
@@ -2131,7 +2131,7 @@ public class GamePanel : IBasePanel
 			}
 			else
 			{
-				float needlePercent = Mathf.Clamp01(m_pGameCars[0].currentRPMs / m_fMaxGaugeRPMs) * 100f;
+				float needlePercent = Mathf.Clamp01(m_pGameCars[PlayerCarIndex].currentRPMs / m_fMaxGaugeRPMs) * 100f;
 				Vector3 eulerAngles = m_pRPM_Needle.transform.eulerAngles;
 				eulerAngles.z = m_fZeroNeedleAngle - needlePercent * 190f / 100f;
 				m_pRPM_Needle.transform.eulerAngles = eulerAngles;
@@ -2140,9 +2140,9 @@ public class GamePanel : IBasePanel
 			// "great" band and [2] the narrower "perfect" band. Past the shift point by more than
 			// the perfect band counts as late. For example, with a shift point of 6,000, great 500
 			// and perfect 200: 5,600 is great, 5,900 is perfect, and 6,300 is late.
-			float shiftRPM = m_pGameCars[0].shiftRPM;
+			float shiftRPM = m_pGameCars[PlayerCarIndex].shiftRPM;
 			float shiftRPMDistance = Mathf.Abs(playerRPMs - shiftRPM);
-			if (!m_pGameCars[0].maxGear && m_pGameCars[0].currentGear >= 0 && !m_pGameCars[0].isShifting && !bGameIsOverPlayer)
+			if (!m_pGameCars[PlayerCarIndex].maxGear && m_pGameCars[PlayerCarIndex].currentGear >= 0 && !m_pGameCars[PlayerCarIndex].isShifting && !bGameIsOverPlayer)
 			{
 				bool reachedPerfectBand = playerRPMs >= shiftRPM - PanelManager.Instance.designerTools.StatBonus[2].m_ShiftThreshold;
 				bool reachedGreatBand = playerRPMs >= shiftRPM - PanelManager.Instance.designerTools.StatBonus[1].m_ShiftThreshold;
@@ -2151,7 +2151,7 @@ public class GamePanel : IBasePanel
 				bool isLateShift = reachedPerfectBand && reachedGreatBand && shiftRPMDistance > PanelManager.Instance.designerTools.StatBonus[2].m_ShiftThreshold;
 				// In neutral only the mini lights are updated, so the launch revs can still be
 				// judged against them.
-				if (m_pGameCars[0].currentGear > 0)
+				if (m_pGameCars[PlayerCarIndex].currentGear > 0)
 				{
 					if (isLateShift)
 					{
@@ -2206,19 +2206,19 @@ public class GamePanel : IBasePanel
 			}
 			// Results show for 0.5 s after a shift and are then all cleared together. A late shift
 			// only hides the good and perfect labels.
-			if (lateShift && fShowResultTimer > 0f && m_pGameCars[0].currentGear > 0 && !bGameIsOverPlayer)
+			if (lateShift && fShowResultTimer > 0f && m_pGameCars[PlayerCarIndex].currentGear > 0 && !bGameIsOverPlayer)
 			{
 				fShowResultTimer -= Time.deltaTime;
 				NGUITools.SetActive(m_pShiftGood.gameObject, false);
 				NGUITools.SetActive(m_pShiftPerfect.gameObject, false);
 			}
-			else if (greatShift && fShowResultTimer > 0f && m_pGameCars[0].currentGear > 0 && !bGameIsOverPlayer)
+			else if (greatShift && fShowResultTimer > 0f && m_pGameCars[PlayerCarIndex].currentGear > 0 && !bGameIsOverPlayer)
 			{
 				fShowResultTimer -= Time.deltaTime;
 				NGUITools.SetActive(m_pShiftGood.gameObject, true);
 				NGUITools.SetActive(m_pShiftPerfect.gameObject, false);
 			}
-			else if (perfectShift && fShowResultTimer > 0f && m_pGameCars[0].currentGear > 0 && !bGameIsOverPlayer)
+			else if (perfectShift && fShowResultTimer > 0f && m_pGameCars[PlayerCarIndex].currentGear > 0 && !bGameIsOverPlayer)
 			{
 				fShowResultTimer -= Time.deltaTime;
 				NGUITools.SetActive(m_pShiftGood.gameObject, false);
@@ -2247,12 +2247,12 @@ public class GamePanel : IBasePanel
 			}
 			else
 			{
-				if (m_pGameCars[0].isSlipping)
+				if (m_pGameCars[PlayerCarIndex].isSlipping)
 				{
 					AudioManager.Play("car_squeal");
 					NGUITools.SetActive(m_pSlipIndicator.gameObject, false);
 					NGUITools.SetActive(m_pSlipIndicatorOn.gameObject, true);
-					if (m_pGameCars[0].currentGear > 2)
+					if (m_pGameCars[PlayerCarIndex].currentGear > 2)
 					{
 						overpowered = true;
 					}
@@ -2678,16 +2678,16 @@ public class GamePanel : IBasePanel
 					{
 						StartNitroEnemy();
 					}
-					if (PanelManager.Instance.designerTools.RaceSetup.useAIforPlayerCar && pcar.iNitroAtGear == m_pGameCars[0].currentGear)
+					if (PanelManager.Instance.designerTools.RaceSetup.useAIforPlayerCar && pcar.iNitroAtGear == m_pGameCars[PlayerCarIndex].currentGear)
 					{
 						StartNitro();
 					}
 				}
 				// For an AI-driven player, gear changes are recorded as inputs, so the race data
 				// matches a human run.
-				if (PanelManager.Instance.designerTools.RaceSetup.useAIforPlayerCar && !bGameIsOverPlayer && m_pGameCars[0].currentGear != lastGear)
+				if (PanelManager.Instance.designerTools.RaceSetup.useAIforPlayerCar && !bGameIsOverPlayer && m_pGameCars[PlayerCarIndex].currentGear != lastGear)
 				{
-					if (m_pGameCars[0].currentGear > lastGear)
+					if (m_pGameCars[PlayerCarIndex].currentGear > lastGear)
 					{
 						if (iInputCounter < 10)
 						{
@@ -2697,13 +2697,13 @@ public class GamePanel : IBasePanel
 							gameEvents.ShiftCounter++;
 						}
 					}
-					else if (m_pGameCars[0].currentGear < lastGear && iInputCounter < 10)
+					else if (m_pGameCars[PlayerCarIndex].currentGear < lastGear && iInputCounter < 10)
 					{
 						fInputTime[iInputCounter] = fGameTimer;
 						iInputType[iInputCounter] = (int)Constants.INPUT_TYPE_NAME.DOWN;
 						iInputCounter++;
 					}
-					lastGear = m_pGameCars[0].currentGear;
+					lastGear = m_pGameCars[PlayerCarIndex].currentGear;
 				}
 			}
 		}
@@ -2714,11 +2714,11 @@ public class GamePanel : IBasePanel
 	/// </summary>
 	private float ConvertFromActualRPM(float rpm)
 	{
-		if (m_pGameCars[0].maxRPM == 0f)
+		if (m_pGameCars[PlayerCarIndex].maxRPM == 0f)
 		{
 			return 0f;
 		}
-		return Mathf.Clamp01(rpm / m_pGameCars[0].maxRPM);
+		return Mathf.Clamp01(rpm / m_pGameCars[PlayerCarIndex].maxRPM);
 	}
 
 	/// <summary>
@@ -2727,7 +2727,7 @@ public class GamePanel : IBasePanel
 	private float ConvertToActualRPM(float percentageRPM)
 	{
 		float fraction = percentageRPM / 100f;
-		return Mathf.Lerp(0f, m_pGameCars[0].maxRPM, fraction);
+		return Mathf.Lerp(0f, m_pGameCars[PlayerCarIndex].maxRPM, fraction);
 	}
 
 	public void OnEnable()
@@ -2766,10 +2766,10 @@ public class GamePanel : IBasePanel
 				"Session", FuriousSoaring.PlaySessionID.ToString(),
 				"GameID", GameRaceID.ToString(),
 				"Time", fGameTimer.ToString(),
-				"PlayerPossition", m_pGameCars[0].GetPosition().ToString(),
+				"PlayerPossition", m_pGameCars[PlayerCarIndex].GetPosition().ToString(),
 				"OpponentPossition", m_pGameCars[1].GetPosition().ToString(),
 				"Level", fTrackSize.ToString());
-			m_pGameCars[0].StartNitro(NitroOver, SceneObjects.Particle_CarNitro);
+			m_pGameCars[PlayerCarIndex].StartNitro(NitroOver, SceneObjects.Particle_CarNitro);
 			if (!bWasNitroUsed)
 			{
 				if (iInputCounter < 10)
@@ -2888,9 +2888,9 @@ public class GamePanel : IBasePanel
 		fEnemyTime = gameEvents.EnemyElapseTime + gameEvents.EnemyReactionTime;
 		TrackRaceSessionData();
 		HandleCarScreenReset();
-		m_pGameCars[0].playerName.text = string.Empty;
+		m_pGameCars[PlayerCarIndex].playerName.text = string.Empty;
 		m_pGameCars[1].playerName.text = string.Empty;
-		NGUITools.SetActive(m_pGameCars[0].gameObject, false);
+		NGUITools.SetActive(m_pGameCars[PlayerCarIndex].gameObject, false);
 		NGUITools.SetActive(m_pGameCars[1].gameObject, false);
 		DataManager.Instance.SavePlayerCars();
 		// A negative reaction time means the car moved before green, so it is disqualified even if
@@ -2925,7 +2925,7 @@ public class GamePanel : IBasePanel
 		{
 			LastRaceInformation.Instance.SetPlayerTimesRanked(0f, fPlayerTime);
 		}
-		m_pGameCars[0].WriteIntervals();
+		m_pGameCars[PlayerCarIndex].WriteIntervals();
 		if (wonGame)
 		{
 			switch (LastRaceInformation.Instance.m_eRaceType)
