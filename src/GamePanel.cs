@@ -13,8 +13,8 @@ public class GamePanel : IBasePanel
 	/// </summary>
 	private const float kAIVisualOffset = 0f;
 	/// <summary>
-	/// The player always sits in slot 0 of m_pGameCars and the opponent in slot 1. The rest of the
-	/// class indexes the cars directly with 0 and 1.
+	/// The player always sits in slot 0 of m_pGameCars and the opponent in slot 1. The opponent's
+	/// slot has no name and is indexed directly with 1.
 	/// </summary>
 	private const int PlayerCarIndex = 0;
 
@@ -68,7 +68,7 @@ public class GamePanel : IBasePanel
 	/// Total track length in meters, including the pre-stage run-up. SetRaceLength overwrites the
 	/// default, and a car has finished when its position divided by this reaches 1.
 	/// </summary>
-	private float fTrackSize = 1609.34f;
+	private float fTrackSize = fOneMile;
 
 	private float fQuarterMileLength = 402.335f;
 
@@ -390,7 +390,7 @@ public class GamePanel : IBasePanel
 	/// The pro tree shows one amber frame for this long before going green. It is reset to 0.4 when
 	/// the green fires.
 	/// </summary>
-	private static float proCountDownTimer = GamePanel.proCountDownDelay;
+	private static float proCountDownTimer = proCountDownDelay;
 
 	private float pulseTimer = 0.5f;
 
@@ -503,10 +503,9 @@ public class GamePanel : IBasePanel
 	/// </summary>
 	private void GrayTutorial1()
 	{
-		UISprite[] componentsInChildren = GetComponentsInChildren<UISprite>();
-		foreach (UISprite uISprite in componentsInChildren)
+		foreach (UISprite sprite in GetComponentsInChildren<UISprite>())
 		{
-			uISprite.color = Color.gray;
+			sprite.color = Color.gray;
 		}
 		m_pGearCounter.color = Color.gray;
 		m_pSpeedCounter.color = Color.gray;
@@ -544,10 +543,9 @@ public class GamePanel : IBasePanel
 	/// </summary>
 	private void UnGrayTutorial2()
 	{
-		UISprite[] componentsInChildren = GetComponentsInChildren<UISprite>();
-		foreach (UISprite uISprite in componentsInChildren)
+		foreach (UISprite sprite in GetComponentsInChildren<UISprite>())
 		{
-			uISprite.color = Color.white;
+			sprite.color = Color.white;
 		}
 		m_pGearCounter.color = Color.white;
 		m_pSpeedCounter.color = Color.white;
@@ -562,10 +560,9 @@ public class GamePanel : IBasePanel
 	/// </summary>
 	private void GrayTutorial3()
 	{
-		UISprite[] componentsInChildren = GetComponentsInChildren<UISprite>();
-		foreach (UISprite uISprite in componentsInChildren)
+		foreach (UISprite sprite in GetComponentsInChildren<UISprite>())
 		{
-			uISprite.color = Color.gray;
+			sprite.color = Color.gray;
 		}
 		m_pGearCounter.color = Color.gray;
 		m_pSpeedCounter.color = Color.gray;
@@ -580,10 +577,9 @@ public class GamePanel : IBasePanel
 
 	private void UnGrayTutorial3()
 	{
-		UISprite[] componentsInChildren = GetComponentsInChildren<UISprite>();
-		foreach (UISprite uISprite in componentsInChildren)
+		foreach (UISprite sprite in GetComponentsInChildren<UISprite>())
 		{
-			uISprite.color = Color.white;
+			sprite.color = Color.white;
 		}
 		m_pGearCounter.color = Color.white;
 		m_pSpeedCounter.color = Color.white;
@@ -606,9 +602,9 @@ public class GamePanel : IBasePanel
 		}
 		if (nClick == 0)
 		{
-			m_pGameCars[0].playerName.text = string.Empty;
+			m_pGameCars[PlayerCarIndex].playerName.text = string.Empty;
 			m_pGameCars[1].playerName.text = string.Empty;
-			NGUITools.SetActive(m_pGameCars[0].gameObject, false);
+			NGUITools.SetActive(m_pGameCars[PlayerCarIndex].gameObject, false);
 			NGUITools.SetActive(m_pGameCars[1].gameObject, false);
 			Open((PanelManager.PanelNames)nValue);
 		}
@@ -617,17 +613,17 @@ public class GamePanel : IBasePanel
 			// Only the back-out path stops the engine loop here. The other paths leave it to the
 			// receiving flow.
 			EndAudio();
-			m_pGameCars[0].playerName.text = string.Empty;
+			m_pGameCars[PlayerCarIndex].playerName.text = string.Empty;
 			m_pGameCars[1].playerName.text = string.Empty;
-			NGUITools.SetActive(m_pGameCars[0].gameObject, false);
+			NGUITools.SetActive(m_pGameCars[PlayerCarIndex].gameObject, false);
 			NGUITools.SetActive(m_pGameCars[1].gameObject, false);
 			GoBack();
 		}
 		else if (nClick == 4)
 		{
-			m_pGameCars[0].playerName.text = string.Empty;
+			m_pGameCars[PlayerCarIndex].playerName.text = string.Empty;
 			m_pGameCars[1].playerName.text = string.Empty;
-			NGUITools.SetActive(m_pGameCars[0].gameObject, false);
+			NGUITools.SetActive(m_pGameCars[PlayerCarIndex].gameObject, false);
 			NGUITools.SetActive(m_pGameCars[1].gameObject, false);
 			ReplacePanel((PanelManager.PanelNames)nValue);
 		}
@@ -655,9 +651,9 @@ public class GamePanel : IBasePanel
 		// With null data the background already held, if any, is still initialized and parented.
 		if (data != null)
 		{
-			GameObject original = data as GameObject;
-			GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(original);
-			m_pGameBackground = gameObject.GetComponent<GameBackground>();
+			GameObject backgroundPrefab = data as GameObject;
+			GameObject background = (GameObject)UnityEngine.Object.Instantiate(backgroundPrefab);
+			m_pGameBackground = background.GetComponent<GameBackground>();
 		}
 		if (m_pGameBackground == null)
 		{
@@ -696,10 +692,9 @@ public class GamePanel : IBasePanel
 		fCarMetersMaxAccell = raceVisuals.m_MetersOnScreen * 0.175f;
 		InitialRPM_Acceleration = PanelManager.Instance.designerTools.revAccelerationConstant;
 		InitialRPM_AccelerationDown = PanelManager.Instance.designerTools.revAccelerationConstantDown;
-		GameButton[] componentsInChildren = gameObject.GetComponentsInChildren<GameButton>();
-		foreach (GameButton gameButton in componentsInChildren)
+		foreach (GameButton gameButton in gameObject.GetComponentsInChildren<GameButton>())
 		{
-			if (!(gameButton == null))
+			if (gameButton != null)
 			{
 				gameButton.Initialize(this);
 			}
@@ -715,7 +710,7 @@ public class GamePanel : IBasePanel
 		m_pMinimap = GetComponentInChildren<GameMinimap>();
 		m_pMinimap.Initialize(fTrackSize);
 		string carID = "1";
-		string text = "Debug Text";
+		string debugText = "Debug Text";
 		// The opponent is chosen in priority order: server or ghost data, then the selected local
 		// car, then car "1". Only the first case supplies a dial-in time and recorded inputs.
 		if (LastRaceInformation.Instance.m_aiCar != null)
@@ -725,22 +720,22 @@ public class GamePanel : IBasePanel
 			ecar.fAI_ShiftTimes = aiCarData.getInputTimes();
 			ecar.fAI_ShiftTypes = aiCarData.getInputTypes();
 			fEnemyDialInTime = aiCarData.DialInTime();
-			text = ((LastRaceInformation.Instance.m_eRaceType != LastRaceInformation.RACE_TYPE.WORLD) ? ("Racing Server Car. Player: " + aiCarData.GetPlayerName() + ", Class: " + aiCarData.GetClassNum()) : ("Racing WC Ghost Car. Player: " + aiCarData.GetPlayerName() + ", Class: " + aiCarData.GetClassNum()));
+			debugText = (LastRaceInformation.Instance.m_eRaceType == LastRaceInformation.RACE_TYPE.WORLD) ? ("Racing WC Ghost Car. Player: " + aiCarData.GetPlayerName() + ", Class: " + aiCarData.GetClassNum()) : ("Racing Server Car. Player: " + aiCarData.GetPlayerName() + ", Class: " + aiCarData.GetClassNum());
 		}
 		else if (PlayerInfo.SelectedCarID != null)
 		{
 			carID = PlayerInfo.SelectedCarID;
 			ecar = DataManager.Instance.GetCars().GetCar(carID);
 			fEnemyDialInTime = 0f;
-			text = "Racing Local Car Match.";
+			debugText = "Racing Local Car Match.";
 		}
 		else
 		{
 			ecar = DataManager.Instance.GetCars().GetCar(carID);
 			fEnemyDialInTime = 0f;
-			text = "Racing Default Local Car.";
+			debugText = "Racing Default Local Car.";
 		}
-		debugTextForRanked.text = text;
+		debugTextForRanked.text = debugText;
 		NGUITools.SetActive(debugTextForRanked.gameObject, false);
 		// playerCar holds the owned car's upgrades and tuning; pcar holds the car's static data.
 		// Both come from PlayerInfo.
@@ -753,22 +748,22 @@ public class GamePanel : IBasePanel
 		}
 		// Upgrades[3] is the nitro level. Without it the button is hidden, and bWasNitroUsed is
 		// set true so no nitro input is recorded.
-		if (playerCar.Upgrades[3] <= 0)
+		if (playerCar.Upgrades[(int)PlayerCar.eUpgrades.Nitro] <= 0)
 		{
 			NGUITools.SetActive(m_pNitroButton.gameObject, false);
 			bWasNitroUsed = true;
 			m_pNitroButton.gameObject.SetActiveRecursively(false);
 			isNitroAvailable = false;
 		}
-		string carAssetBundleName;
+		string backgroundBundleName;
 		if (LastRaceInformation.Instance.m_eRaceType == LastRaceInformation.RACE_TYPE.WORLD)
 		{
 			ChampProgression curWorldChampInfo = ProgressionManager.Instance.GetCurWorldChampInfo();
-			carAssetBundleName = Constants.RACE_COUNTRY_PREFAB_NAME[curWorldChampInfo.iClass];
+			backgroundBundleName = Constants.RACE_COUNTRY_PREFAB_NAME[curWorldChampInfo.iClass];
 		}
 		else
 		{
-			carAssetBundleName = Constants.RACE_COUNTRY_PREFAB_NAME[(int)playerCar.classLvl];
+			backgroundBundleName = Constants.RACE_COUNTRY_PREFAB_NAME[playerCar.classLvl];
 		}
 		// Drops any background left from an earlier race before a new one is requested. The field
 		// is nulled even if Destroy only runs at end of frame.
@@ -779,10 +774,10 @@ public class GamePanel : IBasePanel
 		m_pGameBackground = null;
 		// If the bundle is already cached, the call returns it immediately. It is then handled as
 		// if the callback had fired with state 1.
-		object obj = AssetManager2.Instance.LoadAssetBundle(carAssetBundleName, carAssetBundleName, "Background", OnBackgroundLoadStatus);
-		if (obj != null)
+		object cachedBackground = AssetManager2.Instance.LoadAssetBundle(backgroundBundleName, backgroundBundleName, "Background", OnBackgroundLoadStatus);
+		if (cachedBackground != null)
 		{
-			OnBackgroundLoadStatus(carAssetBundleName, obj, 1);
+			OnBackgroundLoadStatus(backgroundBundleName, cachedBackground, 1);
 		}
 		// Keeps lose ≤ pass ≤ lead, all inside the screen. UpdateCarPossitions interpolates
 		// between them and would place cars off-screen or backwards if they were out of order.
@@ -791,9 +786,9 @@ public class GamePanel : IBasePanel
 		raceVisuals.m_CarPassPositionScreenWidthPercent = Mathf.Clamp(raceVisuals.m_CarPassPositionScreenWidthPercent, raceVisuals.m_CarLosePositionScreenWidthPercent, raceVisuals.m_CarLeadPositionScreenWidthPercent);
 		// Screen percent to world X. For example, with extents.x = 5 (size 10) and 70%, this gives
 		// -5 + 10 × 0.7 = 2.
-		m_CarLeadPosition = (0f - pPanelManager.CameraWorldBounds.extents.x) + pPanelManager.CameraWorldBounds.size.x * raceVisuals.m_CarLeadPositionScreenWidthPercent;
-		m_CarPassPosition = (0f - pPanelManager.CameraWorldBounds.extents.x) + pPanelManager.CameraWorldBounds.size.x * raceVisuals.m_CarPassPositionScreenWidthPercent;
-		m_CarLosePosition = (0f - pPanelManager.CameraWorldBounds.extents.x) + pPanelManager.CameraWorldBounds.size.x * raceVisuals.m_CarLosePositionScreenWidthPercent;
+		m_CarLeadPosition = -pPanelManager.CameraWorldBounds.extents.x + pPanelManager.CameraWorldBounds.size.x * raceVisuals.m_CarLeadPositionScreenWidthPercent;
+		m_CarPassPosition = -pPanelManager.CameraWorldBounds.extents.x + pPanelManager.CameraWorldBounds.size.x * raceVisuals.m_CarPassPositionScreenWidthPercent;
+		m_CarLosePosition = -pPanelManager.CameraWorldBounds.extents.x + pPanelManager.CameraWorldBounds.size.x * raceVisuals.m_CarLosePositionScreenWidthPercent;
 		// Converts the pass point to track meters, measured from the pre-stage line. For example,
 		// 0.5 × 40 m − 10 m = 10 m.
 		m_CarPassPositionMeters = raceVisuals.m_CarPassPositionScreenWidthPercent * raceVisuals.m_MetersOnScreen - raceVisuals.m_PreStageLineDistMeters;
@@ -843,7 +838,7 @@ public class GamePanel : IBasePanel
 			// Picks the gauge face whose scale is the next thousand above the car's redline, so
 			// that the needle never runs past the dial. For example, 7,500 RPM uses the 8,000
 			// face.
-			float fMaxEngineRPMs = (float)pcar.fMaxEngineRPMs;
+			float fMaxEngineRPMs = pcar.fMaxEngineRPMs;
 			if (fMaxEngineRPMs >= 9000f)
 			{
 				m_pRPMGauge.spriteName = "HUD_dial_10_low";
@@ -875,17 +870,17 @@ public class GamePanel : IBasePanel
 		{
 			NGUITools.SetActive(m_pCountdown.gameObject, false);
 		}
-		float num = pPanelManager.CameraWorldBounds.extents.x;
+		float screenHalfWidth = pPanelManager.CameraWorldBounds.extents.x;
 		// Meters to world X: the run-up's share of the visible meters times the full screen width,
 		// measured from the left edge.
-		float x = (0f - num) + raceVisuals.m_PreStageLineDistMeters / raceVisuals.m_MetersOnScreen * num * 2f;
-		m_pCheckerLine.transform.position = new Vector3(x, m_pCheckerLine.transform.position.y, m_pCheckerLine.transform.position.z);
+		float checkerLineX = -screenHalfWidth + raceVisuals.m_PreStageLineDistMeters / raceVisuals.m_MetersOnScreen * screenHalfWidth * 2f;
+		m_pCheckerLine.transform.position = new Vector3(checkerLineX, m_pCheckerLine.transform.position.y, m_pCheckerLine.transform.position.z);
 		NGUITools.SetActive(m_pPreStageLine.gameObject, false);
 		NGUITools.SetActive(m_pStageLine.gameObject, false);
-		float x2 = (0f - num) + raceVisuals.m_PreStageLineDistMeters / raceVisuals.m_MetersOnScreen * num * 2f;
-		m_pPreStageLine.transform.position = new Vector3(x2, m_pPreStageLine.transform.position.y, m_pPreStageLine.transform.position.z);
-		x2 += raceVisuals.m_StageLineDistFromPreStageMeters / raceVisuals.m_MetersOnScreen * num * 2f;
-		m_pStageLine.transform.position = new Vector3(x2, m_pStageLine.transform.position.y, m_pStageLine.transform.position.z);
+		float lineX = -screenHalfWidth + raceVisuals.m_PreStageLineDistMeters / raceVisuals.m_MetersOnScreen * screenHalfWidth * 2f;
+		m_pPreStageLine.transform.position = new Vector3(lineX, m_pPreStageLine.transform.position.y, m_pPreStageLine.transform.position.z);
+		lineX += raceVisuals.m_StageLineDistFromPreStageMeters / raceVisuals.m_MetersOnScreen * screenHalfWidth * 2f;
+		m_pStageLine.transform.position = new Vector3(lineX, m_pStageLine.transform.position.y, m_pStageLine.transform.position.z);
 		NGUITools.SetActive(m_pSlippingIndicator, false);
 		NGUITools.SetActive(m_pOverDriveIndicator, false);
 		m_pAcceleratorButton.gameObject.SetActiveRecursively(false);
@@ -900,7 +895,7 @@ public class GamePanel : IBasePanel
 		// A new user gets all three tutorial steps. They run in order, 1 then 2 then 3, and each
 		// one clears its own flag.
 		bTutorial1On = StatsManager.Instance.m_bNewUser;
-		bTutorial3On = (bTutorial2On = bTutorial1On);
+		bTutorial3On = bTutorial2On = bTutorial1On;
 		NGUITools.SetActive(m_pBouncingArrow1.gameObject, false);
 		NGUITools.SetActive(m_pBouncingArrow2.gameObject, false);
 		NGUITools.SetActive(m_pBouncingArrow3.gameObject, false);
@@ -1111,10 +1106,10 @@ public class GamePanel : IBasePanel
 			}
 			else
 			{
-				CarBigController carBigController = CarLoader.Get().PlayerCarController();
-				m_pGameCars[0].SetCarData(carBigController, true);
-				CarBigController carBigController2 = CarLoader.Get().AICarController();
-				m_pGameCars[1].SetCarData(carBigController2, false);
+				CarBigController playerController = CarLoader.Get().PlayerCarController();
+				m_pGameCars[PlayerCarIndex].SetCarData(playerController, true);
+				CarBigController aiController = CarLoader.Get().AICarController();
+				m_pGameCars[1].SetCarData(aiController, false);
 				// The opponent gets no PlayerCar data. Its colour comes from the server data, or
 				// magenta for a local car.
 				m_pGameCars[1].Initialize(null);
@@ -1126,59 +1121,59 @@ public class GamePanel : IBasePanel
 				{
 					m_pGameCars[1].SetFrameColor(Color.magenta);
 				}
-				m_pGameCars[0].Initialize(playerCar);
+				m_pGameCars[PlayerCarIndex].Initialize(playerCar);
 				if (playerCar != null)
 				{
 					// Colour channels are stored as 0 to 255 and scaled to Unity's 0 to 1 range.
-					m_pGameCars[0].SetFrameColor(new Color((float)playerCar.Colors[0] / 255f, (float)playerCar.Colors[1] / 255f, (float)playerCar.Colors[2] / 255f, 1f));
+					m_pGameCars[PlayerCarIndex].SetFrameColor(new Color(playerCar.Colors[0] / 255f, playerCar.Colors[1] / 255f, playerCar.Colors[2] / 255f, 1f));
 				}
-				carBigController.EnableReflection(false, true);
-				carBigController2.EnableReflection(false, false);
-				m_pGameCars[0].playerName.text = FuriousSoaring.Instance.UserName;
+				playerController.EnableReflection(false, true);
+				aiController.EnableReflection(false, false);
+				m_pGameCars[PlayerCarIndex].playerName.text = FuriousSoaring.Instance.UserName;
 				if (aiCarData != null)
 				{
 					m_pGameCars[1].playerName.text = aiCarData.GetPlayerName();
 				}
-				m_pGameCars[0].showName = true;
+				m_pGameCars[PlayerCarIndex].showName = true;
 				m_pGameCars[1].showName = true;
-				m_pGameCars[0].ShowName();
+				m_pGameCars[PlayerCarIndex].ShowName();
 				m_pGameCars[1].ShowName();
 			}
 			if (AudioManager.IsSFXEnabled && carSource == null)
 			{
-				string text = "camaro_idle";
+				string idleSound = "camaro_idle";
 				if (playerCar.dCar.EngineSound == 1)
 				{
-					text = "japanese_idle";
+					idleSound = "japanese_idle";
 				}
 				else if (playerCar.dCar.EngineSound == 2)
 				{
-					text = "german_idle";
+					idleSound = "german_idle";
 				}
 				else
 				{
-					text = "german_idle";
+					idleSound = "german_idle";
 				}
-				carSource = AudioManager.Play(text, 0f, 3f, false);
+				carSource = AudioManager.Play(idleSound, 0f, 3f, false);
 				carSource.loop = true;
 			}
 			m_pGameCars[1].SetTorqueCurve(ecar);
-			m_pGameCars[0].SetTorqueCurve(pcar);
+			m_pGameCars[PlayerCarIndex].SetTorqueCurve(pcar);
 			// Same needle mapping as in Update. For example, idle at 1,000 RPM on a 10,000 gauge
 			// gives 10%, so the needle sits at 95 − 19 = 76 degrees.
-			float num = (Mathf.Clamp01(m_pGameCars[0].minRPM / m_fMaxGaugeRPMs) * 100f);
+			float needlePercent = Mathf.Clamp01(m_pGameCars[PlayerCarIndex].minRPM / m_fMaxGaugeRPMs) * 100f;
 			Vector3 eulerAngles = m_pRPM_Needle.transform.eulerAngles;
-			eulerAngles.z = m_fZeroNeedleAngle - num * 190f / 100f;
+			eulerAngles.z = m_fZeroNeedleAngle - needlePercent * 190f / 100f;
 			m_pRPM_Needle.transform.eulerAngles = eulerAngles;
-			m_pMPHLabel.text = ((int)m_pGameCars[0].minRPM).ToString();
+			m_pMPHLabel.text = ((int)m_pGameCars[PlayerCarIndex].minRPM).ToString();
 
 			if (isMetric)
 			{
-				m_pSpeedCounter.text = Mathf.RoundToInt(m_pGameCars[0].currentSpeed.metersPerSecondToKilometersPerHour()).ToString();
+				m_pSpeedCounter.text = Mathf.RoundToInt(m_pGameCars[PlayerCarIndex].currentSpeed.metersPerSecondToKilometersPerHour()).ToString();
 			}
 			else
 			{
-				m_pSpeedCounter.text = Mathf.RoundToInt(m_pGameCars[0].currentSpeed.metersPerSecondToMilesPerHour()).ToString();
+				m_pSpeedCounter.text = Mathf.RoundToInt(m_pGameCars[PlayerCarIndex].currentSpeed.metersPerSecondToMilesPerHour()).ToString();
 			}
 			// In dial-in and single-car runs the opponent is hidden but still exists, so minimap
 			// and position code can keep reading it.
@@ -1202,18 +1197,18 @@ public class GamePanel : IBasePanel
 	private void StartDriving()
 	{
 		playerCar.isAi = PanelManager.Instance.designerTools.RaceSetup.useAIforPlayerCar;
-		m_pGameCars[0].StartDriving(pcar, playerCar, playerCar.isAi ? pcar.fInitialShiftRPM : myRPMs, true);
-		firstShiftRPMs = Mathf.RoundToInt(m_pGameCars[0].currentRPMs);
+		m_pGameCars[PlayerCarIndex].StartDriving(pcar, playerCar, playerCar.isAi ? pcar.fInitialShiftRPM : myRPMs, true);
+		firstShiftRPMs = Mathf.RoundToInt(m_pGameCars[PlayerCarIndex].currentRPMs);
 		Debug.Log("firstShiftRPMs: " + firstShiftRPMs);
 		// Nitro only becomes usable once the car is moving. HandleClicks also needs gear > 0.
-		if (playerCar.Upgrades[3] > 0)
+		if (playerCar.Upgrades[(int)PlayerCar.eUpgrades.Nitro] > 0)
 		{
 			isNitroAvailable = true;
 		}
 		m_pAcceleratorButton.gameObject.SetActiveRecursively(false);
 		isAcceleratorDown = false;
 		bRaceStarted = true;
-		m_pGameCars[0].beginFadeName = true;
+		m_pGameCars[PlayerCarIndex].beginFadeName = true;
 		m_pGameCars[1].beginFadeName = true;
 	}
 
@@ -1223,39 +1218,39 @@ public class GamePanel : IBasePanel
 	/// </summary>
 	private void StartDrivingEnemy()
 	{
-		PlayerCar playerCar = new PlayerCar();
-		playerCar.isAi = true;
+		PlayerCar enemyCar = new PlayerCar();
+		enemyCar.isAi = true;
 		if (aiCarData == null)
 		{
-			playerCar.Upgrades[0] = PanelManager.Instance.designerTools.EnemyCarUpgrades.Engine;
-			playerCar.Upgrades[1] = PanelManager.Instance.designerTools.EnemyCarUpgrades.Turbo;
-			playerCar.Upgrades[2] = PanelManager.Instance.designerTools.EnemyCarUpgrades.Efficiency;
-			playerCar.Upgrades[3] = PanelManager.Instance.designerTools.EnemyCarUpgrades.Nitro;
-			playerCar.Upgrades[4] = PanelManager.Instance.designerTools.EnemyCarUpgrades.Intake;
-			playerCar.Upgrades[5] = PanelManager.Instance.designerTools.EnemyCarUpgrades.Weight;
-			playerCar.Upgrades[6] = PanelManager.Instance.designerTools.EnemyCarUpgrades.Tires;
+			enemyCar.Upgrades[(int)PlayerCar.eUpgrades.Engine] = PanelManager.Instance.designerTools.EnemyCarUpgrades.Engine;
+			enemyCar.Upgrades[(int)PlayerCar.eUpgrades.Turbo] = PanelManager.Instance.designerTools.EnemyCarUpgrades.Turbo;
+			enemyCar.Upgrades[(int)PlayerCar.eUpgrades.Efficiency] = PanelManager.Instance.designerTools.EnemyCarUpgrades.Efficiency;
+			enemyCar.Upgrades[(int)PlayerCar.eUpgrades.Nitro] = PanelManager.Instance.designerTools.EnemyCarUpgrades.Nitro;
+			enemyCar.Upgrades[(int)PlayerCar.eUpgrades.Intake] = PanelManager.Instance.designerTools.EnemyCarUpgrades.Intake;
+			enemyCar.Upgrades[(int)PlayerCar.eUpgrades.Weight] = PanelManager.Instance.designerTools.EnemyCarUpgrades.Weight;
+			enemyCar.Upgrades[(int)PlayerCar.eUpgrades.Tires] = PanelManager.Instance.designerTools.EnemyCarUpgrades.Tires;
 			// Only local opponents get automatic nitro. Server opponents replay their own recorded
 			// inputs.
-			if (playerCar.Upgrades[3] > 0)
+			if (enemyCar.Upgrades[(int)PlayerCar.eUpgrades.Nitro] > 0)
 			{
 				isNitroAvailableEnemy = true;
 			}
 		}
 		else
 		{
-			playerCar.isUsingAICarData = true;
-			playerCar.Upgrades = aiCarData.getUpgrades();
-			playerCar.Tuning = aiCarData.getTuning();
+			enemyCar.isUsingAICarData = true;
+			enemyCar.Upgrades = aiCarData.getUpgrades();
+			enemyCar.Tuning = aiCarData.getTuning();
 		}
 		if (!bSettingDialInTime && !bSingleCarRace && !bTutorial1On && !bTutorial3On && !bTutorial2On)
 		{
 			if (aiCarData == null)
 			{
-				m_pGameCars[1].StartDriving(ecar, playerCar, ecar.fInitialShiftRPM, false);
+				m_pGameCars[1].StartDriving(ecar, enemyCar, ecar.fInitialShiftRPM, false);
 			}
 			else
 			{
-				m_pGameCars[1].StartDriving(ecar, playerCar, aiCarData.getStartRPM(), false);
+				m_pGameCars[1].StartDriving(ecar, enemyCar, aiCarData.getStartRPM(), false);
 			}
 		}
 	}
@@ -1316,16 +1311,16 @@ public class GamePanel : IBasePanel
 		{
 			AudioManager.OnClipCompleted(carSource);
 			carSource = null;
-			string text = "car_driving_loop_2";
+			string drivingSound = "car_driving_loop_2";
 			if (playerCar.dCar.EngineSound == 1)
 			{
-				text = "japanese_driving";
+				drivingSound = "japanese_driving";
 			}
 			else if (playerCar.dCar.EngineSound == 2)
 			{
-				text = "german_driving";
+				drivingSound = "german_driving";
 			}
-			carSource = AudioManager.Play(text, 0f, 1f, false);
+			carSource = AudioManager.Play(drivingSound, 0f, 1f, false);
 			carSource.loop = true;
 		}
 	}
@@ -1344,7 +1339,7 @@ public class GamePanel : IBasePanel
 			}
 		}
 		// Shifts are ignored while a shift is in progress and when AI drives the player car.
-		if (action == GameButton.GameActions.Upshift && !m_pGameCars[0].isShifting && !PanelManager.Instance.designerTools.RaceSetup.useAIforPlayerCar)
+		if (action == GameButton.GameActions.Upshift && !m_pGameCars[PlayerCarIndex].isShifting && !PanelManager.Instance.designerTools.RaceSetup.useAIforPlayerCar)
 		{
 			// Before any staging has started, an upshift does nothing, so the car cannot be
 			// launched early.
@@ -1371,7 +1366,7 @@ public class GamePanel : IBasePanel
 				}
 				// The rating uses m_eCurShiftType as Update last set it, that is, from the
 				// previous frame's RPM.
-				if (!m_pGameCars[0].maxGear)
+				if (!m_pGameCars[PlayerCarIndex].maxGear)
 				{
 					if (m_eCurShiftType == ShiftType.BAD)
 					{
@@ -1405,41 +1400,41 @@ public class GamePanel : IBasePanel
 				}
 				// Inputs past the car's top gear are not recorded, which keeps the replay in
 				// range.
-				if (!m_pGameCars[0].maxGear && iInputCounter < 10 && gameEvents.ShiftCounter <= playerCar.dCar.iMaxGear - 1)
+				if (!m_pGameCars[PlayerCarIndex].maxGear && iInputCounter < 10 && gameEvents.ShiftCounter <= playerCar.dCar.iMaxGear - 1)
 				{
 					fInputTime[iInputCounter] = fGameTimer;
-					iInputType[iInputCounter] = 0;
+					iInputType[iInputCounter] = (int)Constants.INPUT_TYPE_NAME.UP;
 					iInputCounter++;
 					gameEvents.ShiftCounter++;
 				}
 				Analytics.LogEvent("Game_Shifted_Gear_Up",
 					"Session", FuriousSoaring.PlaySessionID.ToString(),
 					"GameID", GameRaceID.ToString(),
-					"Gear", m_pGameCars[0].currentGear.ToString(),
+					"Gear", m_pGameCars[PlayerCarIndex].currentGear.ToString(),
 					"Time", fGameTimer.ToString(),
 					"ShiftType", m_eCurShiftType.ToString());
 			}
 		}
-		if (action == GameButton.GameActions.Downshift && !m_pGameCars[0].isShifting && !PanelManager.Instance.designerTools.RaceSetup.useAIforPlayerCar)
+		if (action == GameButton.GameActions.Downshift && !m_pGameCars[PlayerCarIndex].isShifting && !PanelManager.Instance.designerTools.RaceSetup.useAIforPlayerCar)
 		{
 			// Before launch a downshift changes nothing, but it is still recorded as input.
 			if (bRaceStarted)
 			{
 				QueueShift(-1);
 			}
-			if (!m_pGameCars[0].maxGear && iInputCounter < 10)
+			if (!m_pGameCars[PlayerCarIndex].maxGear && iInputCounter < 10)
 			{
 				fInputTime[iInputCounter] = fGameTimer;
-				iInputType[iInputCounter] = 1;
+				iInputType[iInputCounter] = (int)Constants.INPUT_TYPE_NAME.DOWN;
 				iInputCounter++;
 				Analytics.LogEvent("Game_Shifted_Gear_Down",
 					"Session", FuriousSoaring.PlaySessionID.ToString(),
 					"GameID", GameRaceID.ToString(),
-					"Gear", m_pGameCars[0].currentGear.ToString(),
+					"Gear", m_pGameCars[PlayerCarIndex].currentGear.ToString(),
 					"Time", fGameTimer.ToString());
 			}
 		}
-		if (action == GameButton.GameActions.Nitros && m_pGameCars[0].currentGear > 0 && isNitroAvailable)
+		if (action == GameButton.GameActions.Nitros && m_pGameCars[PlayerCarIndex].currentGear > 0 && isNitroAvailable)
 		{
 			StartNitro();
 			m_pNitrosImage.spriteName = "N2O_down";
@@ -1456,33 +1451,33 @@ public class GamePanel : IBasePanel
 	{
 		if (AudioManager.IsSFXEnabled)
 		{
-			string text = "car_start";
+			string startSound = "car_start";
 			if (playerCar.dCar.EngineSound == 1)
 			{
-				text = "japanese_start";
+				startSound = "japanese_start";
 			}
 			else if (playerCar.dCar.EngineSound == 2)
 			{
-				text = "german_start";
+				startSound = "german_start";
 			}
-			AudioManager.Play(text);
+			AudioManager.Play(startSound);
 		}
 		DesignerTools.DesignerRaceVisuals raceVisuals = PanelManager.Instance.designerTools.RaceVisuals;
 		m_pAcceleratorButton.gameObject.SetActiveRecursively(false);
 		aiCarTimer = 0f;
-		float num = m_pGameCars[0].CarWidth() * 0.5f;
-		float num2 = m_pGameCars[1].CarWidth() * 0.5f;
-		m_pGameCars[0].SetVisualPosition(Vector3.zero);
+		float playerHalfWidth = m_pGameCars[PlayerCarIndex].CarWidth() * 0.5f;
+		float enemyHalfWidth = m_pGameCars[1].CarWidth() * 0.5f;
+		m_pGameCars[PlayerCarIndex].SetVisualPosition(Vector3.zero);
 		m_pGameCars[1].SetVisualPosition(Vector3.zero);
-		float num3 = PanelManager.Instance.CameraWorldBounds.extents.x;
-		m_pGameCars[0].SetVisualPositionXWorld(0f - num3 - num);
-		m_pGameCars[1].SetVisualPositionXWorld(0f - num3 - num2);
-		float num4 = (0f - num3) + raceVisuals.m_PreStageLineDistMeters / raceVisuals.m_MetersOnScreen * num3 * 2f;
-		m_pCheckerLine.transform.position = new Vector3(num4, m_pCheckerLine.transform.position.y, m_pCheckerLine.transform.position.z);
-		num4 = (0f - num3) + raceVisuals.m_PreStageLineDistMeters / raceVisuals.m_MetersOnScreen * num3 * 2f;
-		m_pPreStageLine.transform.position = new Vector3(num4, m_pPreStageLine.transform.position.y, m_pPreStageLine.transform.position.z);
-		num4 += raceVisuals.m_StageLineDistFromPreStageMeters / raceVisuals.m_MetersOnScreen * num3 * 2f;
-		m_pStageLine.transform.position = new Vector3(num4, m_pStageLine.transform.position.y, m_pStageLine.transform.position.z);
+		float screenHalfWidth = PanelManager.Instance.CameraWorldBounds.extents.x;
+		m_pGameCars[PlayerCarIndex].SetVisualPositionXWorld(-screenHalfWidth - playerHalfWidth);
+		m_pGameCars[1].SetVisualPositionXWorld(-screenHalfWidth - enemyHalfWidth);
+		float lineX = -screenHalfWidth + raceVisuals.m_PreStageLineDistMeters / raceVisuals.m_MetersOnScreen * screenHalfWidth * 2f;
+		m_pCheckerLine.transform.position = new Vector3(lineX, m_pCheckerLine.transform.position.y, m_pCheckerLine.transform.position.z);
+		lineX = -screenHalfWidth + raceVisuals.m_PreStageLineDistMeters / raceVisuals.m_MetersOnScreen * screenHalfWidth * 2f;
+		m_pPreStageLine.transform.position = new Vector3(lineX, m_pPreStageLine.transform.position.y, m_pPreStageLine.transform.position.z);
+		lineX += raceVisuals.m_StageLineDistFromPreStageMeters / raceVisuals.m_MetersOnScreen * screenHalfWidth * 2f;
+		m_pStageLine.transform.position = new Vector3(lineX, m_pStageLine.transform.position.y, m_pStageLine.transform.position.z);
 	}
 
 	/// <summary>
@@ -1495,32 +1490,32 @@ public class GamePanel : IBasePanel
 		DesignerTools.DesignerRaceVisuals raceVisuals = PanelManager.Instance.designerTools.RaceVisuals;
 		introSequenceCurrentTime += Time.deltaTime;
 		// A zero length ends the intro on its first frame instead of dividing by zero.
-		float num = Mathf.Clamp01((raceVisuals.m_IntroSequenceTimeLength != 0f) ? (introSequenceCurrentTime / raceVisuals.m_IntroSequenceTimeLength) : 1f);
-		float num2 = PanelManager.Instance.CameraWorldBounds.extents.x;
-		float num3 = m_pGameCars[0].CarWidth() * 0.5f;
-		float num4 = m_pGameCars[1].CarWidth() * 0.5f;
+		float introProgress = Mathf.Clamp01((raceVisuals.m_IntroSequenceTimeLength != 0f) ? (introSequenceCurrentTime / raceVisuals.m_IntroSequenceTimeLength) : 1f);
+		float screenHalfWidth = PanelManager.Instance.CameraWorldBounds.extents.x;
+		float playerHalfWidth = m_pGameCars[PlayerCarIndex].CarWidth() * 0.5f;
+		float enemyHalfWidth = m_pGameCars[1].CarWidth() * 0.5f;
 		// The target is the pre-stage line minus the half-width, because positions set the car's
 		// centre and the nose should touch the line.
-		float a = 0f - num2 + raceVisuals.m_PreStageLineDistMeters / raceVisuals.m_MetersOnScreen * num2 * 2f - num3;
-		float b = 0f - num2 - num3;
+		float endX = -screenHalfWidth + raceVisuals.m_PreStageLineDistMeters / raceVisuals.m_MetersOnScreen * screenHalfWidth * 2f - playerHalfWidth;
+		float startX = -screenHalfWidth - playerHalfWidth;
 		// Triple smoothstep gives a strongly eased start and stop. The same curve drives the
 		// wheels, so the rotation matches the distance covered.
-		float num5 = Mathf.Lerp(b, a, Mathf.SmoothStep(0f, 1f, Mathf.SmoothStep(0f, 1f, Mathf.SmoothStep(0f, 1f, num))));
-		m_pGameCars[0].SetVisualPositionXWorld(num5);
-		b = 0f - num2 - num4;
+		float carX = Mathf.Lerp(startX, endX, Mathf.SmoothStep(0f, 1f, Mathf.SmoothStep(0f, 1f, Mathf.SmoothStep(0f, 1f, introProgress))));
+		m_pGameCars[PlayerCarIndex].SetVisualPositionXWorld(carX);
+		startX = -screenHalfWidth - enemyHalfWidth;
 		// Aligns the opponent's nose with the player's, whatever the two widths.
-		a = a + num3 - num4;
-		num5 = Mathf.Lerp(b, a, Mathf.SmoothStep(0f, 1f, Mathf.SmoothStep(0f, 1f, Mathf.SmoothStep(0f, 1f, num))));
-		m_pGameCars[1].SetVisualPositionXWorld(num5);
-		float wheelSpeed = Mathf.Lerp(0f, raceVisuals.m_IntroSequenceWheelRotations, Mathf.SmoothStep(0f, 1f, Mathf.SmoothStep(0f, 1f, Mathf.SmoothStep(0f, 1f, num))));
+		endX = endX + playerHalfWidth - enemyHalfWidth;
+		carX = Mathf.Lerp(startX, endX, Mathf.SmoothStep(0f, 1f, Mathf.SmoothStep(0f, 1f, Mathf.SmoothStep(0f, 1f, introProgress))));
+		m_pGameCars[1].SetVisualPositionXWorld(carX);
+		float wheelSpeed = Mathf.Lerp(0f, raceVisuals.m_IntroSequenceWheelRotations, Mathf.SmoothStep(0f, 1f, Mathf.SmoothStep(0f, 1f, Mathf.SmoothStep(0f, 1f, introProgress))));
 		wheelSpeed *= -360f;
-		m_pGameCars[0].SetWheelRotation(wheelSpeed);
+		m_pGameCars[PlayerCarIndex].SetWheelRotation(wheelSpeed);
 		m_pGameCars[1].SetWheelRotation(wheelSpeed);
 		if (isVibrationOn)
 		{
 			VibratePhone(0.2f);
 		}
-		if (num >= 1f)
+		if (introProgress >= 1f)
 		{
 			isInIntroSequence = false;
 			if (m_pCountdown != null)
@@ -1559,22 +1554,22 @@ public class GamePanel : IBasePanel
 	public void UpdateCarPossitions(float fPlayerPosition, float fEnemyPosition)
 	{
 		DesignerTools.DesignerRaceVisuals raceVisuals = PanelManager.Instance.designerTools.RaceVisuals;
-		float num = m_pGameCars[0].CarWidth() * 0.5f;
-		float num2 = m_pGameCars[1].CarWidth() * 0.5f;
+		float playerHalfWidth = m_pGameCars[PlayerCarIndex].CarWidth() * 0.5f;
+		float enemyHalfWidth = m_pGameCars[1].CarWidth() * 0.5f;
 		float newValue = 0f;
-		float num3 = 0f;
-		float num4 = 0f;
-		float num5 = PanelManager.Instance.CameraWorldBounds.extents.x;
+		float scrollOffset = 0f;
+		float noseX = 0f;
+		float screenHalfWidth = PanelManager.Instance.CameraWorldBounds.extents.x;
 		// The player car's current nose X. The per-frame clamp below is measured from it.
-		float num6 = m_pGameCars[0].carSprite.transform.position.x + num;
+		float currentNoseX = m_pGameCars[PlayerCarIndex].carSprite.transform.position.x + playerHalfWidth;
 		// The most the nose may move this frame, in world units: fCarMetersMaxAccell meters
 		// converted to world units, times deltaTime.
-		float num7 = fCarMetersMaxAccell * (num5 * 2f / raceVisuals.m_MetersOnScreen) * Time.deltaTime;
+		float maxNoseStep = fCarMetersMaxAccell * (screenHalfWidth * 2f / raceVisuals.m_MetersOnScreen) * Time.deltaTime;
 		if (fPlayerPosition < m_CarPassPositionMeters)
 		{
 			newValue = Mathf.Clamp01(fPlayerPosition / m_CarPassPositionMeters);
-			num4 = Mathf.Lerp((0f - num5) + raceVisuals.m_PreStageLineDistMeters / raceVisuals.m_MetersOnScreen * num5 * 2f, m_CarPassPosition, newValue);
-			m_pGameCars[0].SetVisualPositionXWorld(num4 - num);
+			noseX = Mathf.Lerp(-screenHalfWidth + raceVisuals.m_PreStageLineDistMeters / raceVisuals.m_MetersOnScreen * screenHalfWidth * 2f, m_CarPassPosition, newValue);
+			m_pGameCars[PlayerCarIndex].SetVisualPositionXWorld(noseX - playerHalfWidth);
 		}
 		else
 		{
@@ -1584,78 +1579,78 @@ public class GamePanel : IBasePanel
 			// halfway from pass to lead.
 			if (newValue >= 0f)
 			{
-				num4 = m_CarPassPosition + (m_CarLeadPosition - m_CarPassPosition) * Mathf.Clamp(newValue, 0f, 1f);
+				noseX = m_CarPassPosition + (m_CarLeadPosition - m_CarPassPosition) * Mathf.Clamp(newValue, 0f, 1f);
 			}
 			else
 			{
-				num4 = m_CarPassPosition + (m_CarPassPosition - m_CarLosePosition) * Mathf.Clamp(newValue, -1f, 0f);
+				noseX = m_CarPassPosition + (m_CarPassPosition - m_CarLosePosition) * Mathf.Clamp(newValue, -1f, 0f);
 			}
-			num4 = Mathf.Clamp(num4, num6 - num7, num6 + num7);
-			m_pGameCars[0].SetVisualPositionXWorld(num4 - num);
+			noseX = Mathf.Clamp(noseX, currentNoseX - maxNoseStep, currentNoseX + maxNoseStep);
+			m_pGameCars[PlayerCarIndex].SetVisualPositionXWorld(noseX - playerHalfWidth);
 		}
 		// Background scroll is given in world units and is converted to the background's local
 		// scale.
-		float m = m_pGameBackground.transform.localToWorldMatrix.inverse.m00;
+		float worldToBackgroundScale = m_pGameBackground.transform.localToWorldMatrix.inverse.m00;
 		if (fPlayerPosition > m_CarPassPositionMeters)
 		{
 			// Scroll is the distance past the pass point, less what the sprite itself moved ahead
 			// of its hold point. Together the two always add up to the true distance.
-			num3 = (fPlayerPosition - m_CarPassPositionMeters) / raceVisuals.m_MetersOnScreen * num5 * 2f - (num4 - num6);
+			scrollOffset = (fPlayerPosition - m_CarPassPositionMeters) / raceVisuals.m_MetersOnScreen * screenHalfWidth * 2f - (noseX - currentNoseX);
 		}
-		m_pGameCars[0].SetReflectionOffset(num3 * m * 7.5f);
-		m_pGameBackground.UpdatePosition((0f - num3) * m);
+		m_pGameCars[PlayerCarIndex].SetReflectionOffset(scrollOffset * worldToBackgroundScale * 7.5f);
+		m_pGameBackground.UpdatePosition(-scrollOffset * worldToBackgroundScale);
 		// In the second half the pre-stage sprite is re-used as the finish line, drawn ahead of
 		// the player by the meters still to go.
 		if (fPlayerPosition >= fTrackSize * 0.5f)
 		{
 			NGUITools.SetActive(m_pPreStageLine.gameObject, true);
-			float num8 = m_pGameCars[0].carSprite.transform.position.x + num + (fTrackSize - fPlayerPosition) / raceVisuals.m_MetersOnScreen * num5 * 2f;
-			m_pPreStageLine.transform.position = new Vector3(num8, m_pPreStageLine.transform.position.y, m_pPreStageLine.transform.position.z);
+			float finishLineX = m_pGameCars[PlayerCarIndex].carSprite.transform.position.x + playerHalfWidth + (fTrackSize - fPlayerPosition) / raceVisuals.m_MetersOnScreen * screenHalfWidth * 2f;
+			m_pPreStageLine.transform.position = new Vector3(finishLineX, m_pPreStageLine.transform.position.y, m_pPreStageLine.transform.position.z);
 		}
 		else
 		{
-			float x = (0f - num5) + raceVisuals.m_PreStageLineDistMeters / raceVisuals.m_MetersOnScreen * num5 * 2f;
-			m_pCheckerLine.transform.position = new Vector3(x - num3, m_pCheckerLine.transform.position.y, m_pCheckerLine.transform.position.z);
-			float num9 = (0f - num5) + raceVisuals.m_PreStageLineDistMeters / raceVisuals.m_MetersOnScreen * num5 * 2f;
-			m_pPreStageLine.transform.position = new Vector3(num9 - num3, m_pPreStageLine.transform.position.y, m_pPreStageLine.transform.position.z);
-			num9 += raceVisuals.m_StageLineDistFromPreStageMeters / raceVisuals.m_MetersOnScreen * num5 * 2f;
-			m_pStageLine.transform.position = new Vector3(num9 - num3, m_pStageLine.transform.position.y, m_pStageLine.transform.position.z);
-			float num10 = (0f - num5) + raceVisuals.m_StagingLightsDistMeters / raceVisuals.m_MetersOnScreen * num5 * 2f;
+			float checkerLineX = -screenHalfWidth + raceVisuals.m_PreStageLineDistMeters / raceVisuals.m_MetersOnScreen * screenHalfWidth * 2f;
+			m_pCheckerLine.transform.position = new Vector3(checkerLineX - scrollOffset, m_pCheckerLine.transform.position.y, m_pCheckerLine.transform.position.z);
+			float lineX = -screenHalfWidth + raceVisuals.m_PreStageLineDistMeters / raceVisuals.m_MetersOnScreen * screenHalfWidth * 2f;
+			m_pPreStageLine.transform.position = new Vector3(lineX - scrollOffset, m_pPreStageLine.transform.position.y, m_pPreStageLine.transform.position.z);
+			lineX += raceVisuals.m_StageLineDistFromPreStageMeters / raceVisuals.m_MetersOnScreen * screenHalfWidth * 2f;
+			m_pStageLine.transform.position = new Vector3(lineX - scrollOffset, m_pStageLine.transform.position.y, m_pStageLine.transform.position.z);
+			float lightHolderX = -screenHalfWidth + raceVisuals.m_StagingLightsDistMeters / raceVisuals.m_MetersOnScreen * screenHalfWidth * 2f;
 			// The fixed offsets set the columns of the light tree around its anchor: unlit lights
 			// in two columns (left −0.06, right +0.075), lit overlays in two columns (±0.06522).
-			float num11 = -0.06f + (0f - num5) + raceVisuals.m_StagingLightsDistMeters / raceVisuals.m_MetersOnScreen * num5 * 2f;
-			float num12 = 0.075f + (0f - num5) + raceVisuals.m_StagingLightsDistMeters / raceVisuals.m_MetersOnScreen * num5 * 2f;
-			float num13 = -0.06522f + (0f - num5) + raceVisuals.m_StagingLightsDistMeters / raceVisuals.m_MetersOnScreen * num5 * 2f;
-			float num14 = 0.06522f + (0f - num5) + raceVisuals.m_StagingLightsDistMeters / raceVisuals.m_MetersOnScreen * num5 * 2f;
-			m_pStagingLightHolder.transform.position = new Vector3(num10 - num3, m_pStagingLightHolder.transform.position.y, m_pStagingLightHolder.transform.position.z);
-			m_pStagingLight1.transform.position = new Vector3(num11 - num3, m_pStagingLight1.transform.position.y, m_pStagingLight1.transform.position.z);
-			m_pStagingLight2.transform.position = new Vector3(num11 - num3, m_pStagingLight2.transform.position.y, m_pStagingLight2.transform.position.z);
-			m_pStagingLight3.transform.position = new Vector3(num11 - num3, m_pStagingLight3.transform.position.y, m_pStagingLight3.transform.position.z);
-			m_pStagingLight4.transform.position = new Vector3(num11 - num3, m_pStagingLight4.transform.position.y, m_pStagingLight4.transform.position.z);
-			m_pStagingLight5.transform.position = new Vector3(num11 - num3, m_pStagingLight5.transform.position.y, m_pStagingLight5.transform.position.z);
-			m_pStagingLight6.transform.position = new Vector3(num12 - num3, m_pStagingLight6.transform.position.y, m_pStagingLight6.transform.position.z);
-			m_pStagingLight7.transform.position = new Vector3(num12 - num3, m_pStagingLight7.transform.position.y, m_pStagingLight7.transform.position.z);
-			m_pStagingLight8.transform.position = new Vector3(num12 - num3, m_pStagingLight8.transform.position.y, m_pStagingLight8.transform.position.z);
-			m_pStagingLight9.transform.position = new Vector3(num12 - num3, m_pStagingLight9.transform.position.y, m_pStagingLight9.transform.position.z);
-			m_pStagingLight10.transform.position = new Vector3(num12 - num3, m_pStagingLight10.transform.position.y, m_pStagingLight10.transform.position.z);
+			float leftLightX = -0.06f - screenHalfWidth + raceVisuals.m_StagingLightsDistMeters / raceVisuals.m_MetersOnScreen * screenHalfWidth * 2f;
+			float rightLightX = 0.075f - screenHalfWidth + raceVisuals.m_StagingLightsDistMeters / raceVisuals.m_MetersOnScreen * screenHalfWidth * 2f;
+			float leftLitLightX = -0.06522f - screenHalfWidth + raceVisuals.m_StagingLightsDistMeters / raceVisuals.m_MetersOnScreen * screenHalfWidth * 2f;
+			float rightLitLightX = 0.06522f - screenHalfWidth + raceVisuals.m_StagingLightsDistMeters / raceVisuals.m_MetersOnScreen * screenHalfWidth * 2f;
+			m_pStagingLightHolder.transform.position = new Vector3(lightHolderX - scrollOffset, m_pStagingLightHolder.transform.position.y, m_pStagingLightHolder.transform.position.z);
+			m_pStagingLight1.transform.position = new Vector3(leftLightX - scrollOffset, m_pStagingLight1.transform.position.y, m_pStagingLight1.transform.position.z);
+			m_pStagingLight2.transform.position = new Vector3(leftLightX - scrollOffset, m_pStagingLight2.transform.position.y, m_pStagingLight2.transform.position.z);
+			m_pStagingLight3.transform.position = new Vector3(leftLightX - scrollOffset, m_pStagingLight3.transform.position.y, m_pStagingLight3.transform.position.z);
+			m_pStagingLight4.transform.position = new Vector3(leftLightX - scrollOffset, m_pStagingLight4.transform.position.y, m_pStagingLight4.transform.position.z);
+			m_pStagingLight5.transform.position = new Vector3(leftLightX - scrollOffset, m_pStagingLight5.transform.position.y, m_pStagingLight5.transform.position.z);
+			m_pStagingLight6.transform.position = new Vector3(rightLightX - scrollOffset, m_pStagingLight6.transform.position.y, m_pStagingLight6.transform.position.z);
+			m_pStagingLight7.transform.position = new Vector3(rightLightX - scrollOffset, m_pStagingLight7.transform.position.y, m_pStagingLight7.transform.position.z);
+			m_pStagingLight8.transform.position = new Vector3(rightLightX - scrollOffset, m_pStagingLight8.transform.position.y, m_pStagingLight8.transform.position.z);
+			m_pStagingLight9.transform.position = new Vector3(rightLightX - scrollOffset, m_pStagingLight9.transform.position.y, m_pStagingLight9.transform.position.z);
+			m_pStagingLight10.transform.position = new Vector3(rightLightX - scrollOffset, m_pStagingLight10.transform.position.y, m_pStagingLight10.transform.position.z);
 			// The lit overlays take their Y and Z from the unlit light they sit on.
-			m_pStagingLight1ON.transform.position = new Vector3(num13 - num3, m_pStagingLight1.transform.position.y, m_pStagingLight1.transform.position.z);
-			m_pStagingLight2ON.transform.position = new Vector3(num13 - num3, m_pStagingLight2.transform.position.y, m_pStagingLight2.transform.position.z);
-			m_pStagingLight3ON.transform.position = new Vector3(num13 - num3, m_pStagingLight3.transform.position.y, m_pStagingLight3.transform.position.z);
-			m_pStagingLight4ON.transform.position = new Vector3(num13 - num3, m_pStagingLight4.transform.position.y, m_pStagingLight4.transform.position.z);
-			m_pStagingLight5ON.transform.position = new Vector3(num13 - num3, m_pStagingLight5.transform.position.y, m_pStagingLight5.transform.position.z);
-			m_pStagingLight6ON.transform.position = new Vector3(num14 - num3, m_pStagingLight6.transform.position.y, m_pStagingLight6.transform.position.z);
-			m_pStagingLight7ON.transform.position = new Vector3(num14 - num3, m_pStagingLight7.transform.position.y, m_pStagingLight7.transform.position.z);
-			m_pStagingLight8ON.transform.position = new Vector3(num14 - num3, m_pStagingLight8.transform.position.y, m_pStagingLight8.transform.position.z);
-			m_pStagingLight9ON.transform.position = new Vector3(num14 - num3, m_pStagingLight9.transform.position.y, m_pStagingLight9.transform.position.z);
-			m_pStagingLight10ON.transform.position = new Vector3(num14 - num3, m_pStagingLight10.transform.position.y, m_pStagingLight10.transform.position.z);
+			m_pStagingLight1ON.transform.position = new Vector3(leftLitLightX - scrollOffset, m_pStagingLight1.transform.position.y, m_pStagingLight1.transform.position.z);
+			m_pStagingLight2ON.transform.position = new Vector3(leftLitLightX - scrollOffset, m_pStagingLight2.transform.position.y, m_pStagingLight2.transform.position.z);
+			m_pStagingLight3ON.transform.position = new Vector3(leftLitLightX - scrollOffset, m_pStagingLight3.transform.position.y, m_pStagingLight3.transform.position.z);
+			m_pStagingLight4ON.transform.position = new Vector3(leftLitLightX - scrollOffset, m_pStagingLight4.transform.position.y, m_pStagingLight4.transform.position.z);
+			m_pStagingLight5ON.transform.position = new Vector3(leftLitLightX - scrollOffset, m_pStagingLight5.transform.position.y, m_pStagingLight5.transform.position.z);
+			m_pStagingLight6ON.transform.position = new Vector3(rightLitLightX - scrollOffset, m_pStagingLight6.transform.position.y, m_pStagingLight6.transform.position.z);
+			m_pStagingLight7ON.transform.position = new Vector3(rightLitLightX - scrollOffset, m_pStagingLight7.transform.position.y, m_pStagingLight7.transform.position.z);
+			m_pStagingLight8ON.transform.position = new Vector3(rightLitLightX - scrollOffset, m_pStagingLight8.transform.position.y, m_pStagingLight8.transform.position.z);
+			m_pStagingLight9ON.transform.position = new Vector3(rightLitLightX - scrollOffset, m_pStagingLight9.transform.position.y, m_pStagingLight9.transform.position.z);
+			m_pStagingLight10ON.transform.position = new Vector3(rightLitLightX - scrollOffset, m_pStagingLight10.transform.position.y, m_pStagingLight10.transform.position.z);
 		}
 		newValue = fPlayerPosition - fEnemyPosition;
 		newValue /= raceVisuals.m_MetersOnScreen;
 		// The opponent is drawn one full screen width per screen of gap away. At equal positions
 		// it overlaps the player's X.
-		num4 -= num5 * 2f * newValue;
-		m_pGameCars[1].SetVisualPositionXWorld(num4 - num2);
+		noseX -= screenHalfWidth * 2f * newValue;
+		m_pGameCars[1].SetVisualPositionXWorld(noseX - enemyHalfWidth);
 	}
 
 	private bool checkShiftIndicatorOn()
@@ -1667,7 +1662,7 @@ public class GamePanel : IBasePanel
 		// Settings slots used here: 2 is the shift indicator, 3 is metric, 4 is vibration. With no
 		// DataManager all three read as off.
 		bool[] settings = DataManager.Instance.LoadSettings().settings;
-		return settings[2];
+		return settings[(int)Constants.eSettings.ShiftIndicator];
 	}
 
 	private bool checkMetric()
@@ -1677,7 +1672,7 @@ public class GamePanel : IBasePanel
 			return false;
 		}
 		bool[] settings = DataManager.Instance.LoadSettings().settings;
-		return settings[3];
+		return settings[(int)Constants.eSettings.MetricUnits];
 	}
 
 	private bool checkVibrationOn()
@@ -1687,7 +1682,7 @@ public class GamePanel : IBasePanel
 			return false;
 		}
 		bool[] settings = DataManager.Instance.LoadSettings().settings;
-		return settings[4];
+		return settings[(int)Constants.eSettings.Vibration];
 	}
 
 	/// <summary>
@@ -1768,7 +1763,7 @@ public class GamePanel : IBasePanel
 	/// </summary>
 	private void VibratePhone(float ratio)
 	{
-		float num = (1f - ratio) / 2f;
+		float pulseInterval = (1f - ratio) / 2f;
 		if (pulseTimer > 0f)
 		{
 			pulseTimer -= Time.deltaTime;
@@ -1776,7 +1771,7 @@ public class GamePanel : IBasePanel
 		else
 		{
 			Handheld.Vibrate();
-			pulseTimer = num;
+			pulseTimer = pulseInterval;
 		}
 	}
 
@@ -1806,30 +1801,30 @@ public class GamePanel : IBasePanel
 				return;
 			}
 			DesignerTools.DesignerRaceVisuals raceVisuals = PanelManager.Instance.designerTools.RaceVisuals;
-			float num = 0f;
+			float realDeltaTime = 0f;
 			// Real elapsed time is used so a frame-rate hitch does not alter the race clock. The
 			// clock stands still before the first touch or while paused.
 			if (bGameTimerStart && !bGameTimerPaused)
 			{
-				float fRealTimer = m_fRealTimer;
+				float previousRealTimer = m_fRealTimer;
 				m_fRealTimer = Time.realtimeSinceStartup;
-				num = m_fRealTimer - fRealTimer;
-				fGameTimer += num;
-				fGameDeltaTime = num;
+				realDeltaTime = m_fRealTimer - previousRealTimer;
+				fGameTimer += realDeltaTime;
+				fGameDeltaTime = realDeltaTime;
 			}
 			// Physics is stepped with Time.deltaTime, not the real-time delta. The clock and the
 			// cars can therefore drift apart while timing is paused.
 			UpdateCars(Time.deltaTime);
-			m_pMinimap.UpdateDisplay(m_pGameCars[0].GetPosition(), m_pGameCars[1].GetPosition(), bSettingDialInTime || bSingleCarRace);
-			float position = m_pGameCars[0].GetPosition();
-			float position2 = m_pGameCars[1].GetPosition();
+			m_pMinimap.UpdateDisplay(m_pGameCars[PlayerCarIndex].GetPosition(), m_pGameCars[1].GetPosition(), bSettingDialInTime || bSingleCarRace);
+			float playerPosition = m_pGameCars[PlayerCarIndex].GetPosition();
+			float enemyPosition = m_pGameCars[1].GetPosition();
 			// A car has crossed the start when it passes the stage-line offset. The time is
 			// recorded once, because zero means not yet crossed.
-			if (gameEvents.PlayerCrossLine == 0f && position > raceVisuals.m_StageLineDistFromPreStageMeters)
+			if (gameEvents.PlayerCrossLine == 0f && playerPosition > raceVisuals.m_StageLineDistFromPreStageMeters)
 			{
 				gameEvents.PlayerCrossLine = fGameTimer;
 			}
-			if (gameEvents.EnemyCrossLine == 0f && position2 > raceVisuals.m_StageLineDistFromPreStageMeters)
+			if (gameEvents.EnemyCrossLine == 0f && enemyPosition > raceVisuals.m_StageLineDistFromPreStageMeters)
 			{
 				gameEvents.EnemyCrossLine = fGameTimer;
 			}
@@ -1838,30 +1833,30 @@ public class GamePanel : IBasePanel
 			{
 				bEnemyFault = true;
 			}
-			float num2 = position / fTrackSize;
-			float num3 = position2 / fTrackSize;
+			float playerProgress = playerPosition / fTrackSize;
+			float enemyProgress = enemyPosition / fTrackSize;
 			// Split times add the run-up to the distance, because positions are measured from the
 			// pre-stage point. They are timed from the car's own crossing.
-			if (gameEvents.fQuarterMileTime <= 0f && position >= fQuarterMileLength + raceVisuals.m_PreStageLineDistMeters)
+			if (gameEvents.fQuarterMileTime <= 0f && playerPosition >= fQuarterMileLength + raceVisuals.m_PreStageLineDistMeters)
 			{
 				gameEvents.fQuarterMileTime = fGameTimer - gameEvents.PlayerCrossLine;
 			}
-			if (gameEvents.fHalfMileTime <= 0f && position >= fHalfMileLength + raceVisuals.m_PreStageLineDistMeters)
+			if (gameEvents.fHalfMileTime <= 0f && playerPosition >= fHalfMileLength + raceVisuals.m_PreStageLineDistMeters)
 			{
 				gameEvents.fHalfMileTime = fGameTimer - gameEvents.PlayerCrossLine;
 			}
-			UpdateCarPossitions(position, position2);
+			UpdateCarPossitions(playerPosition, enemyPosition);
 			// A bracket race is won by finishing closest to one's own dial-in time, not by
 			// finishing first. For example, dial-ins of 12.0 and 11.5 with finishes at 12.1 and
 			// 11.8 give differences of 0.1 and 0.3, so the first car wins.
 			if (bBracketRace)
 			{
-				if (!bGameIsOverEnemy && num3 >= 1f)
+				if (!bGameIsOverEnemy && enemyProgress >= 1f)
 				{
 					gameEvents.EnemyFinish = fGameTimer;
 					bGameIsOverEnemy = true;
 				}
-				if (!bGameIsOverPlayer && num2 >= 1f)
+				if (!bGameIsOverPlayer && playerProgress >= 1f)
 				{
 					gameEvents.PlayerFinish = fGameTimer;
 					bGameIsOverPlayer = true;
@@ -1895,7 +1890,7 @@ public class GamePanel : IBasePanel
 			{
 				// In a heads-up race the opponent finishing first settles a loss, unless it jumped
 				// the green.
-				if (!bGameIsOverEnemy && num3 >= 1f)
+				if (!bGameIsOverEnemy && enemyProgress >= 1f)
 				{
 					gameEvents.EnemyFinish = fGameTimer;
 					if (!bEnemyFault)
@@ -1905,7 +1900,7 @@ public class GamePanel : IBasePanel
 					}
 					bGameIsOverEnemy = true;
 				}
-				if (!bGameIsOverPlayer && num2 >= 1f)
+				if (!bGameIsOverPlayer && playerProgress >= 1f)
 				{
 					gameEvents.PlayerFinish = fGameTimer;
 					// A dead heat is broken in the player's favour by 1 ms, except in world-record
@@ -1958,7 +1953,7 @@ public class GamePanel : IBasePanel
 			}
 			if (bGameIsOverPlayer)
 			{
-				m_pGameCars[0].SlowDown();
+				m_pGameCars[PlayerCarIndex].SlowDown();
 			}
 			if (bGameIsOverEnemy)
 			{
@@ -1968,7 +1963,7 @@ public class GamePanel : IBasePanel
 			// player has finished a solo or dial-in run, the opponent has finished while the
 			// player never left neutral, or the player has finished before the opponent crossed
 			// the start. Win, loss and tie reset the timer to 3.
-			if ((bGameIsOverPlayer && bGameIsOverEnemy) || (bGameIsOverPlayer && (bSettingDialInTime || bSingleCarRace)) || (bGameIsOverEnemy && m_pGameCars[0].currentGear == 0) || (bGameIsOverPlayer && gameEvents.EnemyCrossLine == 0f))
+			if ((bGameIsOverPlayer && bGameIsOverEnemy) || (bGameIsOverPlayer && (bSettingDialInTime || bSingleCarRace)) || (bGameIsOverEnemy && m_pGameCars[PlayerCarIndex].currentGear == 0) || (bGameIsOverPlayer && gameEvents.EnemyCrossLine == 0f))
 			{
 				if (fGameOverTimer > 0f)
 				{
@@ -2019,30 +2014,30 @@ public class GamePanel : IBasePanel
 					NGUITools.SetActive(m_pYouWinSprite.gameObject, true);
 				}
 			}
-			int num4 = (int)m_pGameCars[0].currentRPMs;
-			float num5 = m_pGameCars[0].currentSpeed.metersPerSecondToMilesPerHour();
-			float num6 = m_pGameCars[0].currentSpeed.metersPerSecondToKilometersPerHour();
-			m_pMPHLabel.text = "MPH: " + Mathf.RoundToInt(num5);
-			float num7 = gameEvents.fPlayerMaxSpeed.metersPerSecondToMilesPerHour();
-			if (num5 > num7)
+			int playerRPMs = (int)m_pGameCars[PlayerCarIndex].currentRPMs;
+			float speedMPH = m_pGameCars[PlayerCarIndex].currentSpeed.metersPerSecondToMilesPerHour();
+			float speedKPH = m_pGameCars[PlayerCarIndex].currentSpeed.metersPerSecondToKilometersPerHour();
+			m_pMPHLabel.text = "MPH: " + Mathf.RoundToInt(speedMPH);
+			float maxSpeedMPH = gameEvents.fPlayerMaxSpeed.metersPerSecondToMilesPerHour();
+			if (speedMPH > maxSpeedMPH)
 			{
-				gameEvents.fPlayerMaxSpeed = m_pGameCars[0].currentSpeed;
+				gameEvents.fPlayerMaxSpeed = m_pGameCars[PlayerCarIndex].currentSpeed;
 			}
 			// The 0-to-speed splits are timed from the first upshift, that is, the launch, not
 			// from the green.
-			if (num5 >= 60f && gameEvents.fZeroToSixty <= 0f)
+			if (speedMPH >= 60f && gameEvents.fZeroToSixty <= 0f)
 			{
 				gameEvents.fZeroToSixty = fGameTimer - gameEvents.FirstShiftUpTime;
 			}
-			if (num5 >= 100f && gameEvents.fZeroToHundred <= 0f)
+			if (speedMPH >= 100f && gameEvents.fZeroToHundred <= 0f)
 			{
 				gameEvents.fZeroToHundred = fGameTimer - gameEvents.FirstShiftUpTime;
 			}
-			if (num6 >= 100f && gameEvents.fZeroToHundredKPH <= 0f)
+			if (speedKPH >= 100f && gameEvents.fZeroToHundredKPH <= 0f)
 			{
 				gameEvents.fZeroToHundredKPH = fGameTimer - gameEvents.FirstShiftUpTime;
 			}
-			if (num6 >= 160f && gameEvents.fZeroToHundredSixtyKPH <= 0f)
+			if (speedKPH >= 160f && gameEvents.fZeroToHundredSixtyKPH <= 0f)
 			{
 				gameEvents.fZeroToHundredSixtyKPH = fGameTimer - gameEvents.FirstShiftUpTime;
 			}
@@ -2054,19 +2049,19 @@ public class GamePanel : IBasePanel
 			}
 			else
 			{
-				m_pMPHLabel.text = num4.ToString();
+				m_pMPHLabel.text = playerRPMs.ToString();
 			}
 			if (isMetric)
 			{
-				m_pSpeedCounter.text = Mathf.RoundToInt(m_pGameCars[0].currentSpeed.metersPerSecondToKilometersPerHour()).ToString();
+				m_pSpeedCounter.text = Mathf.RoundToInt(m_pGameCars[PlayerCarIndex].currentSpeed.metersPerSecondToKilometersPerHour()).ToString();
 			}
 			else
 			{
-				m_pSpeedCounter.text = Mathf.RoundToInt(m_pGameCars[0].currentSpeed.metersPerSecondToMilesPerHour()).ToString();
+				m_pSpeedCounter.text = Mathf.RoundToInt(m_pGameCars[PlayerCarIndex].currentSpeed.metersPerSecondToMilesPerHour()).ToString();
 			}
-			if (m_pGameCars[0].currentGear > 0)
+			if (m_pGameCars[PlayerCarIndex].currentGear > 0)
 			{
-				m_pGearCounter.text = m_pGameCars[0].currentGear.ToString();
+				m_pGearCounter.text = m_pGameCars[PlayerCarIndex].currentGear.ToString();
 			}
 			else
 			{
@@ -2074,29 +2069,28 @@ public class GamePanel : IBasePanel
 			}
 			if (carSource != null)
 			{
-				float num8 = 0f;
-				num8 = ((!bRaceStarted) ? m_pGameCars[0].RPMRatio(myRPMs) : m_pGameCars[0].RPMRatio(num4));
+				float rpmRatio = bRaceStarted ? m_pGameCars[PlayerCarIndex].RPMRatio(playerRPMs) : m_pGameCars[PlayerCarIndex].RPMRatio(myRPMs);
 				if (!bGameIsOverPlayer && isVibrationOn)
 				{
-					VibratePhone(num8);
+					VibratePhone(rpmRatio);
 				}
 				// The pitch moves around the base pitch: above half RPM it scales by the max
 				// multiplier, below by the min. For example, a ratio of 0.75 adds 0.25 × max. A
 				// ratio of exactly 0 leaves the pitch unchanged.
-				if (num8 != 0f)
+				if (rpmRatio != 0f)
 				{
-					num8 -= 0.5f;
-					num8 = ((!(num8 > 0f)) ? (num8 * PanelManager.Instance.designerTools.AudioTuning.m_AudioEngineMinMultiplierRPM) : (num8 * PanelManager.Instance.designerTools.AudioTuning.m_AudioEngineMaxMultiplierRPM));
-					carSource.pitch = PanelManager.Instance.designerTools.AudioTuning.m_AudioEngineBasePitch + num8;
+					rpmRatio -= 0.5f;
+					rpmRatio = (rpmRatio > 0f) ? rpmRatio * PanelManager.Instance.designerTools.AudioTuning.m_AudioEngineMaxMultiplierRPM : rpmRatio * PanelManager.Instance.designerTools.AudioTuning.m_AudioEngineMinMultiplierRPM;
+					carSource.pitch = PanelManager.Instance.designerTools.AudioTuning.m_AudioEngineBasePitch + rpmRatio;
 				}
 			}
 			// In neutral the revs grow with how long the accelerator has been held. Releasing
 			// makes them fall with how long it has been released. They are clamped to the car's
 			// idle and max RPM.
-			if (m_pGameCars[0].currentGear <= 0)
+			if (m_pGameCars[PlayerCarIndex].currentGear <= 0)
 			{
-				InitialRPM_Max = m_pGameCars[0].maxRPM;
-				InitialRPM_Min = m_pGameCars[0].minRPM;
+				InitialRPM_Max = m_pGameCars[PlayerCarIndex].maxRPM;
+				InitialRPM_Min = m_pGameCars[PlayerCarIndex].minRPM;
 				if (isAcceleratorDown && m_pAcceleratorButton.gameObject.active)
 				{
 					InitialRPM_TimerHeld += fGameDeltaTime;
@@ -2127,39 +2121,39 @@ public class GamePanel : IBasePanel
 						myRPMs -= InitialRPM_TimerReleased * InitialRPM_AccelerationDown * fGameDeltaTime;
 					}
 				}
-				num4 = Mathf.RoundToInt(myRPMs);
+				playerRPMs = Mathf.RoundToInt(myRPMs);
 				// The pre-launch needle is not clamped, so revs above the gauge scale can turn it
 				// past the end of the dial.
-				float num9 = myRPMs / m_fMaxGaugeRPMs * 100f;
+				float needlePercent = myRPMs / m_fMaxGaugeRPMs * 100f;
 				Vector3 eulerAngles = m_pRPM_Needle.transform.eulerAngles;
-				eulerAngles.z = m_fZeroNeedleAngle - num9 * 190f / 100f;
+				eulerAngles.z = m_fZeroNeedleAngle - needlePercent * 190f / 100f;
 				m_pRPM_Needle.transform.eulerAngles = eulerAngles;
 			}
 			else
 			{
-				float num10 = (Mathf.Clamp01(m_pGameCars[0].currentRPMs / m_fMaxGaugeRPMs) * 100f);
-				Vector3 eulerAngles2 = m_pRPM_Needle.transform.eulerAngles;
-				eulerAngles2.z = m_fZeroNeedleAngle - num10 * 190f / 100f;
-				m_pRPM_Needle.transform.eulerAngles = eulerAngles2;
+				float needlePercent = Mathf.Clamp01(m_pGameCars[PlayerCarIndex].currentRPMs / m_fMaxGaugeRPMs) * 100f;
+				Vector3 eulerAngles = m_pRPM_Needle.transform.eulerAngles;
+				eulerAngles.z = m_fZeroNeedleAngle - needlePercent * 190f / 100f;
+				m_pRPM_Needle.transform.eulerAngles = eulerAngles;
 			}
 			// Shift window by RPM distance below the shift point. StatBonus[1] sets the wider
 			// "great" band and [2] the narrower "perfect" band. Past the shift point by more than
 			// the perfect band counts as late. For example, with a shift point of 6,000, great 500
 			// and perfect 200: 5,600 is great, 5,900 is perfect, and 6,300 is late.
-			float shiftRPM = m_pGameCars[0].shiftRPM;
-			float num11 = Mathf.Abs((float)num4 - shiftRPM);
-			if (!m_pGameCars[0].maxGear && m_pGameCars[0].currentGear >= 0 && !m_pGameCars[0].isShifting && !bGameIsOverPlayer)
+			float shiftRPM = m_pGameCars[PlayerCarIndex].shiftRPM;
+			float shiftRPMDistance = Mathf.Abs(playerRPMs - shiftRPM);
+			if (!m_pGameCars[PlayerCarIndex].maxGear && m_pGameCars[PlayerCarIndex].currentGear >= 0 && !m_pGameCars[PlayerCarIndex].isShifting && !bGameIsOverPlayer)
 			{
-				bool flag = (float)num4 >= shiftRPM - PanelManager.Instance.designerTools.StatBonus[2].m_ShiftThreshold;
-				bool flag2 = (float)num4 >= shiftRPM - PanelManager.Instance.designerTools.StatBonus[1].m_ShiftThreshold;
-				// num11 is an absolute distance, so a reading within the perfect band on either
+				bool reachedPerfectBand = playerRPMs >= shiftRPM - PanelManager.Instance.designerTools.StatBonus[2].m_ShiftThreshold;
+				bool reachedGreatBand = playerRPMs >= shiftRPM - PanelManager.Instance.designerTools.StatBonus[1].m_ShiftThreshold;
+				// shiftRPMDistance is an absolute distance, so a reading within the perfect band on either
 				// side of the shift point counts as perfect.
-				bool flag3 = flag && flag2 && num11 > PanelManager.Instance.designerTools.StatBonus[2].m_ShiftThreshold;
+				bool isLateShift = reachedPerfectBand && reachedGreatBand && shiftRPMDistance > PanelManager.Instance.designerTools.StatBonus[2].m_ShiftThreshold;
 				// In neutral only the mini lights are updated, so the launch revs can still be
 				// judged against them.
-				if (m_pGameCars[0].currentGear > 0)
+				if (m_pGameCars[PlayerCarIndex].currentGear > 0)
 				{
-					if (flag3)
+					if (isLateShift)
 					{
 						if (isShiftIndicatorOn)
 						{
@@ -2169,7 +2163,7 @@ public class GamePanel : IBasePanel
 						}
 						m_eCurShiftType = ShiftType.BAD;
 					}
-					else if (flag)
+					else if (reachedPerfectBand)
 					{
 						if (isShiftIndicatorOn)
 						{
@@ -2179,7 +2173,7 @@ public class GamePanel : IBasePanel
 						}
 						m_eCurShiftType = ShiftType.PERFECT;
 					}
-					else if (flag2)
+					else if (reachedGreatBand)
 					{
 						if (isShiftIndicatorOn)
 						{
@@ -2197,9 +2191,9 @@ public class GamePanel : IBasePanel
 						m_eCurShiftType = ShiftType.BAD;
 					}
 				}
-				NGUITools.SetActive(m_pMiniShiftIndicator[0].gameObject, flag2);
-				NGUITools.SetActive(m_pMiniShiftIndicator[1].gameObject, flag);
-				NGUITools.SetActive(m_pMiniShiftIndicator[2].gameObject, flag3);
+				NGUITools.SetActive(m_pMiniShiftIndicator[0].gameObject, reachedGreatBand);
+				NGUITools.SetActive(m_pMiniShiftIndicator[1].gameObject, reachedPerfectBand);
+				NGUITools.SetActive(m_pMiniShiftIndicator[2].gameObject, isLateShift);
 			}
 			else
 			{
@@ -2212,19 +2206,19 @@ public class GamePanel : IBasePanel
 			}
 			// Results show for 0.5 s after a shift and are then all cleared together. A late shift
 			// only hides the good and perfect labels.
-			if (lateShift && fShowResultTimer > 0f && m_pGameCars[0].currentGear > 0 && !bGameIsOverPlayer)
+			if (lateShift && fShowResultTimer > 0f && m_pGameCars[PlayerCarIndex].currentGear > 0 && !bGameIsOverPlayer)
 			{
 				fShowResultTimer -= Time.deltaTime;
 				NGUITools.SetActive(m_pShiftGood.gameObject, false);
 				NGUITools.SetActive(m_pShiftPerfect.gameObject, false);
 			}
-			else if (greatShift && fShowResultTimer > 0f && m_pGameCars[0].currentGear > 0 && !bGameIsOverPlayer)
+			else if (greatShift && fShowResultTimer > 0f && m_pGameCars[PlayerCarIndex].currentGear > 0 && !bGameIsOverPlayer)
 			{
 				fShowResultTimer -= Time.deltaTime;
 				NGUITools.SetActive(m_pShiftGood.gameObject, true);
 				NGUITools.SetActive(m_pShiftPerfect.gameObject, false);
 			}
-			else if (perfectShift && fShowResultTimer > 0f && m_pGameCars[0].currentGear > 0 && !bGameIsOverPlayer)
+			else if (perfectShift && fShowResultTimer > 0f && m_pGameCars[PlayerCarIndex].currentGear > 0 && !bGameIsOverPlayer)
 			{
 				fShowResultTimer -= Time.deltaTime;
 				NGUITools.SetActive(m_pShiftGood.gameObject, false);
@@ -2253,12 +2247,12 @@ public class GamePanel : IBasePanel
 			}
 			else
 			{
-				if (m_pGameCars[0].isSlipping)
+				if (m_pGameCars[PlayerCarIndex].isSlipping)
 				{
 					AudioManager.Play("car_squeal");
 					NGUITools.SetActive(m_pSlipIndicator.gameObject, false);
 					NGUITools.SetActive(m_pSlipIndicatorOn.gameObject, true);
-					if (m_pGameCars[0].currentGear > 2)
+					if (m_pGameCars[PlayerCarIndex].currentGear > 2)
 					{
 						overpowered = true;
 					}
@@ -2344,7 +2338,7 @@ public class GamePanel : IBasePanel
 							NGUITools.SetActive(m_pAcceleratorButton.gameObject, false);
 							m_bStartSequenceStarted = false;
 							m_bStartSequenceEnded = true;
-							proCountDownTimer = 0.4f;
+							proCountDownTimer = proCountDownDelay;
 							// The green time is recorded once. A car that crossed before it has a
 							// negative reaction time and is red-lighted here.
 							if (gameEvents.PlayerGreenLight == 0f)
@@ -2684,32 +2678,32 @@ public class GamePanel : IBasePanel
 					{
 						StartNitroEnemy();
 					}
-					if (PanelManager.Instance.designerTools.RaceSetup.useAIforPlayerCar && pcar.iNitroAtGear == m_pGameCars[0].currentGear)
+					if (PanelManager.Instance.designerTools.RaceSetup.useAIforPlayerCar && pcar.iNitroAtGear == m_pGameCars[PlayerCarIndex].currentGear)
 					{
 						StartNitro();
 					}
 				}
 				// For an AI-driven player, gear changes are recorded as inputs, so the race data
 				// matches a human run.
-				if (PanelManager.Instance.designerTools.RaceSetup.useAIforPlayerCar && !bGameIsOverPlayer && m_pGameCars[0].currentGear != lastGear)
+				if (PanelManager.Instance.designerTools.RaceSetup.useAIforPlayerCar && !bGameIsOverPlayer && m_pGameCars[PlayerCarIndex].currentGear != lastGear)
 				{
-					if (m_pGameCars[0].currentGear > lastGear)
+					if (m_pGameCars[PlayerCarIndex].currentGear > lastGear)
 					{
 						if (iInputCounter < 10)
 						{
 							fInputTime[iInputCounter] = fGameTimer;
-							iInputType[iInputCounter] = 0;
+							iInputType[iInputCounter] = (int)Constants.INPUT_TYPE_NAME.UP;
 							iInputCounter++;
 							gameEvents.ShiftCounter++;
 						}
 					}
-					else if (m_pGameCars[0].currentGear < lastGear && iInputCounter < 10)
+					else if (m_pGameCars[PlayerCarIndex].currentGear < lastGear && iInputCounter < 10)
 					{
 						fInputTime[iInputCounter] = fGameTimer;
-						iInputType[iInputCounter] = 1;
+						iInputType[iInputCounter] = (int)Constants.INPUT_TYPE_NAME.DOWN;
 						iInputCounter++;
 					}
-					lastGear = m_pGameCars[0].currentGear;
+					lastGear = m_pGameCars[PlayerCarIndex].currentGear;
 				}
 			}
 		}
@@ -2720,11 +2714,11 @@ public class GamePanel : IBasePanel
 	/// </summary>
 	private float ConvertFromActualRPM(float rpm)
 	{
-		if (m_pGameCars[0].maxRPM == 0f)
+		if (m_pGameCars[PlayerCarIndex].maxRPM == 0f)
 		{
 			return 0f;
 		}
-		return Mathf.Clamp01(rpm / m_pGameCars[0].maxRPM);
+		return Mathf.Clamp01(rpm / m_pGameCars[PlayerCarIndex].maxRPM);
 	}
 
 	/// <summary>
@@ -2732,8 +2726,8 @@ public class GamePanel : IBasePanel
 	/// </summary>
 	private float ConvertToActualRPM(float percentageRPM)
 	{
-		float f = percentageRPM / 100f;
-		return Mathf.Lerp(0f, m_pGameCars[0].maxRPM, f);
+		float fraction = percentageRPM / 100f;
+		return Mathf.Lerp(0f, m_pGameCars[PlayerCarIndex].maxRPM, fraction);
 	}
 
 	public void OnEnable()
@@ -2747,10 +2741,9 @@ public class GamePanel : IBasePanel
 	/// </summary>
 	private void UpdateCars(float dt)
 	{
-		float a = dt;
-		int num = Mathf.FloorToInt((a + fLeftOverTime) / fInterval);
-		fLeftOverTime = (a + fLeftOverTime) % fInterval;
-		for (int i = 0; i < num; i++)
+		int stepCount = Mathf.FloorToInt((dt + fLeftOverTime) / fInterval);
+		fLeftOverTime = (dt + fLeftOverTime) % fInterval;
+		for (int i = 0; i < stepCount; i++)
 		{
 			iIntervalCount++;
 			for (int j = 0; j < m_pGameCars.Length; j++)
@@ -2773,16 +2766,16 @@ public class GamePanel : IBasePanel
 				"Session", FuriousSoaring.PlaySessionID.ToString(),
 				"GameID", GameRaceID.ToString(),
 				"Time", fGameTimer.ToString(),
-				"PlayerPossition", m_pGameCars[0].GetPosition().ToString(),
+				"PlayerPossition", m_pGameCars[PlayerCarIndex].GetPosition().ToString(),
 				"OpponentPossition", m_pGameCars[1].GetPosition().ToString(),
 				"Level", fTrackSize.ToString());
-			m_pGameCars[0].StartNitro(NitroOver, SceneObjects.Particle_CarNitro);
+			m_pGameCars[PlayerCarIndex].StartNitro(NitroOver, SceneObjects.Particle_CarNitro);
 			if (!bWasNitroUsed)
 			{
 				if (iInputCounter < 10)
 				{
 					fInputTime[iInputCounter] = fGameTimer;
-					iInputType[iInputCounter] = 2;
+					iInputType[iInputCounter] = (int)Constants.INPUT_TYPE_NAME.NITRO;
 					iInputCounter++;
 				}
 				bWasNitroUsed = true;
@@ -2895,14 +2888,14 @@ public class GamePanel : IBasePanel
 		fEnemyTime = gameEvents.EnemyElapseTime + gameEvents.EnemyReactionTime;
 		TrackRaceSessionData();
 		HandleCarScreenReset();
-		m_pGameCars[0].playerName.text = string.Empty;
+		m_pGameCars[PlayerCarIndex].playerName.text = string.Empty;
 		m_pGameCars[1].playerName.text = string.Empty;
-		NGUITools.SetActive(m_pGameCars[0].gameObject, false);
+		NGUITools.SetActive(m_pGameCars[PlayerCarIndex].gameObject, false);
 		NGUITools.SetActive(m_pGameCars[1].gameObject, false);
 		DataManager.Instance.SavePlayerCars();
 		// A negative reaction time means the car moved before green, so it is disqualified even if
 		// that was not caught during the race.
-		if ((double)gameEvents.PlayerReactionTime < 0.0)
+		if (gameEvents.PlayerReactionTime < 0f)
 		{
 			bDisqualified = true;
 		}
@@ -2914,17 +2907,17 @@ public class GamePanel : IBasePanel
 		{
 			LastRaceInformation.Instance.isMetric = false;
 		}
-		string text = "Bob";
+		string opponentName = "Bob";
 		if (aiCarData != null)
 		{
-			text = aiCarData.GetPlayerName();
+			opponentName = aiCarData.GetPlayerName();
 		}
 		LastRaceInformation.Instance.SetCarClasses(playerCar.classLvl);
-		LastRaceInformation.Instance.SetData(fPlayerTime, fEnemyTime, bBracketRace, fEnemyDiff, fPlayerDiff, bSettingDialInTime, bGameWon, bGameTied, bDisqualified, bEnemyFault, gameEvents.PerfectShifts, gameEvents.GreatShifts, gameEvents.ShiftCounter, text, overpowered);
+		LastRaceInformation.Instance.SetData(fPlayerTime, fEnemyTime, bBracketRace, fEnemyDiff, fPlayerDiff, bSettingDialInTime, bGameWon, bGameTied, bDisqualified, bEnemyFault, gameEvents.PerfectShifts, gameEvents.GreatShifts, gameEvents.ShiftCounter, opponentName, overpowered);
 		LastRaceInformation.Instance.SetSpecificTimes(gameEvents.PlayerReactionTime, gameEvents.PlayerElapseTime, gameEvents.EnemyReactionTime, gameEvents.EnemyElapseTime);
 		LastRaceInformation.Instance.SetSpeedStats(gameEvents.fPlayerMaxSpeed, gameEvents.fZeroToSixty, gameEvents.fZeroToHundred, gameEvents.fZeroToHundredKPH, gameEvents.fZeroToHundredSixtyKPH, gameEvents.fQuarterMileTime + gameEvents.PlayerReactionTime, (gameEvents.fHalfMileTime > 0f) ? (gameEvents.fHalfMileTime + gameEvents.PlayerReactionTime) : 0f);
 		// Distance index 0 fills the first ranked slot, and any other index fills the second.
-		if (LastRaceInformation.Instance.m_iRaceDistIndex == 0)
+		if (LastRaceInformation.Instance.m_iRaceDistIndex == (int)Constants.RACE_DISTANCE.QUARTER)
 		{
 			LastRaceInformation.Instance.SetPlayerTimesRanked(fPlayerTime, 0f);
 		}
@@ -2932,7 +2925,7 @@ public class GamePanel : IBasePanel
 		{
 			LastRaceInformation.Instance.SetPlayerTimesRanked(0f, fPlayerTime);
 		}
-		m_pGameCars[0].WriteIntervals();
+		m_pGameCars[PlayerCarIndex].WriteIntervals();
 		if (wonGame)
 		{
 			switch (LastRaceInformation.Instance.m_eRaceType)
@@ -3074,8 +3067,7 @@ public class GamePanel : IBasePanel
 		{
 			AudioManager.Play("gear_shift_up");
 		}
-		GameCar[] array = m_pGameCars;
-		foreach (GameCar gameCar in array)
+		foreach (GameCar gameCar in m_pGameCars)
 		{
 			gameCar.queuedShift = shiftDirection;
 		}
@@ -3083,7 +3075,7 @@ public class GamePanel : IBasePanel
 
 	private void EndAudio()
 	{
-		if ((bool)carSource)
+		if (carSource != null)
 		{
 			AudioManager.OnClipCompleted(carSource);
 			carSource = null;
@@ -3096,66 +3088,66 @@ public class GamePanel : IBasePanel
 	/// </summary>
 	public void TrackRaceSessionData()
 	{
-		SessionTracker instance = SessionTracker.Instance;
+		SessionTracker tracker = SessionTracker.Instance;
 		SessionTracker.SessionID sessionID = FuriousSessionInfo.GameSession();
 		FuriousSessionInfo.HandleSession();
 		if (sessionID == null)
 		{
 			return;
 		}
-		instance.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "Unique Key", "NA");
-		instance.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "Flag Icon Display", Constants.RACE_COUNTRY_TEXT[StatsManager.Instance.WorldChampCountryID]);
-		instance.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "CarID", playerCar.ID);
-		instance.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "Class", playerCar.classLvl);
-		instance.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "StartRPM", firstShiftRPMs.ToString());
-		instance.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "Quarter Mile Time", gameEvents.fQuarterMileTime.ToString());
-		instance.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "Race Mode Played", Constants.CurrentRaceMode.ToString());
-		instance.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "Player Name", FuriousSoaring.Instance.UserName);
-		int num = 0;
+		tracker.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "Unique Key", "NA");
+		tracker.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "Flag Icon Display", Constants.RACE_COUNTRY_TEXT[StatsManager.Instance.WorldChampCountryID]);
+		tracker.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "CarID", playerCar.ID);
+		tracker.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "Class", playerCar.classLvl);
+		tracker.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "StartRPM", firstShiftRPMs.ToString());
+		tracker.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "Quarter Mile Time", gameEvents.fQuarterMileTime.ToString());
+		tracker.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "Race Mode Played", Constants.CurrentRaceMode.ToString());
+		tracker.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "Player Name", FuriousSoaring.Instance.UserName);
+		int raceDistIdx = (int)Constants.RACE_DISTANCE.QUARTER;
 		// Distance bucket from track meters, run-up included: up to 800 gives 0, up to 1600 gives
 		// 1, and anything longer gives 2. The race time uses the quarter split for bucket 0 and
 		// the half split for any other bucket.
 		if (fTrackSize > 1600f)
 		{
-			num = 2;
+			raceDistIdx = (int)Constants.RACE_DISTANCE.ONE;
 		}
 		else if (fTrackSize > 800f)
 		{
-			num = 1;
+			raceDistIdx = (int)Constants.RACE_DISTANCE.HALF;
 		}
-		instance.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "Race Distance", num.ToString());
-		instance.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "Dial In Time", playerCar.fDialInTime.ToString());
-		instance.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "Pro Rating", playerCar.iProRating);
-		instance.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "Engine Upgrade Level", playerCar.Upgrades[0].ToString());
-		instance.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "Turbo Upgrade Level", playerCar.Upgrades[1].ToString());
-		instance.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "Efficiency Upgrade Level", playerCar.Upgrades[2].ToString());
-		instance.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "Nitro Upgrade Level", playerCar.Upgrades[3].ToString());
-		instance.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "Intake Upgrade Level", playerCar.Upgrades[4].ToString());
-		instance.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "Weight Upgrade Level", playerCar.Upgrades[5].ToString());
-		instance.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "Tires Upgrade Level", playerCar.Upgrades[6].ToString());
-		instance.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "Nitrous Duration", playerCar.Tuning[0].ToString());
-		instance.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "Aerodynamics", playerCar.fDragAerodynamicsMultiplier);
-		instance.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "Final Drive Ratio", playerCar.Tuning[2].ToString());
-		instance.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "1st Gear Ratio", playerCar.Tuning[3].ToString());
-		instance.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "2nd Gear Ratio", playerCar.Tuning[4].ToString());
-		instance.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "3rd Gear Ratio", playerCar.Tuning[5].ToString());
-		instance.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "4th Gear Ratio", playerCar.Tuning[6].ToString());
-		instance.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "5th Gear Ratio", playerCar.Tuning[7].ToString());
-		instance.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "6th Gear Ratio", playerCar.Tuning[8].ToString());
-		instance.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "7th Gear Ratio", playerCar.Tuning[9].ToString());
-		instance.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "ColorR", playerCar.Colors[0].ToString());
-		instance.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "ColorG", playerCar.Colors[1].ToString());
-		instance.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "ColorB", playerCar.Colors[2].ToString());
+		tracker.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "Race Distance", raceDistIdx.ToString());
+		tracker.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "Dial In Time", playerCar.fDialInTime.ToString());
+		tracker.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "Pro Rating", playerCar.iProRating);
+		tracker.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "Engine Upgrade Level", playerCar.Upgrades[(int)PlayerCar.eUpgrades.Engine].ToString());
+		tracker.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "Turbo Upgrade Level", playerCar.Upgrades[(int)PlayerCar.eUpgrades.Turbo].ToString());
+		tracker.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "Efficiency Upgrade Level", playerCar.Upgrades[(int)PlayerCar.eUpgrades.Efficiency].ToString());
+		tracker.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "Nitro Upgrade Level", playerCar.Upgrades[(int)PlayerCar.eUpgrades.Nitro].ToString());
+		tracker.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "Intake Upgrade Level", playerCar.Upgrades[(int)PlayerCar.eUpgrades.Intake].ToString());
+		tracker.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "Weight Upgrade Level", playerCar.Upgrades[(int)PlayerCar.eUpgrades.Weight].ToString());
+		tracker.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "Tires Upgrade Level", playerCar.Upgrades[(int)PlayerCar.eUpgrades.Tires].ToString());
+		tracker.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "Nitrous Duration", playerCar.Tuning[(int)PlayerCar.eTuning.Nitro].ToString());
+		tracker.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "Aerodynamics", playerCar.fDragAerodynamicsMultiplier);
+		tracker.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "Final Drive Ratio", playerCar.Tuning[(int)PlayerCar.eTuning.FinalDrive].ToString());
+		tracker.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "1st Gear Ratio", playerCar.Tuning[(int)PlayerCar.eTuning.Gear1].ToString());
+		tracker.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "2nd Gear Ratio", playerCar.Tuning[(int)PlayerCar.eTuning.Gear2].ToString());
+		tracker.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "3rd Gear Ratio", playerCar.Tuning[(int)PlayerCar.eTuning.Gear3].ToString());
+		tracker.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "4th Gear Ratio", playerCar.Tuning[(int)PlayerCar.eTuning.Gear4].ToString());
+		tracker.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "5th Gear Ratio", playerCar.Tuning[(int)PlayerCar.eTuning.Gear5].ToString());
+		tracker.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "6th Gear Ratio", playerCar.Tuning[(int)PlayerCar.eTuning.Gear6].ToString());
+		tracker.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "7th Gear Ratio", playerCar.Tuning[(int)PlayerCar.eTuning.Gear7].ToString());
+		tracker.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "ColorR", playerCar.Colors[(int)PlayerCar.eColors.BodyR].ToString());
+		tracker.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "ColorG", playerCar.Colors[(int)PlayerCar.eColors.BodyG].ToString());
+		tracker.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "ColorB", playerCar.Colors[(int)PlayerCar.eColors.BodyB].ToString());
 		// Only the used input slots are sent. The full ten-slot arrays go into the car data below.
 		for (int i = 0; i < iInputCounter; i++)
 		{
-			instance.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), ("InputTime" + i).ToString(), fInputTime[i]);
-			instance.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), ("InputType" + i).ToString(), INPUT_TYPE_STRINGS[iInputType[i]]);
+			tracker.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "InputTime" + i, fInputTime[i]);
+			tracker.CreateSessionEvent(sessionID, FuriousSessionInfo.RaceEventName(), "InputType" + i, INPUT_TYPE_STRINGS[iInputType[i]]);
 		}
 		int currentPrice = playerCar.GetCurrentPrice();
 		float weightScalerReal = 1.3f;
 		float fRaceTime;
-		if (num == 0)
+		if (raceDistIdx == (int)Constants.RACE_DISTANCE.QUARTER)
 		{
 			fRaceTime = gameEvents.fQuarterMileTime + gameEvents.PlayerReactionTime;
 		}
@@ -3165,7 +3157,7 @@ public class GamePanel : IBasePanel
 		}
 		if (playerCar.dCar != null && gameEvents.PlayerElapseTime > 0f)
 		{
-			SoaringDictionary carInfo = AICarData.CreateCarDataDictionary(weightScalerReal, playerCar.dCar, playerCar.Upgrades, fInputTime, iInputType, playerCar.Tuning, firstShiftRPMs, playerCar.Colors, Constants.RACE_COUNTRY_SPRITE_NAME[StatsManager.Instance.WorldChampCountryID], playerCar.classLvl, num, playerCar.iProRating, playerCar.fDialInTime, gameEvents.PlayerReactionTime, gameEvents.fQuarterMileTime, gameEvents.fHalfMileTime, fRaceTime, Constants.CurrentRaceMode.ToString(), FuriousSoaring.Instance.UserName, currentPrice);
+			SoaringDictionary carInfo = AICarData.CreateCarDataDictionary(weightScalerReal, playerCar.dCar, playerCar.Upgrades, fInputTime, iInputType, playerCar.Tuning, firstShiftRPMs, playerCar.Colors, Constants.RACE_COUNTRY_SPRITE_NAME[StatsManager.Instance.WorldChampCountryID], playerCar.classLvl, raceDistIdx, playerCar.iProRating, playerCar.fDialInTime, gameEvents.PlayerReactionTime, gameEvents.fQuarterMileTime, gameEvents.fHalfMileTime, fRaceTime, Constants.CurrentRaceMode.ToString(), FuriousSoaring.Instance.UserName, currentPrice);
 			FuriousSoaring.Instance.SubmitRaceData(carInfo);
 		}
 	}
